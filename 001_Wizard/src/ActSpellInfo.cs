@@ -1,0 +1,21 @@
+using UnityEngine;
+using Wizard.Battle.View;
+using Wizard.Data.Battle;
+using Wizard.Battle.View.Vfx;
+
+using Wizard.Battle.View.Skill;
+using Wizard.Battle.Data;
+using Wizard.Battle.View.Battlefield;
+using Wizard.Data;
+
+public class ActSpellInfo : MonoBehaviour
+{
+	[SerializeField]
+	UILabel TitleLabel;
+	
+    void Start()
+    {
+		// The title text is looked up by key once, when the panel first starts.
+		TitleLabel.text = Wizard.Data.SystemText.Get("Battle_0118");
+    }
+}

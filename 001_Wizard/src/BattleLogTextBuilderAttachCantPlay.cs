@@ -1,0 +1,16 @@
+using Wizard;
+using Wizard.Battle.UI;
+using Wizard.Data;
+
+public class BattleLogTextBuilderAttachCantPlay : BattleLogTextBuilderAttachSkill
+{
+	public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
+	{
+		// The period is always built with false, whatever isBuffText says.
+		string period = BattleLogTextBuilderAttachSkill._GetSkillPeriod(attachedSkill, false);
+		return SystemText.Get("BattleLog_0104", new string[]
+		{
+			period
+		});
+	}
+}

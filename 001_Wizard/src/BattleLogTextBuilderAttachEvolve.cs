@@ -1,0 +1,12 @@
+using Wizard;
+using Wizard.Battle.UI;
+using Wizard.Data;
+
+public class BattleLogTextBuilderAttachEvolve : BattleLogTextBuilderAttachSkill
+{
+	public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
+	{
+		// Fixed text; the skill and both flags are ignored.
+		return SystemText.Get("BattleLog_0258");
+	}
+}

@@ -1,0 +1,13 @@
+using Wizard;
+using Wizard.Battle.Data;
+using Wizard.Battle.UI;
+using Wizard.Data;
+
+public class BattleLogTextBuilderAttachMetamorphose : BattleLogTextBuilderAttachSkill
+{
+	public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
+	{
+		// Always returns an empty string for this skill.
+		return string.Empty;
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using UI;
+using Wizard;
+using UI.Version1;
+
+public class BuyCrystal : MonoBehaviour
+{
+	public BuyCrystal()
+	{
+	}
+
+	/// <summary>
+	/// クレジットカード購入ボタンが押された
+	/// </summary>
+	public void OnClickCredit()
+	{
+		UIManager.GetInstance().createBuyCrystal(true, null, false, null, null, false);
+	}
+}

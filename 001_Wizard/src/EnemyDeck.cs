@@ -1,0 +1,51 @@
+/// <summary>
+/// EnemyDeckクラス.
+/// </summary>
+public class EnemyDeck : HeaderData
+{
+	/// <summary>
+	/// ストーリーID
+	/// </summary>
+	public int story_id;
+	
+	/// <summary>
+	/// チャプターID
+	/// </summary>
+	public int chapter_id;
+
+	/// <summary>
+	/// モード
+	/// </summary>
+	public int mode;
+
+	/// <summary>
+	/// 先発兵士個別ID
+	/// </summary>
+	public int[] card_id_array;
+
+	/// <summary>
+	/// デッキ情報フラグ
+	/// 0：デッキに兵士不足　1：デッキ条件を満たした 2：未使用 3:デッキ削除
+	/// </summary>
+	public int is_complete_deck;
+
+	/// <summary>
+	/// 作成時間
+	/// </summary>
+	public string create_time;
+
+	/// <summary>
+	/// 更新時間
+	/// </summary>
+	public string update_time;
+
+	/// <summary>
+	/// 削除時間
+	/// </summary>
+	public string delete_time;
+
+	/// <summary>
+	/// 影響を受けた行数
+	/// </summary>
+	public string affected_rows;
+}

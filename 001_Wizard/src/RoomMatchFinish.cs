@@ -1,0 +1,15 @@
+using LitJson;
+using Wizard.Scripts;
+using Wizard.Scripts.GameSystem.Adventure;
+
+public class RoomMatchFinish : HeaderData
+{
+    public RoomMatchFinishDetail data;
+}
+
+/// <summary>
+/// Adds nothing, so room results carry only the fields of MatchFinishBase.
+/// </summary>
+public class RoomMatchFinishDetail : MatchFinishBase
+{
+}

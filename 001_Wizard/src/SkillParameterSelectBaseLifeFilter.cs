@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle;
+
+/// <summary>
+/// Yields each card's life from its base parameters, ignoring battle changes.
+/// </summary>
+public class SkillParameterSelectBaseLifeFilter : ISkillParameterSelectFilter
+{
+    public IEnumerable<int> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cardInfos)
+    {
+        return cardInfos.Select(c => c.BaseParameter.Life);
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle;
+
+/// <summary>
+/// Yields the last life value kept in each card's skill apply information.
+/// </summary>
+public class SkillParameterSelectLastLifeFilter : ISkillParameterSelectFilter
+{
+    public IEnumerable<int> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cardInfos)
+    {
+        return cardInfos.Select(c => c.SkillApplyInformation.GetLastLife());
+    }
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle;
+
+/// <summary>
+/// Yields each card's current life, one value per input card.
+/// </summary>
+public class SkillParameterSelectLifeFilter : ISkillParameterSelectFilter
+{
+    public IEnumerable<int> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cardInfos)
+    {
+        return cardInfos.Select(c => c.Life);
+    }
+}

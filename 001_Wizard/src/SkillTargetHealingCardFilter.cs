@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle;
+
+/// <summary>
+/// Targets healed cards on a given player's side.
+/// </summary>
+public class SkillTargetHealingCardFilter : ISkillTargetFilter {
+  /// <summary>
+  /// フィルタリング
+  /// </summary>
+  /// <param name="battlePlayerInfos"></param>
+  /// <param name="option"></param>
+  /// <returns></returns>
+  public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IBattlePlayerReadOnlyInfo> battlePlayerInfos, SkillConditionCheckerOption option) {
+    IEnumerable<IReadOnlyBattleCardInfo> result = new IReadOnlyBattleCardInfo[0];
+    // With no healed cards recorded, the result is an empty array.
+    if (option.HealingCards == null) {
+      return result;
+    }
+    foreach (var info in battlePlayerInfos) {
+      // Each pass replaces the result, so only the last player info decides which side's healed
+      // cards are returned.
+      result = option.HealingCards.Where(c => c.IsPlayer == info.IsPlayer);
+    }
+    return result;
+  }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Request with no parameters of its own; only the API type is set, so the base task sends
+	/// nothing extra.
+	/// </summary>
+	public class DownloadFinishTask : BaseTask
+	{
+		public DownloadFinishTask()
+		{
+			type = ApiType.Type.DownloadFinish;
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Wizard{
+	namespace ScenarioCommand{
+		/// <summary>
+		/// 白.転フェードインさせる
+		/// <summary>
+		public class FadeInWhiteCommand : CommandInterface
+		{
+			public FadeInWhiteCommand(){
+			}
+			/// <summary>
+			/// 実行
+			/// <summary>
+			public void Exec(Scenario scenario, ScenarioUI scenarioUI, List<string> dataList)
+			{
+				// コマンドのデータ
+				float? time = null;
+				float execDelayTime = 0.0f;
+				bool isCancelDelayExecOnTrans = false;
+				// データ取り出し
+				for(int i = 0; i < dataList.Count; i += 2){
+					ScenarioFormat.FADEIN_KEY key = (ScenarioFormat.FADEIN_KEY)int.Parse(dataList[i]);
+					string value = dataList[i+1];
+					switch(key){
+						case ScenarioFormat.FADEIN_KEY.時間:							time = float.Parse(value);				break;
+						case ScenarioFormat.FADEIN_KEY.実行遅延時間:					execDelayTime = float.Parse(value);			break;
+						case ScenarioFormat.FADEIN_KEY.実行遅延遷移時キャンセル:		isCancelDelayExecOnTrans = int.Parse(value) == 0;break;	// 0がキャンセル
+					}
+				}
+				// コマンドを実行する
+				Timer.OnEndDelegate onTimerEnd = delegate(){
+					// Fades in from white over the given number of seconds. A missing time key
+					// throws when the delay ends.
+					scenarioUI.FadeIn_White(time.Value);
+				};
+				scenario.Exec(execDelayTime, onTimerEnd, isCancelDelayExecOnTrans);
+			}
+		}
+	}
+}

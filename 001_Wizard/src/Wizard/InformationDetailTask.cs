@@ -1,0 +1,40 @@
+using System;
+using LitJson;
+using Deiwin.Unity;
+
+namespace Wizard
+{
+    /// <summary>
+    /// Requests the news detail screen; the parse only checks the result code and keeps no data.
+    /// </summary>
+    public class InformationDetailTask : BaseTask
+    {
+        public class InformationDetailTaskParam : BaseParam
+        {
+        }
+
+        public InformationDetailTask()
+        {
+            this.type = Wizard.ApiType.Type.InformationDetail;
+        }
+
+        public void SetParameter()
+        {
+            InformationDetailTaskParam param = new InformationDetailTaskParam();
+
+            this.Params = param;
+        }
+
+        protected override int Parse()
+        {
+            var ret = base.Parse();
+
+            if (ret != RESULT_OK)
+            {
+                return ret;
+            }
+
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using LitJson;
+
+namespace Wizard
+{
+	public class OpenRoomBattleForceCloseRoomTask : BaseTask
+	{
+        public OpenRoomBattleForceCloseRoomTask(bool isConvention)
+		{
+			type = isConvention ? ApiType.Type.EventRoomBattleForceCloseRoom : ApiType.Type.OpenRoomBattleForceCloseRoom;
+		}
+        
+        /// <summary>
+        /// Stays false unless a success reply reports room_result 1.
+        /// </summary>
+        public bool IsSuccess
+        {
+            get;
+            private set;
+        }
+
+		protected override int Parse()
+		{
+		    int result = base.Parse();
+		    if (ApiResponse.SUCCESS != result)
+		    {
+		        return result;
+		    }
+
+            var roomResult = ResponseData["data"]["room_result"].ToInt();
+            if (roomResult == 1)
+            {
+                this.IsSuccess = true;
+            }
+
+			return result;
+		}
+	}
+}
