@@ -1,0 +1,110 @@
+// Stand-in for NGUI's UIBasicSprite: the part of a sprite or texture widget that says how its
+// image fills the rectangle (simple, sliced, tiled, filled), kept as state; nothing is drawn.
+using UnityEngine;
+
+public abstract class UIBasicSprite : UIWidget
+{
+    public enum Type
+    {
+        Simple,
+        Sliced,
+        Tiled,
+        Filled,
+        Advanced,
+    }
+
+    public enum FillDirection
+    {
+        Horizontal,
+        Vertical,
+        Radial90,
+        Radial180,
+        Radial360,
+    }
+
+    public enum AdvancedType
+    {
+        Invisible,
+        Sliced,
+        Tiled,
+    }
+
+    public enum Flip
+    {
+        Nothing,
+        Horizontally,
+        Vertically,
+        Both,
+    }
+
+    [SerializeField] protected Type mType = Type.Simple;
+    [SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
+    [SerializeField] protected float mFillAmount = 1f;
+    [SerializeField] protected bool mInvert = false;
+    [SerializeField] protected Flip mFlip = Flip.Nothing;
+
+    public AdvancedType centerType = AdvancedType.Sliced;
+    public AdvancedType leftType = AdvancedType.Sliced;
+    public AdvancedType rightType = AdvancedType.Sliced;
+    public AdvancedType bottomType = AdvancedType.Sliced;
+    public AdvancedType topType = AdvancedType.Sliced;
+
+    public virtual Type type
+    {
+        get { return mType; }
+        set
+        {
+            if (mType == value) return;
+            mType = value;
+            MarkAsChanged();
+        }
+    }
+
+    public FillDirection fillDirection
+    {
+        get { return mFillDirection; }
+        set
+        {
+            if (mFillDirection == value) return;
+            mFillDirection = value;
+            MarkAsChanged();
+        }
+    }
+
+    /// <summary>
+    /// The filled part, from 0 to 1.
+    /// </summary>
+    public float fillAmount
+    {
+        get { return mFillAmount; }
+        set
+        {
+            float amount = Mathf.Clamp01(value);
+            if (mFillAmount == amount) return;
+            mFillAmount = amount;
+            MarkAsChanged();
+        }
+    }
+
+    public bool invert
+    {
+        get { return mInvert; }
+        set
+        {
+            if (mInvert == value) return;
+            mInvert = value;
+            MarkAsChanged();
+        }
+    }
+
+    public Flip flip
+    {
+        get { return mFlip; }
+        set
+        {
+            if (mFlip == value) return;
+            mFlip = value;
+            MarkAsChanged();
+        }
+    }
+}
