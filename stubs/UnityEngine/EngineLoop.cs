@@ -25,6 +25,7 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly List<(Object target, float time)> destroys = new List<(Object, float)>();
+        static readonly List<(Func<bool> done, AsyncOperation operation)> operations = new List<(Func<bool>, AsyncOperation)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
         // ---- driving the loop ----
@@ -45,6 +46,12 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             SceneManager.FinishPendingLoads();
+            foreach ((Func<bool> done, AsyncOperation operation) in operations.ToArray())
+            {
+                if (!done()) continue;
+                operations.Remove((done, operation));
+                operation.Complete();
+            }
 
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
@@ -87,6 +94,7 @@ namespace UnityEngine
             coroutines.Clear();
             invocations.Clear();
             destroys.Clear();
+            operations.Clear();
             QuitRequested = false;
             SceneManager.Reset();
             Time.Reset();
@@ -196,7 +204,10 @@ namespace UnityEngine
         {
             foreach (GameObject go in ActiveBelow(root))
                 foreach (Component c in go.components.ToArray())
+                {
                     if (c is MonoBehaviour b && !b.destroyed && go.activeInHierarchy) Wake(b);
+                    else if (c is ParticleSystem particles && particles.main.playOnAwake) particles.Play(false);
+                }
         }
 
         // The object has become inactive in the hierarchy, with its children.
@@ -254,6 +265,9 @@ namespace UnityEngine
             if (b.awoken) Call(b, "OnDestroy");
             behaviours.RemoveAll(x => ReferenceEquals(x, b));
         }
+
+        // The operation completes at the start of the first frame that finds the work done.
+        internal static void WhenDone(Func<bool> done, AsyncOperation operation) => operations.Add((done, operation));
 
         internal static void ScheduleDestroy(Object target, float delay)
         {
