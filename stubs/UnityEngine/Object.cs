@@ -188,6 +188,7 @@ namespace UnityEngine
                 componentCopy.ResetAfterCopy();
                 copy.components.Add(componentCopy);
                 copies[component] = componentCopy;
+                if (componentCopy is MonoBehaviour behaviour) EngineLoop.Register(behaviour);
             }
             EngineLoop.Register(copy);
             Transform transformCopy = copy.transform;
