@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Battle.View;
 
@@ -261,9 +261,9 @@ public class CardDetailUI : UIBase {
 	private void InitializeCardObject() {
 		// The three hand-card prefabs are built once and reused for every card shown. Only one is
 		// active at a time.
-		UnitCardObject  = (GameObject)ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath("Unit",  ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
-		SpellCardObject = (GameObject)ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath("Spell", ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
-		FieldCardObject = (GameObject)ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath("Field", ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		UnitCardObject  = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Unit",  Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		SpellCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Spell", Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		FieldCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Field", Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
 		UnitCardObject  = NGUITools.AddChild(CardTexture, UnitCardObject);
 		UnitCardObject.SetActive( false);
 		SpellCardObject = NGUITools.AddChild(CardTexture, SpellCardObject);
@@ -292,23 +292,23 @@ public class CardDetailUI : UIBase {
 
 	private void InitializeCardMesh() {
 		MeshFilter[] UnitMeshFilter  = UnitCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh Unitmesh = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_unit", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh Unitmesh_low = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_unit_low", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Unitmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Unitmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		UnitMeshFilter[0].sharedMesh = Unitmesh;
 		UnitMeshFilter[1].sharedMesh = Unitmesh_low;
 		// Both LOD meshes are turned 180 degrees on Y so the card front faces the camera.
 		UnitMeshFilter[0].transform.rotation = UnitMeshFilter[1].transform.rotation = Quaternion.Euler( 0f, UnitMeshFilter[0].transform.rotation.y + 180, 0);
 
 		MeshFilter[] SpellMeshFilter = SpellCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh Spellmesh = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_spell", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh Spellmesh_low = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_spell_low", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Spellmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Spellmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		SpellMeshFilter[0].sharedMesh = Spellmesh;
 		SpellMeshFilter[1].sharedMesh = Spellmesh_low;
 		SpellMeshFilter[0].transform.rotation = SpellMeshFilter[1].transform.rotation = Quaternion.Euler(0f, SpellMeshFilter[0].transform.rotation.y + 180, 0);
 
 		MeshFilter[] FieldMeshFilter = FieldCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh fieldmesh = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_field", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh fieldmesh_low = ResourcesManager.LoadObject<Mesh>(ResourcesManager.GetAssetTypePath("md_card_field_low", ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh fieldmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh fieldmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		FieldMeshFilter[0].sharedMesh = fieldmesh;
 		FieldMeshFilter[1].sharedMesh = fieldmesh_low;
 		FieldMeshFilter[0].transform.rotation = FieldMeshFilter[1].transform.rotation = Quaternion.Euler(0f, FieldMeshFilter[0].transform.rotation.y + 180, 0);
@@ -596,8 +596,8 @@ public class CardDetailUI : UIBase {
 		}
 		// Token assets are released and the list cleared. The evolution effect path stays in its
 		// list and is released in OnDestroy.
-		ResourcesManager.RemoveAssetGroup(_assetPathList);
-		ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_assetPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
 		_assetTokenPathList.Clear();
 		
 		DestroyDialogObject();
@@ -765,7 +765,7 @@ public class CardDetailUI : UIBase {
 		if (isSpell) {
 			card = SpellCardObject;
 			try {
-				cardMaterial = ResourcesManager.FindCardMaterial(cardResourceId, ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			}
 			catch (Exception e) {
@@ -781,7 +781,7 @@ public class CardDetailUI : UIBase {
 		else if (isField) {
 			card = FieldCardObject;
 			try {
-				cardMaterial = ResourcesManager.FindCardMaterial(cardResourceId, ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			} catch (Exception e) {
 				Debug.LogError(e.ToString());
@@ -798,7 +798,7 @@ public class CardDetailUI : UIBase {
 			try {
 				// Only followers load a separate evolved material. Spells and amulets use the
 				// mutation check on the base card ID instead.
-				cardMaterial = ResourcesManager.FindCardMaterial(cardResourceId, ResourcesManager.AssetLoadPathType.UnitCardMaterial, _isEvolCard, false);
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial, _isEvolCard, false);
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			}
 			catch (Exception e) {
@@ -1269,7 +1269,7 @@ public class CardDetailUI : UIBase {
 			LeftButton.SetActive(isActive);
 		}
 		
-		ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
 		_assetTokenPathList.Clear();
 		var param = CardMaster.GetInstance(_cardMasterUseType).GetCardParameterFromId (_originalCardId);
 		int cardId = _relationCardIds[_relationIndex];
@@ -1284,7 +1284,7 @@ public class CardDetailUI : UIBase {
 		// Buttons stay disabled while assets load, so a second tap cannot start another load
 		// before this one finishes.
 		SetEnableButtons( false );
-		ResourcesManager.StartCoroutine_LoadAssetGroupAsync(_assetTokenPathList, () => {
+		Toolbox.ResourcesManager.StartCoroutine_LoadAssetGroupAsync(_assetTokenPathList, () => {
 			CardTexture.SetActive(true);
 			// The relation list is not rebuilt here, so the browsing set stays the one from the
 			// original card.
@@ -1299,17 +1299,17 @@ public class CardDetailUI : UIBase {
 		CardBasePrm.CharaType charType = CardPrm.CharType;
 		switch (charType) {
 			case CardBasePrm.CharaType.NORMAL : {
-				string path = ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), ResourcesManager.AssetLoadPathType.UnitCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
 			case CardBasePrm.CharaType.SPELL : {
-				string path = ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), ResourcesManager.AssetLoadPathType.SpellCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
 			default : {
-				string path = ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), ResourcesManager.AssetLoadPathType.SpellCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
@@ -1423,7 +1423,7 @@ public class CardDetailUI : UIBase {
 		bool isFavorite = ! _isFavorite;
 		CardProtectTask apiTask = new CardProtectTask();
 		apiTask.SetParameter(CardData.CardId, isFavorite);
-		StartCoroutine(NetworkManager.Connect( apiTask,
+		StartCoroutine(Toolbox.NetworkManager.Connect( apiTask,
 		                                      OnSuccessProtectCard, null, OnErrorProtectCard
 		                                      , true, false, true ));
 	}
@@ -1487,11 +1487,11 @@ public class CardDetailUI : UIBase {
 		}
 		else
 		{
-			string path = ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH,  ResourcesManager.AssetLoadPathType.Effect2D);
+			string path = Toolbox.ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH,  Toolbox.ResourcesManager.AssetLoadPathType.Effect2D);
 			_assetPathList.Add(path);
 			// The evolution effect is loaded and built on the first toggle. Later toggles replay
 			// the same instance.
-			StartCoroutine(ResourcesManager.LoadAssetAsync(path, () => {
+			StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(path, () => {
 				GameObject prefab = (GameObject)ResourcesManager.LoadObject( ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH, ResourcesManager.AssetLoadPathType.Effect2D, true), true, false);
 				if(prefab != null)
 				{
@@ -1623,7 +1623,7 @@ public class CardDetailUI : UIBase {
 		// The request sends the current owned count, not counting spot cards.
 		apiTask.SetParameter(CardData.CardId, GetPossessionCardNum());
 		StartCoroutine(
-			NetworkManager.Connect(apiTask, OnSuccessPremiumCardConversion, null, null, true, false, true));
+			Toolbox.NetworkManager.Connect(apiTask, OnSuccessPremiumCardConversion, null, null, true, false, true));
 	}
 
 	
@@ -1978,9 +1978,9 @@ public class CardDetailUI : UIBase {
 	}
 
 	protected override void OnDestroy() {
-		ResourcesManager.RemoveAssetGroup(_assetPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_assetPathList);
 		_assetPathList.Clear();
-		ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_assetTokenPathList);
 		_assetTokenPathList.Clear();
 
 		// Voices are unloaded only after the fade-out time returned by Stop.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Cute.NetworkTask;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.UserSettings.Window;

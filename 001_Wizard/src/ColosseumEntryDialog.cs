@@ -1,6 +1,6 @@
 using UnityEngine;
 using Cute.NetworkTask;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.UserSettings.Window;
 

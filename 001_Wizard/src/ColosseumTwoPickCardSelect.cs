@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
@@ -53,7 +53,7 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
         var task = new ColosseumTwoPickCardSetTask();
         task.SetParameter(selectedCardId);
         StartCoroutine(
-            NetworkManager.Connect(
+            Toolbox.NetworkManager.Connect(
                 task,
                 result => {
                     // returnPost is sent only on success; no error callback is passed here, so a

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData;

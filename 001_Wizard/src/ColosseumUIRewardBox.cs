@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 
 /// <summary>
@@ -146,17 +146,17 @@ public class ColosseumUIRewardBox : MonoBehaviour
         // gives "cmn_arena_treasure_3".
         string loadEffectName = string.Format(effectNameFormat, colossData.BoxGradeList[colossData.WinBattleNum]);
 
-        loadList.Add(ResourcesManager.GetAssetTypePath(loadEffectName, ResourcesManager.AssetLoadPathType.Effect2D, false));
+        loadList.Add(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Toolbox.ResourcesManager.AssetLoadPathType.Effect2D, false));
 
 
         // エフェクトを読み込む.
-        yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList));
+        yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(loadList));
         // Loaded paths go into the caller's list so that the caller holds every asset this
         // animation used.
         inLoadAssetList.AddRange(loadList);
 
         // エフェクトを開封するボックスの子オブジェクトに追加する.
-        GameObject tresureEffectObject = Instantiate(ResourcesManager.LoadObject(ResourcesManager.GetAssetTypePath(loadEffectName, ResourcesManager.AssetLoadPathType.Effect2D, true)) as GameObject);
+        GameObject tresureEffectObject = Instantiate(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Toolbox.ResourcesManager.AssetLoadPathType.Effect2D, true)) as GameObject);
         // Parenting under the box sprite makes the effect follow the box to its moved position.
         tresureEffectObject.transform.SetParent(_nowBoxSprite.gameObject.transform);
         tresureEffectObject.transform.localPosition = Vector3.zero;

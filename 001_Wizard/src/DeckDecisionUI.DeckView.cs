@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.Dialog.Setting;
@@ -132,7 +132,7 @@ public class DeckDecisionUI : MonoBehaviour
 		{
 			// This releases assets here if the dialog is destroyed while the deck view is still
 			// open and DeckViewClose never ran.
-			ResourcesManager.RemoveAssetGroup( this._loadCardAssetList );
+			Toolbox.ResourcesManager.RemoveAssetGroup( this._loadCardAssetList );
 			this._loadCardAssetList = null;
 		}
 
@@ -263,7 +263,7 @@ public class DeckDecisionUI : MonoBehaviour
 		// カード画像のロード
 		_loadCardAssetList = this.UiCardList.GetLoadFileList( deckList as List<int> );
 		// Cards are added only after the whole image group has loaded.
-		yield return this.StartCoroutine( ResourcesManager.LoadAssetGroupAsync( _loadCardAssetList, null ) );
+		yield return this.StartCoroutine( Toolbox.ResourcesManager.LoadAssetGroupAsync( _loadCardAssetList, null ) );
 
 		// ここからカードの追加
 		foreach ( int card_id in deckList )
@@ -304,7 +304,7 @@ public class DeckDecisionUI : MonoBehaviour
 		if ( this._loadCardAssetList != null )
 		{
 			// Setting the list to null keeps OnDestroy from removing the same group a second time.
-			ResourcesManager.RemoveAssetGroup( this._loadCardAssetList );
+			Toolbox.ResourcesManager.RemoveAssetGroup( this._loadCardAssetList );
 			this._loadCardAssetList = null;
 		}
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 using Wizard;
@@ -155,7 +155,7 @@ public class DeckIntroduction : MonoBehaviour
 
 		bool isSuccess = false;
 
-		yield return StartCoroutine(NetworkManager.Connect(_introductionTask, (result) =>
+		yield return StartCoroutine(Toolbox.NetworkManager.Connect(_introductionTask, (result) =>
 		{
 			isSuccess = true;
 		}));
@@ -169,7 +169,7 @@ public class DeckIntroduction : MonoBehaviour
 	private void ReleaseResource()
 	{
 		// デッキ紹介一覧用リソースの削除
-		ResourcesManager.RemoveAssetGroup(_resourceList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_resourceList);
 		_resourceList.Clear();
 
 		// 紹介トップカードリソースの削除
@@ -183,14 +183,14 @@ public class DeckIntroduction : MonoBehaviour
 
 		_resourceList.Add(profileAtlasName);
 
-		yield return StartCoroutine(ResourcesManager.LoadAssetAsync(profileAtlasName));
+		yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(profileAtlasName));
 
 		// The first path is used only to load the bundle. The path with fetch set to true is the
 		// one LoadObject resolves.
 		profileAtlasName =
 			UIManager.GetInstance().GetSceneAssetPath(UIManager.AssetBundleNames.Profile, null, true);
 
-		var go = ResourcesManager.LoadObject<GameObject>(profileAtlasName);
+		var go = Toolbox.ResourcesManager.LoadObject<GameObject>(profileAtlasName);
 		_classIconAtlas = go.GetComponent<UIAtlas>();
 	}
 
@@ -198,8 +198,8 @@ public class DeckIntroduction : MonoBehaviour
 	{
 		// The file name is the zero-padded clan number, e.g. clan 3 gives "bg_deck_info_03".
 		var classBGname = string.Format("bg_deck_info_{0:00}",(int)classType);
-		return ResourcesManager.GetAssetTypePath(classBGname,
-				ResourcesManager.AssetLoadPathType.Background, isFetch);
+		return Toolbox.ResourcesManager.GetAssetTypePath(classBGname,
+				Toolbox.ResourcesManager.AssetLoadPathType.Background, isFetch);
 	}	
 	
 	private string GetClassCharaPath(CardBasePrm.ClanType classType, bool isFetch)
@@ -207,8 +207,8 @@ public class DeckIntroduction : MonoBehaviour
 		var classNo = (int)classType;
 		var classCharaPrm = GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(classNo);
 		var classChara = Wizard.UI.Profile.ClassPage.GetCharaTexName(classCharaPrm.skin_id);
-		return ResourcesManager.GetAssetTypePath(classChara,
-				ResourcesManager.AssetLoadPathType.ClassCharaProfile, isFetch);
+		return Toolbox.ResourcesManager.GetAssetTypePath(classChara,
+				Toolbox.ResourcesManager.AssetLoadPathType.ClassCharaProfile, isFetch);
 	}
 
 	/// <summary>
@@ -229,7 +229,7 @@ public class DeckIntroduction : MonoBehaviour
 			loadList.Add(GetClassBGPath((CardBasePrm.ClanType)i,false));
 		}
 
-		yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(loadList));
+		yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(loadList));
 
 		_resourceList.AddRange(loadList);
 	}
@@ -265,10 +265,10 @@ public class DeckIntroduction : MonoBehaviour
 			}
 		}
 
-		yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(_loadTopCardAssetList));
+		yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(_loadTopCardAssetList));
 
 		// 以前のリストの削除
-		ResourcesManager.RemoveAssetGroup(tempLoadList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(tempLoadList);
 
 		// The deck list is built only after the textures it reads through LoadObject are loaded.
 		onFinish.Call(classType);
@@ -277,7 +277,7 @@ public class DeckIntroduction : MonoBehaviour
 
 	private void RemoveTopCardResource()
 	{
-		ResourcesManager.RemoveAssetGroup(_loadTopCardAssetList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_loadTopCardAssetList);
 		_loadTopCardAssetList.Clear();
 	}
 
@@ -347,13 +347,13 @@ public class DeckIntroduction : MonoBehaviour
 
 		// This asset was loaded in LoadResource. The fetch path is passed here to resolve the
 		// loaded object.
-		var tex = ResourcesManager.LoadObject(charaPath) as Texture;
+		var tex = Toolbox.ResourcesManager.LoadObject(charaPath) as Texture;
 		_classCharaTexture.mainTexture = tex;
 
 		// 背景
 		var bgPath = GetClassBGPath(classType, true);
 		
-		var bgTex = ResourcesManager.LoadObject(bgPath) as Texture;
+		var bgTex = Toolbox.ResourcesManager.LoadObject(bgPath) as Texture;
 		_classBG.mainTexture = bgTex;
 
 		// The top-card textures are loaded first, and InitDeckList runs as the completion
@@ -483,7 +483,7 @@ public class DeckIntroduction : MonoBehaviour
 		_cardList.RemoveData();
 		// The file list is kept so OnCloseDeckView can release exactly these assets.
 		_loadCardAssetList = _cardList.GetLoadFileList(deckList as List<int>);
-		yield return StartCoroutine(ResourcesManager.LoadAssetGroupAsync(_loadCardAssetList));
+		yield return StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(_loadCardAssetList));
 		_cardList.SetDeck(deck);
 		_cardList.UpdateShortageRedEther();
 		_cardList.SetShortageCardVisible(_cardList.IsEnableShortageCardVisible);
@@ -509,7 +509,7 @@ public class DeckIntroduction : MonoBehaviour
 			return;
 		}
 
-		ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
+		Toolbox.ResourcesManager.RemoveAssetGroup(_loadCardAssetList);
 		_loadCardAssetList.Clear();
 	}
 

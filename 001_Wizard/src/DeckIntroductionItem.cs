@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute;
 using Cute.Data;
 using Cute.UI;
@@ -77,7 +77,7 @@ public class DeckIntroductionItem : MonoBehaviour
 		}));
 
 		var texturePath = GetBattleLogTexturePath(data.TopCardId);
-		_cardTexture.mainTexture = ResourcesManager.LoadObject<Texture>(texturePath);
+		_cardTexture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(texturePath);
 	}
 
 	private void Start()
@@ -130,16 +130,16 @@ public class DeckIntroductionItem : MonoBehaviour
 		// The asset comes from the normal-version card's resource id, not the id in the deck.
 		var param = cardMaster.GetCardParameterFromId(paramBase.NormalCardId);
 
-		var type = ResourcesManager.AssetLoadPathType.UnitCardMaterial;
+		var type = Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial;
 
 		// Non-follower cards use spell material, except mutation cards, which keep unit material.
 		if (cardMaster.GetCardParameterFromId(cardId).CharType != CardBasePrm.CharaType.NORMAL &&
 			!CardMaster.IsMutationCardCheck(cardMaster.GetCardParameterFromId(cardId).BaseCardId))
 		{
-			type = ResourcesManager.AssetLoadPathType.SpellCardMaterial;
+			type = Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial;
 		}
 
-		return ResourcesManager.GetAssetTypePath(param.ResourceCardId.ToString(),
+		return Toolbox.ResourcesManager.GetAssetTypePath(param.ResourceCardId.ToString(),
 			type);
 	}
 
@@ -147,21 +147,21 @@ public class DeckIntroductionItem : MonoBehaviour
 	{
 		var cardMaster = CardMaster.GetInstance(CardMaster.UseType.Default);
 
-		var type = ResourcesManager.AssetLoadPathType.UnitHeader;
+		var type = Toolbox.ResourcesManager.AssetLoadPathType.UnitHeader;
 		// A "0" is appended to the resource id, e.g. resource 100 gives "1000".
 		var cardIdString = cardMaster.GetCardParameterFromId(cardId).ResourceCardId.ToString() + "0";
 
 		if (cardMaster.GetCardParameterFromId(cardId).CharType == CardBasePrm.CharaType.NORMAL ||
 			CardMaster.IsMutationCardCheck(cardMaster.GetCardParameterFromId(cardId).BaseCardId))
 		{
-			type = ResourcesManager.AssetLoadPathType.UnitHeader;
+			type = Toolbox.ResourcesManager.AssetLoadPathType.UnitHeader;
 		}
 		else
 		{
-			type = ResourcesManager.AssetLoadPathType.OtherHeader;
+			type = Toolbox.ResourcesManager.AssetLoadPathType.OtherHeader;
 		}
 
-		return ResourcesManager.GetAssetTypePath(cardIdString, type, true);
+		return Toolbox.ResourcesManager.GetAssetTypePath(cardIdString, type, true);
 	}
 
 	/// <summary>

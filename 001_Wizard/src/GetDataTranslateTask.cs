@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// Reads the bound address from the server and updates the manager's curBindEmail and isTranslate

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 public class LoadingDownLoad : LoadingBase

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard;
-using Wizard.NetworkDefine;
+using static Wizard.NetworkDefine;
 
 public class MaintenanceButton : MonoBehaviour
 {

@@ -5,7 +5,7 @@ using Wizard;
 using Wizard.Arena;
 using Wizard.LevelUp;
 using Wizard.Lottery;
-using Wizard.NetworkDefine;
+using static Wizard.NetworkDefine;
 using Wizard.RoomMatch;
 using Wizard.TaskData.CampaignOpenReward;
 using Wizard.Item.ItemCompensation;

@@ -2,7 +2,7 @@ using Cute;
 using UnityEngine;
 using System;
 using System.Linq;
-using Wizard.NetworkDefine;
+using static Wizard.NetworkDefine;
 
 /// <summary>
 /// マイページ：カードパネル

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
-using NetworkManager = Cute.Toolbox.NetworkManager;
+using ResourcesManager = Cute.ResourcesManager;
+using NetworkManager = Cute.NetworkManager;
 
 public class MyPageItemArena : MyPageItem
 {
@@ -125,7 +125,7 @@ public class MyPageItemArena : MyPageItem
         {
             _specialColosseumResourceLoaded = true;
             _colosseumResource.Add(_colosseumCardPanel.GetResourcePath());
-            yield return ResourcesManager.LoadAssetGroupSync(_colosseumResource);
+            yield return Toolbox.ResourcesManager.LoadAssetGroupSync(_colosseumResource);
             _colosseumCardPanel.AttachCardPanelTexture();
         }
 
@@ -172,7 +172,7 @@ public class MyPageItemArena : MyPageItem
             if (_goColosseumStartTask)
             {
                 var nextTask = new ColosseumEntryInfoTask();
-                yield return UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(nextTask,ColosseumEntryInfoTaskSuccess));
+                yield return UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(nextTask,ColosseumEntryInfoTaskSuccess));
             }
             else
             {
@@ -199,7 +199,7 @@ public class MyPageItemArena : MyPageItem
             var nextTask = new ConventionInfoTask();
             // The callback runs whatever the result code is. A non-null _goConventionInfo opens
             // that convention's room menu; null opens the list.
-            yield return StartCoroutine(NetworkManager.Connect(nextTask, (result) =>
+            yield return StartCoroutine(Toolbox.NetworkManager.Connect(nextTask, (result) =>
             {
                 if (_goConventionInfo == null)
                 {
@@ -476,7 +476,7 @@ public class MyPageItemArena : MyPageItem
         }
 
         var nextTask = new ColosseumEntryInfoTask();
-        StartCoroutine(NetworkManager.Connect(nextTask, ColosseumEntryInfoTaskSuccess));
+        StartCoroutine(Toolbox.NetworkManager.Connect(nextTask, ColosseumEntryInfoTaskSuccess));
     }
     
     // 次画面遷移した時の最初の遷移に必要な情報が詰まったタスクを引数に呼ばれる
@@ -611,7 +611,7 @@ public class MyPageItemArena : MyPageItem
         TweenMoveTo(_conventionCardPanel.gameObject, CARD_PANEL_LEFT_POS.x, CARD_PANEL_LEFT_POS.y);
 
         var task = new ConventionInfoTask();
-        StartCoroutine(NetworkManager.Connect(task, (result) => { ShowConventionListMenu(task); }));
+        StartCoroutine(Toolbox.NetworkManager.Connect(task, (result) => { ShowConventionListMenu(task); }));
     }
 
     private void ShowConventionListMenu(ConventionInfoTask task)

@@ -6,7 +6,7 @@ using Cute;
 using UnityEngine;
 using Wizard;
 using Wizard.Data;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 /// <summary>
 /// マイページカードアイテム
@@ -367,7 +367,7 @@ public class MyPageItemCard : MyPageItem
 		// tutorial ran.
 		if (this._loadAssetList.Count > 0)
 		{
-			ResourcesManager.RemoveAssetGroup(this._loadAssetList);
+			Toolbox.ResourcesManager.RemoveAssetGroup(this._loadAssetList);
 		}
 	}
 

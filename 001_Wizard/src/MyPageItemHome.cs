@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using Wizard.Data;
@@ -337,7 +337,7 @@ public class MyPageItemHome : MyPageItem
         MailTopTask mailTopTask = GameMgr.GetIns().GetMailTopTask();
         // Passes true while the tutorial is not yet finished.
         mailTopTask.SetParameter(Data.Load.data.user_tutorial.TutorialStep != 100);
-        base.StartCoroutine(NetworkManager.Connect(mailTopTask, new Action<NetworkTask.ResultCode>(this.OnRequestGift), null, null, true, false, true));
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(mailTopTask, new Action<NetworkTask.ResultCode>(this.OnRequestGift), null, null, true, false, true));
     }
 
     private void OnRequestGift(NetworkTask.ResultCode error)
@@ -356,7 +356,7 @@ public class MyPageItemHome : MyPageItem
         GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
         MissionInfoTask missionInfoTask = GameMgr.GetIns().GetMissionInfoTask();
         missionInfoTask.SetParameter();
-        base.StartCoroutine(NetworkManager.Connect(missionInfoTask, new Action<NetworkTask.ResultCode>(this.OpenMission), null, null, true, false, true));
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(missionInfoTask, new Action<NetworkTask.ResultCode>(this.OpenMission), null, null, true, false, true));
     }
 
     private void OpenMission(NetworkTask.ResultCode error)

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Wizard;
 using Wizard.Data;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 /// <summary>
 /// Shop card on the home screen with three panels (supply, card, crystal), each opening a submenu

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 using LitJson;
 
@@ -244,7 +244,7 @@ public class NtDataTranslateManager
             callback.Call();
             return;
         }
-        String info = SavedataManager.GetString(FIRST_LOOK);
+        String info = Toolbox.SavedataManager.GetString(FIRST_LOOK);
         if (String.IsNullOrEmpty(info))
         {
             ShowMainNotice(callback, fromTitle);
@@ -262,7 +262,7 @@ public class NtDataTranslateManager
         // later.
         if (fromTitle)
         {
-            String language = SavedataManager.GetString("LANG_SETTING");
+            String language = Toolbox.SavedataManager.GetString("LANG_SETTING");
             if (!GameStartCheckTask.IsTutorialClear || (language != "Eng" && language != "Cht"))
             {
                 callback.Call();
@@ -282,7 +282,7 @@ public class NtDataTranslateManager
         dialog.SetOnClickUrl();
         // FIRST_LOOK is saved as soon as the dialog opens, before OK is pressed, so the notice
         // counts as seen even if the player never presses OK.
-        SavedataManager.SetString(FIRST_LOOK, "1");
+        Toolbox.SavedataManager.SetString(FIRST_LOOK, "1");
     }
 
 }

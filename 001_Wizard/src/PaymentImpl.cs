@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 public class PaymentImpl : PaymentBase, IPaymentCallback
 {
@@ -189,7 +189,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
         paymentUI.StopLoading();
         PaymentSendLogTask task = new PaymentSendLogTask();
         task.SetParameter("evInitializeFailed", error);
-        base.StartCoroutine(NetworkManager.Connect(task, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, delegate
         {
             ProductListFailed.Call();
         }, null, null, true, false, true));
@@ -231,7 +231,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
 
         PaymentCancelTask task = new PaymentCancelTask();
         task.SetParameter(getSkuInfo(GetInstance().selectedStoreProductId), error);
-        base.StartCoroutine(NetworkManager.Connect(task, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, delegate
         {
             // A success may arrive while the cancel report is still in flight; in that case no
             // failure message is shown, because the purchase did go through.
@@ -259,7 +259,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
 
         PaymentCancelTask task = new PaymentCancelTask();
         task.SetParameter(getSkuInfo(GetInstance().selectedStoreProductId), error);
-        base.StartCoroutine(NetworkManager.Connect(task, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, delegate
         {
             if (this.FinishFailureEvent != null)
             {
@@ -312,7 +312,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
         paymentUI.StopLoading();
         PaymentSendLogTask task = new PaymentSendLogTask();
         task.SetParameter("evGetProductListFailed", error);
-        base.StartCoroutine(NetworkManager.Connect(task, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, delegate
         {
             ProductListFailed.Call();
         }, null, null, true, false, true));
@@ -340,7 +340,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
         paymentUI.StopLoading();
         PaymentSendLogTask task = new PaymentSendLogTask();
         task.SetParameter("evConsumePurchaseFailed", error);
-        base.StartCoroutine(NetworkManager.Connect(task, null, null, null, true, false, true));
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, null, null, null, true, false, true));
         this.inProcessingPurchaseTransaction = false;
     }
 
@@ -411,7 +411,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
         // The start check runs on the server before the store purchase sheet opens; the store
         // purchase is only requested when that check succeeds, and every failure path clears the
         // in-progress flag so a later tap can try again.
-        base.StartCoroutine(NetworkManager.Connect(task2, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task2, delegate
         {
             Payment.purchaseProduct(storeProductId);
         }, delegate
@@ -492,7 +492,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
         PaymentItemListTask task = new PaymentItemListTask();
         // The store plugin is initialised only after the server item list arrives; its success
         // then requests prices for the ids in the product id list.
-        base.StartCoroutine(NetworkManager.Connect(task, delegate
+        base.StartCoroutine(Toolbox.NetworkManager.Connect(task, delegate
         {
             Payment.initialize(GetInstance(), string.Empty);
         }, OnItemListFailure, OnItemListResultCodeError, true, false, true));

@@ -4,7 +4,7 @@ using UnityEngine;
 
 using Wizard;
 
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 public class PaymentUI
 {

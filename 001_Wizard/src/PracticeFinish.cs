@@ -5,7 +5,7 @@ using Wizard.CemeteryRoad;
 using Wizard.MagicLoader;
 using Wizard.Scripts.Network.Data.TaskData;
 using Wizard.Story;
-using Wizard.NetworkDefine;
+using static Wizard.NetworkDefine;
 using Wizard.Scripts.Network.Story;
 using Wizard.Story;
 using Wizard.TaskData;

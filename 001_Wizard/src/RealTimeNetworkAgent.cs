@@ -10,7 +10,7 @@ using LitJson;
 using System.Linq;
 using MiniJSON;
 using MessagePack;
-using DeviceManager = Cute.Toolbox.DeviceManager;
+using DeviceManager = Cute.DeviceManager;
 using Wizard;
 using Wizard.Battle.Command;
 using Wizard.Battle.View.Vfx;
@@ -409,7 +409,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
         options.AdditionalQueryParams.Add("BattleId", battleId);
         Manager = new BestHTTP.SocketIO.SocketManager(new Uri(CustomPreference.GetNodeServerURL()), options);
 
-        LocalLog.AccumulateTraceLog("ipAddress" + DeviceManager.GetIpAddress());
+        LocalLog.AccumulateTraceLog("ipAddress" + Toolbox.DeviceManager.GetIpAddress());
 
         _initNetworkSuccess = false;
         ConnectSocket();
@@ -458,7 +458,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
         options.AdditionalQueryParams.Add("BattleId", battleId);
         Manager = new BestHTTP.SocketIO.SocketManager(new Uri(CustomPreference.GetNodeServerURL()), options);
 
-        LocalLog.AccumulateTraceLog("ipAddress" + DeviceManager.GetIpAddress());
+        LocalLog.AccumulateTraceLog("ipAddress" + Toolbox.DeviceManager.GetIpAddress());
 
         return ConnectSocket();
     }

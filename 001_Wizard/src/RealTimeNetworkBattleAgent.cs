@@ -10,7 +10,7 @@ using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
-using Wizard.RoomMatch.PlayerController;
+using static Wizard.RoomMatch.PlayerController;
 using Wizard.Sound;
 using File = Wizard.File;
 using Network.Miyabi;

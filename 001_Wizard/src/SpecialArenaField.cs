@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Cute;
 
 

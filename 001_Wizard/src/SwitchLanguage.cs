@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 
@@ -130,8 +130,8 @@ public class SwitchLanguage : MonoBehaviour
 
         // Both selections start from saved values; the voice default follows the saved text
         // language.
-        _selectTextLanguage = SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
-        _selectVoiceLanguage = SavedataManager.GetString("LANG_SOUND_SETTING", GetDefaultVoiceLanguage(_selectTextLanguage));
+        _selectTextLanguage = Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        _selectVoiceLanguage = Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", GetDefaultVoiceLanguage(_selectTextLanguage));
 
         //言語表示のラベルを変更
         UpdateSelectLanguageLabel();
@@ -328,8 +328,8 @@ public class SwitchLanguage : MonoBehaviour
     {
         // This compares against saved values with a Jpn default, which can differ from the voice
         // default used when the dialog opened.
-        string currentLanguage = SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
-        string currentSoundLanguage = SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        string currentLanguage = Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        string currentSoundLanguage = Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString());
 
         if (_selectTextLanguage == currentLanguage && _selectVoiceLanguage == currentSoundLanguage)
         {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 
 /// <summary>

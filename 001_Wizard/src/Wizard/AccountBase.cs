@@ -1,7 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Dialog.DataLink;
 
 namespace Wizard

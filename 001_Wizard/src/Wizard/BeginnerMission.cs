@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using Wizard.UIFriend;
 
 namespace Wizard {
+    using static Cute.Toolbox;
     
     /// <summary>
     /// Screen with two mission lists; the beginner list and its tabs exist only when the server

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 using WrapJson;
 using WizardData;
@@ -14,6 +13,7 @@ using CardObjData = UIBase_CardManager.CardObjData;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// カードをグループ化して表示するダイアログ
 	/// </summary>

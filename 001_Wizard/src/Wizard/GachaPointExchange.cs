@@ -1,10 +1,10 @@
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
 using Wizard.UI.Common;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Dialog content for trading draw points for a chosen card. It owns the loaded card objects
     /// and asset groups and releases them in OnDestroy.

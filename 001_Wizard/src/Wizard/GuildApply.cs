@@ -3,13 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using Cute.Cri;
-using Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// 申請状況メニュー
 	/// </summary>

@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
-using Wizard.Scripts.Network.Data.TaskData.Guild.ChatMessageInfo;
+using static Wizard.Scripts.Network.Data.TaskData.Guild.ChatMessageInfo;
 
 namespace Wizard
 {

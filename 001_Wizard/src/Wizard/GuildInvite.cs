@@ -6,10 +6,10 @@ using UnityEngine;
 using Wizard.ErrorDialog;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Guild category that lists pending invites and sends new ones by player ID or from the friend
 	/// list. Images it loads are tracked in _loadedResourceList and unloaded together on close.

@@ -4,7 +4,7 @@ using System;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

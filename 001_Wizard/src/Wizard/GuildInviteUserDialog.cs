@@ -6,10 +6,10 @@ using UnityEngine;
 
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 using Cute;
-using Cute.Toolbox;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// БцЕх УЪДыЧЯБт ДыШ­ЛѓРк
 	/// </summary>

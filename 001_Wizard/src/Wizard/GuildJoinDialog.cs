@@ -2,7 +2,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

@@ -1,10 +1,10 @@
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Row in the guild list with one or two buttons.
 	/// </summary>

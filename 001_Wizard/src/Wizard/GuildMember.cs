@@ -5,11 +5,11 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
-using Cute.Toolbox;
 using LitJson;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Guild member list screen: shows each member on a plate and routes leader-only actions
 	/// (remove, role change) and member actions (leave, friend request) to server tasks, refreshing

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using Cute;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
-using Cute.Toolbox;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Screen listing received guild invitations, each with reject and join buttons, plus an
 	/// empty-state label when there are none.

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Guild create and settings dialog. Holds the edited name, activity and join condition and
 	/// sends them to the server when the main button is pressed.

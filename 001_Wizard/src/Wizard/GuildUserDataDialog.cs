@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard.RoomMatch;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.RoomMatch;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {

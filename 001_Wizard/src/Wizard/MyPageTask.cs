@@ -1,6 +1,5 @@
 using System;
 using Cute;
-using Cute.Toolbox;
 using LitJson;
 using System.Collections.Generic;
 using Cute.Toolbox.DateTimeExtender;
@@ -13,6 +12,7 @@ using Logger = Cute.Logger;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Loads the home screen state. Each successful Parse replaces Data.MyPage.data with a new
 	/// MyPageDetail and also writes into Data.Load, Data.ArenaData and other shared stores.

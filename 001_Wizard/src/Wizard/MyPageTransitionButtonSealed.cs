@@ -1,10 +1,10 @@
 using System;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// シールドバトルの遷移ボタン.
     /// </summary>

@@ -2,12 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Replay list built on a UIWrapContent. Opponent emblem and flag textures are loaded for the
     /// first screen before onLoaded. The rest are queued after that.

@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Wizard.BattleMgr;
 using Wizard.Dialog.Setting;
-using Wizard.ScenarioFormat;
+using static Wizard.ScenarioFormat;
 using Wizard.Title;
 
 namespace Wizard

@@ -2,7 +2,7 @@ namespace Wizard
 {
     using System.Collections;
     using System.Collections.Generic;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using UnityEngine;
     using Wizard.Scripts.Network.Data.TaskData.Arena;
 

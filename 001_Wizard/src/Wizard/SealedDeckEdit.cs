@@ -4,7 +4,7 @@ namespace Wizard
     using System.Collections;
     using System.Collections.Generic;
     using System.Linq;
-    using Cute.Toolbox;
+    using static Cute.Toolbox;
     using UnityEngine;
     using Wizard.DeckCardEdit;
 

@@ -2,7 +2,7 @@ using System;
 using Wizard;
 using LitJson;
 using System.Xml.Serialization;
-using Wizard.UIFriend.Friend;
+using static Wizard.UIFriend.Friend;
 
 namespace Wizard
 {

@@ -1,5 +1,5 @@
 using System;
-using ApiType;
+using Type = ApiType.Type;
 
 namespace Wizard
 {

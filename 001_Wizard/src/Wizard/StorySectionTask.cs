@@ -1,5 +1,5 @@
 using System;
-using ApiType;
+using Type = ApiType.Type;
 using LitJson;
 
 namespace Wizard

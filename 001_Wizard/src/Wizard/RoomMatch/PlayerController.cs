@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Network.WebSocket;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 using Wizard.ErrorDialog;
 using Wizard.Scripts.ObjectPool;
@@ -10,6 +9,7 @@ using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch
 {
+	using static Cute.Toolbox;
 	/// <summary>プレイヤーの通信を担うコントローラ</summary>
 	public abstract class PlayerController
 	{

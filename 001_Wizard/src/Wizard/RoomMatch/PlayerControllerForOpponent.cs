@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using System.Linq;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Battle.Recovery;
 
 namespace Wizard.RoomMatch

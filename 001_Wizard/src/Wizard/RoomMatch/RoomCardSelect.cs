@@ -5,7 +5,7 @@ using Wizard.Data;
 using Wizard.RoomMatch;
 using Wizard.Scripts.Network;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 using ClassCharacterMasterData = Wizard.ClassCharacterMasterData;

@@ -5,11 +5,11 @@ using System.Collections.Generic;
 using Cute.NetworkTask;
 
 using Data;
-using Cute.Toolbox;
 using Wizard.ErrorDialog;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 
 namespace Wizard.RoomMatch {
+	using static Cute.Toolbox;
 
 	/// <summary>
 	/// RoomPlayerDisplayの基底クラス

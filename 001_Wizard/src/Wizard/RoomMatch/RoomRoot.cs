@@ -4,7 +4,7 @@ using Cute.NetworkTask;
 
 using Data;
 using Wizard.RoomMatch;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.ErrorDialog;
 
 namespace Wizard.RoomMatch {

@@ -1,9 +1,9 @@
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.UIFriend
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Tab menu for the friends screen. It fetches each category's list only when isGetServerData
     /// reports it is not loaded, moves the cursor onto the chosen tab, and shows the

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using UnityEngine;
 
 namespace Wizard.UIFriend
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// One row in the friends list. Which buttons it shows and what they do depend on the category
 	/// currently chosen in FriendClass, so SetPlayerData must be called again whenever a row is

@@ -1,11 +1,11 @@
 using System.Collections;
 using System.Collections.Generic;
-using Cute.Toolbox;
 using UnityEngine;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard.UIFriend
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Shared row logic: the name and the four icon textures, loaded once their files appear in the
 	/// shared load list.

@@ -3,7 +3,7 @@ using Data;
 using Friend;
 using System;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;

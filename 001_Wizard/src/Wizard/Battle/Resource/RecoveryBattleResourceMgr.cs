@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Resource

@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using Wizard.Battle.View.Vfx;
 

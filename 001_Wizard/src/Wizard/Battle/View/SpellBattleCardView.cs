@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.Battle.Function;
 using Wizard.Battle.View.Vfx;

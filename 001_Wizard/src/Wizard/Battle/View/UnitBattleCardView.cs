@@ -1,14 +1,14 @@
 using Cute;
-using Cute.Toolbox;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Battle.Function;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View.Vfx;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using ResourcesManager = Cute.ResourcesManager;
 
 namespace Wizard.Battle.View
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// Unit card view that shows and updates attack and life, and loads attack and evolve effects.
 	/// </summary>

@@ -1,5 +1,4 @@
 using Cute;
-using Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,6 +6,7 @@ using Wizard.Scripts.Network.Data.TaskData.Ranking;
 
 namespace Wizard.UI.Profile
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// プロフィール画面.
     /// </summary>

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.View.Vfx

@@ -2,12 +2,12 @@ using System;
 using UnityEngine;
 using Cute;
 using Cute.Sound;
-using Cute.Toolbox;
 using Cute.UI;
 using Wizard.Battle.UI;
 
 namespace Wizard.Battle.View.Vfx
 {
+    using static Cute.Toolbox;
     public class EvolveVfx : EvolveVfxBase
     {
         /// <summary>エモーション表示時間</summary>

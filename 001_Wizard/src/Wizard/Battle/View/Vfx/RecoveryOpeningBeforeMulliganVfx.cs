@@ -1,4 +1,4 @@
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard.Battle.View.Vfx
 {

@@ -1,5 +1,5 @@
 using System;
-using ApiType;
+using Type = ApiType.Type;
 using Wizard.Scripts.Network.Data.TaskData.TotalBpReward;
 
 namespace Wizard.Scripts.Network.Task.TotalBpReward

@@ -1,5 +1,5 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using UnityEngine;
 using Wizard.Data;

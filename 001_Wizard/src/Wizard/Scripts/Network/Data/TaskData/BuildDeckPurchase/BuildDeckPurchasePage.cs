@@ -4,13 +4,13 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using Cute.Toolbox;
 using Wizard.Scripts.Network.Data.TaskData.BuildDeck;
 using Wizard.DeckCardEdit;
 using Wizard.Scripts.Network.Data.TaskData.ShopPack.TagetPackList;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Shop page for ready-made decks grouped into series: a drumroll picks the series, a wrapped
     /// list shows its products, and a successful purchase can lead straight into deck editing in an

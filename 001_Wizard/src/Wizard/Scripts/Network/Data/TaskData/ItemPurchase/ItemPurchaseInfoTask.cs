@@ -1,4 +1,4 @@
-using Wizard.ItemPurchase;
+using static Wizard.ItemPurchase;
 using System;
 using LitJson;
 

@@ -1,6 +1,6 @@
 using System;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using LitJson;
 using UnityEngine;
 using Wizard.Scripts.Network.Logic.Card.Single;

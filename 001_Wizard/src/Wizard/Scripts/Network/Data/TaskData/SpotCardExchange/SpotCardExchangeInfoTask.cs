@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ApiType;
+using Type = ApiType.Type;
 using LitJson;
 
 namespace Wizard.Scripts.Network.Data.TaskData.SpotCardExchange
