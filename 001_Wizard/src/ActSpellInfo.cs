@@ -6,7 +6,7 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View.Skill;
 using Wizard.Battle.Data;
 using Wizard.Battle.View.Battlefield;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class ActSpellInfo : MonoBehaviour
 {

@@ -2577,14 +2577,14 @@ public class AreaSelectUI : UIBase
     private void CheckStoryMaintenanceCard(StoryInfoData storyInfoData)
     {
         int storyAIDeckFileID = Wizard.Data.Master.StoryAISettingList.GetSettingData(storyInfoData.enemy_ai_id).DeckId;
-        AIDeckData aIDeckData = Wizard.GameMgr.GetIns().GetDataMgr().m_AIDataLibrary.SearchDeckData("ai/"+ Wizard.Data.Master.AIDeckFileNameList.GetFileName(storyAIDeckFileID));
+        AIDeckData aIDeckData = GameMgr.GetIns().GetDataMgr().m_AIDataLibrary.SearchDeckData("ai/"+ Wizard.Data.Master.AIDeckFileNameList.GetFileName(storyAIDeckFileID));
 
         foreach (var kvPair in aIDeckData.CardDic)
         {
             int aiCardId = kvPair.Key;
 
             // A single maintenance card marks the whole chapter as under maintenance.
-            if (Wizard.GameMgr.GetIns().GetDataMgr().IsMaintenanceCard(aiCardId))
+            if (GameMgr.GetIns().GetDataMgr().IsMaintenanceCard(aiCardId))
             {
                 // メンテナンス中のカードを含むチャプターはメンテナンス扱い
                 storyInfoData.IsMaintenanceChapter = true;

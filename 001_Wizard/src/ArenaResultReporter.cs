@@ -1,5 +1,5 @@
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Lottery;
 using System.Collections.Generic;
 using LitJson;

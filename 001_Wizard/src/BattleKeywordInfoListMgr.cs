@@ -7,7 +7,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle;
 using Wizard.Battle.View;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class BattleKeywordInfoListMgr : MonoBehaviour
 {

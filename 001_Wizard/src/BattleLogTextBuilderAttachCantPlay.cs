@@ -1,6 +1,6 @@
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class BattleLogTextBuilderAttachCantPlay : BattleLogTextBuilderAttachSkill
 {

@@ -1,7 +1,7 @@
 using Wizard;
 using Wizard.Battle.Data;
 using Wizard.Battle.UI;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class BattleLogTextBuilderAttachMetamorphose : BattleLogTextBuilderAttachSkill
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// Base for the battle-log text of an attached skill. Each helper returns a localized fragment or

@@ -4,7 +4,7 @@ using Cute;
 using LitJson;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Logic;
 using Wizard.Lottery;
 using Wizard.Battle.Tutorial;
@@ -246,22 +246,22 @@ public class StoryResultReporter : IBattleResultReporter
 	/// </summary>
 	public JsonData GetFinishResponseData()
 	{
-		return StoryFinish.data._responseData;
+		return Data.StoryFinish.data._responseData;
 	}
 	
 	public List<UserAchievement> GetUserAchievementList()
 	{
-		return StoryFinish.data.achieved_achievement_list;
+		return Data.StoryFinish.data.achieved_achievement_list;
 	}
 	
 	public List<UserMission> GetUserMissionList()
 	{
-		return StoryFinish.data.achieved_mission_list;
+		return Data.StoryFinish.data.achieved_mission_list;
 	}
 	
 	public List<ReceivedReward> GetRewardsList()
 	{
-		return StoryFinish.data.Rewards;
+		return Data.StoryFinish.data.Rewards;
 	}
 	
 	public int GetRankExp()
@@ -276,7 +276,7 @@ public class StoryResultReporter : IBattleResultReporter
 	
 	public int GetClassExp()
 	{
-		return StoryFinish.data.get_class_chara_experience;
+		return Data.StoryFinish.data.get_class_chara_experience;
 	}
 	
 	public int GetWinCount()

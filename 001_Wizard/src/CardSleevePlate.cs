@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Cute;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
 using UnityEngine;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData.SleevePurchase;
 using Cute;
 using UnityEngine;
@@ -106,7 +106,7 @@ public class CardSleevePurchasePage :
 
     private List<int> GetSeriesIdList()
     {
-        return SleevePurchaseInfo.seriesList.ConvertAll((info) =>
+        return Data.SleevePurchaseInfo.seriesList.ConvertAll((info) =>
         {
             return info.series_id;
         });
@@ -170,7 +170,7 @@ public class CardSleevePurchasePage :
 
     private void onSelectSeries(int seriesIndex, System.Action onFinish)
     {
-        SleeveSeriesPurchaseInfo seriesInfo = SleevePurchaseInfo.seriesList[seriesIndex];
+        SleeveSeriesPurchaseInfo seriesInfo = Data.SleevePurchaseInfo.seriesList[seriesIndex];
         _selectSeriesInfo = seriesInfo;
         _titleLogoTexture.mainTexture = _seriesTitleImageList[seriesIndex];
         _labelSeriesDescription.text = Master.SleeveSeriesIdDic[seriesInfo.series_id].Introduction;
@@ -234,7 +234,7 @@ public class CardSleevePurchasePage :
         List<string> listResource = new List<string>();
         // If the series has left the server list, no paths are found. The cache entry is still
         // removed, but its assets are not released.
-        var seriesInfo = SleevePurchaseInfo.seriesList.Find(m => m.series_id == _cacheSeriesIdList[cacheIndex]);
+        var seriesInfo = Data.SleevePurchaseInfo.seriesList.Find(m => m.series_id == _cacheSeriesIdList[cacheIndex]);
         if (seriesInfo != null)
         {
             seriesInfo.productList.ForEach(product => {
@@ -477,11 +477,11 @@ public class CardSleevePurchasePage :
         // The old list is copied so that the series order from before the purchase can be compared
         // with the refreshed list. If the list itself were kept, it could be the same object that
         // the reload overwrites.
-        List<SleeveSeriesPurchaseInfo> oldSeriesList = new List<SleeveSeriesPurchaseInfo>(SleevePurchaseInfo.seriesList);
+        List<SleeveSeriesPurchaseInfo> oldSeriesList = new List<SleeveSeriesPurchaseInfo>(Data.SleevePurchaseInfo.seriesList);
         StartGetSleeveInfo((NetworkTask.ResultCode error) =>
         {
             bool isChangeList = false;
-            var seriesList = SleevePurchaseInfo.seriesList;
+            var seriesList = Data.SleevePurchaseInfo.seriesList;
             for(int i = 0; i < seriesList.Count; ++i) {
                 // A change is recorded when any position now holds a different series id or a
                 // series is added at the end. The count check below also catches series that were

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;

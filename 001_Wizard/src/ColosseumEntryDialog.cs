@@ -1,5 +1,5 @@
 using UnityEngine;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 using static Cute.Toolbox;
 using Wizard;
 using Wizard.UserSettings.Window;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// Same sequence as the arena result, plus a total battle-point panel and gauge and, for flagged

@@ -1,5 +1,5 @@
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Lottery;
 using System.Collections.Generic;
 using LitJson;
@@ -64,7 +64,7 @@ public class ColosseumResultReporter : IBattleResultReporter
 	}
     public List<ReceivedReward> MissionRewards
     {
-        get { return ColosseumBattleFinish.data._missionRewards; }
+        get { return Data.ColosseumBattleFinish.data._missionRewards; }
     }
     public List<ReceivedReward> VictoryRewards
     {
@@ -79,7 +79,7 @@ public class ColosseumResultReporter : IBattleResultReporter
     {
         // The getters below throw if this is false, because they read through
         // ColosseumBattleFinish.data without a check.
-        get { return ColosseumBattleFinish.data != null; }
+        get { return Data.ColosseumBattleFinish.data != null; }
     }
     public void Report(bool isWin)
     {
@@ -91,22 +91,22 @@ public class ColosseumResultReporter : IBattleResultReporter
 
     public JsonData GetFinishResponseData()
     {
-        return ColosseumBattleFinish.data._responseData;
+        return Data.ColosseumBattleFinish.data._responseData;
     }
 
     public List<UserAchievement> GetUserAchievementList()
     {
-        return ColosseumBattleFinish.data.achieved_achievement_list;
+        return Data.ColosseumBattleFinish.data.achieved_achievement_list;
     }
 
     public List<UserMission> GetUserMissionList()
     {
-        return ColosseumBattleFinish.data.achieved_mission_list;
+        return Data.ColosseumBattleFinish.data.achieved_mission_list;
     }
 
     private List<string> GetTotalBpRewardMessages()
     {
-        return ColosseumBattleFinish.data.totalBpRewardMessages;
+        return Data.ColosseumBattleFinish.data.totalBpRewardMessages;
     }
 
     public int GetRankExp()
@@ -121,7 +121,7 @@ public class ColosseumResultReporter : IBattleResultReporter
 
 	public int GetClassExp()
 	{
-		return ColosseumBattleFinish.data.get_class_chara_experience;
+		return Data.ColosseumBattleFinish.data.get_class_chara_experience;
 	}
 
 	public int GetWinCount()
@@ -140,16 +140,16 @@ public class ColosseumResultReporter : IBattleResultReporter
 	/// </summary>
 	private int GetTotalBpBefore()
 	{
-		return ColosseumBattleFinish.data._totalBpBefore;
+		return Data.ColosseumBattleFinish.data._totalBpBefore;
 	}
 
 	private int GetTotalBpAfter()
 	{
-		return ColosseumBattleFinish.data._totalBpAfter;
+		return Data.ColosseumBattleFinish.data._totalBpAfter;
 	}
 
 	private int GetTotalBpMax()
 	{
-		return ColosseumBattleFinish.data._totalBpMax;
+		return Data.ColosseumBattleFinish.data._totalBpMax;
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 using Cute;
 using static Cute.Toolbox;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 

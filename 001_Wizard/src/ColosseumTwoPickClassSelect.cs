@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using static Cute.Toolbox;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;

@@ -7,7 +7,7 @@ using static Cute.Toolbox;
 using UnityEngine;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Dialog;
 using Wizard.Networks;
 using Wizard.UI.Common;

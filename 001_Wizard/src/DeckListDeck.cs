@@ -2,7 +2,7 @@ using Cute;
 using System;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 // デッキリストのデッキ一覧.
 public class DeckListDeck :MonoBehaviour

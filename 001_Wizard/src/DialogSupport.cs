@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// サポートダイアログ

@@ -40,13 +40,13 @@ public class EndingTitleUI : MonoBehaviour
     IEnumerator RunEnding()
     {
         //背景の切り替え
-        Wizard.GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_ENDING_IN_1, Vector3.zero, null);
+        GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_ENDING_IN_1, Vector3.zero, null);
 
         //暗転解除
         yield return new WaitForSeconds(3.0f);
 
         //エフェクト１
-        Wizard.GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_ENDING_LOGO_1, Vector3.zero, null);
+        GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_ENDING_LOGO_1, Vector3.zero, null);
 
         yield return new WaitForSeconds(0.5f);
         TweenAlpha.Begin(TitleBack.gameObject, 0.5f, 1.0f);
@@ -60,7 +60,7 @@ public class EndingTitleUI : MonoBehaviour
         iTween.ValueTo(this.gameObject, iTween.Hash("from", 0.0f, "to", 1.0f, "time", 0.7f, "onupdate", "UpdateTitleAmount", "easetype", iTween.EaseType.easeInQuad));
 
         yield return new WaitForSeconds(1.0f);
-        Wizard.GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_ENDING_TEXT_1, TobeTypewriter.transform.position, null);
+        GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_ENDING_TEXT_1, TobeTypewriter.transform.position, null);
         
         TobeLabel.alpha = 1.0f;
         TobeTypewriter.ResetToBeginning();
@@ -70,7 +70,7 @@ public class EndingTitleUI : MonoBehaviour
         TweenAlpha.Begin(TobeTypewriter.gameObject, 0.5f, 0.0f);
 
         yield return new WaitForSeconds(0.3f);
-        Wizard.GameMgr.GetIns().GetEffectMgr().Start(Wizard.EffectMgr.EffectType.CMN_ENDING_LOGO_2, Vector3.zero, null);
+        GameMgr.GetIns().GetEffectMgr().Start(EffectMgr.EffectType.CMN_ENDING_LOGO_2, Vector3.zero, null);
         TitleBack.alpha = 0.0f;
 
         yield return new WaitForSeconds(2.0f);

@@ -1,5 +1,5 @@
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Lottery;
 using System.Collections.Generic;
 using LitJson;
@@ -67,7 +67,7 @@ public class FreeMatchResultReporter : IBattleResultReporter
     }
     public List<ReceivedReward> MissionRewards
     {
-        get { return FreeMatchFinish.data._missionRewards; }
+        get { return Data.FreeMatchFinish.data._missionRewards; }
     }
     public List<ReceivedReward> VictoryRewards
     {
@@ -81,7 +81,7 @@ public class FreeMatchResultReporter : IBattleResultReporter
     public bool IsDataExist
     {
         // Every getter below dereferences FreeMatchFinish.data, so check this first.
-        get { return FreeMatchFinish.data != null; }
+        get { return Data.FreeMatchFinish.data != null; }
     }
     public void Report(bool isWin)
     {
@@ -93,17 +93,17 @@ public class FreeMatchResultReporter : IBattleResultReporter
 
     public JsonData GetFinishResponseData()
     {
-        return FreeMatchFinish.data._responseData;
+        return Data.FreeMatchFinish.data._responseData;
     }
 
     public List<UserAchievement> GetUserAchievementList()
     {
-        return FreeMatchFinish.data.achieved_achievement_list;
+        return Data.FreeMatchFinish.data.achieved_achievement_list;
     }
 
     public List<UserMission> GetUserMissionList()
     {
-        return FreeMatchFinish.data.achieved_mission_list;
+        return Data.FreeMatchFinish.data.achieved_mission_list;
     }
 
     public int GetRankExp()
@@ -118,7 +118,7 @@ public class FreeMatchResultReporter : IBattleResultReporter
 
     public int GetClassExp()
     {
-        return FreeMatchFinish.data.get_class_chara_experience;
+        return Data.FreeMatchFinish.data.get_class_chara_experience;
     }
 
     public int GetWinCount()

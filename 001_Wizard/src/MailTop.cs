@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class MailTop : HeaderData
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class Matching
 {
@@ -477,7 +477,7 @@ public class Matching
             // The result is assumed to be non-null.
             dataMgr.SetPlayerCharaId(charaPrm.chara_id);
             dataMgr.SetPlayerSleeveId(info.GetSelfSleeveId());
-            RoomTwoPickBeforeBattleInfo.SelfInfoDeckCopyTwoPickDraftData();
+            Data.RoomTwoPickBeforeBattleInfo.SelfInfoDeckCopyTwoPickDraftData();
         }
 
         dataMgr.SetCurrentDeckData(playerDeckCardModel.Select(x => x.CardId).ToList());

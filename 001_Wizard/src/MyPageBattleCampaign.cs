@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// マイページ：キャンペーン情報表示
@@ -38,9 +38,9 @@ public class MyPageBattleCampaign : MonoBehaviour
 	{
 		gameObject.SetActive (false);
 
-		while (null == MyPage.data)		yield return 0;
+		while (null == Data.MyPage.data)		yield return 0;
 
-		var campaignBattleWin = MyPage.data.CampaignBattleWin;
+		var campaignBattleWin = Data.MyPage.data.CampaignBattleWin;
 		if (!campaignBattleWin.IsInSessionCampaign) {
 			gameObject.SetActive (false);
 			yield break;
@@ -72,14 +72,14 @@ public class MyPageBattleCampaign : MonoBehaviour
 
 	void Update()
 	{
-		if (null == MyPage.data)	return;
+		if (null == Data.MyPage.data)	return;
 
 		this._updateTimer -= Time.deltaTime;
 		if (0.0f  <= this._updateTimer) return;
-		var campaignBattleWin = MyPage.data.CampaignBattleWin;
+		var campaignBattleWin = Data.MyPage.data.CampaignBattleWin;
 		// Estimated current server time in seconds: server time at sync plus seconds elapsed since
 		// then.
-		double _updateTimerRemainder = MyPage.data.ServerUnixTime + Time.realtimeSinceStartup - MyPage.data.SinceTime;
+		double _updateTimerRemainder = Data.MyPage.data.ServerUnixTime + Time.realtimeSinceStartup - Data.MyPage.data.SinceTime;
 		// Next check lands on the next whole minute; at 125.4 s the timer becomes 54.6 s.
 		this._updateTimer = (float)(60.0 - _updateTimerRemainder % 60.0);
 

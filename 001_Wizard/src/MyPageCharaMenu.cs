@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class MyPageCharaMenu : MonoBehaviour
 {

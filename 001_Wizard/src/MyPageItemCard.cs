@@ -5,7 +5,7 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using ResourcesManager = Cute.ResourcesManager;
 
 /// <summary>

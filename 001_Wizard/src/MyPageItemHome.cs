@@ -5,7 +5,7 @@ using Cute;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// マイページのホーム部品

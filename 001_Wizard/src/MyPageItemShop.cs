@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using static Cute.Toolbox;
 
 /// <summary>
@@ -88,7 +88,7 @@ public class MyPageItemShop : MyPageItem
 	{
 		get
 		{
-			return MyPage.data.ShopNotification.AppealSleeve.IsCollaborationPanel;
+			return Data.MyPage.data.ShopNotification.AppealSleeve.IsCollaborationPanel;
 		}
 	}
 
@@ -96,7 +96,7 @@ public class MyPageItemShop : MyPageItem
 	{
 		get
 		{
-			return MyPage.data.ShopNotification.AppealLeaderSkin.IsCollaborationPanel;
+			return Data.MyPage.data.ShopNotification.AppealLeaderSkin.IsCollaborationPanel;
 		}
 	}
 
@@ -108,7 +108,7 @@ public class MyPageItemShop : MyPageItem
 	{
 		get
 		{
-			return Load.data.user_tutorial.TutorialStep == 41;
+			return Data.Load.data.user_tutorial.TutorialStep == 41;
 		}
 	}
 
@@ -218,7 +218,7 @@ public class MyPageItemShop : MyPageItem
 
 	IEnumerator LoadCardPanelCoroutine()
 	{
-		ShopNotification notify = MyPage.data.ShopNotification;
+		ShopNotification notify = Data.MyPage.data.ShopNotification;
 		// The supply panel has a normal and a collaboration texture; the load is skipped when the
 		// one the notification asks for is already loaded.
 		bool isSpecialPanel = notify.AppealSleeve.IsCollaborationPanel || notify.AppealLeaderSkin.IsCollaborationPanel;
@@ -358,9 +358,9 @@ public class MyPageItemShop : MyPageItem
 		_supplyMenuRoot.SetActive(true);
 		AppearAnimationFromRight(_supplyMenuRoot);
 
-		bool bSleeve = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SLEEVE_MAINTENANCE);
-		bool bSkin = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SKIN_MAINTENANCE);
-		bool bItem = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_ITEM_MAINTENANCE);
+		bool bSleeve = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SLEEVE_MAINTENANCE);
+		bool bSkin = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SKIN_MAINTENANCE);
+		bool bItem = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_ITEM_MAINTENANCE);
 		// All plates sit at the supply label's depth, in this menu and in the card menu alike.
 		_buyCardSleeveMaintenancePlate = SetMaintenanceVisible(bSleeve, _buyCardSleeveButton, _buyCardSleeveMaintenancePlate, _supplyMaintenanceBaseLabel.depth);
 		_buyLeaderSkinMaintenancePlate = SetMaintenanceVisible(bSkin, _buyLeaderSkinButton, _buyLeaderSkinMaintenancePlate, _supplyMaintenanceBaseLabel.depth);
@@ -428,9 +428,9 @@ public class MyPageItemShop : MyPageItem
 		_cardPackMenuRoot.SetActive(true);
 		AppearAnimationFromRight(_cardPackMenuRoot);
 
-		bool bPack = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_CARDPACK_MAINTENANCE);
-		bool bBuild = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_BUILDDECK_MAINTENANCE);
-		bool bSpotCard = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SPOTCARD_EXCHANGE);
+		bool bPack = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_CARDPACK_MAINTENANCE);
+		bool bBuild = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_BUILDDECK_MAINTENANCE);
+		bool bSpotCard = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SPOTCARD_EXCHANGE);
 		_buyCardPackMaintenancePlate = SetMaintenanceVisible(bPack, _buyCardPackButton, _buyCardPackMaintenancePlate, _supplyMaintenanceBaseLabel.depth);
 		_buyBuildDeckMaintenancePlate = SetMaintenanceVisible(bBuild, _buyDeckButton, _buyBuildDeckMaintenancePlate, _supplyMaintenanceBaseLabel.depth);
 		_exchangeSpotCardMaintenancePlate = SetMaintenanceVisible(bSpotCard, _exchangeSpotCardButton, _exchangeSpotCardMaintenancePlate, _supplyMaintenanceBaseLabel.depth);
@@ -500,12 +500,12 @@ public class MyPageItemShop : MyPageItem
 			return;
 		}
 
-		bool bSleeve = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SLEEVE_MAINTENANCE);
-		bool bSkin = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SKIN_MAINTENANCE);
-		bool bPack = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_CARDPACK_MAINTENANCE);
-		bool bBuild = MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_BUILDDECK_MAINTENANCE);
+		bool bSleeve = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SLEEVE_MAINTENANCE);
+		bool bSkin = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_SKIN_MAINTENANCE);
+		bool bPack = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_CARDPACK_MAINTENANCE);
+		bool bBuild = Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.SHOP_BUILDDECK_MAINTENANCE);
 
-		ShopNotification notify = MyPage.data.ShopNotification;
+		ShopNotification notify = Data.MyPage.data.ShopNotification;
 		ShopNotification.ShopAppealInfo tmpApealInfo;
 		List<ShopNotification.ShopAppealInfo> infoList = new List<ShopNotification.ShopAppealInfo>();
 
@@ -557,7 +557,7 @@ public class MyPageItemShop : MyPageItem
 		}
 
 		NetworkDefine.MAINTENANCE_TYPE crystalMainte = NetworkDefine.MAINTENANCE_TYPE.PAYMENT_MAINTENANCE_STEAM;
-		if (MyPage.data.maintenance_code_list.Contains(crystalMainte) == true)
+		if (Data.MyPage.data.maintenance_code_list.Contains(crystalMainte) == true)
 		{
 			_crystalAppeal.gameObject.SetActive(false);
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class MyPageItemSoroPlay : MyPageItem
 {

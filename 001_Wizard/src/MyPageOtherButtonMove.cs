@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class MyPageOtherButtonMove : MonoBehaviour
 {
@@ -73,11 +73,11 @@ public class MyPageOtherButtonMove : MonoBehaviour
     private void UpdateMaintenance()
     {
         // Without data or a maintenance list, the grey state is left as it is.
-        if (MyPage.data == null || MyPage.data.maintenance_code_list == null)
+        if (Data.MyPage.data == null || Data.MyPage.data.maintenance_code_list == null)
         {
             return;
         }
-        var maintenanceList = MyPage.data.maintenance_code_list;
+        var maintenanceList = Data.MyPage.data.maintenance_code_list;
 
         // フレンド
         var isFriendMaintenance = maintenanceList.Contains(NetworkDefine.MAINTENANCE_TYPE.FRIEND_MAINTENANCE);
@@ -130,7 +130,7 @@ public class MyPageOtherButtonMove : MonoBehaviour
     private void UpdateFriendBadge()
     {
         // Assumes MyPage.data is set. Counts above 99 are shown as "99+".
-        var count = MyPage.data.ReceiveFriendApplyCount;
+        var count = Data.MyPage.data.ReceiveFriendApplyCount;
         var isActiveFriendBadge = count > 0;
         var badge = _myPageOtherBtns.FriendBadgeLabel;
         badge.gameObject.SetActive(isActiveFriendBadge);

@@ -1,5 +1,5 @@
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Replay;
 using System.Collections;
 using UnityEngine;

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Battle.Data;
 using Wizard.RoomMatch;
 using Wizard.Battle.View;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using LitJson;
 using DeckFormat = CutscenesParameter.DeckFormat;
 using MasterData.Value.Annotation;
@@ -145,22 +145,22 @@ public class PracticeResultReporter : IBattleResultReporter
 
     public JsonData GetFinishResponseData()
     {
-        return PracticeFinish.data._responseData;
+        return Data.PracticeFinish.data._responseData;
     }
 
     public List<UserAchievement> GetUserAchievementList()
     {
-        return PracticeFinish.data.achieved_achievement_list;
+        return Data.PracticeFinish.data.achieved_achievement_list;
     }
 
     public List<UserMission> GetUserMissionList()
     {
-        return PracticeFinish.data.achieved_mission_list;
+        return Data.PracticeFinish.data.achieved_mission_list;
     }
 
     public List<ReceivedReward> GetRewardsList()
     {
-        return PracticeFinish.data.Rewards;
+        return Data.PracticeFinish.data.Rewards;
     }
 
     public int GetRankExp()
@@ -175,7 +175,7 @@ public class PracticeResultReporter : IBattleResultReporter
 
     public int GetClassExp()
     {
-        return PracticeFinish.data.get_class_chara_experience;
+        return Data.PracticeFinish.data.get_class_chara_experience;
     }
 
     public int GetWinCount()

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using LitJson;
 using MasterData.Value.Annotation;
 using ClassEnum = CutscenesParameter.ClassEnum;
@@ -62,12 +62,12 @@ public class RankMatchResultReporter : IBattleResultReporter
     }
     public List<ReceivedReward> MissionRewards
     {
-        get { return RankMatchFinish.data._missionRewards; }
+        get { return Data.RankMatchFinish.data._missionRewards; }
     }
     public List<ReceivedReward> VictoryRewards
     {
         // This is the only mode that returns real victory rewards; every other mode returns null.
-        get { return RankMatchFinish.data._victoryRewards; }
+        get { return Data.RankMatchFinish.data._victoryRewards; }
     }
     public Wizard.Lottery.LotteryApplyData LotteryData
     {
@@ -76,7 +76,7 @@ public class RankMatchResultReporter : IBattleResultReporter
     public bool IsDataExist
     {
         // Every getter dereferences RankMatchFinish.data, so check this first.
-        get { return RankMatchFinish.data != null; }
+        get { return Data.RankMatchFinish.data != null; }
     }
     public void Report(bool isWin)
     {
@@ -88,49 +88,49 @@ public class RankMatchResultReporter : IBattleResultReporter
 
     public JsonData GetFinishResponseData()
     {
-        return RankMatchFinish.data._responseData;
+        return Data.RankMatchFinish.data._responseData;
     }
 
     public List<UserAchievement>  GetUserAchievementList()
     {
-        return RankMatchFinish.data.achieved_achievement_list;
+        return Data.RankMatchFinish.data.achieved_achievement_list;
     }
 
     public List<UserMission> GetUserMissionList()
     {
-        return RankMatchFinish.data.achieved_mission_list;
+        return Data.RankMatchFinish.data.achieved_mission_list;
     }
 
     private List<string> GetTotalBpRewardMessages()
     {
-        return RankMatchFinish.data.totalBpRewardMessages;
+        return Data.RankMatchFinish.data.totalBpRewardMessages;
     }
 
     public int GetRankExp()
     {
         // Master-rank formats report master points and others report battle points; pair this with
         // AfterRankExp, which uses the same check, so the before and after values match.
-        return Wizard.PlayerStaticData.IsMasterRankCurrentFormat() ? RankMatchFinish.data.master_point : RankMatchFinish.data.battle_point;
+        return Wizard.PlayerStaticData.IsMasterRankCurrentFormat() ? Data.RankMatchFinish.data.master_point : Data.RankMatchFinish.data.battle_point;
     }
 
     public int GetAfterRankExp()
     {
-        return Wizard.PlayerStaticData.IsMasterRankCurrentFormat() ? RankMatchFinish.data.after_master_point : RankMatchFinish.data.after_battle_point;
+        return Wizard.PlayerStaticData.IsMasterRankCurrentFormat() ? Data.RankMatchFinish.data.after_master_point : Data.RankMatchFinish.data.after_battle_point;
     }
 
 	public int GetClassExp()
 	{
-		return RankMatchFinish.data.get_class_chara_experience;
+		return Data.RankMatchFinish.data.get_class_chara_experience;
 	}
 
 	public int GetWinCount()
 	{
 		// The win streak and its bonus come straight from the server.
-		return RankMatchFinish.data.successive_win_number;
+		return Data.RankMatchFinish.data.successive_win_number;
 	}
 
 	public int GetRankExpBonus()
 	{
-		return RankMatchFinish.data.successive_win_bonus;
+		return Data.RankMatchFinish.data.successive_win_bonus;
 	}
 }

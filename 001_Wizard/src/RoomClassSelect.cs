@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.RoomMatch;
 using Wizard.Scripts.UI;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Lottery;
 using LitJson;
 using MasterData.Value.Annotation;
@@ -77,7 +77,7 @@ public class RoomMatchResultReporter : IBattleResultReporter
     }
     public List<ReceivedReward> MissionRewards
     {
-        get { return RoomMatchFinish.data._missionRewards; }
+        get { return Data.RoomMatchFinish.data._missionRewards; }
     }
     public List<ReceivedReward> VictoryRewards
     {
@@ -85,12 +85,12 @@ public class RoomMatchResultReporter : IBattleResultReporter
     }
     public bool IsDataExist
     {
-        get { return RoomMatchFinish.data != null;}
+        get { return Data.RoomMatchFinish.data != null;}
     }
     public Wizard.Lottery.LotteryApplyData LotteryData
     {
         // Reads through AchievedInfo, so it throws if the data or AchievedInfo is null.
-        get { return RoomMatchFinish.data.AchievedInfo._lotteryData; }
+        get { return Data.RoomMatchFinish.data.AchievedInfo._lotteryData; }
     }
     public void Report(bool isWin) 
     {
@@ -102,17 +102,17 @@ public class RoomMatchResultReporter : IBattleResultReporter
 
     public JsonData GetFinishResponseData()
     {
-        return RoomMatchFinish.data._responseData;
+        return Data.RoomMatchFinish.data._responseData;
     }
 
     public List<UserAchievement> GetUserAchievementList()
     {
-        return RoomMatchFinish.data.achieved_achievement_list;
+        return Data.RoomMatchFinish.data.achieved_achievement_list;
     }
 
     public List<UserMission> GetUserMissionList()
     {
-        return RoomMatchFinish.data.achieved_mission_list;
+        return Data.RoomMatchFinish.data.achieved_mission_list;
     }
 
     public void Destroy()

@@ -2,7 +2,7 @@ using System.Linq;
 using Wizard;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class Skill_random_array : SkillBase {
 	public Skill_random_array(SkillParameter skillPrm, string option) : base(skillPrm, option) {}

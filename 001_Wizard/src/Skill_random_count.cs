@@ -2,7 +2,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class Skill_random_count : SkillBase {
 	public Skill_random_count(SkillParameter skillPrm, string option) : base(skillPrm, option) {}

@@ -3,7 +3,7 @@ using System.Linq;
 using Wizard;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class Skill_rob_skill : SkillBase {
 	/// <summary>

@@ -32,8 +32,8 @@ public class SplashUI : Dortedor.Framework.UIBase {
 	private void StateGotoTitle()
 	{
 		// The splash view is destroyed and hidden before the title scene loads.
-		Wizard.ToolboxGame.UIManager.DestroyView(Cute.UIManager.ViewScene.Splash);
-		Wizard.ToolboxGame.UIManager.OffView(Cute.UIManager.ViewScene.Splash);
+		Wizard.ToolboxGame.UIManager.DestroyView(UIManager.ViewScene.Splash);
+		Wizard.ToolboxGame.UIManager.OffView(UIManager.ViewScene.Splash);
 		Cute.Toolbox.SceneManager.ChangeScene(Cute.SceneType.Title, "");
 	}
 

@@ -141,7 +141,7 @@ public class SwitchLanguage : MonoBehaviour
             // 言語の変更がない場合
             if (IsSameCurrentLanguage() && !isForceConfirmDialog)
             {
-                SavedataManager.SetString("LANG_FIRST_SET", "1");
+                Toolbox.SavedataManager.SetString("LANG_FIRST_SET", "1");
                 decideCallbackWhenSameChoice?.Call();
             }
             // 言語の変更がある場合
@@ -159,17 +159,17 @@ public class SwitchLanguage : MonoBehaviour
 
                 dia.SetButtonDelegate(() =>
                 {
-                    SavedataManager.SetString("LANG_SETTING", _selectTextLanguage);
+                    Toolbox.SavedataManager.SetString("LANG_SETTING", _selectTextLanguage);
                     string fontLangType = Global.GetFontLangType(_selectTextLanguage);
-                    SavedataManager.SetString("LANG_FONT", fontLangType);
+                    Toolbox.SavedataManager.SetString("LANG_FONT", fontLangType);
                     // The text language is read back from save data so the preference takes the
                     // stored value rather than the field.
-                    CustomPreference.SetTextLanguage(SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString()));
+                    CustomPreference.SetTextLanguage(Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString()));
 
-                    SavedataManager.SetString("LANG_SOUND_SETTING", _selectVoiceLanguage);
-                    CustomPreference.SetSoundLanguage(SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString()));
+                    Toolbox.SavedataManager.SetString("LANG_SOUND_SETTING", _selectVoiceLanguage);
+                    CustomPreference.SetSoundLanguage(Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString()));
 
-                    SavedataManager.SetString("LANG_FIRST_SET", "1");
+                    Toolbox.SavedataManager.SetString("LANG_FIRST_SET", "1");
                     // Framework settings, the resource path and the data tables are reloaded in
                     // this order after the new language keys are saved, so localized data loads in
                     // the new language.

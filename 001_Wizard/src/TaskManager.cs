@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using LitJson;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Data_Structure.Util;
 
 using Cute;

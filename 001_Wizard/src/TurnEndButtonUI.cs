@@ -1,5 +1,5 @@
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// Turn-end button. Its sprite, label and enabled state follow whose turn it is and whether the

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Wizard.Tutorial;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class TutorialResultAnimationAgent : ResultAnimationAgent {
 
@@ -61,18 +61,18 @@ public class TutorialResultAnimationAgent : ResultAnimationAgent {
 		if (battleResultControl.isDraw) {
 			TweenAlpha.Begin(battleResultControl.TitleDraw.gameObject, .2f, 1f);
 			iTween.ScaleTo(battleResultControl.TitleDraw.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.2f, "islocal", true, "easetype", iTween.EaseType.easeInQuad));
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_RESULT_YOULOSE);
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_JINGLE_LOSE);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_RESULT_YOULOSE);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_JINGLE_LOSE);
 		} else if (isWin) {
 			TweenAlpha.Begin(battleResultControl.TitleWin.gameObject, .2f, 1f);
 			iTween.ScaleTo(battleResultControl.TitleWin.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.2f, "islocal", true, "easetype", iTween.EaseType.easeInQuad));
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_RESULT_YOUWIN);
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_JINGLE_WIN);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_RESULT_YOUWIN);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_JINGLE_WIN);
 		} else {
 			TweenAlpha.Begin(battleResultControl.TitleLose.gameObject, .2f, 1f);
 			iTween.ScaleTo(battleResultControl.TitleLose.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.2f, "islocal", true, "easetype", iTween.EaseType.easeInQuad));
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_RESULT_YOULOSE);
-			GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_JINGLE_LOSE);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_RESULT_YOULOSE);
+			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_JINGLE_LOSE);
 		}
 		TweenAlpha.Begin(battleResultControl.Bg.gameObject, .5f, 0.75f);
 		// Waits for the 0.2 s title tween to finish before the linear 1.0 to 1.1 scale below

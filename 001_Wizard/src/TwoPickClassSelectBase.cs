@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Cute;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 public abstract class TwoPickClassSelectBase : MonoBehaviour

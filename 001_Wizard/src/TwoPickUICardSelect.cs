@@ -1,4 +1,4 @@
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 using UnityEngine;

@@ -187,7 +187,7 @@ public class UserTicketCountDialog : MonoBehaviour
 				}else{
 	    			contents.ButtonChangeScene.onClick.Add(new EventDelegate(() => 
 	    			{
-						Wizard.GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_BTN_DECIDE);
+						GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 						transitionData = new Wizard.SceneTransition.TransitionData( "2pick" );
 						Wizard.SceneTransition.ChangeScene(transitionData);
 	 				}));
@@ -268,7 +268,7 @@ public class UserTicketCountDialog : MonoBehaviour
 	
 	private void MoveSceneAction()
 	{
-		Wizard.GameMgr.GetIns().GetSoundMgr().PlaySe(Wizard.Se.TYPE.SYS_BTN_DECIDE);
+		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
         _parentDialog.Close();
     }

@@ -1,4 +1,4 @@
-using Data;
+using static Data;
 using UnityEngine;
 using Wizard.RoomMatch;
 

@@ -7,7 +7,7 @@ namespace Wizard
     using UnityEngine;
     using Cute;
     using Wizard.Scripts.Network.Data.TaskData.Guild;
-    using Data;
+    using static Data;
     using Env;
     using Data.Master;
     using Wizard.Scripts.UI.Menu.Guild;

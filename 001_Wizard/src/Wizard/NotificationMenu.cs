@@ -30,21 +30,21 @@ namespace Wizard
         public void OnBtnTOS()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-            Wizard.UIManager.GetInstance().OpenWebView(UIManager.WebViewType.TOS, null, null);
+            UIManager.GetInstance().OpenWebView(UIManager.WebViewType.TOS, null, null);
         }
 
         //著作権
         public void OnBtnCopyright()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-            Wizard.UIManager.GetInstance().OpenWebView(UIManager.WebViewType.COPYRIGHT, null, null);
+            UIManager.GetInstance().OpenWebView(UIManager.WebViewType.COPYRIGHT, null, null);
         }
 
         //プライバシー・ポリシー
         public void OnBtnPrivacyPolicy()
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
-            Wizard.UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY, null, null);
+            UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY, null, null);
         }
 
         //Rating
@@ -55,7 +55,7 @@ namespace Wizard
             // shown again from OnClose.
             var parentDialog = transform.parent.GetComponent<DialogBase>();
             parentDialog.SetDisp(false);
-            DialogBase dialog = Wizard.UIManager.GetInstance().CreateDialogClose(false);
+            DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
             dialog.SetTitleLabel(Data.SystemText.Get("System_0049"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
             dialog.ResetBackViewAlpha();

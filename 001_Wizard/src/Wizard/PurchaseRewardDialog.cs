@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Data;
+using static Data;
 using UnityEngine;
 
 namespace Wizard

@@ -1,5 +1,5 @@
 using Cute;
-using Data;
+using static Data;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TaskData.Arena;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.RoomMatch;
 using Wizard.Scripts.Network;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;

@@ -2,9 +2,9 @@ using Cute;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
-using Data;
+using static Data;
 using Wizard.ErrorDialog;
 using static Cute.ResourcesManager;
 

@@ -1,8 +1,8 @@
 using Cute;
 using UnityEngine;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
-using Data;
+using static Data;
 using Wizard.RoomMatch;
 using static Cute.Toolbox;
 using Wizard.ErrorDialog;

@@ -1,5 +1,5 @@
 using Cute;
-using Data;
+using static Data;
 using Friend;
 using System;
 using System.Collections.Generic;

@@ -3,8 +3,7 @@ using GameDataProvider;
 using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Data;
-using Se = Sound.Se;
+using static Data;
 
 namespace Wizard.Battle.Mulligan
 {

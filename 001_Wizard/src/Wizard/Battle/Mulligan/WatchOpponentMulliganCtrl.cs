@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Data;
+using static Data;
 using GameDataProvider;
 using Lua;
 using Wizard.Battle.View;

@@ -1,7 +1,7 @@
 using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Data;
+using static Data;
 using Lua;
 
 namespace Wizard.Battle.Mulligan

@@ -100,7 +100,7 @@ namespace Wizard.Battle.Tutorial
 			};
 
 			TutorialAction FirstTurnSecondAction = FirstTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100713010 ) );
-			SetUpArrowAnimationEvents( FirstTurnSecondAction, true, Cute.EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+			SetUpArrowAnimationEvents( FirstTurnSecondAction, true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
 
 			TutorialAction FirstTurnThirdAction = FirstTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP ) );
 			FirstTurnThirdAction.OnBecomeCurrentActionFunc += () =>
@@ -124,7 +124,7 @@ namespace Wizard.Battle.Tutorial
 				BattlePlayer.OnAfterPlayerTurnStart += CreateTutorialPopupVfx;
 			};
 			TutorialAction SecondTurnSecondAction = SecondTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100721010 ) );
-			SetUpArrowAnimationEvents( SecondTurnSecondAction, true, Cute.EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+			SetUpArrowAnimationEvents( SecondTurnSecondAction, true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
 
 			TutorialAction SecondTurnThirdAction = SecondTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP ) );
 			SecondTurnThirdAction.OnBecomeCurrentActionFunc += () =>
@@ -140,7 +140,7 @@ namespace Wizard.Battle.Tutorial
 			SetUpWaitAction( SecondTurnFifthAction );
 
 			TutorialAction SecondTurnSixthAction = SecondTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 900711020, 100011050 ) );
-			SetUpArrowAnimationEvents( SecondTurnSixthAction, false, Cute.EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+			SetUpArrowAnimationEvents( SecondTurnSixthAction, false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
 
 			TutorialAction SecondTurnSeventhAction = SecondTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.WAIT ) );
 			SetUpWaitAction( SecondTurnSeventhAction );
@@ -155,7 +155,7 @@ namespace Wizard.Battle.Tutorial
 				BattlePlayer.OnAfterPlayerTurnStart += CreateTutorialPopupVfx;
 			};
 			TutorialAction ThirdTurnSecondAction = ThirdTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.PLAY, 100714020 ) );
-			SetUpArrowAnimationEvents( ThirdTurnSecondAction, true, Cute.EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
+			SetUpArrowAnimationEvents( ThirdTurnSecondAction, true, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_1 );
 			TutorialAction ThirdTurnThirdAction = ThirdTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.SELECT_ENEMY, 101021010 ) );
 			SetupSpellSelectEvents( ThirdTurnThirdAction );
 			TutorialAction ThirdTurnFourthAction = ThirdTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.POPUP ) );
@@ -166,7 +166,7 @@ namespace Wizard.Battle.Tutorial
 			// Target 0, unlike the card-ID targets elsewhere, marks a different kind of target. It
 			// is paired with the DRAG_2 arrow.
 			TutorialAction ThirdTurnFifthAction = ThirdTurnActions.Enqueue( new TutorialAction( TutorialAction.ActionType.ATTACK, 100721010, 0 ) );
-			SetUpArrowAnimationEvents( ThirdTurnFifthAction, false, Cute.EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
+			SetUpArrowAnimationEvents( ThirdTurnFifthAction, false, EffectMgr.EffectType.CMN_TUTORIAL_DRAG_2 );
 
 			// Skip is disabled here so the win-popup step that follows cannot be bypassed.
 			ThirdTurnFifthAction.OnActionSuccess += DisableSkipAndCloseCurrentDialog;

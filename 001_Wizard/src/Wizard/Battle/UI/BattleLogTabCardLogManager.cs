@@ -2,7 +2,7 @@ using SkillBehaviors;
 using UnityEngine;
 using UnityEngine.UI;
 using Wizard.Battle.Gimmicks;
-using Data;
+using static Data;
 using Event;
 using Wizard;
 using Wizard.LineUp;
@@ -50,7 +50,7 @@ namespace Wizard.Battle.UI
 			// Each SetUp starts on the player side, whatever side was shown before.
 			_isPlayer = true;
 			_logWindow = logWindow;
-			var gameMgr = Wizard.GameMgr.GetIns();
+			var gameMgr = GameMgr.GetIns();
 			// Spectating a live match uses room labels; own matches and replays use the
 			// player/enemy labels.
 			_playerLabel.text =

@@ -5,7 +5,7 @@ using SkillBehaviors;
 using UnityEngine;
 using Wizard.Battle.Gimmicks;
 using Common;
-using Data;
+using static Data;
 using Event;
 using Wizard;
 using Wizard.LineUp;
@@ -53,7 +53,7 @@ namespace Wizard.Battle.UI
 		{
 			_isPlayer = true;
 			_logWindow = logWindow;
-			var gameMgr = Wizard.GameMgr.GetIns();
+			var gameMgr = GameMgr.GetIns();
 			_playerLabel.text =
 				(!gameMgr.IsWatchBattle || gameMgr.IsReplayBattle) ? Data.SystemText.Get("BattleLog_0140") : Data.SystemText.Get("RoomBattle_0031");
 			_enemyLabel.text =

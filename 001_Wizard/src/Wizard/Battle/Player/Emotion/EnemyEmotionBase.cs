@@ -3,7 +3,6 @@ using Wizard.Battle.Player;
 using MessagePack;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Player.ClassCharacter;
-using Wizard.Battle.System;
 
 namespace Wizard.Battle.Player.Emotion {
     public class EnemyEmotionBase : EmotionBase {

@@ -8,7 +8,6 @@ using PandaTween;
 using UnityEngine;
 using Wizard.Battle.Extension;
 using Wizard.Battle.Logic;
-using Wizard.Battle.Type;
 using Random = System.Random;
 
 namespace Wizard.Battle.View.Vfx

@@ -3,7 +3,7 @@ using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase

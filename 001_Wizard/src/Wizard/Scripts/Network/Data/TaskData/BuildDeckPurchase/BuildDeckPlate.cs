@@ -2,7 +2,7 @@ using Cute;
 using static Cute.Toolbox;
 using System;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Wizard.Scripts.Network;
 using LitJson;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Scripts.Network.Data.TaskData.Guild
 {
