@@ -2,14 +2,14 @@ using Cute;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
-using Data;
-using Cute.Toolbox;
+using static Data;
 using Wizard.ErrorDialog;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 
 namespace Wizard.RoomMatch {
+	using static Cute.Toolbox;
 
 	/// <summary>
 	/// RoomPlayerDisplayの基底クラス

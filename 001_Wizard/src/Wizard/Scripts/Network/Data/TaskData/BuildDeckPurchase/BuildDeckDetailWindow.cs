@@ -1,9 +1,9 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase

@@ -1,8 +1,8 @@
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using System;
 using UnityEngine;
-using Wizard.Data;
+using static Wizard.Data;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {
