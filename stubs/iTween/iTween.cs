@@ -221,19 +221,6 @@ public class iTween : MonoBehaviour
     }
 
     /// <summary>
-    /// Stops every tween.
-    /// </summary>
-    public static void Stop()
-    {
-        foreach (Hashtable t in tweens.ToArray())
-        {
-            GameObject go = t["target"] as GameObject;
-            if (go != null) Stop(go);
-        }
-        tweens.Clear();
-    }
-
-    /// <summary>
     /// Stops the tweens of the object.
     /// </summary>
     public static void Stop(GameObject target)
