@@ -2,15 +2,15 @@
 // is read, so it holds no cue information.
 public class CriAtomExAcb
 {
+    private readonly string acbPath;
+    private readonly string awbPath;
+    private bool isDisposed;
+
     public CriAtomExAcb(string acbPath, string awbPath)
     {
         this.acbPath = acbPath;
         this.awbPath = awbPath;
     }
-
-    public string acbPath { get; private set; }
-    public string awbPath { get; private set; }
-    public bool isDisposed { get; private set; }
 
     /// <summary>
     /// What the sheet says of the cue; false as no sheet file is read.

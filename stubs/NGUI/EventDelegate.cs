@@ -16,17 +16,12 @@ public class EventDelegate
     public class Parameter
     {
         public object value;
-        public Type expectedType = typeof(void);
-        public string name;
     }
 
     private MonoBehaviour mTarget;
-    private string mMethodName;
     private Callback mCallback;
     private MethodInfo mMethod;
     private Parameter[] mParameters;
-
-    public bool oneShot = false;
 
     public EventDelegate() { }
 
@@ -38,7 +33,6 @@ public class EventDelegate
     public EventDelegate(MonoBehaviour target, string methodName)
     {
         mTarget = target;
-        mMethodName = methodName;
         if (target != null && !string.IsNullOrEmpty(methodName))
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -51,27 +45,11 @@ public class EventDelegate
         mParameters = new Parameter[infos.Length];
         for (int i = 0; i < infos.Length; i++)
         {
-            mParameters[i] = new Parameter { expectedType = infos[i].ParameterType, name = infos[i].Name };
+            mParameters[i] = new Parameter();
         }
     }
-
-    public MonoBehaviour target { get { return mTarget; } }
-
-    public string methodName { get { return mMethodName; } }
 
     public Parameter[] parameters { get { return mParameters ?? (mParameters = new Parameter[0]); } }
-
-    /// <summary>
-    /// A delegate is valid; a named method is valid while its behaviour lives and the method exists.
-    /// </summary>
-    public bool isValid
-    {
-        get
-        {
-            if (mCallback != null) return true;
-            return mTarget != null && mMethod != null;
-        }
-    }
 
     public bool Execute()
     {
@@ -98,8 +76,7 @@ public class EventDelegate
     }
 
     /// <summary>
-    /// Runs the list in order; one taken out of the list while it runs is skipped, and a one-shot
-    /// delegate is taken out after it ran.
+    /// Runs the list in order; one taken out of the list while it runs is skipped.
     /// </summary>
     public static void Execute(List<EventDelegate> list)
     {
@@ -108,7 +85,6 @@ public class EventDelegate
         {
             if (del == null || !list.Contains(del)) continue;
             del.Execute();
-            if (del.oneShot) list.Remove(del);
         }
     }
 
@@ -131,22 +107,21 @@ public class EventDelegate
     /// <summary>
     /// Adds a delegate for the callback unless the list holds one for it already.
     /// </summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
+    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
     {
         if (list == null) return null;
         foreach (EventDelegate existing in list)
         {
             if (existing != null && existing.mCallback != null && existing.mCallback.Equals(callback)) return existing;
         }
-        var del = new EventDelegate(callback) { oneShot = oneShot };
+        var del = new EventDelegate(callback);
         list.Add(del);
         return del;
     }
 
-    public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot = false)
+    public static void Add(List<EventDelegate> list, EventDelegate ev)
     {
         if (list == null || ev == null || list.Contains(ev)) return;
-        ev.oneShot = oneShot;
         list.Add(ev);
     }
 }

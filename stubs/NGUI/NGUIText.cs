@@ -53,23 +53,19 @@ public static class NGUIText
     }
 
     public static UIFont bitmapFont;
-    public static Font dynamicFont;
     public static int fontSize = 16;
     public static float fontScale = 1f;
     public static float pixelDensity = 1f;
     public static Alignment alignment = Alignment.Left;
     public static Color tint = Color.white;
     public static int rectWidth = 1000000;
-    public static int rectHeight = 1000000;
     public static int regionWidth = 1000000;
     public static int regionHeight = 1000000;
-    public static int maxLines = 0;
     public static bool gradient = false;
     public static Color gradientBottom = Color.white;
     public static Color gradientTop = Color.white;
     public static bool encoding = false;
     public static float spacingX = 0f;
-    public static float spacingY = 0f;
     public static bool premultiply = false;
     public static SymbolStyle symbolStyle = SymbolStyle.Normal;
     public static int finalSize = 0;
@@ -88,7 +84,7 @@ public static class NGUIText
     {
         finalSize = fontSize;
         finalSpacingX = spacingX * fontScale;
-        finalLineHeight = (fontSize + spacingY) * fontScale;
+        finalLineHeight = fontSize * fontScale;
     }
 
     /// <summary>
@@ -195,21 +191,6 @@ public static class NGUIText
     }
 
     /// <summary>
-    /// The text without its encoding tags.
-    /// </summary>
-    public static string StripSymbols(string text)
-    {
-        if (text == null) return null;
-        var sb = new StringBuilder(text.Length);
-        for (int i = 0; i < text.Length; )
-        {
-            if (ParseSymbol(text, ref i)) continue;
-            sb.Append(text[i++]);
-        }
-        return sb.ToString();
-    }
-
-    /// <summary>
     /// Lays out the text from the top-left corner (y going down), line by line at '\n', each line
     /// placed by the alignment within rectWidth.
     /// </summary>
@@ -301,13 +282,13 @@ public static class NGUIText
             i++;
         }
         widest = Mathf.Max(widest, x - finalSpacingX);
-        return new Vector2(Mathf.Max(widest, 0f), lines * finalLineHeight - spacingY * fontScale);
+        return new Vector2(Mathf.Max(widest, 0f), lines * finalLineHeight);
     }
 
     /// <summary>
     /// Breaks the text into lines no wider than regionWidth (after the last space that fits, else
-    /// before the character that doesn't), keeping as many lines as regionHeight and maxLines
-    /// allow. False when some text had to be left out.
+    /// before the character that doesn't), keeping as many lines as regionHeight
+    /// allows. False when some text had to be left out.
     /// </summary>
     public static bool WrapText(string text, out string finalText)
     {
@@ -317,12 +298,8 @@ public static class NGUIText
             finalText = string.Empty;
             return true;
         }
-        int lineLimit = maxLines > 0 ? maxLines : int.MaxValue;
-        if (finalLineHeight > 0f)
-        {
-            int byHeight = Mathf.FloorToInt((regionHeight + spacingY * fontScale) / finalLineHeight);
-            lineLimit = Mathf.Min(lineLimit, Mathf.Max(byHeight, 1));
-        }
+        int lineLimit = int.MaxValue;
+        if (finalLineHeight > 0f) lineLimit = Mathf.Max(Mathf.FloorToInt(regionHeight / finalLineHeight), 1);
         var sb = new StringBuilder(text.Length + 16);
         int lines = 1;
         float x = 0f;

@@ -1,21 +1,15 @@
-// Stand-in for NGUI's TweenPosition: tweens the position of its object, local or in the world
-// (see UITweener).
+// Stand-in for NGUI's TweenPosition: tweens the local position of its object (see UITweener).
 using UnityEngine;
 
 public class TweenPosition : UITweener
 {
     public Vector3 from;
     public Vector3 to;
-    public bool worldSpace = false;
 
     public Vector3 value
     {
-        get { return worldSpace ? transform.position : transform.localPosition; }
-        set
-        {
-            if (worldSpace) transform.position = value;
-            else transform.localPosition = value;
-        }
+        get { return transform.localPosition; }
+        set { transform.localPosition = value; }
     }
 
     protected override void OnUpdate(float factor, bool isFinished)
@@ -30,7 +24,6 @@ public class TweenPosition : UITweener
     public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
     {
         TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.worldSpace = false;
         comp.from = comp.value;
         comp.to = pos;
         if (duration <= 0f)

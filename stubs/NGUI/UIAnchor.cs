@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIAnchor: puts its object at a side or corner of its container (a widget or
 // panel) or, without one, of its camera's view, moved by relativeOffset (a part of that size) and
-// pixelOffset; once, or each frame while runOnlyOnce is off.
+// pixelOffset, once each time it is enabled.
 using UnityEngine;
 
 public class UIAnchor : MonoBehaviour
@@ -21,7 +21,6 @@ public class UIAnchor : MonoBehaviour
     public Camera uiCamera;
     public GameObject container;
     public Side side = Side.Center;
-    public bool runOnlyOnce = true;
     public Vector2 relativeOffset = Vector2.zero;
     public Vector2 pixelOffset = Vector2.zero;
 
@@ -70,6 +69,6 @@ public class UIAnchor : MonoBehaviour
         pos.x += pixelOffset.x * scale.x;
         pos.y += pixelOffset.y * scale.y;
         transform.position = pos;
-        if (runOnlyOnce && Application.isPlaying) enabled = false;
+        enabled = false;
     }
 }

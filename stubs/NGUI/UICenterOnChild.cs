@@ -4,16 +4,10 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-    public delegate void OnCenterCallback(GameObject centeredObject);
-
     public float springStrength = 8f;
     public SpringPanel.OnFinished onFinished;
-    public OnCenterCallback onCenter;
 
-    [System.NonSerialized] GameObject mCenteredObject;
     [System.NonSerialized] UIScrollView mScrollView;
-
-    public GameObject centeredObject { get { return mCenteredObject; } }
 
     void Start()
     {
@@ -63,8 +57,6 @@ public class UICenterOnChild : MonoBehaviour
         if (!mScrollView.canMoveHorizontally) offset.x = 0f;
         if (!mScrollView.canMoveVertically) offset.y = 0f;
         offset.z = 0f;
-        mCenteredObject = target.gameObject;
         SpringPanel.Begin(mScrollView.panel.gameObject, panelTrans.localPosition - offset, springStrength).onFinished = onFinished;
-        if (onCenter != null) onCenter(mCenteredObject);
     }
 }

@@ -1,10 +1,9 @@
-// Stand-in for NGUI's UIDrawCall: what a panel would draw a widget with (its material and shader).
+// Stand-in for NGUI's UIDrawCall: what a panel would draw a widget with (its shader).
 // Nothing is drawn; each widget that its panel fills keeps its own.
 using UnityEngine;
 
 public class UIDrawCall
 {
-    public Material baseMaterial;
     public Shader shader;
 
     /// <summary>

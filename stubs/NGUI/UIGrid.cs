@@ -23,18 +23,14 @@ public class UIGrid : UIWidgetContainer
         Custom,
     }
 
-    public delegate void OnReposition();
-
     public Arrangement arrangement = Arrangement.Horizontal;
     public Sorting sorting = Sorting.None;
     public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
     public int maxPerLine = 0;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public bool animateSmoothly = false;
     public bool hideInactive = false;
     public bool keepWithinPanel = false;
-    public OnReposition onReposition;
     public Comparison<Transform> onCustomSort;
 
     /// <summary>
@@ -140,6 +136,5 @@ public class UIGrid : UIWidgetContainer
             UIScrollView scroll = NGUITools.FindInParents<UIScrollView>(gameObject);
             if (scroll != null) scroll.RestrictWithinBounds(true);
         }
-        if (onReposition != null) onReposition();
     }
 }

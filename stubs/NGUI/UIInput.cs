@@ -27,7 +27,6 @@ public class UIInput : MonoBehaviour
     public KeyboardType keyboardType = KeyboardType.Default;
     public int characterLimit = 0;
     public bool selectAllTextOnFocus = true;
-    public string defaultText = "";
     public List<EventDelegate> onSubmit = new List<EventDelegate>();
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -105,12 +104,12 @@ public class UIInput : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the text on the label, or the default text while it is empty.
+    /// Shows the text on the label.
     /// </summary>
     public void UpdateLabel(bool resizePanel = true)
     {
         if (label == null) return;
-        label.text = string.IsNullOrEmpty(mValue) ? defaultText : mValue;
+        label.text = mValue;
     }
 
     private void Execute(List<EventDelegate> list)

@@ -28,16 +28,12 @@ public class UILabel : UIWidget
     [SerializeField] int mFontSize = 16;
     [SerializeField] Effect mEffectStyle = Effect.None;
     [SerializeField] Color mEffectColor = Color.black;
-    [SerializeField] Vector2 mEffectDistance = Vector2.one;
     [SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
     [SerializeField] NGUIText.Alignment mAlignment = NGUIText.Alignment.Automatic;
     [SerializeField] bool mApplyGradient = false;
     [SerializeField] Color mGradientTop = Color.white;
     [SerializeField] Color mGradientBottom = new Color(0.7f, 0.7f, 0.7f);
     [SerializeField] int mSpacingX = 0;
-    [SerializeField] int mSpacingY = 0;
-    [SerializeField] int mMaxLineCount = 0;
-    [SerializeField] bool mEncoding = true;
 
     private string mProcessedText;
     private Vector2 mPrintedSize = Vector2.zero;
@@ -111,17 +107,6 @@ public class UILabel : UIWidget
         }
     }
 
-    public Vector2 effectDistance
-    {
-        get { return mEffectDistance; }
-        set
-        {
-            if (mEffectDistance == value) return;
-            mEffectDistance = value;
-            MarkAsChanged();
-        }
-    }
-
     public Overflow overflowMethod
     {
         get { return mOverflow; }
@@ -188,49 +173,10 @@ public class UILabel : UIWidget
         }
     }
 
-    public int spacingY
-    {
-        get { return mSpacingY; }
-        set
-        {
-            if (mSpacingY == value) return;
-            mSpacingY = value;
-            MarkAsChanged();
-        }
-    }
-
-    /// <summary>
-    /// The most lines the label shows; 0 for no limit.
-    /// </summary>
-    public int maxLineCount
-    {
-        get { return mMaxLineCount; }
-        set
-        {
-            if (mMaxLineCount == value) return;
-            mMaxLineCount = Mathf.Max(value, 0);
-            MarkAsChanged();
-        }
-    }
-
-    /// <summary>
-    /// Whether colour and style tags such as [ff0000] and [b] in the text are read as tags.
-    /// </summary>
-    public bool supportEncoding
-    {
-        get { return mEncoding; }
-        set
-        {
-            if (mEncoding == value) return;
-            mEncoding = value;
-            MarkAsChanged();
-        }
-    }
-
     /// <summary>
     /// The text as printed: wrapped to the width and cut where the overflow rule says.
     /// </summary>
-    public string processedText
+    private string processedText
     {
         get
         {
@@ -365,7 +311,7 @@ public class UILabel : UIWidget
     /// <summary>
     /// Index in the printed text of the character at a point in the world, or -1 if none is there.
     /// </summary>
-    public int GetCharacterIndexAtPosition(Vector3 worldPos, bool precise)
+    private int GetCharacterIndexAtPosition(Vector3 worldPos)
     {
         return FindCharacter(transform.InverseTransformPoint(worldPos), null);
     }
@@ -384,7 +330,7 @@ public class UILabel : UIWidget
     /// </summary>
     public string GetUrlAtPosition(Vector3 worldPos)
     {
-        int index = GetCharacterIndexAtPosition(worldPos, true);
+        int index = GetCharacterIndexAtPosition(worldPos);
         if (index < 0) return null;
         string printed = processedText;
         int open = printed.LastIndexOf("[url=", index, System.StringComparison.Ordinal);
@@ -428,23 +374,19 @@ public class UILabel : UIWidget
     /// Hands the label's settings to NGUIText: font, size (scaled down by ShrinkContent), spacing,
     /// alignment, colours, and its rectangle as the region to print in.
     /// </summary>
-    public void UpdateNGUIText()
+    private void UpdateNGUIText()
     {
         NGUIText.bitmapFont = mFont;
-        NGUIText.dynamicFont = mTrueTypeFont;
         NGUIText.fontSize = mFontSize;
         NGUIText.fontScale = mScale;
         NGUIText.pixelDensity = 1f;
         NGUIText.spacingX = mSpacingX;
-        NGUIText.spacingY = mSpacingY;
-        NGUIText.maxLines = mMaxLineCount;
-        NGUIText.encoding = mEncoding;
+        NGUIText.encoding = true;
         NGUIText.tint = mColor;
         NGUIText.gradient = mApplyGradient;
         NGUIText.gradientTop = mGradientTop;
         NGUIText.gradientBottom = mGradientBottom;
         NGUIText.rectWidth = mWidth;
-        NGUIText.rectHeight = mHeight;
         NGUIText.regionWidth = mWidth;
         NGUIText.regionHeight = mHeight;
         NGUIText.Alignment align = mAlignment;

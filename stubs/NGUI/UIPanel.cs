@@ -62,8 +62,6 @@ public class UIPanel : UIRect
         set { mClipping = value; }
     }
 
-    public bool hasClipping { get { return mClipping == Clipping.SoftClip || mClipping == Clipping.TextureMask; } }
-
     /// <summary>
     /// The clipping rectangle before clipOffset: centre x, centre y, width, height.
     /// </summary>

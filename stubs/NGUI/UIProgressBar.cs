@@ -19,7 +19,6 @@ public class UIProgressBar : UIWidgetContainer
     [SerializeField] protected UIWidget mBG;
     [SerializeField] protected UIWidget mFG;
     [SerializeField] protected float mValue = 1f;
-    public int numberOfSteps = 0;
 
     public UIWidget foregroundWidget
     {
@@ -38,20 +37,16 @@ public class UIProgressBar : UIWidgetContainer
     }
 
     /// <summary>
-    /// From 0 to 1, in `numberOfSteps` steps when that is above 1.
+    /// From 0 to 1.
     /// </summary>
     public float value
     {
-        get
-        {
-            if (numberOfSteps > 1) return Mathf.Round(mValue * (numberOfSteps - 1)) / (numberOfSteps - 1);
-            return mValue;
-        }
+        get { return mValue; }
         set
         {
-            float before = this.value;
+            float before = mValue;
             mValue = Mathf.Clamp01(value);
-            if (before == this.value) return;
+            if (before == mValue) return;
             ForceUpdate();
             if (current != null) return;
             current = this;
@@ -79,7 +74,7 @@ public class UIProgressBar : UIWidgetContainer
     /// <summary>
     /// Shows the value on the foreground widget.
     /// </summary>
-    public virtual void ForceUpdate()
+    protected virtual void ForceUpdate()
     {
         if (mFG == null) return;
         UIBasicSprite sprite = mFG as UIBasicSprite;

@@ -37,10 +37,6 @@ public abstract class UIRect : MonoBehaviour
 
     public abstract float alpha { get; set; }
 
-    public Transform cachedTransform { get { return transform; } }
-
-    public GameObject cachedGameObject { get { return gameObject; } }
-
     public bool isAnchored
     {
         get

@@ -22,7 +22,7 @@ public class UIScrollBar : UISlider
         }
     }
 
-    public override void ForceUpdate()
+    protected override void ForceUpdate()
     {
         if (mFG == null) return;
         float start = (1f - mSize) * value;

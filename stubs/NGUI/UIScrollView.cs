@@ -13,30 +13,16 @@ public class UIScrollView : MonoBehaviour
         Custom,
     }
 
-    public enum DragEffect
-    {
-        None,
-        Momentum,
-        MomentumAndSpring,
-    }
-
     public delegate void OnDragNotification();
 
     public Movement movement = Movement.Horizontal;
-    public DragEffect dragEffect = DragEffect.MomentumAndSpring;
-    public bool restrictWithinPanel = true;
-    public bool disableDragIfFits = false;
-    public float scrollWheelFactor = 0.25f;
-    public float momentumAmount = 35f;
-    public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-    public UIProgressBar horizontalScrollBar;
-    public UIProgressBar verticalScrollBar;
-    public Vector2 customMovement = new Vector2(1f, 0f);
+    private const float scrollWheelFactor = 0.25f;
+    private const float momentumAmount = 35f;
 
-    public OnDragNotification onDragStarted;
+    public bool restrictWithinPanel = true;
+    public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
+    public UIProgressBar verticalScrollBar;
     public OnDragNotification onDragFinished;
-    public OnDragNotification onMomentumMove;
-    public OnDragNotification onStoppedMoving;
 
     /// <summary>
     /// How fast the content still moves after a drag, in the panel's space per second.
@@ -58,8 +44,6 @@ public class UIScrollView : MonoBehaviour
         }
     }
 
-    public bool isDragging { get { return mPressed; } }
-
     /// <summary>
     /// The box around the content, in the panel's space.
     /// </summary>
@@ -76,27 +60,14 @@ public class UIScrollView : MonoBehaviour
         }
     }
 
-    public bool canMoveHorizontally
+    internal bool canMoveHorizontally
     {
-        get { return movement == Movement.Horizontal || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.x != 0f); }
+        get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; }
     }
 
-    public bool canMoveVertically
+    internal bool canMoveVertically
     {
-        get { return movement == Movement.Vertical || movement == Movement.Unrestricted || (movement == Movement.Custom && customMovement.y != 0f); }
-    }
-
-    /// <summary>
-    /// Whether the content is wider than the view.
-    /// </summary>
-    public virtual bool shouldMoveHorizontally
-    {
-        get
-        {
-            float size = bounds.size.x;
-            if (panel != null) size += panel.clipSoftness.x * 2f;
-            return Mathf.RoundToInt(size - ViewSize().x) > 0;
-        }
+        get { return movement == Movement.Vertical || movement == Movement.Unrestricted; }
     }
 
     /// <summary>
@@ -119,7 +90,6 @@ public class UIScrollView : MonoBehaviour
 
     void Start()
     {
-        if (horizontalScrollBar != null) EventDelegate.Add(horizontalScrollBar.onChange, OnScrollBar);
         if (verticalScrollBar != null) EventDelegate.Add(verticalScrollBar.onChange, OnScrollBar);
         UpdateScrollbars(true);
     }
@@ -155,16 +125,6 @@ public class UIScrollView : MonoBehaviour
             panel.clipOffset = co;
         }
         UpdateScrollbars(false);
-    }
-
-    /// <summary>
-    /// Moves the content by an offset given in world space.
-    /// </summary>
-    public void MoveAbsolute(Vector3 absolute)
-    {
-        Vector3 a = transform.InverseTransformPoint(absolute);
-        Vector3 b = transform.InverseTransformPoint(Vector3.zero);
-        MoveRelative(a - b);
     }
 
     /// <summary>
@@ -223,7 +183,7 @@ public class UIScrollView : MonoBehaviour
         if (!horizontal) offset.x = 0f;
         if (!vertical) offset.y = 0f;
         if (offset.sqrMagnitude <= 0.1f) return false;
-        if (instant || dragEffect != DragEffect.MomentumAndSpring)
+        if (instant)
         {
             MoveRelative(offset);
             currentMomentum = Vector3.zero;
@@ -238,7 +198,7 @@ public class UIScrollView : MonoBehaviour
     /// <summary>
     /// Moves the view to a place in its content: 0 is the left or top end, 1 the right or bottom.
     /// </summary>
-    public virtual void SetDragAmount(float x, float y, bool updateScrollbars)
+    private void SetDragAmount(float x, float y, bool updateScrollbars)
     {
         if (panel == null) return;
         DisableSpring();
@@ -279,11 +239,9 @@ public class UIScrollView : MonoBehaviour
     /// </summary>
     public void UpdatePosition()
     {
-        if (mIgnoreCallbacks || (horizontalScrollBar == null && verticalScrollBar == null)) return;
+        if (mIgnoreCallbacks || verticalScrollBar == null) return;
         mIgnoreCallbacks = true;
-        float x = horizontalScrollBar != null ? horizontalScrollBar.value : 0f;
-        float y = verticalScrollBar != null ? verticalScrollBar.value : 0f;
-        SetDragAmount(x, y, false);
+        SetDragAmount(0f, verticalScrollBar.value, false);
         mIgnoreCallbacks = false;
     }
 
@@ -304,28 +262,24 @@ public class UIScrollView : MonoBehaviour
     {
         if (panel == null) return;
         if (recalculateBounds) InvalidateBounds();
-        if (horizontalScrollBar == null && verticalScrollBar == null) return;
+        if (verticalScrollBar == null) return;
         Bounds b = bounds;
         Vector4 cr = panel.finalClipRegion;
         bool wasIgnoring = mIgnoreCallbacks;
         mIgnoreCallbacks = true;
-        if (horizontalScrollBar != null)
-        {
-            SetBar(horizontalScrollBar, b.min.x, b.max.x, cr.x - cr.z * 0.5f, cr.z, false);
-        }
-        if (verticalScrollBar != null)
-        {
-            SetBar(verticalScrollBar, b.min.y, b.max.y, cr.y + cr.w * 0.5f, cr.w, true);
-        }
+        SetBar(verticalScrollBar, b.min.y, b.max.y, cr.y + cr.w * 0.5f, cr.w);
         mIgnoreCallbacks = wasIgnoring;
     }
 
-    private static void SetBar(UIProgressBar bar, float min, float max, float viewStart, float view, bool fromTop)
+    /// <summary>
+    /// Sets a vertical bar: 0 with the view at the top of the content, 1 at its bottom.
+    /// </summary>
+    private static void SetBar(UIProgressBar bar, float min, float max, float viewTop, float view)
     {
         float size = max - min;
         float travel = size - view;
         float amount = 0f;
-        if (travel > 0f) amount = fromTop ? (max - viewStart) / travel : (viewStart - min) / travel;
+        if (travel > 0f) amount = (max - viewTop) / travel;
         UIScrollBar sb = bar as UIScrollBar;
         if (sb != null) sb.barSize = size > 0f ? Mathf.Clamp01(view / size) : 1f;
         bar.value = Mathf.Clamp01(amount);
@@ -340,16 +294,14 @@ public class UIScrollView : MonoBehaviour
         if (!enabled || !gameObject.activeInHierarchy) return;
         if (pressed)
         {
-            if (disableDragIfFits && !shouldMoveHorizontally && !shouldMoveVertically) return;
             mPressed = true;
             currentMomentum = Vector3.zero;
             DisableSpring();
-            if (onDragStarted != null) onDragStarted();
         }
         else if (mPressed)
         {
             mPressed = false;
-            if (restrictWithinPanel) RestrictWithinBounds(dragEffect == DragEffect.None);
+            if (restrictWithinPanel) RestrictWithinBounds(false);
             if (onDragFinished != null) onDragFinished();
         }
     }
@@ -361,8 +313,7 @@ public class UIScrollView : MonoBehaviour
     {
         if (!enabled || !mPressed) return;
         Vector3 offset = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
-        if (movement == Movement.Custom) offset = new Vector3(delta.x * customMovement.x, delta.y * customMovement.y, 0f);
-        if (dragEffect != DragEffect.None) currentMomentum = offset * momentumAmount * 0.1f;
+        currentMomentum = offset * momentumAmount * 0.1f;
         MoveRelative(offset);
     }
 
@@ -384,11 +335,6 @@ public class UIScrollView : MonoBehaviour
         Vector3 move = NGUIMath.SpringDampen(ref currentMomentum, 9f, Time.deltaTime);
         MoveRelative(move);
         if (restrictWithinPanel) RestrictWithinBounds(false, canMoveHorizontally, canMoveVertically);
-        if (onMomentumMove != null) onMomentumMove();
-        if (currentMomentum.sqrMagnitude < 0.0001f)
-        {
-            currentMomentum = Vector3.zero;
-            if (onStoppedMoving != null) onStoppedMoving();
-        }
+        if (currentMomentum.sqrMagnitude < 0.0001f) currentMomentum = Vector3.zero;
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UIStretch: sizes the widget on its object (or its scale, without one) to a
-// part (relativeSize) of its container widget or, without one, of the screen.
+// part (relativeSize) of its container widget or, without one, of the screen, once each time it is
+// enabled.
 using UnityEngine;
 
 public class UIStretch : MonoBehaviour
@@ -15,7 +16,6 @@ public class UIStretch : MonoBehaviour
     public Camera uiCamera;
     public GameObject container;
     public Style style = Style.None;
-    public bool runOnlyOnce = true;
     public Vector2 relativeSize = Vector2.one;
 
     void Update()
@@ -42,6 +42,6 @@ public class UIStretch : MonoBehaviour
             if (style == Style.Vertical || style == Style.Both) ls.y = h;
             transform.localScale = ls;
         }
-        if (runOnlyOnce && Application.isPlaying) enabled = false;
+        enabled = false;
     }
 }

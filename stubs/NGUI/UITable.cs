@@ -22,8 +22,6 @@ public class UITable : UIWidgetContainer
         Custom,
     }
 
-    public delegate void OnReposition();
-
     public int columns = 0;
     public Direction direction = Direction.Down;
     public Sorting sorting = Sorting.None;
@@ -32,7 +30,6 @@ public class UITable : UIWidgetContainer
     public bool hideInactive = true;
     public bool keepWithinPanel = false;
     public Vector2 padding = Vector2.zero;
-    public OnReposition onReposition;
     public Comparison<Transform> onCustomSort;
 
     [NonSerialized] public bool repositionNow = false;
@@ -122,6 +119,5 @@ public class UITable : UIWidgetContainer
             UIScrollView scroll = NGUITools.FindInParents<UIScrollView>(gameObject);
             if (scroll != null) scroll.RestrictWithinBounds(true);
         }
-        if (onReposition != null) onReposition();
     }
 }

@@ -16,7 +16,6 @@ public class UIToggle : UIWidgetContainer
     public int group = 0;
     public UIWidget activeSprite;
     public bool startsActive = false;
-    public bool optionCanBeNone = false;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     [System.NonSerialized] bool mIsActive = true;
@@ -28,7 +27,7 @@ public class UIToggle : UIWidgetContainer
         set
         {
             if (!mStarted) startsActive = value;
-            else if (group == 0 || value || optionCanBeNone) Set(value);
+            else if (group == 0 || value) Set(value);
         }
     }
 

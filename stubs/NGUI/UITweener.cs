@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UITweener: the base of the Tween* components. Each frame the engine runs it
 // moves its factor from 0 to 1 (or back) over `duration` seconds after `delay`, eases it by its
-// method (and curve), and hands it to the subclass, which sets its value between `from` and `to`.
-// A tween played once stops at its end and runs its onFinished list; Loop and PingPong go on.
+// method, and hands it to the subclass, which sets its value between `from` and `to`.
+// A tween played once stops at its end and runs its onFinished list; Loop and PingPong go on. Time
+// runs at the real pace, whatever the time scale.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -31,8 +32,6 @@ public abstract class UITweener : MonoBehaviour
 
     public Method method = Method.Linear;
     public Style style = Style.Once;
-    public AnimationCurve animationCurve;
-    public bool ignoreTimeScale = true;
     public float delay = 0f;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
@@ -46,7 +45,7 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>
     /// How much the factor moves per second; negative while playing in reverse.
     /// </summary>
-    public float amountPerDelta
+    private float amountPerDelta
     {
         get
         {
@@ -58,12 +57,6 @@ public abstract class UITweener : MonoBehaviour
             }
             return mAmountPerDelta;
         }
-    }
-
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
     }
 
     public AnimationOrTween.Direction direction
@@ -78,8 +71,8 @@ public abstract class UITweener : MonoBehaviour
 
     protected virtual void Update()
     {
-        float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        float time = ignoreTimeScale ? Time.unscaledTime : Time.time;
+        float delta = Time.unscaledDeltaTime;
+        float time = Time.unscaledTime;
 
         if (!mStarted)
         {
@@ -136,7 +129,7 @@ public abstract class UITweener : MonoBehaviour
     }
 
     /// <summary>
-    /// Eases the factor and sets the value for it.
+    /// Eases the factor by the method and sets the value for it.
     /// </summary>
     public void Sample(float factor, bool isFinished)
     {
@@ -159,7 +152,6 @@ public abstract class UITweener : MonoBehaviour
                 val = Bounce(val);
                 break;
         }
-        if (animationCurve != null && animationCurve.length > 0) val = animationCurve.Evaluate(val);
         OnUpdate(val, isFinished);
     }
 
@@ -193,11 +185,6 @@ public abstract class UITweener : MonoBehaviour
     public void SetOnFinished(EventDelegate del)
     {
         EventDelegate.Set(onFinished, del);
-    }
-
-    public void AddOnFinished(EventDelegate.Callback del)
-    {
-        EventDelegate.Add(onFinished, del);
     }
 
     public void PlayForward()
@@ -243,7 +230,6 @@ public abstract class UITweener : MonoBehaviour
         comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
         comp.style = Style.Once;
         comp.method = Method.Linear;
-        comp.animationCurve = null;
         comp.enabled = true;
         return comp;
     }

@@ -74,7 +74,7 @@ public class UIWidget : UIRect
     /// <summary>
     /// The alpha with that of the panel above it.
     /// </summary>
-    public float finalAlpha
+    private float finalAlpha
     {
         get { return panel != null ? mColor.a * panel.alpha : mColor.a; }
     }
@@ -206,11 +206,6 @@ public class UIWidget : UIRect
         mChanged = true;
     }
 
-    public void SetDimensions(int w, int h)
-    {
-        SetSize(w, h);
-    }
-
     protected void SetSize(int w, int h)
     {
         w = Mathf.Max(w, 0);
@@ -232,7 +227,7 @@ public class UIWidget : UIRect
     /// <summary>
     /// Fits the box collider of the widget to its rectangle.
     /// </summary>
-    public void ResizeCollider()
+    private void ResizeCollider()
     {
         BoxCollider box = GetComponent<BoxCollider>();
         if (box == null) return;
@@ -266,7 +261,6 @@ public class UIWidget : UIRect
         if (mat != null)
         {
             if (drawCall == null) drawCall = new UIDrawCall();
-            drawCall.baseMaterial = mat;
             if (onRender != null) onRender(mat);
         }
         mChanged = false;

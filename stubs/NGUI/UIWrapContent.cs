@@ -14,7 +14,6 @@ public class UIWrapContent : MonoBehaviour
     public bool cullContent = true;
     public int minIndex = 0;
     public int maxIndex = 0;
-    public bool hideInactive = false;
     public OnInitializeItem onInitializeItem;
 
     protected Transform mTrans;
@@ -50,24 +49,12 @@ public class UIWrapContent : MonoBehaviour
         ResetChildPositions();
     }
 
-    /// <summary>
-    /// Takes the children in the order of their names and lines them up from the start.
-    /// </summary>
-    public void SortAlphabetically()
-    {
-        if (!CacheScrollView()) return;
-        CollectChildren();
-        mChildren.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-        ResetChildPositions();
-    }
-
     private void CollectChildren()
     {
         mChildren.Clear();
         for (int i = 0; i < mTrans.childCount; i++)
         {
-            Transform t = mTrans.GetChild(i);
-            if (!hideInactive || t.gameObject.activeInHierarchy) mChildren.Add(t);
+            mChildren.Add(mTrans.GetChild(i));
         }
     }
 

@@ -60,7 +60,6 @@ public class iTween : MonoBehaviour
     public float time = 1f;
     public float delay = 0f;
     public EaseType easeType = EaseType.easeOutExpo;
-    public bool isRunning;
 
     private Hashtable args;
     private bool isLocal;
@@ -318,7 +317,6 @@ public class iTween : MonoBehaviour
     private void Begin()
     {
         started = true;
-        isRunning = true;
         runningTime = 0f;
         foreach (iTween other in GetComponents<iTween>())
         {
@@ -438,7 +436,6 @@ public class iTween : MonoBehaviour
             reverse = !reverse;
             return;
         }
-        isRunning = false;
         Dispose();
         Send("oncomplete", null);
     }
@@ -446,7 +443,6 @@ public class iTween : MonoBehaviour
     private void Dispose()
     {
         tweens.Remove(args);
-        isRunning = false;
         started = true;
         enabled = false;
         Destroy(this);
