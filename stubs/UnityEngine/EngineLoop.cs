@@ -27,6 +27,7 @@ namespace UnityEngine
         static readonly List<(Object target, float time)> destroys = new List<(Object, float)>();
         static readonly List<(Func<bool> done, AsyncOperation operation)> operations = new List<(Func<bool>, AsyncOperation)>();
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static float fixedTimeBehind;
 
         // ---- driving the loop ----
 
@@ -40,26 +41,22 @@ namespace UnityEngine
                 if (!b.destroyed) Call(b, "OnApplicationQuit");
         }
 
-        // One frame: scene loads, Start, FixedUpdate, Update, coroutines and Invoke calls,
-        // LateUpdate, end-of-frame coroutines, then the objects destroyed during the frame.
+        // One frame: scene loads and other finished operations, Start, FixedUpdate (once for each
+        // fixed time step that has passed), Update, coroutines and Invoke calls, LateUpdate,
+        // end-of-frame coroutines, then the objects destroyed during the frame.
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
             SceneManager.FinishPendingLoads();
-            foreach ((Func<bool> done, AsyncOperation operation) in operations.ToArray())
-            {
-                if (!done()) continue;
-                operations.Remove((done, operation));
-                operation.Complete();
-            }
-
+            FinishOperations();
             foreach (MonoBehaviour b in behaviours.ToArray())
             {
                 if (b.started || !b.awoken || !b.isActiveAndEnabled) continue;
                 b.started = true;
                 if (Call(b, "Start") is IEnumerator routine) StartCoroutine(b, routine, null);
             }
-            CallOnRunning("FixedUpdate");
+            for (fixedTimeBehind += Time.deltaTime; fixedTimeBehind >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f; fixedTimeBehind -= Time.fixedDeltaTime)
+                CallOnRunning("FixedUpdate");
             CallOnRunning("Update");
             RunCoroutines(false);
             RunInvocations();
@@ -96,6 +93,7 @@ namespace UnityEngine
             destroys.Clear();
             operations.Clear();
             QuitRequested = false;
+            fixedTimeBehind = 0f;
             SceneManager.Reset();
             Time.Reset();
             PlayerPrefs.Clear();
@@ -105,6 +103,16 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (b.started && b.isActiveAndEnabled) Call(b, methodName);
+        }
+
+        static void FinishOperations()
+        {
+            foreach ((Func<bool> done, AsyncOperation operation) in operations.ToArray())
+            {
+                if (!done()) continue;
+                operations.Remove((done, operation));
+                operation.Complete();
+            }
         }
 
         static void RunCoroutines(bool endOfFrame)
