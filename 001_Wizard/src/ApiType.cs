@@ -7,6 +7,14 @@ using System.Collections.Generic;
 public class ApiType
 {
 	/// <summary>
+	/// Result code of an answer that the tasks compare with; the server answers 1 on success.
+	/// </summary>
+	public enum ResultType
+	{
+		Success = 1,
+	}
+
+	/// <summary>
 	/// Members take implicit integer values from 0 in declaration order. Inserting, removing or
 	/// reordering a member shifts every later value. Anything that stores or sends these values as
 	/// integers must be changed together with this list, so new members are safest added at the

@@ -343,7 +343,7 @@ public class BattleResultNewControl : MonoBehaviour
         gameObject.SetActive(false);
 
         _formatLabel.text = 
-            Data.CurrentFormat == Format.FREE ? 
+            Data.CurrentFormat == Format.Rotation ? 
                 Data.SystemText.Get("Common_0154") : 
                     Data.SystemText.Get("Common_0155");
     }

@@ -25,7 +25,7 @@ public class ConventionDeckDeleteTask : Wizard.BaseTask
 
     public ConventionDeckDeleteTask()
     {
-		this.type = Wizard.ApiType.Type.ConventionDeckDelete;
+		this.type = ApiType.Type.ConventionDeckDelete;
 	}
 
 	public void SetParameter(string tournament_id, int[] deck_no, Wizard.Format format)

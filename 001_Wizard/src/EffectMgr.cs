@@ -44,6 +44,8 @@ public class EffectMgr
 		CMN_CARD_ACCELERATE_1, /**[汎用][カード]加速 種別1　*/
 		CMN_CARD_CRYSTALLIZE_1, /**[汎用][カード]結晶化 種別1　*/
 		CMN_CARD_RARE_1, /**[汎用][カード] レアリティ演出1　*/
+		CMN_CARD_OPEN_NORMAL_1, /** [汎用][カード]オープン 通常 */
+		CMN_CARD_OPEN_LEGEND_1, /** [汎用][カード]オープン レジェンド */
 		CMN_CARD_ATTACK_1, /** [汎用][カード]攻撃 種別1 */
 		CMN_CARD_LANDING_1, /** [汎用][カード]着弾 種別1　*/
 		CMN_CARD_TARGET_1, /**[汎用][カード]対象 種別1　*/

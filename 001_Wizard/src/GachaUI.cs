@@ -862,7 +862,7 @@ public class GachaUI : UIBase
     {
         // Any step other than 100 uses the tutorial pack-list API.
         bool isApiTutorial = Data.Load.data.user_tutorial.TutorialStep != 100;
-        var task = new PackInfoTask(isApiTutorial ? ApiType.Type.API_GACHA_PACK_TUTORIAL : ApiType.Type.API_GACHA_PACK_LIST);
+        var task = new PackInfoTask(isApiTutorial ? ApiType.Type.PackInfoTutorial : ApiType.Type.PackInfo);
         task.SetParameter();
         StartCoroutine(Toolbox.NetworkManager.Connect(task, OnRequestSuccessPackInfo));
     }

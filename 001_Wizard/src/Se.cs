@@ -61,6 +61,16 @@ public class Se
 		SYS_ROOM_IN,		// システム ルームイン.wav
 		SYS_ROOM_OUT,		// システム ルームアウト.wav
 		SYS_LOTTERY_BOX_TOUCH,		// システム 箱の開封.wav
+		SYS_COMMON_ON,		// システム 共通 ON
+		SYS_COMMON_OFF,		// システム 共通 OFF
+		SYS_COMMON_CHECK,		// システム 共通 チェック
+		SYS_COMMON_UNCHECK,		// システム 共通 チェック解除
+		SYS_SELECT_CHECKED,		// システム 選択
+		SYS_SELECT_RELEASE,		// システム 選択解除
+		SYS_CARD_STAR_ON,		// システム カード お気に入り ON
+		SYS_CARD_STAR_OFF,		// システム カード お気に入り OFF
+		SCENARIO_ARROW_ON,		// シナリオ 矢印 ON
+		SCENARIO_ARROW_OFF,		// シナリオ 矢印 OFF
 
 		// ユーザーストーリー作成で運用	バトル用SE	34byte 10frameぐらい	[12]
 		SE_BATTLE_MIN,
@@ -163,6 +173,8 @@ public class Se
 		SYS_MAP_NEW_AREA_RELEASE,     //  新エリア実装時
 		SYS_MAP_CUTIN_TEXT,       //  重要テキストのカットイン
 		SE_MAP_TREE_EFFECT,     // 木を掻き分ける
+		SYS_MAP_OPEN,     // マップを開く
+		SYS_MAP_CLOSE,     // マップを閉じる
 
 		SE_MAP_MAX,
 

@@ -13,7 +13,7 @@ namespace Wizard
         {
 			// The format is read at construction. Standard uses the standard endpoint and every
 			// other format uses the wild one.
-			type = (Data.CurrentFormat == Format.standard) ? ApiType.Type.FreeMatchDoMatchingStandard : ApiType.Type.FreeMatchDoMatchingWild;
+			type = (Data.CurrentFormat == Format.Rotation) ? ApiType.Type.FreeBattleDoMatchingRotation : ApiType.Type.FreeBattleDoMatchingUnlimited;
         }
 
 		protected override int Parse()

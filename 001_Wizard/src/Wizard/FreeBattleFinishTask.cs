@@ -13,7 +13,7 @@ namespace Wizard
 		{
 			// The format decides the endpoint once, at construction. Any non-standard format uses
 			// the wild endpoint.
-			type = (Data.CurrentFormat == Format.standard) ? ApiType.Type.FreeMatchFinishStandard : ApiType.Type.FreeMatchFinishWild;
+			type = (Data.CurrentFormat == Format.Rotation) ? ApiType.Type.FreeMatchFinishRotation : ApiType.Type.FreeMatchFinishUnlimited;
 		}
 
 		/// <summary>

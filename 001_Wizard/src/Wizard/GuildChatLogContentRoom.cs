@@ -1,4 +1,4 @@
-using static Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.RoomMatch;
 

@@ -15,7 +15,7 @@ namespace Wizard
 
         public InformationDetailTask()
         {
-            this.type = Wizard.ApiType.Type.InformationDetail;
+            this.type = ApiType.Type.InformationDetail;
         }
 
         public void SetParameter()

@@ -15,7 +15,7 @@ namespace Wizard
 
         public InformationTopTask()
         {
-            this.type = Wizard.ApiType.Type.InformationTop;
+            this.type = ApiType.Type.InformationTop;
         }
 
         public void SetParameter()

@@ -17,7 +17,7 @@ namespace Wizard
 
         public InviteAcceptTask()
         {
-            this.type = Wizard.ApiType.Type.InviteAccept;
+            this.type = ApiType.Type.InviteAccept;
         }
 
         public void SetParameter(int friendViewerId)

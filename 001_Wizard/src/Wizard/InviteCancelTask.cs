@@ -16,7 +16,7 @@ namespace Wizard
 
         public InviteCancelTask()
         {
-            this.type = Wizard.ApiType.Type.InviteCancel;
+            this.type = ApiType.Type.InviteCancel;
         }
 
         public void SetParameter(int receiveViewerId, int inviteViewerId)

@@ -17,7 +17,7 @@ namespace Wizard
 
         public InviteConfigUpdateTask()
         {
-            this.type = Wizard.ApiType.Type.InviteConfigUpdate;
+            this.type = ApiType.Type.InviteConfigUpdate;
         }
 
         public void SetParameter(bool receiveInvite, bool receiveInviteInBattle, bool receiveInviteInOffline)

@@ -17,7 +17,7 @@ namespace Wizard
 
         public InviteFriendTask()
         {
-            this.type = Wizard.ApiType.Type.InviteFriend;
+            this.type = ApiType.Type.InviteFriend;
         }
 
         public void SetParameter(int friendViewerId, int roomRule, string roomId)

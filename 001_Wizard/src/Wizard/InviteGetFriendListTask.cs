@@ -13,7 +13,7 @@ namespace Wizard
 
         public InviteGetFriendListTask()
         {
-            this.type = Wizard.ApiType.Type.InviteGetFriendList;
+            this.type = ApiType.Type.InviteGetFriendList;
         }
 
         public void SetParameter()

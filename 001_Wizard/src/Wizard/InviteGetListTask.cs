@@ -14,7 +14,7 @@ namespace Wizard
 
         public InviteGetListTask()
         {
-            this.type = Wizard.ApiType.Type.InviteGetList;
+            this.type = ApiType.Type.InviteGetList;
         }
 
         public void SetParameter()

@@ -63,7 +63,7 @@ namespace Wizard
         #region Task部
         public LoadTask()
         {
-            this.type = Wizard.ApiType.Type.Load;
+            this.type = ApiType.Type.Load;
         }
 
         /// <summary>

@@ -3,11 +3,11 @@ using LitJson;
 
 namespace Wizard
 {
-	public class OpenRoomBattleForceCloseRoomTask : BaseTask
+	public class OpenRoomForceCloseTask : BaseTask
 	{
-        public OpenRoomBattleForceCloseRoomTask(bool isConvention)
+        public OpenRoomForceCloseTask(bool isConvention)
 		{
-			type = isConvention ? ApiType.Type.EventRoomBattleForceCloseRoom : ApiType.Type.OpenRoomBattleForceCloseRoom;
+			type = isConvention ? ApiType.Type.EventRoomForceClose : ApiType.Type.OpenRoomForceClose;
 		}
         
         /// <summary>

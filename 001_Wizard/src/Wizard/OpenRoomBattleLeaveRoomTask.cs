@@ -7,7 +7,7 @@ namespace Wizard
 	{
         public OpenRoomBattleLeaveRoomTask(bool isConvention)
 		{
-			type = isConvention ? ApiType.Type.EventRoomLeaveRoom : ApiType.Type.OpenRoomLeaveRoom;
+			type = isConvention ? ApiType.Type.EventRoomBattleLeaveRoom : ApiType.Type.OpenRoomBattleLeaveRoom;
 			// Starts invalid so a reply without result_reason is distinguishable from a real
 			// reason.
 			ResultReason = ResultReasonType.INVALID_VALUE;

@@ -7,7 +7,7 @@ namespace Wizard
 	{
         public OpenRoomBattleResetHistoryTask(bool isConvention)
 		{
-			type = isConvention ? ApiType.Type.EventRoomResetHistory : ApiType.Type.OpenRoomResetHistory;
+			type = isConvention ? ApiType.Type.EventRoomMultiResetHistory : ApiType.Type.OpenRoomMultiResetHistory;
 		}
 
         public void SetParameter(bool is_rematch)

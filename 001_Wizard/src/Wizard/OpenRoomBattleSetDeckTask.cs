@@ -8,7 +8,7 @@ namespace Wizard
         public OpenRoomBattleSetDeckTask(bool isConvention)
 		{
 			// The tournament endpoint differs from the open-room one, which has its own type.
-			type = isConvention ? ApiType.Type.EventRoomSetDeck : ApiType.Type.OpenRoomSetDeck90;
+			type = isConvention ? ApiType.Type.EventRoomBattleSetDeck : ApiType.Type.OpenRoomBattleSetDeck;
 		}
 
 		public void SetParameter(int deck_no)

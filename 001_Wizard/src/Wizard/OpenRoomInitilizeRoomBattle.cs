@@ -17,7 +17,7 @@ namespace Wizard
 		public OpenRoomInitilizeRoomBattle(bool isConvention)
 		{
 			// isConvention picks the convention endpoint. The parsing below is the same for both.
-			this.type = isConvention ? ApiType.Type.ConventionInitializeRoomBattle : ApiType.Type.OpenRoomInitializeRoomBattle;
+			this.type = isConvention ? ApiType.Type.EventRoomInitializeRoomBattle : ApiType.Type.OpenRoomInitializeRoomBattle;
 		}
 
         public class OpenRoomInitializeRoomBattleTaskParam : BaseParam

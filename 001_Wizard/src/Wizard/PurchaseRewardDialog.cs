@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using static Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard

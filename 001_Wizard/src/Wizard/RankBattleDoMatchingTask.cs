@@ -16,7 +16,7 @@ namespace Wizard
         {
 			// Standard uses the standard endpoint and any other format the wild one, fixed at
 			// construction.
-			type = (Data.CurrentFormat == Format.standard) ? ApiType.Type.RankBattleDoMatchingStandard : ApiType.Type.RankBattleDoMatchingWild;
+			type = (Data.CurrentFormat == Format.Rotation) ? ApiType.Type.RankBattleDoMatchingRotation : ApiType.Type.RankBattleDoMatchingUnlimited;
         }
 
 		protected override int Parse()

@@ -18,7 +18,7 @@ namespace Wizard
 
 		public RankBattleFinishTask():base()
 		{
-			type = (Data.CurrentFormat == Format.standard) ? ApiType.Type.RankBattleFinishStandard : ApiType.Type.RankBattleFinishWild;
+			type = (Data.CurrentFormat == Format.Rotation) ? ApiType.Type.RankMatchFinishRotation : ApiType.Type.RankMatchFinishUnlimited;
 		}
 
 		/// <summary>

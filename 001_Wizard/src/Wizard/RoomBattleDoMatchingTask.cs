@@ -11,7 +11,7 @@ namespace Wizard
 		/// </summary>
 		public RoomBattleDoMatchingTask(bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.ConventionBattleDoMatching:  ApiType.Type.OpenRoomBattleBattleDoMatching;
+			this.type = isConvention ? ApiType.Type.EventRoomBattleBattleDoMatching:  ApiType.Type.OpenRoomBattleBattleDoMatching;
             // Timeout, HTTP status and result-code errors show no generic popup, so the caller
             // must handle these failures itself.
             SkipCuteTimeOutPopup ();

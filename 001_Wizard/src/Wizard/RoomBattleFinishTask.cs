@@ -12,7 +12,7 @@ namespace Wizard
 		/// </summary>
 		public RoomBattleFinishTask(bool isConvention)
 		{
-			this.type = isConvention ? ApiType.Type.OpenRoomMatchFinishConvention: ApiType.Type.OpenRoomMatchFinish;
+			this.type = isConvention ? ApiType.Type.EventRoomMatchFinish: ApiType.Type.OpenRoomMatchFinish;
 		}
 
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Data;
+using static Wizard.Data;
 using Cute;
 
 namespace Wizard.Lottery

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using static Cute.NetworkTask;
 
-using static Data;
+using static Wizard.Data;
 using Wizard.ErrorDialog;
 using static Cute.ResourcesManager;
 

@@ -2,7 +2,7 @@ using Cute;
 using UnityEngine;
 using static Cute.NetworkTask;
 
-using static Data;
+using static Wizard.Data;
 using Wizard.RoomMatch;
 using static Cute.Toolbox;
 using Wizard.ErrorDialog;

@@ -340,11 +340,11 @@ namespace Wizard.UI
                 // ones.
                 bool isLargeReward = item.Reward._effectId == LARGE_REWARD_EFFECT_ID;
 
-                GameObject effect = this._mainScript.GetEffect(isLargeReward? LoginBonusUI.EffectType.REWARD_2: LoginBonusUI.EffectType.REWARD_1);
+                GameObject effect = this._mainScript.GetEffect(isLargeReward? LoginBonusUI.EffectType.ICON_2: LoginBonusUI.EffectType.ICON_1);
                 effect.transform.position = item.transform.position;
                 effect.SetActive(true);
 
-                GameMgr.GetIns().GetSoundMgr().PlaySe(isLargeReward? Se.TYPE.LOGIN_BONUS_REWARD_2: Se.TYPE.LOGIN_BONUS_REWARD_1);
+                GameMgr.GetIns().GetSoundMgr().PlaySe(isLargeReward? Se.TYPE.LOGIN_BONUS_STAMP_2: Se.TYPE.LOGIN_BONUS_STAMP_1);
 
                 return effect;
             }

@@ -1,5 +1,5 @@
 using Cute;
-using static Data;
+using static Wizard.Data;
 using Friend;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using GameDataProvider;
 using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using static Data;
+using static Wizard.Data;
 
 namespace Wizard.Battle.Mulligan
 {

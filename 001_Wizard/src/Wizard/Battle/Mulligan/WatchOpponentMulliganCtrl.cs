@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using static Data;
+using static Wizard.Data;
 using GameDataProvider;
 using Lua;
 using Wizard.Battle.View;

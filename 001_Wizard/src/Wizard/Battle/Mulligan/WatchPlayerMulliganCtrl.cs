@@ -1,7 +1,7 @@
 using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using static Data;
+using static Wizard.Data;
 using Lua;
 
 namespace Wizard.Battle.Mulligan

@@ -2,7 +2,7 @@ using SkillBehaviors;
 using UnityEngine;
 using UnityEngine.UI;
 using Wizard.Battle.Gimmicks;
-using static Data;
+using static Wizard.Data;
 using Event;
 using Wizard;
 using Wizard.LineUp;

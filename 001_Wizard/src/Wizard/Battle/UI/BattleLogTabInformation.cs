@@ -5,7 +5,7 @@ using SkillBehaviors;
 using UnityEngine;
 using Wizard.Battle.Gimmicks;
 using Common;
-using static Data;
+using static Wizard.Data;
 using Event;
 using Wizard;
 using Wizard.LineUp;

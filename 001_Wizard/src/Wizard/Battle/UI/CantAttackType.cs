@@ -1,7 +1,7 @@
 namespace Wizard.Battle.UI
 {
     /// <summary>
-    /// Values follow declaration order: Null is 0 and Max is 5. Keep Max last so it stays the count
+    /// Values follow declaration order: Null is 0 and Max is 10. Keep Max last so it stays the count
     /// of the members before it.
     /// </summary>
     public enum CantAttackType
@@ -26,6 +26,14 @@ namespace Wizard.Battle.UI
         /// ユニット
         /// </summary>
         Unit,
+        /// <summary>
+        /// Reasons that the battle log names (BattleLogUtility): values 5 to 9.
+        /// </summary>
+        Unknown,
+        Fatigue,
+        NotBeAttacked,
+        SelfEvoByOpponentSpell,
+        SelfCountPlayer,
         /// <summary>
         /// 末尾
         /// </summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using static Data;
+using static Wizard.Data;
 
 namespace Wizard.Battle.UI
 {

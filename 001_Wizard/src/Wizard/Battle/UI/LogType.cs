@@ -2,7 +2,7 @@ namespace Wizard.Battle.UI
 {
     /// <summary>
     /// No member has an explicit value, so each equals its position: Null is 0, Turn 1, Cost 2, and
-    /// RandomArray, the last, is 67. Adding a member anywhere but the end shifts every later value,
+    /// RandomArray is 67. Adding a member anywhere but the end shifts every later value,
     /// which matters wherever a value is stored or compared as a number. UnityEngine also declares
     /// a LogType, so code outside this namespace that imports both must qualify the name. Several
     /// members share names with SkillGainType members but not their numbers: ShortageDeckWin is 64
@@ -314,6 +314,18 @@ namespace Wizard.Battle.UI
         /// ランダム
         /// </summary>
         RandomArray,
+
+        /// <summary>
+        /// コスト情報 / コスト合計 (68, 69)
+        /// </summary>
+        CostInfo,
+        TotalCost,
+
+        /// <summary>
+        /// デッキ内・手札内のステータスアップ (70, 71)
+        /// </summary>
+        InDeckStatusUp,
+        InHandStatusUp,
 
         #endregion
     }

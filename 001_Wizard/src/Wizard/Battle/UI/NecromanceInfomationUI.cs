@@ -3,7 +3,7 @@ using GameDataProvider;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
-using static Data;
+using static Wizard.Data;
 
 namespace Wizard.Battle.UI
 {

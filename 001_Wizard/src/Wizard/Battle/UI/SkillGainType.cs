@@ -1,7 +1,7 @@
 namespace Wizard.Battle.UI
 {
     /// <summary>
-    /// Values run in declaration order from Null at 0 to Max at 36, so Max equals the number of
+    /// Values run in declaration order from Null at 0 to Max at 65, so Max equals the number of
     /// members before it. Add new members above Max to keep that true. Inserting a member in the
     /// middle renumbers everything after it.
     /// </summary>
@@ -141,7 +141,7 @@ namespace Wizard.Battle.UI
         Reflection,
 
         /// <summary>
-        /// From here to Max the values are 33 to 36. RobLastWords (34) and ShortageDeckWin (35)
+        /// These three are 33 to 35. RobLastWords (34) and ShortageDeckWin (35)
         /// differ from their LogType namesakes (66 and 64).
         /// </summary>
         DontConsumeEp,
@@ -155,7 +155,40 @@ namespace Wizard.Battle.UI
         ShortageDeckWin,
 
         /// <summary>
-        /// 36; count of the real members including Null.
+        /// Gains that the battle log names (BattleLogUtility): values 36 to 64.
+        /// </summary>
+        Unknown,
+        AbsoluteGuard,
+        Weaponized,
+        AttackUp,
+        Retaliation,
+        Virulent,
+        DestroyAttackCountUp,
+        DestroyAttackCountReset,
+        CantGuard,
+        AbsoluteIgnoreGuard,
+        Protection,
+        Longevity,
+        CantAttack,
+        CantAttackToPlayer,
+        CantBeAttacked,
+        CantBeTargeted,
+        CantPlay,
+        ChangePlayCount,
+        SetLife,
+        MakeDisappear,
+        AddDamageToPlayer,
+        CantPlayByPlayerAbility,
+        CantPlayOpponentSpell,
+        CantChangeClan,
+        FixCostUp,
+        NotGetDamageBySpell,
+        CharacteristicNoStack,
+        LoseLastWords,
+        CantCostUpByPoison,
+
+        /// <summary>
+        /// 65; count of the real members including Null.
         /// </summary>
         Max
     };

@@ -16,7 +16,7 @@ namespace Wizard.Scripts.Network.Task.ItemAcquireHistory
 
         public ItemAcquireHistoryInfoTask()
         {
-            this.type = Wizard.ApiType.Type.ItemAcquireHistoryInfo;
+            this.type = ApiType.Type.ItemAcquireHistoryInfo;
         }
 
         public void SetParameter()

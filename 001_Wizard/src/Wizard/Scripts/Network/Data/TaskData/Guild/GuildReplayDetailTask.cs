@@ -20,7 +20,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
 
         public GuildReplayDetailTask()
         {
-            this.type = Wizard.ApiType.Type.GuildReplayDetail;
+            this.type = ApiType.Type.GuildReplayDetail;
         }
 
         public void SetParameter(int messageId)

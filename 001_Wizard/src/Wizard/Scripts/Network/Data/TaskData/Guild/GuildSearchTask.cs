@@ -23,7 +23,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
 
         public GuildSearchTask()
         {
-            this.type = Wizard.ApiType.Type.GuildSearch;
+            this.type = ApiType.Type.GuildSearch;
         }
 
         public void SetParameter(string name, int activity, int condition, int member_range)

@@ -16,7 +16,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
 
         public GuildUpdateDescriptionTask()
         {
-            this.type = Wizard.ApiType.Type.GuildUpdateDescription;
+            this.type = ApiType.Type.GuildUpdateDescription;
         }
 
         public void SetParameter(string description)

@@ -25,7 +25,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
 
         public GuildUpdateTask()
         {
-            this.type = Wizard.ApiType.Type.GuildUpdate;
+            this.type = ApiType.Type.GuildUpdate;
         }
 
         public void SetParameter(string name, int activity, int condition)

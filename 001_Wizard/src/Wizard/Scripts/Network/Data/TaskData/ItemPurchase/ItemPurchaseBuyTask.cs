@@ -16,7 +16,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.ItemPurchase
 
         public ItemPurchaseBuyTask()
         {
-            this.type = Wizard.ApiType.Type.ItemPurchaseBuy;
+            this.type = ApiType.Type.ItemPurchaseBuy;
         }
 
         public void SetParameter(int purchaseId, int rest)

@@ -12,7 +12,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.ItemPurchase
     {
         public ItemPurchaseInfoTask()
         {
-            this.type = Wizard.ApiType.Type.ItemPurchaseInfo;
+            this.type = ApiType.Type.ItemPurchaseInfo;
         }
 
         protected override int Parse()
