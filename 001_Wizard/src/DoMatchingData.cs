@@ -12,6 +12,15 @@ public class DoMatchingDetail
 	public string nodeServerUrl;
 	public int finishLoadTask_MatchingState;
 
+    /// <summary>
+    /// matchingState values read besides Matching.DoMatchingResult: the colosseum marks a match
+    /// against a rank-match opponent with the code after RC_BATTLE_MATCHING_IN_BATTLE_PHASE.
+    /// </summary>
+    public static class BATTLE_STATE
+    {
+        public const int IN_RANKMATCH = 3010;
+    }
+
     public bool isEnableWinnerReward{ get; private set;}
 
     public int winnerRewardGrade{ get; private set;}

@@ -553,7 +553,7 @@ public class GachaUI : UIBase
         SystemText text = Data.SystemText;
         UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam
         {
-            MyPageMenuIndex = (int)MyPageMenu.Status.SHOP_CARD, IsCutCardMotion = true,
+            MyPageMenuIndex = MyPageMenu.SHOP_INDEX, IsCutCardMotion = true,
         };
         param.OnFinishChangeView = () =>
         {

@@ -167,12 +167,12 @@ public class Matching
     {
         // The server's matchingState is cast straight to DoMatchingResult. Values that are not
         // listed fall to the switch's default case and do nothing.
-        doMatchingResultKind = (DoMatchingResult)DoMatchingDetail.data.matchingState;
-        _doMatchingTimeoutPeriod = DoMatchingDetail.data.timeoutPeriod;
-        _doMatching_RetryPeriod = DoMatchingDetail.data.retryPeriod;
+        doMatchingResultKind = (DoMatchingResult)Data.DoMatchingDetail.data.matchingState;
+        _doMatchingTimeoutPeriod = Data.DoMatchingDetail.data.timeoutPeriod;
+        _doMatching_RetryPeriod = Data.DoMatchingDetail.data.retryPeriod;
         // The real-time server URL from every response is stored before the result is handled, so
         // the later Connect uses the latest one.
-        CustomPreference.SetNodeServerURL(DoMatchingDetail.data.nodeServerUrl);
+        CustomPreference.SetNodeServerURL(Data.DoMatchingDetail.data.nodeServerUrl);
     }
 
     protected virtual void OnFinishedDoMatching()
@@ -213,7 +213,7 @@ public class Matching
                 // In-flight API calls are stopped so that a late reply cannot start a second
                 // connection.
                 StopDomatchingAPICoroutine();
-                _doMatchingBattleId = DoMatchingDetail.data.battleId;
+                _doMatchingBattleId = Data.DoMatchingDetail.data.battleId;
                 _coroutineMonoBehaviour.StartCoroutine(CheckGameMgr());
                 isOwner = false;
                 break;
@@ -230,7 +230,7 @@ public class Matching
             //オーナー決定
             case DoMatchingResult.RC_BATTLE_MATCHING_SUCCEEDED_OWNER:
                 StopDomatchingAPICoroutine();
-                _doMatchingBattleId = DoMatchingDetail.data.battleId;
+                _doMatchingBattleId = Data.DoMatchingDetail.data.battleId;
                 _coroutineMonoBehaviour.StartCoroutine(CheckGameMgr());
                 isOwner = true;
                 break;

@@ -888,7 +888,7 @@ public class MyPageItemBattle : MyPageItem
         {
             // Watchers and joining players use the same ID dialog, and only the connect mode
             // differs.
-            RoomMatch.RoomConnectController.eMODE mode = (isWatch) ? RoomMatch.RoomConnectController.eMODE.WATCHER : RoomMatch.RoomConnectController.eMODE.OTHER_PLAYER;
+            RoomMatch.RoomConnectController.eMODE mode = (isWatch) ? RoomMatch.RoomConnectController.eMODE.WATCHER : RoomMatch.RoomConnectController.eMODE.VISITOR;
             var param = new RoomMatch.RoomConnectController.InitializeParameter(mode, RoomMatch.RoomConnectController.eRule.None, _roomInput.InputID, Format.Max);
             // Entry from a convention adds its turn-select permission and convention info to the
             // join request.

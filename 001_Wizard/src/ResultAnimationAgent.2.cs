@@ -269,7 +269,7 @@ public class RoomMatchResultAnimationAgent : ResultAnimationAgent
 				// Owner or joiner mode comes from the recovery info; the rule is read from prefs
 				// as an integer and cast to the rule enum, so a stored value outside the enum
 				// still passes through as is.
-				PrepareRoom(Wizard.Data.BattleRecoveryInfo.is_owner ? Wizard.RoomMatch.RoomConnectController.eMODE.MAKE_ROOM : Wizard.RoomMatch.RoomConnectController.eMODE.JOIN_ROOM,
+				PrepareRoom(Wizard.Data.BattleRecoveryInfo.is_owner ? Wizard.RoomMatch.RoomConnectController.eMODE.OWNER : Wizard.RoomMatch.RoomConnectController.eMODE.VISITOR,
 														  (Wizard.RoomMatch.RoomConnectController.eRule)Wizard.PlayerPrefsWrapper.GetValue(Wizard.PlayerPrefsWrapper.ROOM_MATCH_RULE),
 														  Wizard.Data.BattleRecoveryInfo.roomId,
 														  Wizard.PlayerPrefsWrapper.GetBool(Wizard.PlayerPrefsWrapper.ROOM_MATCH_FRIEND_WATCH_PERMIT),

@@ -16,7 +16,7 @@ namespace Cute
             if (GameObject.Find("_Game") == null)
             {
                 // если система игры не сущестует, то запускаем
-                AsyncOperation async = SceneManager.LoadSceneAsync("_Game", LoadSceneMode.Additive);
+                AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("_Game", LoadSceneMode.Additive);
                 // Checks once per frame; the seed is destroyed only after loading finishes.
                 do
                     yield return new WaitForEndOfFrame();

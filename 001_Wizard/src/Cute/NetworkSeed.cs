@@ -18,7 +18,7 @@ namespace Cute
             if (GameObject.Find("_Network") == null)
             {
                 // если система не сущестует, то запускаем
-                async = SceneManager.LoadSceneAsync("_Network", LoadSceneMode.Additive);
+                async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("_Network", LoadSceneMode.Additive);
                 // Checks once per frame; the seed is destroyed only after loading finishes.
                 do
                     yield return new WaitForEndOfFrame();

@@ -42,7 +42,7 @@ namespace Cute
 			Toolbox.Clear();
 
             SoftwareResetBase.isSoftwareReset = false;
-            SceneManager.LoadScene("_Boot");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("_Boot");
 		}
 	}
 }

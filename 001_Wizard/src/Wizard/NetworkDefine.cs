@@ -71,6 +71,7 @@ namespace Wizard
         /// IsCloseOnlyDialogError returns true for them.
         /// </summary>
         public enum MAINTENANCE_TYPE {
+            NONE                              = 0,
             PROFILE_MAINTENANCE               = 2001,
             MYPAGE_MAINTENANCE                = 2002,
             GIFT_MAINTENANCE                  = 2003,

@@ -284,7 +284,7 @@ namespace Wizard
 				string[] items = (string[])array.ToArray(typeof(string));
 
 				ScenarioFormat.COMMON_KEY id = (ScenarioFormat.COMMON_KEY)int.Parse(items[0]);
-				if (id == ScenarioFormat.COMMON_KEY.___)
+				if (id == ScenarioFormat.COMMON_KEY.ヘッダ)
 				{
 					continue;
 				}

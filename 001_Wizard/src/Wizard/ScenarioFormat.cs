@@ -138,6 +138,46 @@ namespace Wizard
 			MAX,
 		}
 
+		/// <summary>
+		/// Slots of the scenario command table: each is the SETTING_TYPE number that a scenario row
+		/// carries for that command.
+		/// </summary>
+		public enum COMMAND_ID
+		{
+			BGMボリューム = (int)SETTING_TYPE.BGM_音量,
+			BGM再生 = (int)SETTING_TYPE.BGM_再生,
+			BGM停止 = (int)SETTING_TYPE.BGM_停止,
+			BGMクロスフェード = (int)SETTING_TYPE.BGM_クロスフェード,
+			環境音ボリューム = (int)SETTING_TYPE.環境音_音量,
+			環境音再生 = (int)SETTING_TYPE.環境音_再生,
+			環境音停止 = (int)SETTING_TYPE.環境音_停止,
+			ボイス = (int)SETTING_TYPE.ボイス,
+			SE再生 = (int)SETTING_TYPE.SE_再生,
+			SE停止 = (int)SETTING_TYPE.SE_停止,
+			背景 = (int)SETTING_TYPE.背景,
+			キャラ = (int)SETTING_TYPE.キャラ,
+			エフェクト = (int)SETTING_TYPE.Prefab,
+			タグ_バックタッチ_終了_各種 = (int)SETTING_TYPE.背景エフェクト,
+			人数 = (int)SETTING_TYPE.キャラエフェクト,
+			メッセージ = (int)SETTING_TYPE.メッセージ,
+			画面遷移条件 = (int)SETTING_TYPE.遷移条件,
+			ブラックフェードイン = (int)SETTING_TYPE.フェードイン_黒,
+			ブラックフェードアウト = (int)SETTING_TYPE.フェードアウト_黒,
+			ホワイトフェードイン = (int)SETTING_TYPE.フェードイン_白,
+			ホワイトフェードアウト = (int)SETTING_TYPE.フェードアウト_白,
+			エンディング再生 = (int)SETTING_TYPE.エンディング_再生,
+			動画ボリューム = (int)SETTING_TYPE.動画_音量,
+			動画再生 = (int)SETTING_TYPE.動画_再生,
+			ゆれる背景 = (int)SETTING_TYPE.揺れ_背景,
+			_3Dカメラ制御 = (int)SETTING_TYPE._3Dカメラ,
+			_3Dオブジェクト表示 = (int)SETTING_TYPE._3Dオブジェクト,
+			テキストボックス = (int)SETTING_TYPE.テキストボックス_表示,
+			UI表示_非表示 = (int)SETTING_TYPE.UI切り替え,
+			強制終了 = (int)SETTING_TYPE.強制終了,
+
+			MAX = (int)SETTING_TYPE.MAX,
+		}
+
 		public enum BGM_VOLUME_KEY
 		{
 			音量 = 0,

@@ -1,7 +1,7 @@
 namespace Wizard
 {
 	/// <summary>
-	/// Colour identifiers. MAX is last and equals the entry count, 48, so new ids belong before it.
+	/// Colour identifiers. MAX is last and equals the entry count, 50, so new ids belong before it.
 	/// </summary>
 	public enum eColorCodeId
 	{
@@ -57,6 +57,8 @@ namespace Wizard
 		SEALED_CLASS_VAMPIRE_EFFECT_COLOR,
 		SEALED_CLASS_BISHOP_EFFECT_COLOR,
 		SEALED_CLASS_NEMESIS_EFFECT_COLOR,
+		GP_SP_DECISION_BTN_1_COLOR,
+		GP_UN_DECISION_BTN_COLOR,
 		MAX
 	}
 }

@@ -240,9 +240,9 @@ namespace Wizard.RoomMatch
 		{
 			// The server value is cast straight to FirstTurn with no range check.
 			var turn = (RoomConnectController.FirstTurn)setting;
-			// ROCK does not overwrite the stored setting, so Target is told the previously chosen
+			// INVALID does not overwrite the stored setting, so Target is told the previously chosen
 			// turn type instead.
-			if (turn != RoomConnectController.FirstTurn.ROCK)
+			if (turn != RoomConnectController.FirstTurn.INVALID)
 			{
 				_roomConnectController.FirstTurnType = turn;
 			}

@@ -949,7 +949,7 @@ namespace Wizard.RoomMatch
 		void ChangeScene()
 		{
 			UIManager.ChangeViewSceneParam viewSceneParam = new UIManager.ChangeViewSceneParam();
-			viewSceneParam.MyPageMenuIndex = _roomConnectController.IsConvention ? ( int )MyPageMenu.MenuIndex.Tournament : ( int )MyPageMenu.MenuIndex.RoomMatch;
+			viewSceneParam.MyPageMenuIndex = _roomConnectController.IsConvention ? MyPageMenu.ARENA_INDEX : MyPageMenu.BATTLE_INDEX;
 			viewSceneParam.IsCutCardMotion = true;
 			viewSceneParam.OnFinishChangeView = delegate()
 			{

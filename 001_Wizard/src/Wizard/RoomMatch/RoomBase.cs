@@ -783,7 +783,7 @@ namespace Wizard.RoomMatch
 
             // A failed reconnect ends the return path here, leaving the opponent flag and turn
             // settings as they were.
-            if (ConnectController.Result != RoomConnectController.eRESULT.OK)
+            if (ConnectController.Result != RoomConnectController.eRESULT.SUCCESS)
             {
                 yield break;
             }
@@ -2115,10 +2115,10 @@ namespace Wizard.RoomMatch
                 return;
             }
 
-            // This cycles to the next first-turn mode. When the increment reaches FIRST_TURN_MAX
+            // This cycles to the next first-turn mode. When the increment reaches MAX
             // it wraps to RANDOM, so the order depends on how the enum values are declared.
             int nextMode = (int)ConnectController.FirstTurnType + 1;
-            if (nextMode == (int)RoomConnectController.FirstTurn.FIRST_TURN_MAX)
+            if (nextMode == (int)RoomConnectController.FirstTurn.MAX)
             {
                 nextMode = (int)RoomConnectController.FirstTurn.RANDOM;
             }
@@ -2147,9 +2147,9 @@ namespace Wizard.RoomMatch
                 this.RefreshEnableFirstTurnChange();
             }
 
-            // UNKOWN permanently disables first-turn changing for this instance. Nothing in this
+            // INVALID permanently disables first-turn changing for this instance. Nothing in this
             // class sets _isEnableFirstTurnButton back to true except Initialize.
-            if (turn == RoomConnectController.FirstTurn.UNKOWN)
+            if (turn == RoomConnectController.FirstTurn.INVALID)
             {
                 // 基本ありえない
                 this._isEnableFirstTurnButton = false;

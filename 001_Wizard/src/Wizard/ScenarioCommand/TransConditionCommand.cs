@@ -42,7 +42,7 @@ namespace Wizard.ScenarioCommand
                 Timer.OnEndDelegate onEndDelegate = () => {
                     // Keeps reading while data is left, and ends the scenario once every entry has
                     // run.
-                    scenario.SetState(!scenario.IsExecutedAllData() ? Scenario.STATE.READ : Scenario.STATE.END_SCENARIO); 
+                    scenario.SetState(!scenario.IsExecutedAllData() ? Scenario.STATE.EXEC : Scenario.STATE.ALL_END); 
                 };
 
                 // Always passed false, so a scene change never cancels this timed advance.

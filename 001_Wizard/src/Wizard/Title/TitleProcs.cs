@@ -685,7 +685,7 @@ namespace Wizard.Title {
             }
 
             // ルームコンディション情報
-            RoomConnectController.eMODE mode = task.IsOwner ? RoomConnectController.eMODE.OWNER : RoomConnectController.eMODE.PLAYER;
+            RoomConnectController.eMODE mode = task.IsOwner ? RoomConnectController.eMODE.OWNER : RoomConnectController.eMODE.VISITOR;
             RoomConnectController.InitializeParameter param = new RoomConnectController.InitializeParameter(mode, task.Rule, task.RoomID, task.Format);
             if (task.ConventionInfo != null) {
                 param.IsEnableTurnSelect = task.ConventionInfo.IsSelectableTurn;
@@ -700,7 +700,7 @@ namespace Wizard.Title {
             Cute.CustomPreference.SetNodeServerURL(task.NodeURL);
             yield return UIManager.GetInstance().StartCoroutine(room.ConnectRecoveryRoom(task));
             // On a failed connection, IsFinished stays false.
-            if (room.Result != RoomConnectController.eRESULT.OK) yield break;
+            if (room.Result != RoomConnectController.eRESULT.SUCCESS) yield break;
 
             if (isReturnRoom) {
                 PlayerControllerForOwn own = room.OwnCtrl as PlayerControllerForOwn;

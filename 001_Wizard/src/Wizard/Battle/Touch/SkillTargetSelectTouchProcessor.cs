@@ -558,7 +558,7 @@ namespace Wizard.Battle.Touch
 			if (!(text == string.Empty))
 			{
 				// When more than 4 cards are selectable, the large alert layout is used.
-				PanelMgr.BattleAlertType type = ((_selectCardCount > 4) ? PanelMgr.BattleAlertType.BATTLE_ALERT_ONE_MESSAGE_WITH_CARD_LARGE : PanelMgr.BattleAlertType.BATTLE_ALERT_ONE_MESSAGE_WITH_CARD_SMALL);
+				PanelMgr.BattleAlertType type = ((_selectCardCount > 4) ? PanelMgr.BattleAlertType.SelectTargetCardOver : PanelMgr.BattleAlertType.SelectTargetCard);
 				_battlePlayer.PlayerBattleView.ShowAlert(type, is_reverse_x: false, text);
 				_isShowMassage = true;
 			}

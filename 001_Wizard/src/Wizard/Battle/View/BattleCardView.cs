@@ -905,8 +905,8 @@ namespace Wizard.Battle.View
 		public static HandParameter.IconLayout GetCurrentIconLayout()
 		{
 			return Wizard.PlayerPrefsWrapper.GetBool(Wizard.PlayerPrefsWrapper.FIXEDUSE_COST_INFO)
-				? HandParameter.IconLayout.Reverse
-				: HandParameter.IconLayout.Normal;
+				? HandParameter.IconLayout.FixedUse
+				: HandParameter.IconLayout.Simple;
 		}
 
 		protected virtual IHandCostView CreateHandCostView(HandCostViewType type)

@@ -174,7 +174,7 @@ namespace Wizard.UI.Ranking
 			//トップバー作成
 			UIManager.ChangeViewSceneParam changeViewSceneParam = new UIManager.ChangeViewSceneParam()
 			{
-				MyPageMenuIndex = UIManager.MyPageMenuIndex.Ranking
+				MyPageMenuIndex = MyPageMenu.OTHER_INDEX
 			};
 			TopBar topBar = UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("OtherTop_0002"), UIManager.ViewScene.MyPage, true, changeViewSceneParam);
 			topBar.gameObject.layer = LayerMask.NameToLayer("MyPage");

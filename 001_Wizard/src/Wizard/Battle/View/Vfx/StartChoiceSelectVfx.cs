@@ -128,9 +128,9 @@ namespace Wizard.Battle.View.Vfx
             SkillSelectHandCardsVfx svfx
                 = new SkillSelectHandCardsVfx(_targetCards,
                     (isEvolve) ?
-                        SkillSelectHandCardsVfx.Kind.EVO_CHOICE
+                        SkillSelectHandCardsVfx.Kind.ChoiceEvolution
                         :
-                        SkillSelectHandCardsVfx.Kind.DISCOVER);
+                        SkillSelectHandCardsVfx.Kind.Choice);
 
             PV.Register<SkillSelectHandCardsVfx>(svfx);
             SelectVfx.Register<ParallelVfxPlayer>(PV);
