@@ -2158,7 +2158,7 @@ public class GachaUI : UIBase
     private void UpdateGachaPoint()
     {
         // 抽選形式がガチャ以外はガチャポイントゲージを表示しない.
-        if (m_CurrentPackConfig._packCategory != PackConfig.PackCategory.NORMALIZED)
+        if (m_CurrentPackConfig._packCategory != PackCategory.NORMALIZED)
         {
             _gachaPointGaugeRoot.gameObject.SetActive(false);
             _gachaPointExchangeButton.gameObject.SetActive(false);

@@ -1957,7 +1957,7 @@ public class UIManager : MonoBehaviour, IManager {
 			{
 				// 引き継ぎ元アカウントと同じの場合
 				DialogBase dialog = GetInstance().CreateDialogClose(false);	
-				if( TransitionFromScreen == AccountBase.TransitionOriginalScreen.SETTING )
+				if( TransitionFromScreen == AccountBase.TransitionOriginalScreen.OTHER )
 				{
 					dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
 					dialog.SetTitleLabel(systemText.Get("Account_0020"));
@@ -2015,7 +2015,7 @@ public class UIManager : MonoBehaviour, IManager {
 			else
 			{
 				// 引き継ぎ元と引き継ぎ先アカウントが違う場合の挙動
-				if(TransitionFromScreen == AccountBase.TransitionOriginalScreen.SETTING )
+				if(TransitionFromScreen == AccountBase.TransitionOriginalScreen.OTHER )
 				{
 					// 引き継ぎ先のIDは、設定からの場合、GetGameDataBySocialAccountTaskで取得してくる
 					UpdateAccountBySocialAccountConfirm();				

@@ -256,7 +256,7 @@ namespace Wizard
                     BattleCardBase evolveCard = _currentPair.Self.ClassAndInPlayCardList[evoIndex];
                     BattleCardBase skillTarget = null;
                     _currentPair = SimulateEvolution(_currentPair, evolveCard, out skillTarget);
-                    playoutActionSequence.Add(new AIPlayOutAction(PlayOutCommand.EVOLUTION, evolveCard,
+                    playoutActionSequence.Add(new AIPlayOutAction(PlayOutCommand.EVOLVE, evolveCard,
                         skillTarget != null ? new List<BattleCardBase> { skillTarget } : null));
 
                     // An evolution that defeats the leader ends the battle without any attacks.

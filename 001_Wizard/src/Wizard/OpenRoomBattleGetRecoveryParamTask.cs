@@ -24,6 +24,13 @@ namespace Wizard
             get;
             private set;
         }
+		/// <summary>
+		/// result_reason values: only OK lets the room be recovered.
+		/// </summary>
+		public static class ResultReasonType
+		{
+			public const int OK = 0;
+		}
 		public int ResultReason
         {
             get;

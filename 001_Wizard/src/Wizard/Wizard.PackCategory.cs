@@ -7,6 +7,10 @@ namespace Wizard
 		/// </summary>
 		None,
 		LegendCardPack,
-		SpecialCardPack
+		SpecialCardPack,
+		/// <summary>
+		/// Drawn as a gacha with bonus points (the gauge on the shop screen).
+		/// </summary>
+		NORMALIZED
 	}
 }
