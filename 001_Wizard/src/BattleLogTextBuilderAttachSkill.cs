@@ -31,7 +31,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 	/// cards. Only the first matching filter is read. Operators without a text key yield
 	/// string.Empty.
 	/// </summary>
-	public static string _GetSpecificCardCostInformation( SkillBase skill, bool isTarget ) {
+	public static string _GetSpecificCardCostInformation( SkillBase skill, bool isTarget = true ) {
 		if( isTarget ) {
 			if( skill.ApplyCardFilterList.Any( f => f is SkillParameterCostFilter ) ) {
 				SkillParameterCostFilter filter = skill.ApplyCardFilterList.First( f => f is SkillParameterCostFilter ) as SkillParameterCostFilter;
@@ -214,7 +214,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		return SystemText.Get( "BattleLog_0171" );
 	}
 
-	public static string _GetSpecificCard( SkillBase skill, bool isBuffText, bool isTarget ) {
+	public static string _GetSpecificCard( SkillBase skill, bool isBuffText, bool isTarget = true ) {
 		string cost = _GetSpecificCardCostInformation( skill, isTarget );
 		string tribeClan = _GetSpecificCardTribeClan( skill, isTarget );
 		string cardType = _GetSpecificCardType( skill, isTarget );

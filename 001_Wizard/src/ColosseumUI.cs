@@ -1591,7 +1591,7 @@ public class ColosseumUI : ArenaUIBase
         UILabel[] footerButtonLabels = UIManager.GetInstance()._Footer.UnderButtonLabels;
         for (int i = 0; i < footerButtonLabels.Length; i++)
         {
-            UILabelTemporarySaved.RestoreParam(footerButtonLabels[i]);
+            UILabelTemporarySaved.RestoreParam(footerButtonLabels[i], true);
         }
     }
 

@@ -684,7 +684,7 @@ public class EffectMgr
 	/// matching renderers without checking that their path was loaded, and it runs the group load
 	/// with its last argument set to false.
 	/// </summary>
-	public List<string> SetUIParticleShader( GameObject effectObj, Action callback, bool isBattle = false, bool isField = false )
+	public List<string> SetUIParticleShader( GameObject effectObj, Action callback = null, bool isBattle = false, bool isField = false )
 	{
 		List<string> effectPathList = new List<string>();
 		List<string> effect3DPathList = new List<string>();

@@ -124,7 +124,7 @@ public class MyPageItemArena : MyPageItem
         if (_specialColosseumResourceLoaded == false && Data.ArenaData.ColosseumData.IsSpecialMode == true)
         {
             _specialColosseumResourceLoaded = true;
-            _colosseumResource.Add(_colosseumCardPanel.GetResourcePath());
+            _colosseumResource.Add(_colosseumCardPanel.GetResourcePath(false));
             yield return Toolbox.ResourcesManager.LoadAssetGroupSync(_colosseumResource);
             _colosseumCardPanel.AttachCardPanelTexture();
         }

@@ -943,7 +943,7 @@ public class MyPageItemBattle : MyPageItem
         {
             room.RoomRecoverData = recoverData;
             room.InitPlayerController();
-            yield return UIManager.GetInstance().StartCoroutine(room.ReSetConnectCoroutine());
+            yield return UIManager.GetInstance().StartCoroutine(room.ReSetConnectCoroutine(null));
         }
 
         // On success the invite icon is hidden and the view switches to the room scene. On failure

@@ -702,7 +702,7 @@ public class MyPageMenu : UIBase
                     continue;
                 }
 
-                string path = cardPanel.GetResourcePath();
+                string path = cardPanel.GetResourcePath(false);
                 _loadFileList.Add(path);
                 cardPanelList.Add(cardPanel);
 

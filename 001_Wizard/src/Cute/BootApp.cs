@@ -28,7 +28,7 @@ namespace Cute
 
             Toolbox.AssetManager.createSavePath();
 
-            yield return StartCoroutine(FontChanger.FontTryChangePersistant());
+            yield return StartCoroutine(FontChanger.FontTryChangePersistant(null));
 
             // 起動処理へ
             this.changeScene();

@@ -500,7 +500,7 @@ namespace Wizard.Battle.UI
 			return Data.SystemText.Get("BattleLog_0057", new string[] { GetCardName(card) });
 		}
 
-		public static string BuildTextGain(SkillGainType type, BattleCardBase gainFrom, int val1, SkillBase skill = null)
+		public static string BuildTextGain(SkillGainType type, BattleCardBase gainFrom, int val1 = 0, SkillBase skill = null)
 		{
 			// Indexing throws KeyNotFoundException for any SkillGainType not registered in
 			// SetupStatic. If SetupStatic has never run, the dictionary is null and this call
