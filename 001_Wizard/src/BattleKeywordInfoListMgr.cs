@@ -115,7 +115,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
             if (CardMaster.GetInstanceForBattle().GetCardParameterFromId(baseCardID[i]).CardName == null ||
                 CardMaster.GetInstanceForBattle().GetCardParameterFromId(baseCardID[i]).CardName == string.Empty)
             {
-                cardName = SystemText.Get("BattleLog_0097");//「とある{0}」
+                cardName = Data.SystemText.Get("BattleLog_0097");//「とある{0}」
             }
             else
             {
@@ -431,7 +431,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
                     if (j > 0)
                     {
                         skillinfo += "\n";
-                        skillinfo += SystemText.Get("Card_0198_BattleKeyWord_01", new string[] { cardParameter.CardName });
+                        skillinfo += Data.SystemText.Get("Card_0198_BattleKeyWord_01", new string[] { cardParameter.CardName });
                         skillinfo += "\n";
                     }
 
@@ -458,27 +458,27 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
         // A tribe of "ALL" uses the format without a tribe name.
         if (param.TribeName == "ALL")
         {
-            desc = SystemText.Get("Card_0199_BattleKeyWord_02", new string[] { param.Cost.ToString(), clan, cardType }) + "\n";
+            desc = Data.SystemText.Get("Card_0199_BattleKeyWord_02", new string[] { param.Cost.ToString(), clan, cardType }) + "\n";
 
         }
         else
         {
-            desc = SystemText.Get("Card_0200_BattleKeyWord_03", new string[] { param.Cost.ToString(), clan, param.TribeName, cardType }) + "\n";
+            desc = Data.SystemText.Get("Card_0200_BattleKeyWord_03", new string[] { param.Cost.ToString(), clan, param.TribeName, cardType }) + "\n";
         }
 
         // Followers show base and evolved stats with their texts. Other card types show only their
         // skill text.
         if (param.CharType == CardBasePrm.CharaType.NORMAL || param.CharType == CardBasePrm.CharaType.EVOLUTION)
         {
-            desc = desc + SystemText.Get("Card_0201_BattleKeyWord_04", new string[] { param.Atk.ToString(), param.Life.ToString() }) + "\n";
+            desc = desc + Data.SystemText.Get("Card_0201_BattleKeyWord_04", new string[] { param.Atk.ToString(), param.Life.ToString() }) + "\n";
             if (param.ConvertedSkillDescription != String.Empty)
             {
                 desc = desc + ConvertKeywordsInText(param.ConvertedSkillDescription) + "\n";
             }
 
-            desc = desc + SystemText.Get("Card_0202_BattleKeyWord_05") + "\n";
+            desc = desc + Data.SystemText.Get("Card_0202_BattleKeyWord_05") + "\n";
 
-            desc = desc + SystemText.Get("Card_0201_BattleKeyWord_04", new string[] { param.EvoAtk.ToString(), param.EvoLife.ToString() }) + "\n";
+            desc = desc + Data.SystemText.Get("Card_0201_BattleKeyWord_04", new string[] { param.EvoAtk.ToString(), param.EvoLife.ToString() }) + "\n";
             if (param.ConvertedEvoSkillDescription != String.Empty)
             {
                 desc = desc + ConvertKeywordsInText(param.ConvertedEvoSkillDescription) + "\n";
@@ -529,7 +529,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
 
                 if (cardIds.Count > 0)
                 {
-                    keyword.Add(SystemText.Get("Card_0203_BattleKeyWord_06", new string[] { tempKeyOrg }));
+                    keyword.Add(Data.SystemText.Get("Card_0203_BattleKeyWord_06", new string[] { tempKeyOrg }));
                 }
                 else
                 {

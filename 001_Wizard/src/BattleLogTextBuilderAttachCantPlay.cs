@@ -8,7 +8,7 @@ public class BattleLogTextBuilderAttachCantPlay : BattleLogTextBuilderAttachSkil
 	{
 		// The period is always built with false, whatever isBuffText says.
 		string period = BattleLogTextBuilderAttachSkill._GetSkillPeriod(attachedSkill, false);
-		return SystemText.Get("BattleLog_0104", new string[]
+		return Data.SystemText.Get("BattleLog_0104", new string[]
 		{
 			period
 		});

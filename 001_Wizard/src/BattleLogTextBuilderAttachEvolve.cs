@@ -7,6 +7,6 @@ public class BattleLogTextBuilderAttachEvolve : BattleLogTextBuilderAttachSkill
 	public override string BuildTextAttachSkill(SkillBase attachedSkill, bool isBuffText, bool isNow)
 	{
 		// Fixed text; the skill and both flags are ignored.
-		return SystemText.Get("BattleLog_0258");
+		return Data.SystemText.Get("BattleLog_0258");
 	}
 }

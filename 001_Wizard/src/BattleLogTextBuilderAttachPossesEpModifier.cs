@@ -12,7 +12,7 @@ public class BattleLogTextBuilderAttachPossesEpModifier : BattleLogTextBuilderAt
 		string addEp = BattleLogTextBuilderAttachSkill._GetSkillOptionAddEp(attachedSkill);
 		// The four values fill the template's placeholders in this order, so reordering them
 		// changes which text lands where.
-		return SystemText.Get("BattleLog_0153", new string[]
+		return Data.SystemText.Get("BattleLog_0153", new string[]
 		{
 			timing,
 			condition,

@@ -11,9 +11,9 @@ public class BattleLogTextBuilderAttachShield : BattleLogTextBuilderAttachSkill
 		switch (skillGainType)
 		{
 		case SkillGainType.ShieldAll:
-			return SystemText.Get("BattleLog_0015");
+			return Data.SystemText.Get("BattleLog_0015");
 		case SkillGainType.ShieldSkill:
-			return SystemText.Get("BattleLog_0016");
+			return Data.SystemText.Get("BattleLog_0016");
 		default:
 			return string.Empty;
 		}

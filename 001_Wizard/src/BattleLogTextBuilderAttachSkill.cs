@@ -40,13 +40,13 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				// operator, so it wins over ">=" and "<=".
 				if( filter.GetParameterText().Contains( COST_MAX ) ) {
 
-					return SystemText.Get( "BattleLog_0165" );
+					return Data.SystemText.Get( "BattleLog_0165" );
 				} else if( filter.GetParameterOptionText() == ">=" ) {
 
-					return SystemText.Get( "BattleLog_0182", new[] { filter.GetParameterText() } );
+					return Data.SystemText.Get( "BattleLog_0182", new[] { filter.GetParameterText() } );
 				} else if( filter.GetParameterOptionText() == "<=" ) {
 
-					return SystemText.Get( "BattleLog_0230", new[] { filter.GetParameterText() } );
+					return Data.SystemText.Get( "BattleLog_0230", new[] { filter.GetParameterText() } );
 				}
 			}
 			if( skill.ApplyCardFilterList.Any( f => f is SkillParameterBaseCostFilter ) ) {
@@ -54,7 +54,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 				if( filter.GetParameterOptionText() == "<=" ) {
 
-					return SystemText.Get( "BattleLog_0164", new[] { filter.GetParameterText() } );
+					return Data.SystemText.Get( "BattleLog_0164", new[] { filter.GetParameterText() } );
 				}
 			}
 		} else if( skill.ConditionFilterCollection.VariableCompareFilter.Count > 0 ) {
@@ -71,10 +71,10 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 				if( filter.GetParameterOptionText() == "<=" ) {
 
-					return SystemText.Get( "BattleLog_0164", new[] { filter.GetParameterText() } );
+					return Data.SystemText.Get( "BattleLog_0164", new[] { filter.GetParameterText() } );
 				} else if( filter.GetParameterOptionText() == "=" ) {
 
-					return SystemText.Get( "BattleLog_0194", new[] { filter.GetParameterText() } );
+					return Data.SystemText.Get( "BattleLog_0194", new[] { filter.GetParameterText() } );
 				}
 			}
 		}
@@ -87,11 +87,11 @@ public abstract class BattleLogTextBuilderAttachSkill {
 	/// chant field, then field, then spell-and-field.
 	/// </summary>
 	public static string _GetCardTypeByFilterList( List<ISkillCardFilter> filters ) {
-		if( filters.Any( f => f is SkillUnitFilter ) ) { return SystemText.Get( "BattleLog_0172" ); }
-		if( filters.Any( f => f is SkillSpellFilter ) ) { return SystemText.Get( "BattleLog_0173" ); }
-		if( filters.Any( f => f is SkillChantFieldFilter ) ) { return SystemText.Get( "BattleLog_0176" ); }
-		if( filters.Any( f => f is SkillFieldFilter ) ) { return SystemText.Get( "BattleLog_0175" ); }
-		if( filters.Any( f => f is SkillSpellAndFieldFilter ) ) { return SystemText.Get( "BattleLog_0183" ); }
+		if( filters.Any( f => f is SkillUnitFilter ) ) { return Data.SystemText.Get( "BattleLog_0172" ); }
+		if( filters.Any( f => f is SkillSpellFilter ) ) { return Data.SystemText.Get( "BattleLog_0173" ); }
+		if( filters.Any( f => f is SkillChantFieldFilter ) ) { return Data.SystemText.Get( "BattleLog_0176" ); }
+		if( filters.Any( f => f is SkillFieldFilter ) ) { return Data.SystemText.Get( "BattleLog_0175" ); }
+		if( filters.Any( f => f is SkillSpellAndFieldFilter ) ) { return Data.SystemText.Get( "BattleLog_0183" ); }
 		return string.Empty;
 	}
 
@@ -118,7 +118,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		}
 		// Generic card type, used when no type filter is found. _GetSpecificCard compares against
 		// this same key.
-		return SystemText.Get( "BattleLog_0174" );
+		return Data.SystemText.Get( "BattleLog_0174" );
 	}
 
 	public static string _GetSpecificCardTribeClan( SkillBase skill, bool isTarget ) {
@@ -127,9 +127,9 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				SkillClanFilter clanFilter = skill.ApplyCardFilterList.First( f => f is SkillClanFilter ) as SkillClanFilter;
 
 				string clanText = GameMgr.GetIns().GetDataMgr().GetClanNameByKey( (int)clanFilter._clan );
-				string oper = ( clanFilter.OptionText == SkillFilterCreator.NOTEQUAL ) ? SystemText.Get( "BattleLog_0238" ) : string.Empty;
+				string oper = ( clanFilter.OptionText == SkillFilterCreator.NOTEQUAL ) ? Data.SystemText.Get( "BattleLog_0238" ) : string.Empty;
 
-				return SystemText.Get( "BattleLog_0234", new[] { clanText, oper } );
+				return Data.SystemText.Get( "BattleLog_0234", new[] { clanText, oper } );
 			} else if( skill.ApplyCardFilterList.Any( f => f is SkillTribeFilter ) ) {
 				SkillTribeFilter tribeFilter = skill.ApplyCardFilterList.First( f => f is SkillTribeFilter ) as SkillTribeFilter;
 
@@ -172,7 +172,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				// Only the first filter ID is used. int.Parse throws if that ID is not numeric.
 				CardParameter cardParameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId( int.Parse( idFilter.GetFilterId().First() ) );
 
-				return SystemText.Get( "BattleLog_0166", new[] { cardParameter.CardName } );
+				return Data.SystemText.Get( "BattleLog_0166", new[] { cardParameter.CardName } );
 			}
 		}
 		return string.Empty;
@@ -191,27 +191,27 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				// throws.
 				int count = int.Parse( selectFilter.Context );
 				if( count >= 1 ) {
-					return SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
+					return Data.SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
 				}
 			}
 			return string.Empty;
 		} else if( skill.ApplySelectFilter is SkillUserSelectFilter ) {
 			SkillUserSelectFilter selectFilter = skill.ApplySelectFilter as SkillUserSelectFilter;
-			return SystemText.Get( "BattleLog_0163", new[] { selectFilter.CalcCount( skill.OptionValue ).ToString() } );
+			return Data.SystemText.Get( "BattleLog_0163", new[] { selectFilter.CalcCount( skill.OptionValue ).ToString() } );
 
 		} else if( skill.ApplyingTargetFilter is SkillTargetLastTargetFilter ) {
 			int count = skill.SkillPrm.selfBattlePlayer.SkillInfoLastTargets.Count();
-			return SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
+			return Data.SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
 
 		} else if( skill.ApplyingTargetFilter is SkillTargetSkillDrewCardFilter ) {
 			int count = skill.GetDrewCardInHand().Count();
-			return SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
+			return Data.SystemText.Get( "BattleLog_0163", new[] { count.ToString() } );
 
 		} else if( skill.ConditionTargetFilter is SkillTargetPlayedCardFilter ) {
 			return string.Empty;
 		}
 		// Fallback count text, used when no select or target filter gives a number.
-		return SystemText.Get( "BattleLog_0171" );
+		return Data.SystemText.Get( "BattleLog_0171" );
 	}
 
 	public static string _GetSpecificCard( SkillBase skill, bool isBuffText, bool isTarget = true ) {
@@ -246,22 +246,22 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				!isTarget && ( ( skill.ConditionCardFilterList.Any( f => f is SkillTribeFilter ) ) ||
 				 skill.ConditionFilterCollection.VariableCompareFilter.Any(
 					 f => f.Lhs.Contains( SkillFilterCreator.ContentKeyword.tribe.ToString() ) ) ) ) {
-				theyText = SystemText.Get( "BattleLog_0252" );
+				theyText = Data.SystemText.Get( "BattleLog_0252" );
 			}
 
-			return SystemText.Get( "BattleLog_0156", new[] { cost, tribeClan, cardType, exception, count, theyText } );
+			return Data.SystemText.Get( "BattleLog_0156", new[] { cost, tribeClan, cardType, exception, count, theyText } );
 		} else {
-			string they = SystemText.Get( "BattleLog_0225" );
+			string they = Data.SystemText.Get( "BattleLog_0225" );
 			// When no cost, tribe, clan or exception text applies and the type is the generic
 			// fallback, the "they" wording is dropped. Any change to the fallback key in
 			// _GetSpecificCardType must be made here too.
 			if( ( cost == string.Empty && tribeClan == string.Empty ) &&
-				( cardType == SystemText.Get( "BattleLog_0174" ) &&
+				( cardType == Data.SystemText.Get( "BattleLog_0174" ) &&
 				  exception == string.Empty ) ) {
 				they = string.Empty;
 			}
 
-			return SystemText.Get( "BattleLog_0161", new[] { count, they } );
+			return Data.SystemText.Get( "BattleLog_0161", new[] { count, they } );
 		}
 	}
 
@@ -275,30 +275,30 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			if( skill.ApplyFilterCollection.ApplyAndFilter.Any(
 				f => ( f.BattlePlayerFilter is SelfBattlePlayerFilter ) &&
 				f.CardFilterList.Any( c => c is SkillClassFilter ) ) ) {
-				return SystemText.Get( "BattleLog_0147" );
+				return Data.SystemText.Get( "BattleLog_0147" );
 			}
 		}
 
 		if( skill.ApplyingTargetFilter is SkillTargetBeAttackedFilter ) {
-			return SystemText.Get( "BattleLog_0063" );
+			return Data.SystemText.Get( "BattleLog_0063" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetAttackerFilter ) {
-			return SystemText.Get( "BattleLog_0101" );
+			return Data.SystemText.Get( "BattleLog_0101" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetFightTargetFilter ) {
-			return SystemText.Get( "BattleLog_0103" );
+			return Data.SystemText.Get( "BattleLog_0103" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetSelfFilter ) {
-			return SystemText.Get( "BattleLog_0064" );
+			return Data.SystemText.Get( "BattleLog_0064" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetSkillDrewCardFilter ) {
-			if( isBuffText ) { return SystemText.Get( "BattleLog_0118" ); }
-			return SystemText.Get( "BattleLog_0065" );
+			if( isBuffText ) { return Data.SystemText.Get( "BattleLog_0118" ); }
+			return Data.SystemText.Get( "BattleLog_0065" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetHandOtherSelfFilter ||
 			   skill.ApplyingTargetFilter is SkillTargetHandFilter ) {
-			return SystemText.Get( "BattleLog_0082", new[] { _GetSpecificCard( skill, isBuffText, true ) } );
+			return Data.SystemText.Get( "BattleLog_0082", new[] { _GetSpecificCard( skill, isBuffText, true ) } );
 		} else if( skill.ApplyingTargetFilter is SkillTargetDeckFilter ) {
-			return SystemText.Get( "BattleLog_0083", new[] { _GetSpecificCard( skill, isBuffText, true ) } );
+			return Data.SystemText.Get( "BattleLog_0083", new[] { _GetSpecificCard( skill, isBuffText, true ) } );
 		} else if( skill.ApplyingTargetFilter is SkillTargetSummonedCardFilter ) {
-			return SystemText.Get( "BattleLog_0093" );
+			return Data.SystemText.Get( "BattleLog_0093" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetPlayedCardFilter ) {
-			return SystemText.Get( "BattleLog_0118" );
+			return Data.SystemText.Get( "BattleLog_0118" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetInPlayFilter ) {
 			// The first card filter that matches decides the text. A null select filter only logs
 			// an error and moves on to the next filter, so the method can still return
@@ -306,18 +306,18 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			for( int i = 0, size = skill.ApplyCardFilterList.Count; i < size; i++ ) {
 				if( skill.ApplyCardFilterList[i] is SkillClassFilter ) {
 					if( skill.ApplyBattlePlayerFilter is SelfBattlePlayerFilter ) {
-						return SystemText.Get( "BattleLog_0115" );
+						return Data.SystemText.Get( "BattleLog_0115" );
 					} else if( skill.ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ) {
-						return SystemText.Get( "BattleLog_0004" );
+						return Data.SystemText.Get( "BattleLog_0004" );
 					}
 				} else if( skill.ApplyCardFilterList[i] is SkillUnitAndClassFilter ) {
 					if( skill.ApplySelectFilter != null ) {
 						if( !( skill.ApplySelectFilter is SkillSelectAllFilter ) && !( skill.ApplySelectFilter is SkillSelectNullFilter ) ) {
-							return SystemText.Get( "BattleLog_0120" );
+							return Data.SystemText.Get( "BattleLog_0120" );
 						} else if( skill.ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ) {
-							return SystemText.Get( "BattleLog_0112" );
+							return Data.SystemText.Get( "BattleLog_0112" );
 						} else if( skill.ApplyBattlePlayerFilter is SelfBattlePlayerFilter ) {
-							return SystemText.Get( "BattleLog_0190" );
+							return Data.SystemText.Get( "BattleLog_0190" );
 						}
 					} else {
 						Debug.LogError( "ApplySelectFilter is not allowed null!" );
@@ -332,9 +332,9 @@ public abstract class BattleLogTextBuilderAttachSkill {
 						if( !( skill.ApplySelectFilter is SkillSelectAllFilter ) && !( skill.ApplySelectFilter is SkillSelectNullFilter ) ) {
 							string targetCount = _GetSkillTargetCount( skill );
 
-							return SystemText.Get( "BattleLog_0133", new[] { targetCount, character } );
+							return Data.SystemText.Get( "BattleLog_0133", new[] { targetCount, character } );
 						} else {
-							return SystemText.Get( "BattleLog_0124", new[] { character } );
+							return Data.SystemText.Get( "BattleLog_0124", new[] { character } );
 						}
 					} else {
 						Debug.LogError( "ApplySelectFilter is not allowed null!" );
@@ -343,13 +343,13 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			}
 		} else if( skill.ApplyingTargetFilter is SkillTargetInPlayOtherSelfFilter ) {
 			if( skill.ApplySelectFilter is SkillRandomSelectFilter ) {
-				return SystemText.Get( "BattleLog_0146" );
+				return Data.SystemText.Get( "BattleLog_0146" );
 			}
-			return SystemText.Get( "BattleLog_0121" );
+			return Data.SystemText.Get( "BattleLog_0121" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetLastTargetFilter ) {
-			return SystemText.Get( "BattleLog_0118" );
+			return Data.SystemText.Get( "BattleLog_0118" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetInplaySelfAndClassFilter ) {
-			return SystemText.Get( "BattleLog_0214" );
+			return Data.SystemText.Get( "BattleLog_0214" );
 		} else if( skill.ApplyingTargetFilter is SkillTargetTokenDrawCardFilter ||
 				   skill.ApplyingTargetFilter is SkillTargetReturnCardFilter ) {
 			return string.Empty;
@@ -363,16 +363,16 @@ public abstract class BattleLogTextBuilderAttachSkill {
 	/// </summary>
 	public static string _GetSkillPeriod( SkillBase skill, bool isNow ) {
 		if( skill.PreprocessList.FirstOrDefault( pre => pre is SkillPreprocessInPlayPeriodOfTime ) is SkillPreprocessInPlayPeriodOfTime ) {
-			return ( isNow ) ? SystemText.Get( "BattleLog_0091" ) : SystemText.Get( "BattleLog_0159" );
+			return ( isNow ) ? Data.SystemText.Get( "BattleLog_0091" ) : Data.SystemText.Get( "BattleLog_0159" );
 
 		} else if( skill.ConditionCheckerList.Any( a => a is SkillPreprocessTurnStartStop && ( a as SkillPreprocessTurnStartStop ).Target == "op" ) ) {
-			return SystemText.Get( "BattleLog_0189" );
+			return Data.SystemText.Get( "BattleLog_0189" );
 
 		} else if( skill.ConditionCheckerList.Any( a => a is SkillConditionTurn && ( a as SkillConditionTurn ).judgeFlg ) ) {
-			return SystemText.Get( "BattleLog_0126" );
+			return Data.SystemText.Get( "BattleLog_0126" );
 
 		} else if( skill.ConditionCheckerList.Any( a => a is SkillPreprocessTurnEndStop ) ) {
-			return SystemText.Get( "BattleLog_0215" );
+			return Data.SystemText.Get( "BattleLog_0215" );
 		}
 		return string.Empty;
 	}
@@ -384,28 +384,28 @@ public abstract class BattleLogTextBuilderAttachSkill {
 	protected static string _GetSkillTiming( SkillBase skill, bool isBuffText ) {
 		if( skill.OnWhenPlayStart != 0 ) { return string.Empty; }
 
-		if( skill.OnWhenDestroyStart != 0 ) { return SystemText.Get( "BattleLog_0066" ); }
+		if( skill.OnWhenDestroyStart != 0 ) { return Data.SystemText.Get( "BattleLog_0066" ); }
 
 		if( skill.OnBeforeAttackStart != 0 ) {
 			if( skill.ConditionCheckerList.Any( f => f is SkillConditionAttakerIsOther ) ) {
-				return SystemText.Get( "BattleLog_0192" );
+				return Data.SystemText.Get( "BattleLog_0192" );
 			}
-			return SystemText.Get( "BattleLog_0067" );
+			return Data.SystemText.Get( "BattleLog_0067" );
 		}
 
-		if( skill.OnAfterAttackStart != 0 ) { return SystemText.Get( "BattleLog_0254" ); }
+		if( skill.OnAfterAttackStart != 0 ) { return Data.SystemText.Get( "BattleLog_0254" ); }
 
-		if( skill.OnWhenFightStart != 0 ) { return SystemText.Get( "BattleLog_0102" ); }
+		if( skill.OnWhenFightStart != 0 ) { return Data.SystemText.Get( "BattleLog_0102" ); }
 
-		if( skill.OnSelfTurnStartStart != 0 ) { return SystemText.Get( "BattleLog_0068" ); }
+		if( skill.OnSelfTurnStartStart != 0 ) { return Data.SystemText.Get( "BattleLog_0068" ); }
 
-		if( skill.OnSelfTurnEndStart != 0 ) { return SystemText.Get( "BattleLog_0069" ); }
+		if( skill.OnSelfTurnEndStart != 0 ) { return Data.SystemText.Get( "BattleLog_0069" ); }
 
 		// Only summons by the skill owner's side are described. For opponent summons the timing is
 		// left empty.
 		if( skill.OnWhenSummonOtherStart != 0 ) {
 			if( skill.ApplyBattlePlayerFilter is SelfBattlePlayerFilter ) {
-				return SystemText.Get( "BattleLog_0092", new[] { _GetSpecificCard( skill, isBuffText, false ) } );
+				return Data.SystemText.Get( "BattleLog_0092", new[] { _GetSpecificCard( skill, isBuffText, false ) } );
 			}
 			return string.Empty;
 		}
@@ -413,20 +413,20 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		if( skill.OnWhenPlayOtherStart != 0 ) {
 			if( skill.ConditionTargetFilter is SkillTargetPlayedCardFilter ) {
 				if( skill.ConditionCardFilterList.Any( c => c is SkillSpellFilter ) ) {
-					return SystemText.Get( "BattleLog_0108" );
+					return Data.SystemText.Get( "BattleLog_0108" );
 				}
 			}
-			return SystemText.Get( "BattleLog_0117", new[] { _GetSpecificCard( skill, isBuffText, false ) } );
+			return Data.SystemText.Get( "BattleLog_0117", new[] { _GetSpecificCard( skill, isBuffText, false ) } );
 		}
 
-		if( skill.OnWhenDamageStart != 0 ) { return SystemText.Get( "BattleLog_0127" ); }
+		if( skill.OnWhenDamageStart != 0 ) { return Data.SystemText.Get( "BattleLog_0127" ); }
 
-		if( skill.OnWhenDestroyOtherStart != 0 ) { return SystemText.Get( "BattleLog_0257", new[] { _GetSpecificCard( skill, isBuffText, false ) } ); }
+		if( skill.OnWhenDestroyOtherStart != 0 ) { return Data.SystemText.Get( "BattleLog_0257", new[] { _GetSpecificCard( skill, isBuffText, false ) } ); }
 
 		if( skill.OnWhenDrawOtherStart != 0 ) { return string.Empty; }
 		if( skill.OnWhenPpHealStart != 0 ) { return string.Empty; }
 		if( skill.OnOpponentTurnEndStart != 0 ) { return string.Empty; }
-		if( skill.OnWhenReturnOtherStart != 0 ) { return SystemText.Get( "BattleLog_0264" ); }
+		if( skill.OnWhenReturnOtherStart != 0 ) { return Data.SystemText.Get( "BattleLog_0264" ); }
 
 		return string.Empty;
 	}
@@ -444,7 +444,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		if( skill_pp != null ) {
 			int consumePP = ( skill_pp as SkillPreprocessUsePp ).ConsumeValue;
 
-			return SystemText.Get( "BattleLog_0236", new[] { consumePP.ToString() } );
+			return Data.SystemText.Get( "BattleLog_0236", new[] { consumePP.ToString() } );
 		}
 
 		return string.Empty;
@@ -477,7 +477,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			SkillConditionResonance resonance = skill.ConditionCheckerList.First( f => f is SkillConditionResonance ) as SkillConditionResonance;
 
 			if( resonance.judgeFlg ) {
-				return SystemText.Get( "BattleLog_0169" );
+				return Data.SystemText.Get( "BattleLog_0169" );
 			}
 		}
 
@@ -496,8 +496,8 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 			// 1. #me.deck.unique_base_card_id_card#
 			if( variableName.Contains( ME_DECK_NOT_DUPLICATION ) ) {
-				if( op == "=" ) { return SystemText.Get( "BattleLog_0260" ); }
-				return SystemText.Get( "BattleLog_0259" );
+				if( op == "=" ) { return Data.SystemText.Get( "BattleLog_0260" ); }
+				return Data.SystemText.Get( "BattleLog_0259" );
 			}
 
 			// 2. #op.inplay.unit.count#
@@ -507,9 +507,9 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				// Only a comparison against "0" has wording. Any other op/Rhs pair for this
 				// variable yields no text from this branch.
 				if( op == ">" && comareValue == "0" ) {
-					return SystemText.Get( "BattleLog_0158" );
+					return Data.SystemText.Get( "BattleLog_0158" );
 				} else if( op == "=" && comareValue == "0" ) {
-					return SystemText.Get( "BattleLog_0181" );
+					return Data.SystemText.Get( "BattleLog_0181" );
 				}
 			} else if( collection.CardCountFilter != null && ( collection.BattlePlayerFilter is SelfBattlePlayerFilter ) ) {
 				string val = comareFilter.Rhs;
@@ -528,7 +528,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 					// match first.
 					if( variableList.Any( f => f.Lhs.Contains( ME_INPLAY ) && f.Rhs == "0" ) ) {
 						if( variableList.Any( f => f.Lhs.Contains( ME_HAND ) && f.Rhs == "0" ) ) {
-							return SystemText.Get( "BattleLog_0193", new[] { card_name, SystemText.Get( "BattleLog_0177" ) } );
+							return Data.SystemText.Get( "BattleLog_0193", new[] { card_name, Data.SystemText.Get( "BattleLog_0177" ) } );
 						}
 					}
 
@@ -536,23 +536,23 @@ public abstract class BattleLogTextBuilderAttachSkill {
 					// filter. A hand target reads as "not in hand" and any other target as "not in
 					// play".
 					if( op == "=" && val == "0" ) {
-						string area = ( collection.TargetFilter is SkillTargetHandFilter ) ? SystemText.Get( "BattleLog_0206" ) : SystemText.Get( "BattleLog_0205" );
-						return SystemText.Get( "BattleLog_0193", new[] { card_name, area } );
+						string area = ( collection.TargetFilter is SkillTargetHandFilter ) ? Data.SystemText.Get( "BattleLog_0206" ) : Data.SystemText.Get( "BattleLog_0205" );
+						return Data.SystemText.Get( "BattleLog_0193", new[] { card_name, area } );
 					}
 				}
 
 				if( op == ">" && val == "0" ) {
-					if( collection.CardFilterList.Any( f => f is SkillFieldFilter ) ) { return SystemText.Get( "BattleLog_0149" ); }
-					if( collection.CardFilterList.Any( f => f is SkillUnitFilter ) ) { return SystemText.Get( "BattleLog_0148" ); }
+					if( collection.CardFilterList.Any( f => f is SkillFieldFilter ) ) { return Data.SystemText.Get( "BattleLog_0149" ); }
+					if( collection.CardFilterList.Any( f => f is SkillUnitFilter ) ) { return Data.SystemText.Get( "BattleLog_0148" ); }
 				}
 
 			} else if( collection.ParameterSelectFilter is SkillParameterTurnDamageValueFilter ) {
 				int valNumber = int.Parse( comareFilter.Rhs );
 
-				if( op == ">=" ) { return SystemText.Get( "BattleLog_0197", new[] { valNumber.ToString() } ); }
+				if( op == ">=" ) { return Data.SystemText.Get( "BattleLog_0197", new[] { valNumber.ToString() } ); }
 				// Turns the strict "<" into an inclusive bound for the text. For example, "< 5" is
 				// shown with 4, as "4 or less".
-				if( op == "<" ) { return SystemText.Get( "BattleLog_0198", new[] { ( valNumber - 1 ).ToString() } ); }
+				if( op == "<" ) { return Data.SystemText.Get( "BattleLog_0198", new[] { ( valNumber - 1 ).ToString() } ); }
 			}
 
 			// [ 条件 ] #me.hand.count#
@@ -560,27 +560,27 @@ public abstract class BattleLogTextBuilderAttachSkill {
 				string val = comareFilter.Rhs;
 
 				if( op == "<=" ) {
-					return SystemText.Get( "BattleLog_0187", new[] { val } );
+					return Data.SystemText.Get( "BattleLog_0187", new[] { val } );
 
 				} else if( op == "<" ) {
 					// The strict "<" is shown as an inclusive count. For example, "< 3" shows 2.
 					// int.Parse throws if Rhs is not an integer.
 					int intVal = int.Parse( val ) - 1;
-					return SystemText.Get( "BattleLog_0187", new[] { intVal.ToString() } );
+					return Data.SystemText.Get( "BattleLog_0187", new[] { intVal.ToString() } );
 
 				} else if( op == ">=" ) {
-					return SystemText.Get( "BattleLog_0188", new[] { val } );
+					return Data.SystemText.Get( "BattleLog_0188", new[] { val } );
 
 				} else if( op == ">" ) {
 					// The strict ">" is shown as an inclusive count. For example, "> 3" shows 4.
 					int intVal = int.Parse( val ) + 1;
-					return SystemText.Get( "BattleLog_0188", new[] { intVal.ToString() } );
+					return Data.SystemText.Get( "BattleLog_0188", new[] { intVal.ToString() } );
 				}
 			}
 
 			// [ 条件 ] #me.inplay.class.ep#
 			if( variableName.Contains( ME_INPLAY_CLASS_EP ) ) {
-				return SystemText.Get( "BattleLog_0177" );
+				return Data.SystemText.Get( "BattleLog_0177" );
 			}
 
 			// [ 条件 ] #op.inplay.class.unit.count#
@@ -598,11 +598,11 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 				switch( op ) {
 				case "=":
-					return SystemText.Get( "BattleLog_0200", new[] { character, sourceArea, cardType, compareResult } );
+					return Data.SystemText.Get( "BattleLog_0200", new[] { character, sourceArea, cardType, compareResult } );
 				case ">=":
-					return SystemText.Get( "BattleLog_0209", new[] { character, sourceArea, cardType, compareResult } );
+					return Data.SystemText.Get( "BattleLog_0209", new[] { character, sourceArea, cardType, compareResult } );
 				case "<=":
-					return SystemText.Get( "BattleLog_0210", new[] { character, sourceArea, cardType, compareResult } );
+					return Data.SystemText.Get( "BattleLog_0210", new[] { character, sourceArea, cardType, compareResult } );
 				}
 			}
 
@@ -613,13 +613,13 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 				switch( op ) {
 				case ">=":
-					return SystemText.Get( "BattleLog_0235", new[] { val } );
+					return Data.SystemText.Get( "BattleLog_0235", new[] { val } );
 				}
 			}
 
 			// [ 条件 ] #turn_play_cards#
 			if( variableName.Contains( SkillFilterCreator.ContentKeyword.turn_play_cards.ToString() ) ) {
-				return SystemText.Get( "BattleLog_0191", new[] { comareFilter.Rhs, _GetSpecificCard( skill, true, false ) } );
+				return Data.SystemText.Get( "BattleLog_0191", new[] { comareFilter.Rhs, _GetSpecificCard( skill, true, false ) } );
 			}
 		}
 
@@ -627,18 +627,18 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			SkillConditionTurn turnStart = skill.ConditionCheckerList.First( f => f is SkillConditionTurn ) as SkillConditionTurn;
 
 			if( turnStart.judgeFlg ) {
-				return SystemText.Get( "BattleLog_0126" );
+				return Data.SystemText.Get( "BattleLog_0126" );
 			}
 		}
 
 		if( skill.ConditionCheckerList.Any( s => s is SkillConditionPlayCount ) ) {
 			SkillConditionPlayCount count = ( SkillConditionPlayCount )skill.ConditionCheckerList.First( s => s is SkillConditionPlayCount );
-			return SystemText.Get( "BattleLog_0191", new[] { count.GetCount().ToString(), _GetSpecificCard( skill, true, false ) } );
+			return Data.SystemText.Get( "BattleLog_0191", new[] { count.GetCount().ToString(), _GetSpecificCard( skill, true, false ) } );
 		}
 
 		// ワンモアスキルではターン1回
 		if( skill.PreprocessList.Any( p => p is SkillPreprocessOncePerTurn ) ) {
-			return SystemText.Get( "BattleLog_0196" );
+			return Data.SystemText.Get( "BattleLog_0196" );
 		}
 
 		return string.Empty;
@@ -648,7 +648,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 		// ディバイン・レシオ
 		if( skill.PreprocessList.Any( p => p is SkillPreprocessDestroyTribe && ( p as SkillPreprocessDestroyTribe ).IsWhiteRitual ) ) {
-			return SystemText.Get( "BattleLog_0178", new[] { condition } );
+			return Data.SystemText.Get( "BattleLog_0178", new[] { condition } );
 		}
 
 		// 交渉術
@@ -659,7 +659,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 			if( comareFilter != null ) {
 				int turnCtVal = int.Parse( comareFilter.Rhs );
-				return SystemText.Get( "BattleLog_0150", new[] { turnCtVal.ToString(), condition } );
+				return Data.SystemText.Get( "BattleLog_0150", new[] { turnCtVal.ToString(), condition } );
 			}
 		}
 		return condition;
@@ -708,7 +708,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 			return _CombineSkillCondition( skill, _GetSkillDetailCondition( skill ) );
 		}
 
-		return SystemText.Get( "BattleLog_0113" );
+		return Data.SystemText.Get( "BattleLog_0113" );
 	}
 
 	/// <summary>
@@ -721,11 +721,11 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		var keyword = SkillFilterCreator.Str2ContentKeyword( character );
 		switch( keyword ) {
 		case SkillFilterCreator.ContentKeyword.me:
-			return SystemText.Get( "BattleLog_0218" );
+			return Data.SystemText.Get( "BattleLog_0218" );
 		case SkillFilterCreator.ContentKeyword.op:
-			return SystemText.Get( "BattleLog_0219" );
+			return Data.SystemText.Get( "BattleLog_0219" );
 		case SkillFilterCreator.ContentKeyword.both:
-			return SystemText.Get( "BattleLog_0208" );
+			return Data.SystemText.Get( "BattleLog_0208" );
 		default:
 			return string.Empty;
 		}
@@ -737,11 +737,11 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		var keyword = SkillFilterCreator.Str2ContentKeyword( target );
 		switch( keyword ) {
 		case SkillFilterCreator.ContentKeyword.inplay:
-			return SystemText.Get( "BattleLog_0205" );
+			return Data.SystemText.Get( "BattleLog_0205" );
 		case SkillFilterCreator.ContentKeyword.hand:
-			return SystemText.Get( "BattleLog_0206" );
+			return Data.SystemText.Get( "BattleLog_0206" );
 		case SkillFilterCreator.ContentKeyword.deck:
-			return SystemText.Get( "BattleLog_0207" );
+			return Data.SystemText.Get( "BattleLog_0207" );
 		default:
 			return string.Empty;
 		}
@@ -754,13 +754,13 @@ public abstract class BattleLogTextBuilderAttachSkill {
 
 		switch( keyword ) {
 		case SkillFilterCreator.ContentKeyword.unit:
-			return SystemText.Get( "BattleLog_0172" );
+			return Data.SystemText.Get( "BattleLog_0172" );
 		case SkillFilterCreator.ContentKeyword.spell:
-			return SystemText.Get( "BattleLog_0173" );
+			return Data.SystemText.Get( "BattleLog_0173" );
 		case SkillFilterCreator.ContentKeyword.field:
-			return SystemText.Get( "BattleLog_0175" );
+			return Data.SystemText.Get( "BattleLog_0175" );
 		case SkillFilterCreator.ContentKeyword.chant_field:
-			return SystemText.Get( "BattleLog_0176" );
+			return Data.SystemText.Get( "BattleLog_0176" );
 		default:
 			return string.Empty;
 		}
@@ -849,7 +849,7 @@ public abstract class BattleLogTextBuilderAttachSkill {
 		int callCount = skill.CallCount;
 		// The repeat-count text is shown only when the skill is called two or more times.
 		if( callCount >= 2 ) {
-			return SystemText.Get( "BattleLog_0114", new[] { callCount.ToString() } );
+			return Data.SystemText.Get( "BattleLog_0114", new[] { callCount.ToString() } );
 		}
 
 		return string.Empty;

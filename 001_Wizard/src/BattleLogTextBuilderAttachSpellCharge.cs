@@ -9,7 +9,7 @@ public class BattleLogTextBuilderAttachSpellCharge : BattleLogTextBuilderAttachS
 		string timing = BattleLogTextBuilderAttachSkill._GetSkillTiming(attachedSkill, isBuffText);
 		string condition = BattleLogTextBuilderAttachSkill._GetSkillCondition(attachedSkill, isBuffText);
 		// Only timing and condition are passed; the template receives no target or value.
-		return SystemText.Get("BattleLog_0186", new string[]
+		return Data.SystemText.Get("BattleLog_0186", new string[]
 		{
 			timing,
 			condition

@@ -13,11 +13,11 @@ public class BattleLogTextBuilderAttachTokenDrawModifier : BattleLogTextBuilderA
 		string cardName = CardMaster.GetInstanceForBattle().GetCardParameterFromId(tokenDrawModifier.CardId).CardName;
 		// The multiply count is formatted into its own phrase first, then nested into the outer
 		// template.
-		string count = SystemText.Get("BattleLog_0041", new string[]
+		string count = Data.SystemText.Get("BattleLog_0041", new string[]
 		{
 			tokenDrawModifier.MultiplyCount.ToString()
 		});
-		return SystemText.Get("BattleLog_0253", new string[]
+		return Data.SystemText.Get("BattleLog_0253", new string[]
 		{
 			cardName,
 			count

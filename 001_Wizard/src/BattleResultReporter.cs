@@ -603,7 +603,7 @@ public class ArenaNextSceneSelector : INextSceneSelector
         // The report button is shown only when the result flagged it; otherwise it keeps its
         // current state.
         if ( this.m_battleResultNewControl.resultMsgReportBtnFlag ) {
-            this.m_battleResultNewControl.ReportBtnObj.labels[0].text = SystemText.Get( "Con_Management_001_Button" );
+            this.m_battleResultNewControl.ReportBtnObj.labels[0].text = Data.SystemText.Get( "Con_Management_001_Button" );
             this.m_battleResultNewControl.ReportBtnObj.gameObject.SetActive( true );
 
             // Clearing before adding keeps a repeated Setup from stacking duplicate click

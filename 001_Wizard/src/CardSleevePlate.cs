@@ -94,7 +94,7 @@ public class CardSleevePlate : MonoBehaviour
     private void Start()
     {
         // The purchased label text is set once, in Start, and is not refreshed by SetData.
-        m_LabelPurchased.text = SystemText.Get("Shop_0100");
+        m_LabelPurchased.text = Data.SystemText.Get("Shop_0100");
     }
 
     /// <summary>
@@ -194,11 +194,11 @@ public class CardSleevePlate : MonoBehaviour
             // This reads ProductInfo, so SetData must assign it before calling this method.
             if (ProductInfo.saleInfo.isFree)
             {
-                m_LabelBuy.text = SystemText.Get("Shop_0099");
+                m_LabelBuy.text = Data.SystemText.Get("Shop_0099");
             }
             else
             {
-                m_LabelBuy.text = SystemText.Get("Shop_0095");
+                m_LabelBuy.text = Data.SystemText.Get("Shop_0095");
             }
         }
         else

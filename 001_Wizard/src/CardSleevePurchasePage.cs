@@ -47,7 +47,7 @@ public class CardSleevePurchasePage :
     public override void onFirstStart()
     {
         CreateTopBar(
-            SystemText.Get("Shop_0002"),
+            Data.SystemText.Get("Shop_0002"),
             () => { MyPageMenu.Instance.GoToShopSupply(); });
 
         base.onFirstStart();
@@ -366,7 +366,7 @@ public class CardSleevePurchasePage :
         // 購入方法選択ダイアログを開く.
         this._dialogSelectBuyMeans = UIManager.GetInstance().CreateDialogClose();
         this._dialogSelectBuyMeans.SetSize(DialogBase.Size.M);
-        this._dialogSelectBuyMeans.SetTitleLabel(SystemText.Get("Dia_BuySleeve_001_Title"));
+        this._dialogSelectBuyMeans.SetTitleLabel(Data.SystemText.Get("Dia_BuySleeve_001_Title"));
         this._dialogSelectBuyMeans.SetReturnMsg(null, string.Empty, string.Empty, string.Empty, string.Empty);
 
         System.Action onPushedCrystalButton = null;
@@ -376,7 +376,7 @@ public class CardSleevePurchasePage :
         if (productInfo.saleInfo.isFree)
         {
             this._dialogSelectBuyMeans.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);
-            this._dialogSelectBuyMeans.SetButtonText(SystemText.Get("Shop_0082"));
+            this._dialogSelectBuyMeans.SetButtonText(Data.SystemText.Get("Shop_0082"));
             this._dialogSelectBuyMeans.onPushButton1 = () => { this.StartBuySleeve(ShopCommonUtility.SalesType.free, productInfo); };
         }
         else

@@ -78,7 +78,7 @@ public class DeckIntroduction : MonoBehaviour
 		deckIntroduction.SetFormatState(format);
 
 		var dialog = UIManager.GetInstance().CreateDialogClose();
-		dialog.AddButton(DialogBase.ButtonType.Gray, false, SystemText.Get("OtherTop_0065"));
+		dialog.AddButton(DialogBase.ButtonType.Gray, false, Data.SystemText.Get("OtherTop_0065"));
 		dialog.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE;
 		// Button 1 opens the series picker, so it must not close this dialog.
 		dialog.isNotCloseWindowButton1 = true;
@@ -549,7 +549,7 @@ public class DeckIntroduction : MonoBehaviour
 			panel.depth += depth + 2;
 		}
 
-		drumrollDia.SetTitleLabel(SystemText.Get("OtherTop_0066"));
+		drumrollDia.SetTitleLabel(Data.SystemText.Get("OtherTop_0066"));
 		drumrollDia.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
 		drumrollDia.ClickSe_Btn1 = Se.TYPE.SYS_BTN_DECIDE;
 		drumrollDia.onPushButton1 = () =>

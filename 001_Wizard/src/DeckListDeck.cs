@@ -311,7 +311,7 @@ public class DeckListDeck :MonoBehaviour
                 contents = "Card_0193";
             }
             // contents is a text key, not the displayed text.
-            _warningLabel.text = SystemText.Get(contents);
+            _warningLabel.text = Data.SystemText.Get(contents);
         }
 	}
 

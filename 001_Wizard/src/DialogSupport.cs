@@ -70,7 +70,7 @@ public class DialogSupport : MonoBehaviour
       UIButton button = _items[i].GetComponentInChildren<UIButton>();
       UISprite sprite = _items[i].GetComponentInChildren<UISprite>();
       UILabel label = _items[i].GetComponentInChildren<UILabel>();
-      label.text = SystemText.Get(texts[i]);
+      label.text = Data.SystemText.Get(texts[i]);
       button.onClick.Add(new EventDelegate(() =>
       {
         // The state is read from the shown sprite but kept in normalSprite, which IsChecked reads
@@ -123,7 +123,7 @@ public class DialogSupport : MonoBehaviour
   public string GetUrl()
   {
     string urlName = "URL_0013_steam";
-    string url = SystemText.Get(urlName);
+    string url = Data.SystemText.Get(urlName);
 
     // A zero viewer ID is never sent, even when ticked.
     if (IsChecked(Info.UserId) == true && PlayerStaticData.UserViewerID != 0)

@@ -73,7 +73,7 @@ public class Matching
     public bool isOffViewAllEnable = true;
     protected DoMatchingResult doMatchingResultKind = DoMatchingResult.NONE;
     private bool _isDomatchingReceiveFirstFlag = false;
-    protected string errorDialogReturnText = SystemText.Get("Battle_0414");
+    protected string errorDialogReturnText = Data.SystemText.Get("Battle_0414");
     private int _doMatchingTimeoutPeriod;
     private int _doMatching_RetryPeriod;
     private string _doMatchingBattleId;
@@ -200,7 +200,7 @@ public class Matching
         {
             //GW認証不備
             case DoMatchingResult.RC_BATTLE_MATCHING_ILLEGAL:
-                ErrorDialogWithReturn(SystemText.Get("Error_3001"), SystemText.Get("ErrorHeader_3001"));
+                ErrorDialogWithReturn(Data.SystemText.Get("Error_3001"), Data.SystemText.Get("ErrorHeader_3001"));
                 break;
             //当該ユーザが別の対戦相手とマッチング中
             case DoMatchingResult.RC_BATTLE_MATCHING_RETRY:
@@ -219,7 +219,7 @@ public class Matching
                 break;
             //リトライ間隔エラー
             case DoMatchingResult.RC_BATTLE_MATCHING_RETRY_PERIOD_ERROR:
-                ErrorDialogWithReturn(SystemText.Get("Error_3005"), SystemText.Get("ErrorHeader_3005"));
+                ErrorDialogWithReturn(Data.SystemText.Get("Error_3005"), Data.SystemText.Get("ErrorHeader_3005"));
                 break;
             //初期化して再送する
             case DoMatchingResult.RC_BATTLE_MATCHING_INIT:
@@ -933,7 +933,7 @@ public class Matching
         // retry is offered.
         if (_isStartBattleLoad)
         {
-            ErrorDialogWithReturn(SystemText.Get("Battle_0404"), SystemText.Get("Battle_0412"));
+            ErrorDialogWithReturn(Data.SystemText.Get("Battle_0404"), Data.SystemText.Get("Battle_0412"));
             return;
         }
         TimeOutMessageToRetry();
@@ -941,7 +941,7 @@ public class Matching
 
     protected virtual void TimeOutMessageToRetry()
     {
-        ErrorDialogWithRetry(SystemText.Get("Battle_0405"), SystemText.Get("Battle_0412"));
+        ErrorDialogWithRetry(Data.SystemText.Get("Battle_0405"), Data.SystemText.Get("Battle_0412"));
     }
     #endregion 切断
 
@@ -996,7 +996,7 @@ public class Matching
         
         if (isNotMobile)
         {
-            NetworkUI.GetInstance().OpenGoToTitleErrorPopUp(text, SystemText.Get("Battle_0409"), code.ToString());
+            NetworkUI.GetInstance().OpenGoToTitleErrorPopUp(text, Data.SystemText.Get("Battle_0409"), code.ToString());
         }
         else if (isErrorPopupIsOKDialog)
         {
@@ -1034,7 +1034,7 @@ public class Matching
             dialog.SetTitleLabel(title);
             dialog.SetText(text, false);
             dialog.SetButtonLayout(DialogBase.ButtonLayout.GrayBtn);
-            dialog.SetButtonText(SystemText.Get("Common_0132"), null, null);
+            dialog.SetButtonText(Data.SystemText.Get("Common_0132"), null, null);
             dialog.SetFadeButtonEnabled(false);
             dialog.SetPanelDepth(5400);
             dialog.OnClose = ReturnScene;
@@ -1055,7 +1055,7 @@ public class Matching
         dialog.SetTitleLabel(title);
         dialog.SetText(text, false);
         dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_GrayBtn);
-        dialog.SetButtonText(SystemText.Get("System_0012"), errorDialogReturnText, null);
+        dialog.SetButtonText(Data.SystemText.Get("System_0012"), errorDialogReturnText, null);
         dialog.SetFadeButtonEnabled(false);
         dialog.SetPanelDepth(5400);
         dialog.ClickSe_Btn2 = Se.TYPE.SYS_BTN_CANCEL_TRANS;

@@ -49,20 +49,20 @@ public class MyPageBattleCampaign : MonoBehaviour
 		gameObject.SetActive (true);
 
 		// End time comes as Unix seconds and is shown in local time in the long date-time format.
-		_timeLabel.text = SystemText.Get( "MyPage_0048", new string[] {
+		_timeLabel.text = Data.SystemText.Get( "MyPage_0048", new string[] {
 			ConvertTime.ToLocal( ConvertTime.UnixTimeToDateTime( campaignBattleWin.EndUnixTime), ConvertTime.FORMAT.TIME_DATE_LONG )
 		});
 
 		// With no grade yet earned the narrow label shows the got/max box count beside sprite 00.
 		if ( campaignBattleWin.BoxGrade == BOX_GRADE.NONE) {
 			_boxLabel.width = MyPageBattleCampaign.BOX_NONE_LABEL_WIDTH;
-			_boxLabel.text = SystemText.Get( "MyPage_0046", new string[] {
+			_boxLabel.text = Data.SystemText.Get( "MyPage_0046", new string[] {
 				campaignBattleWin.GetBoxNum.ToString(), campaignBattleWin.MaxBoxNum.ToString()
 			});
 			_boxSprite.spriteName = "box_campaign_00";
 		} else {
 			_boxLabel.width =  MyPageBattleCampaign.BOX_LABEL_WIDTH;
-			_boxLabel.text = SystemText.Get( "MyPage_0047" );
+			_boxLabel.text = Data.SystemText.Get( "MyPage_0047" );
 			// Grades map to sprites one below their enum value, zero-padded: grade 3 gives
 			// "box_campaign_02".
 			_boxSprite.spriteName = MyPageBattleCampaign.BOX_SPRITE_NAME + ((int)campaignBattleWin.BoxGrade-1).ToString( "00" );

@@ -362,11 +362,11 @@ public class MyPageCharaMenu : MonoBehaviour
 
             if (cardManager.IsAfterEvolution(index))
             {
-                labelSinkaButton.text = SystemText.Get(LABEL_BUTTON_RETURN_TEXT);
+                labelSinkaButton.text = Data.SystemText.Get(LABEL_BUTTON_RETURN_TEXT);
             }
             else
             {
-                labelSinkaButton.text = SystemText.Get(LABEL_BUTTON_EVO_TEXT);
+                labelSinkaButton.text = Data.SystemText.Get(LABEL_BUTTON_EVO_TEXT);
             }
         }
     }

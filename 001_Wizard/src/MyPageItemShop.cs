@@ -342,7 +342,7 @@ public class MyPageItemShop : MyPageItem
 		IsEnableFooterCurrentMenu = true;
 		Parent.SetBackButtonEnable();
 		_supplyButton.onClick.Clear();
-		TopBar.SetTitleLabel(SystemText.Get("MyPage_0017"));
+		TopBar.SetTitleLabel(Data.SystemText.Get("MyPage_0017"));
 
 		SetSpriteSpecialBtn(_buyCardSleeveButton, SLEEVE_BTN_SPRITE_NAME_BASE, IsSpecialSleeveMode);
 		SetSpriteSpecialBtn(_buyLeaderSkinButton, SKIN_BTN_SPRITE_NAME_BASE, IsSpecialSkinMode);
@@ -413,7 +413,7 @@ public class MyPageItemShop : MyPageItem
 		Parent.SetBackButtonEnable();
 
 		_cardButton.onClick.Clear();
-		TopBar.SetTitleLabel(SystemText.Get("MyPage_0016"));
+		TopBar.SetTitleLabel(Data.SystemText.Get("MyPage_0016"));
 
 		_cardPackAppealItem.DelaySetActiveAppealObj(false, SET_ACTIVE_APPEAL_OBJ_DELAY_TIME);
 
@@ -547,7 +547,7 @@ public class MyPageItemShop : MyPageItem
 		if (bPack == false && Prerelease.Status == Prerelease.eStatus.PRE_ROTATION)
 		{
 			_cardBuyCampaignRoot.SetActive(true);
-			_cardBuyCampaignLabel.text = SystemText.Get("MyPage_0048", new string[] { ConvertTime.ToLocal(Prerelease.Instance.EndTime, ConvertTime.FORMAT.TIME_DATE_LONG) });
+			_cardBuyCampaignLabel.text = Data.SystemText.Get("MyPage_0048", new string[] { ConvertTime.ToLocal(Prerelease.Instance.EndTime, ConvertTime.FORMAT.TIME_DATE_LONG) });
 			// 通常表示 OFF
 			_cardPackAppealItem.SetActiveAppealObj(false);
 		}

@@ -104,7 +104,7 @@ public class MyPageItemSoroPlay : MyPageItem
 
 		UIManager.GetInstance().CreateDeckDialogAllFormat(
 			(data) => deckSelectEnd.OnSelectDeck(data),
-			SystemText.Get("Story_0017"),
+			Data.SystemText.Get("Story_0017"),
 			null,
 			true,
 			null,

@@ -185,8 +185,8 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
             // ダイアログ表示後の操作を受け付けないように設定
             disconnectDialog = UIManager.GetInstance().CreateDialogClose(true);
             disconnectDialog.SetSize(DialogBase.Size.M);
-            disconnectDialog.SetTitleLabel(SystemText.Get("Common_0021"));
-            disconnectDialog.SetText(SystemText.Get("RoomBattle_0049"), false);
+            disconnectDialog.SetTitleLabel(Data.SystemText.Get("Common_0021"));
+            disconnectDialog.SetText(Data.SystemText.Get("RoomBattle_0049"), false);
             disconnectDialog.AddButton(DialogBase.ButtonType.OK, true);
             // Depth 6000 keeps the dialog above the battle's own OK/CLOSE buttons.
             disconnectDialog.SetPanelDepth(6000); // 上記OK/CLOSEボタンの上に表示するように、depthの値を大きくしておく
@@ -224,8 +224,8 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
             // ダイアログ表示後の操作を受け付けないように設定
             disconnectDialog = UIManager.GetInstance().CreateDialogClose(true);
             disconnectDialog.SetSize(DialogBase.Size.M);
-            disconnectDialog.SetTitleLabel(SystemText.Get("Common_0021"));
-            disconnectDialog.SetText(SystemText.Get("RoomBattle_0098"), false);
+            disconnectDialog.SetTitleLabel(Data.SystemText.Get("Common_0021"));
+            disconnectDialog.SetText(Data.SystemText.Get("RoomBattle_0098"), false);
             disconnectDialog.AddButton(DialogBase.ButtonType.OK, true);
             disconnectDialog.SetPanelDepth(6000); // 上記OK/CLOSEボタンの上に表示するように、depthの値を大きくしておく
             disconnectDialog.SetFadeButtonEnabled(false);

@@ -166,8 +166,8 @@ public class NtDataTranslateManager
             {
                 SetDataTranslateTask task = new SetDataTranslateTask();
                 task.SetParameter(dataInput.EmailAddress);
-                NetworkManager.StartCoroutine(
-                    NetworkManager.Connect(
+                Toolbox.NetworkManager.StartCoroutine(
+                    Toolbox.NetworkManager.Connect(
                         task,
                         (NetworkTask.ResultCode resultCode) =>
                         {

@@ -449,7 +449,7 @@ public class PaymentImpl : PaymentBase, IPaymentCallback
             }
             else
             {
-                NetworkManager.NetworkUI.OpenCloseOnlyErrorPopUp(code);
+                Toolbox.NetworkManager.NetworkUI.OpenCloseOnlyErrorPopUp(code);
             }
         }, true, false, true));
         // This is set as soon as the request is queued, before the server answers, so failure and

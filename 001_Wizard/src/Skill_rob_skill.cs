@@ -20,7 +20,7 @@ public class Skill_rob_skill : SkillBase {
 	public override VfxWithLoading Start(SkillBase.CallParameter parameter) {
 
 		bool isActiveBattleLog = IsBattleLog;
-		string logTextLose = isActiveBattleLog ? SystemText.Get("BattleLog_0203") : string.Empty;
+		string logTextLose = isActiveBattleLog ? Data.SystemText.Get("BattleLog_0203") : string.Empty;
 		string abilityKeyword = OptionValue.GetString(SkillFilterCreator.ContentKeyword.ability, NONE);
 		bool isRemain = OptionValue.GetString(SkillFilterCreator.ContentKeyword.is_remain, NONE) == "true";
 		var owner = SkillPrm.ownerCard;
@@ -60,7 +60,7 @@ public class Skill_rob_skill : SkillBase {
 			if (difRobbedIdList.Any()) {
 				// Only the first new id gets a buff, and its card name fills the log text.
 				int robbedId = difRobbedIdList.First();
-				string logTextRob = isActiveBattleLog ? SystemText.Get("BattleLog_0204", new string[] { cardMaster.GetCardParameterFromId(robbedId).CardName }) : string.Empty;
+				string logTextRob = isActiveBattleLog ? Data.SystemText.Get("BattleLog_0204", new string[] { cardMaster.GetCardParameterFromId(robbedId).CardName }) : string.Empty;
 				BuffInfo buffRob = AddBuffInfoIfNeeded(owner, logTextRob);
 				// Marking the buff IsRobbed lets a later rob from this owner remove it through the
 				// predicate at line 375.

@@ -107,7 +107,7 @@ public abstract class TwoPickClassSelectBase : MonoBehaviour
         _viewData = transform.GetComponent<TwoPickClassSelectView>();
         
         // タイトル文字列
-        _viewData.TitleObj.labels[CLASS_NAME_LABEL].text = SystemText.Get("Arena_0007");
+        _viewData.TitleObj.labels[CLASS_NAME_LABEL].text = Data.SystemText.Get("Arena_0007");
 
         // Saved starting positions, used by ReverseToClassSelect to slide the chosen class back.
         _defPositionArray[0] = _viewData.ClassObjs[0].transform.localPosition;
@@ -347,7 +347,7 @@ public abstract class TwoPickClassSelectBase : MonoBehaviour
             _viewData.ChoiceBaseObject.GetComponent<UIPanel>().alpha = 0;
             TweenAlpha.Begin(_viewData.ChoiceBaseObject, 0.5f, 1f);
             
-            _viewData.ChoiceClassInfoLabel.text = SystemText.Get($"Class_Selection_{inClassId:0000}");
+            _viewData.ChoiceClassInfoLabel.text = Data.SystemText.Get($"Class_Selection_{inClassId:0000}");
 
             GameMgr.GetIns().GetInputMgr().isBackKeyEnable = false;
             

@@ -328,7 +328,7 @@ namespace Wizard
 
 				GetGameDataByTransitionCode code = new GetGameDataByTransitionCode();
 				code.SetParameter(id, passWordmd5);
-				UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(code, (code2) =>
+				UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(code, (code2) =>
 				{
 					idPasswordInputDialog.Close();
 					UIManager.GetInstance().ShowAccountMagritionConfirmByTransferCode(code2);
@@ -425,7 +425,7 @@ namespace Wizard
 
 					var code = new PublistTransitionCode();
 					code.SetParameter(md5password);
-					UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(code, (code2) =>
+					UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(code, (code2) =>
 					{
 						GameStartCheckTask.IsSetTransitionPassword = true;
 						GameMgr.GetIns().GetPrefabMgr().Load("UI/layoutParts/Dialog/PasswordConfirm");

@@ -82,7 +82,7 @@ namespace Wizard
 				cardTotalNum += num;
 			}
 			// The total counts copies, not distinct cards: two cards with 3 copies each gives 6.
-			this._labelCardNum.text = SystemText.Get("Shop_0119", cardTotalNum.ToString());
+			this._labelCardNum.text = Data.SystemText.Get("Shop_0119", cardTotalNum.ToString());
 
 			// 初回報酬(サブクラス報酬)しか含まれないビルドデッキがある
 			if (supplyList.Count <= 0 || productInfo.purchase_num_current > 0)

@@ -125,7 +125,7 @@ namespace Wizard
 
 		private string GetNoticeText(bool isEnd)
 		{
-			return isEnd ? SystemText.Get("Guild_Chat_0017") : SystemText.Get("Guild_Chat_0030");
+			return isEnd ? Data.SystemText.Get("Guild_Chat_0017") : Data.SystemText.Get("Guild_Chat_0030");
 		}
 
 		private void SetRoomInfoView()
@@ -133,11 +133,11 @@ namespace Wizard
 			// Two-pick rooms show the battle type in place of the deck format and hide the whole
 			// win-type row through its parent.
 			if (RoomConnectController.IsTwoPickRule(_roomData.Rule)) {
-				_labelBaseRule.text = SystemText.Get("RoomBattle_0057");
+				_labelBaseRule.text = Data.SystemText.Get("RoomBattle_0057");
 				_labelWinType.transform.parent.gameObject.SetActive(false);
 				_labelBattleFormat.text = RoomRuleSetting.GetBattleTypeString(_roomData.Rule);
 			} else {
-				_labelBaseRule.text = SystemText.Get("RoomBattle_0056");
+				_labelBaseRule.text = Data.SystemText.Get("RoomBattle_0056");
 				_labelWinType.transform.parent.gameObject.SetActive(true);
 				_labelWinType.text = RoomRuleSetting.GetWinTypeString(_roomData.Rule);
 				_labelBattleFormat.text = FormatBehaviorManager.GetFormatName(_roomData.DeckFormat);

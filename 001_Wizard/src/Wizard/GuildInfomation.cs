@@ -270,7 +270,7 @@ namespace Wizard
                 true);
             _textureEmblem.mainTexture = Toolbox.ResourcesManager.LoadObject(path, true) as Texture;
             _labelGuildName.text = detailInfo.GuildName;
-            _labelMemberNum.text = SystemText.Get("Guild_0005", new string[] { detailInfo.MemberNum.ToString(), _guildManager.GuildInfo.Common.MaxMemberNum.ToString() });
+            _labelMemberNum.text = Data.SystemText.Get("Guild_0005", new string[] { detailInfo.MemberNum.ToString(), _guildManager.GuildInfo.Common.MaxMemberNum.ToString() });
             _labelActivity.text = detailInfo.GetActivityText();
             _labelJoinCondition.text = detailInfo.GetJoinConditionText();
 
@@ -308,7 +308,7 @@ namespace Wizard
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
             // Copies the raw id with no spaces, not the masked text shown in the label.
             NativePluginWrapper.SetStringToClipboard(_guildManager.GuildInfo.DetailInfo.GuildId.ToString());
-            UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Profile_0002"));
+            UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_Profile_0002"));
         }
 
         private void OnClickSelectEmblemBtn()
@@ -403,7 +403,7 @@ namespace Wizard
 
         private void OnSuccessUpdateTask(GuildDetailInfo detailInfo)
         {
-            UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Profile_0005"));
+            UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_Profile_0005"));
             _guildManager.GuildInfo.SetGuildDetailInfo(detailInfo);
             SetGuildInfomation();
             // Detail info is stored before the menu refresh so the menu reads the new settings.
@@ -412,7 +412,7 @@ namespace Wizard
 
         private void OnSuccessBreakupTask(NetworkTask.ResultCode code)
         {
-            var dialog = UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Member_0021"));
+            var dialog = UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_Member_0021"));
             dialog.OnClose += () =>
             {
                 // Refreshes the guild state only after the player closes the disband confirmation.
@@ -430,7 +430,7 @@ namespace Wizard
         {
             var dialog = UIManager.GetInstance().CreateDialogClose();
             dialog.SetSize(DialogBase.Size.S);
-            dialog.SetTitleLabel(SystemText.Get("Guild_Profile_0007"));
+            dialog.SetTitleLabel(Data.SystemText.Get("Guild_Profile_0007"));
             dialog.SetButtonLayout(DialogBase.ButtonLayout.DecisionBtn);
 
             // The input prefab is created fresh each time and handed to the dialog, starting from
@@ -457,7 +457,7 @@ namespace Wizard
 
         private void OnSccessUpdateDescriptionTask(NetworkTask.ResultCode code)
         {
-            UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_Profile_0010"));
+            UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_Profile_0010"));
             // Fetches from the server again instead of applying the entered text locally.
             UpdateGuildInfomation();
         }

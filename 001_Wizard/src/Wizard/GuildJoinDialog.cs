@@ -27,7 +27,7 @@ namespace Wizard
 			{
 				var task = new GuildJoinTask();
 				task.SetParameter(guildInfo.GuildId, isInvite);
-				StartCoroutine(NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
+				StartCoroutine(Toolbox.NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
 				{
 					ShowConfirmationJoinStatus(task.GuildStatus, onCloseConfirmationDialog);
 				}, null, null, true));

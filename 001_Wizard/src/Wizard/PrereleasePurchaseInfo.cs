@@ -39,7 +39,7 @@ namespace Wizard
 				int purchaseCount = purchaseReward["purchase_count"].ToInt();
 				// The tier's purchase count is passed as the text argument. For example, 3 fills
 				// Shop_0182 with "3".
-				purchaseRewardInfo.PurchaseNthText = SystemText.Get("Shop_0182", new string[] { purchaseCount.ToString() });
+				purchaseRewardInfo.PurchaseNthText = Data.SystemText.Get("Shop_0182", new string[] { purchaseCount.ToString() });
 				purchaseRewardInfo.IsGet = purchaseReward["is_received"].ToBoolean();
 				RewardsList.Add(purchaseRewardInfo);
 			}

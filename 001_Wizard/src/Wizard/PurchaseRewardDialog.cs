@@ -72,7 +72,7 @@ namespace Wizard
 		{
 			_dialog = UIManager.GetInstance().CreateDialogClose(false);
 			_dialog.SetSize(DialogBase.Size.M);
-			_dialog.SetTitleLabel(SystemText.Get("Shop_0142"));
+			_dialog.SetTitleLabel(Data.SystemText.Get("Shop_0142"));
 			_dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 			_dialog.SetObj(gameObject);
 		}

@@ -45,11 +45,11 @@ namespace Wizard.Lottery
                     break;
                 case LotteryRewardData.eLotteryRewardState.Applied:
 
-                    _labelStatus.text = SystemText.Get("Mission_0053");
+                    _labelStatus.text = Data.SystemText.Get("Mission_0053");
                     break;
                 case LotteryRewardData.eLotteryRewardState.WaitResult:
 
-                    _labelStatus.text = SystemText.Get("Mission_0052");
+                    _labelStatus.text = Data.SystemText.Get("Mission_0052");
                     break;
                 case LotteryRewardData.eLotteryRewardState.NotReceived:
 
@@ -57,11 +57,11 @@ namespace Wizard.Lottery
                     break;
                 case LotteryRewardData.eLotteryRewardState.Received:
 
-                    _labelStatus.text = SystemText.Get("Mission_0054");
+                    _labelStatus.text = Data.SystemText.Get("Mission_0054");
                     break;
                 case LotteryRewardData.eLotteryRewardState.NotAchieved:
 
-                    _labelStatus.text = SystemText.Get("Mission_0059");
+                    _labelStatus.text = Data.SystemText.Get("Mission_0059");
                     break;
                 default:
 

@@ -126,7 +126,7 @@ namespace Wizard.RoomMatch
                 _deckDialog = UIManager.GetInstance().CreateDeckDialogDeckList( new List<List<DeckData>>(){ HoFDeckList }, false, string.Empty,
                                                                                 onSelectDeck, false, true, true, null, null,
                                                                                 true, Format.HoFOnlyMenu, false, true, null, false, null, null );
-                _deckDialog.SetTitleLabel( SystemText.Get("RoomBattle_0123") );
+                _deckDialog.SetTitleLabel( Data.SystemText.Get("RoomBattle_0123") );
             }
             else
             {

@@ -229,7 +229,7 @@ namespace Wizard.RoomMatch {
 			// SetPlayerData resets the grey state and hides the cancel button, so the
 			// invite-specific state must be applied after it.
 			SetPlayerData(player);
-			SetReadyLabel(SystemText.Get("RoomBattle_0062"));
+			SetReadyLabel(Data.SystemText.Get("RoomBattle_0062"));
 			SetInviteListToGrey(true);
 			if(_friendInviteCancelButton != null) {
 				_friendInviteCancelButton.gameObject.SetActive(true);
@@ -387,9 +387,9 @@ namespace Wizard.RoomMatch {
 					isOwner = !isOwner;
 				}
 				if (isOwner) {
-					_ownerOrGuestLabel.text = SystemText.Get ("RoomBattle_0031");
+					_ownerOrGuestLabel.text = Data.SystemText.Get ("RoomBattle_0031");
 				} else {
-					_ownerOrGuestLabel.text = SystemText.Get ("RoomBattle_0032");
+					_ownerOrGuestLabel.text = Data.SystemText.Get ("RoomBattle_0032");
 				}
 			}
 			if (_stageButton != null) {
@@ -443,7 +443,7 @@ namespace Wizard.RoomMatch {
 		/// <param name="count">Count.</param>
 		public void SetWinCount(int count) {
 			if(_winCount != null) {
-				_winCount.text = SystemText.Get ("RoomBattle_0024",new string[]{ "" + count });
+				_winCount.text = Data.SystemText.Get ("RoomBattle_0024",new string[]{ "" + count });
 			}
 		}
 
@@ -514,7 +514,7 @@ namespace Wizard.RoomMatch {
 
 			System.Action<ResultCode> onSucceed = errorCode => {
 				// 閉じない仕様になったので成功ダイアログ表示
-				DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog(SystemText.Get("Guild_List_0012"));
+				DialogBase dialog = UIManager.GetInstance().CreateConfirmationDialog(Data.SystemText.Get("Guild_List_0012"));
 				RoomConnectController.RoomDialog.SetAutoCloseDialog(dialog);
 			};
 
@@ -536,7 +536,7 @@ namespace Wizard.RoomMatch {
 		}
 
 		private void OnClickGuildAndFriendInvite(Player player) {
-			DialogBase dialog = parent.CreateDialog(SystemText.Get("RoomBattle_0119"));
+			DialogBase dialog = parent.CreateDialog(Data.SystemText.Get("RoomBattle_0119"));
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 			var obj = GameObject.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab);
 			dialog.SetObj(obj);

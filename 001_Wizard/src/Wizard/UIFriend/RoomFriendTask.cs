@@ -37,9 +37,9 @@ namespace Wizard.UIFriend
             string TitleId, string LeftButtonId, string RightButtonId, string TextId)
         {
             _dialog = UIManager.GetInstance().CreateDialogClose(false);
-            _dialog.SetTitleLabel(SystemText.Get(TitleId));
+            _dialog.SetTitleLabel(Data.SystemText.Get(TitleId));
             _dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_GrayBtn);   //ボタンの設定.
-            _dialog.SetButtonText(SystemText.Get(RightButtonId), SystemText.Get(LeftButtonId));
+            _dialog.SetButtonText(Data.SystemText.Get(RightButtonId), Data.SystemText.Get(LeftButtonId));
             _dialog.onPushButton1 = RightButtonCallBack;
             _dialog.onPushButton2 = LeftButtonCallBack;
             // Back key is enabled while the dialog is open; closing hands control back to the
@@ -115,9 +115,9 @@ namespace Wizard.UIFriend
                 // Replaces the profile dialog reference, so DialogDestroy afterwards closes this
                 // result dialog rather than the profile one.
                 _dialog = UIManager.GetInstance().CreateDialogClose(false);
-                _dialog.SetTitleLabel(SystemText.Get("Dia_Friend_012_Title"));
+                _dialog.SetTitleLabel(Data.SystemText.Get("Dia_Friend_012_Title"));
                 _dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn); //ボタンの設定.
-                _dialog.SetText(SystemText.Get("OtherFriend_0049"));     //テキスト情報セット.
+                _dialog.SetText(Data.SystemText.Get("OtherFriend_0049"));     //テキスト情報セット.
                 _dialog.SetPanelDepth(1000);
             }
         }

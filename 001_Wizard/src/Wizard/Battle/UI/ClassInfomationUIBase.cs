@@ -193,7 +193,7 @@ namespace Wizard.Battle.UI
             _alertlabel.height = (int)ALERT_LABEL_SIZE.y;
             // text is a SystemText key, not display text. ShrinkContent scales long text down to
             // fit 462x28.
-            _alertlabel.text = SystemText.Get( text );
+            _alertlabel.text = Data.SystemText.Get( text );
             _alertlabel.overflowMethod = UILabel.Overflow.ShrinkContent;
         }
 

@@ -58,7 +58,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
             _uiCardList.SetMaxCardNum(40);
 
 			// デッキコード表示
-			_labelDeckCode.text = SystemText.Get("Shop_0117", productInfo.deck_code);
+			_labelDeckCode.text = Wizard.Data.SystemText.Get("Shop_0117", productInfo.deck_code);
 		}
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 			NativePluginWrapper.SetStringToClipboard(_productInfo.deck_code);
 
 			var dialog = UIManager.GetInstance().CreateConfirmationDialog(
-				SystemText.Get("Shop_0118", _productInfo.deck_code));
+				Wizard.Data.SystemText.Get("Shop_0118", _productInfo.deck_code));
 			dialog.SetPanelDepth(DEPTH_COPY_CONFIRM_DIALOG);
 
 		}

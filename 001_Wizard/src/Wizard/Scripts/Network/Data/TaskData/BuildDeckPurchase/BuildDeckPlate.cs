@@ -76,7 +76,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 
 		private void Start()
 		{
-			m_LabelPurchased.text = SystemText.Get("Shop_0100");
+			m_LabelPurchased.text = Wizard.Data.SystemText.Get("Shop_0100");
 		}
 		
 		/// <summary>
@@ -136,11 +136,11 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 				// purchase-count label keep whatever state they had before.
 				if (productInfo.saleInfo.isFree)
 				{
-					m_LabelBuy.text = SystemText.Get("Shop_0099");
+					m_LabelBuy.text = Wizard.Data.SystemText.Get("Shop_0099");
 				}
 				else
 				{
-					m_LabelBuy.text = SystemText.Get("Shop_0095");
+					m_LabelBuy.text = Wizard.Data.SystemText.Get("Shop_0095");
 					// With a limit of one purchase, no count is shown and the cost is centred.
 					if (productInfo.purchase_num_max == 1)
 					{
@@ -154,7 +154,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 						_LabelPurchaseNum.gameObject.SetActive(true);
 						// The first-price note appears only while nothing has been bought yet
 						// (current <= 0).
-						_LabelPurchaseNum.text = SystemText.Get("Shop_0122");
+						_LabelPurchaseNum.text = Wizard.Data.SystemText.Get("Shop_0122");
 						SetCostLabel(costCrystal, false);
 					}
 					else
@@ -163,7 +163,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 						_LabelPurchaseNum.gameObject.SetActive(true);
 						// Remaining purchases, e.g. max 3 and current 1 gives 2.
 						int remain = productInfo.purchase_num_max - productInfo.purchase_num_current;
-						_LabelPurchaseNum.text = SystemText.Get("Shop_0123", remain.ToString());
+						_LabelPurchaseNum.text = Wizard.Data.SystemText.Get("Shop_0123", remain.ToString());
 						SetCostLabel(costCrystal, false);
 					}
 				}
@@ -187,7 +187,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 		private void SetCostLabel(int cost, bool isCenter)
 		{
 			// isCenter chooses which of the two cost labels is shown; the other one is hidden.
-			string labelText = SystemText.Get("Shop_0112", cost.ToString());
+			string labelText = Wizard.Data.SystemText.Get("Shop_0112", cost.ToString());
 			if (isCenter)
 			{
 				_labelCostCrystalLeft.gameObject.SetActive(false);

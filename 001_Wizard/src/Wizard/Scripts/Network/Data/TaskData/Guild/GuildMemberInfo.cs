@@ -70,7 +70,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
         /// </summary>
         public static string GetRoleText(RoleType type)
         {
-            return SystemText.Get(RoleTextId[type]);
+            return Wizard.Data.SystemText.Get(RoleTextId[type]);
         }
 
         public string GetRoleText()
@@ -87,7 +87,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Guild
             for (var i = 0; i < roleTextIdList.Count; ++i)
             {
                 var roleTextId = roleTextIdList[i];
-                list.Add(SystemText.Get(roleTextId));
+                list.Add(Wizard.Data.SystemText.Get(roleTextId));
             }
 
             return list;
