@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Linq;
+using Wizard.Battle;
+
+/// <summary>
+/// Keeps followers and leaders.
+/// </summary>
+public class SkillUnitAndClassFilter : ISkillCardFilter
+{
+	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+	{
+		return cards.Where(c => c.IsUnit || c.IsClass);
+	}
+}

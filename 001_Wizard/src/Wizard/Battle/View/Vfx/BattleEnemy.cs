@@ -1,0 +1,70 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Wizard.Battle.Player.Emotion;
+using Wizard.Battle.UI;
+
+namespace Wizard.Battle.View.Vfx
+{
+	/// <summary>
+	/// The opponent's side: the AI's in a single battle, the other user's in a network battle.
+	/// </summary>
+	public class BattleEnemy : BattlePlayerBase
+	{
+		public BattleEnemy(BattleMgrBase battleMgr) : base(battleMgr, false)
+		{
+		}
+
+		public BattleEnemyView BattleEnemyView { get; set; }
+		public BattlePlayerViewBase BattleView { get { return BattleEnemyView; } }
+		public HandControl HandControl { get { return BattleView != null ? BattleView.HandControl : null; } }
+		public IStatusPanelControl StatusPanelControl { get { return BattleView != null ? BattleView.StatusPanelControl : null; } }
+		public BattleCamera BattleCamera { get { return BattleMgr._battleCamera; } }
+		public IPlayerEmotion Emotion { get; set; }
+		public IClassInfomationUI _classInfomationUI;
+		public bool EnableEnemyAI { get; set; }
+
+		public event Action OnShortageDeck;
+
+		public override VfxBase SendShortageDeck()
+		{
+			if (OnShortageDeck != null)
+			{
+				OnShortageDeck();
+			}
+			return base.SendShortageDeck();
+		}
+
+		/// <summary>
+		/// The opponent thinks (its icon shows) while it is its turn.
+		/// </summary>
+		public VfxBase CreateThinkingVfx(BattleMgrBase battleMgr)
+		{
+			return battleMgr.BattleResourceMgr == null ? NullVfx.GetInstance() : (VfxBase)new ThinkIconShowVfx(battleMgr.BattleResourceMgr);
+		}
+
+		public VfxBase LoadResources()
+		{
+			var result = ParallelVfxPlayer.Create();
+			foreach (var card in AllCards)
+			{
+				result.Register(card.LoadResource());
+			}
+			return result;
+		}
+
+		public BattleCardBase FindCardFromGameObject(GameObject gameObject)
+		{
+			return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);
+		}
+
+		public void Recovery()
+		{
+		}
+
+		public override BattlePlayerBase CreateVirtualPlayer()
+		{
+			return new BattleEnemy(BattleMgr);
+		}
+	}
+}

@@ -1,0 +1,77 @@
+namespace Wizard
+{
+	using System;
+	using Wizard.Battle.Player.ClassCharacter;
+	using Wizard.Battle.View;
+	using Wizard.Battle.View.Vfx;
+
+	/// <summary>
+	/// The leader of a side: a card that is always in play, with life (20 at the start) and no
+	/// attack. When its life reaches 0 its side loses.
+	/// </summary>
+	public class ClassBattleCardBase : BattleCardBase
+	{
+		public const int DEFAULT_LIFE = 20;
+
+		readonly int _maxLife;
+
+		public ClassBattleCardBase(BuildInfo buildInfo, int charaId, int maxLife = DEFAULT_LIFE) : base(buildInfo)
+		{
+			CharaId = charaId;
+			_maxLife = maxLife;
+			SetZone(ZONE.INPLAY);
+		}
+
+		public int CharaId { get; private set; }
+		public override bool IsUnit { get { return false; } }
+		public override bool IsSpell { get { return false; } }
+		public override bool IsField { get { return false; } }
+		public override bool IsChantField { get { return false; } }
+		public override bool IsClass { get { return true; } }
+		public override int BaseAtk { get { return 0; } }
+		public override int BaseMaxLife { get { return _maxLife; } }
+		public override bool HasSpellCharge { get { return false; } }
+		public override bool CanEvolve { get { return false; } }
+
+		public ClassBattleCardViewBase ClassBattleCardView { get { return BattleCardView as ClassBattleCardViewBase; } }
+
+		/// <summary>
+		/// Raised with the berserk (vengeance) state when the leader's life or effects change it.
+		/// </summary>
+		public event Action<bool> OnBerserkCheck;
+		public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
+
+		public void CheckBerserk()
+		{
+			if (OnBerserkCheck != null)
+			{
+				OnBerserkCheck(SkillApplyInformation.IsForceBerserk);
+			}
+		}
+
+		/// <summary>
+		/// The side gives up: the leader's life falls to 0.
+		/// </summary>
+		public VfxBase Retire(SkillProcessor skillProcessor)
+		{
+			var result = SequentialVfxPlayer.Create();
+			result.Register(Damage(Life, false).Vfx);
+			if (OnRetire != null)
+			{
+				foreach (Func<BattleCardBase, SkillProcessor, VfxBase> handler in OnRetire.GetInvocationList())
+				{
+					result.Register(handler(this, skillProcessor));
+				}
+			}
+			return result;
+		}
+
+		/// <summary>
+		/// Shows the buffs given to the leader again.
+		/// </summary>
+		public void UpdateBuffView()
+		{
+			CheckBerserk();
+		}
+	}
+}
