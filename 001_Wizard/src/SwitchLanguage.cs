@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard;
 
 
@@ -130,8 +130,8 @@ public class SwitchLanguage : MonoBehaviour
 
         // Both selections start from saved values; the voice default follows the saved text
         // language.
-        _selectTextLanguage = SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
-        _selectVoiceLanguage = SavedataManager.GetString("LANG_SOUND_SETTING", GetDefaultVoiceLanguage(_selectTextLanguage));
+        _selectTextLanguage = Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        _selectVoiceLanguage = Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", GetDefaultVoiceLanguage(_selectTextLanguage));
 
         //言語表示のラベルを変更
         UpdateSelectLanguageLabel();
@@ -141,7 +141,7 @@ public class SwitchLanguage : MonoBehaviour
             // 言語の変更がない場合
             if (IsSameCurrentLanguage() && !isForceConfirmDialog)
             {
-                SavedataManager.SetString("LANG_FIRST_SET", "1");
+                Toolbox.SavedataManager.SetString("LANG_FIRST_SET", "1");
                 decideCallbackWhenSameChoice?.Call();
             }
             // 言語の変更がある場合
@@ -159,17 +159,17 @@ public class SwitchLanguage : MonoBehaviour
 
                 dia.SetButtonDelegate(() =>
                 {
-                    SavedataManager.SetString("LANG_SETTING", _selectTextLanguage);
+                    Toolbox.SavedataManager.SetString("LANG_SETTING", _selectTextLanguage);
                     string fontLangType = Global.GetFontLangType(_selectTextLanguage);
-                    SavedataManager.SetString("LANG_FONT", fontLangType);
+                    Toolbox.SavedataManager.SetString("LANG_FONT", fontLangType);
                     // The text language is read back from save data so the preference takes the
                     // stored value rather than the field.
-                    CustomPreference.SetTextLanguage(SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString()));
+                    CustomPreference.SetTextLanguage(Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString()));
 
-                    SavedataManager.SetString("LANG_SOUND_SETTING", _selectVoiceLanguage);
-                    CustomPreference.SetSoundLanguage(SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString()));
+                    Toolbox.SavedataManager.SetString("LANG_SOUND_SETTING", _selectVoiceLanguage);
+                    CustomPreference.SetSoundLanguage(Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString()));
 
-                    SavedataManager.SetString("LANG_FIRST_SET", "1");
+                    Toolbox.SavedataManager.SetString("LANG_FIRST_SET", "1");
                     // Framework settings, the resource path and the data tables are reloaded in
                     // this order after the new language keys are saved, so localized data loads in
                     // the new language.
@@ -328,8 +328,8 @@ public class SwitchLanguage : MonoBehaviour
     {
         // This compares against saved values with a Jpn default, which can differ from the voice
         // default used when the dialog opened.
-        string currentLanguage = SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
-        string currentSoundLanguage = SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        string currentLanguage = Toolbox.SavedataManager.GetString("LANG_SETTING", Global.LANG_TYPE.Jpn.ToString());
+        string currentSoundLanguage = Toolbox.SavedataManager.GetString("LANG_SOUND_SETTING", Global.LANG_TYPE.Jpn.ToString());
 
         if (_selectTextLanguage == currentLanguage && _selectVoiceLanguage == currentSoundLanguage)
         {

@@ -1,10 +1,10 @@
 using Cute;
 using UnityEngine;
-using Cute.NetworkTask;
+using static Cute.NetworkTask;
 
-using Data;
+using static Data;
 using Wizard.RoomMatch;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using Wizard.ErrorDialog;
 
 namespace Wizard.RoomMatch {

@@ -1,9 +1,9 @@
 using Cute;
-using Data;
+using static Data;
 using Friend;
 using System;
 using System.Collections.Generic;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.ErrorDialog;
 using Wizard.RoomMatch;
