@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using Cute;
+using Wizard;
+
+/// <summary>
+/// サウンド管理。SE、BGM、ボイスの再生と、キューシートの読み込み・解放をまとめる。
+/// 再生はSe、Bgm、Voiceを通してAudioManagerで行う。
+/// </summary>
+public class SoundMgr
+{
+	/// <summary>起動時から使えるキューシート</summary>
+	public const string PREINSTALL_CUESHEET = "preinstall";
+
+	private const string SUBFOLDER_BGM = "b/";
+	private const string SUBFOLDER_SE = "s/";
+	private const string SUBFOLDER_VOICE = "v/";
+	private const string SUBFOLDER_STORY = "c/";
+	private const string ACB_EXTENSION = ".acb";
+	private const float DEFAULT_BGM_FADE_TIME = 0.5f;
+
+	private Se _se;
+	private Bgm _bgm;
+	private Voice _voice;
+
+	public SoundMgr()
+	{
+		_se = new Se();
+		_bgm = new Bgm();
+		_voice = new Voice();
+
+		// SEは種類名をキュー名として登録する(範囲の目印は除く)
+		foreach (Se.TYPE type in Enum.GetValues(typeof(Se.TYPE)))
+		{
+			string name = type.ToString();
+			if (type == Se.TYPE.NONE || type == Se.TYPE.MAX || name.EndsWith("_MIN") || name.EndsWith("_MAX"))
+			{
+				continue;
+			}
+			_se.Load(type, name.ToLower());
+		}
+		foreach (Bgm.BGM_TYPE type in Enum.GetValues(typeof(Bgm.BGM_TYPE)))
+		{
+			if (type == Bgm.BGM_TYPE.NONE || type == Bgm.BGM_TYPE.MAX)
+			{
+				continue;
+			}
+			_bgm.AddList(type, GetBgmCueName(type));
+		}
+	}
+
+	private static string GetBgmCueName(Bgm.BGM_TYPE type)
+	{
+		return "bgm_" + type.ToString().ToLower();
+	}
+
+	private static AudioManager Audio
+	{
+		get { return Toolbox.AudioManager; }
+	}
+
+	/// <summary>キューシートを読み込み、読み込み後にcallbackを呼ぶ。解放用のパスを返す</summary>
+	private static string LoadCueSheet(string subFolder, string cueSheet, Action callback)
+	{
+		string path = subFolder + cueSheet.Replace(ACB_EXTENSION, string.Empty) + ACB_EXTENSION;
+		Audio.StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(path, () =>
+		{
+			if (callback != null)
+			{
+				callback();
+			}
+		}));
+		return path;
+	}
+
+	private static void UnloadCueSheet(string subFolder, string cueSheet)
+	{
+		string path = subFolder + cueSheet.Replace(ACB_EXTENSION, string.Empty) + ACB_EXTENSION;
+		Audio.RemoveCueSheet(path);
+		Toolbox.ResourcesManager.RemoveAsset(path);
+	}
+
+	//--------------------------------------------------------------------
+	// 音量・ミュート
+	//--------------------------------------------------------------------
+
+	public void AllMute(bool isMute)
+	{
+		_se.Mute(isMute);
+		_bgm.Mute(isMute);
+		_voice.Mute(isMute);
+	}
+
+	public float GetBgmVolume()
+	{
+		return _bgm.GetVolume();
+	}
+
+	public void SetBgmVolume(float volume)
+	{
+		_bgm.SetVolume(volume);
+	}
+
+	public float GetSeVolume()
+	{
+		return _se.GetVolume();
+	}
+
+	public float GetVoiceVolume()
+	{
+		return _voice.GetVolume();
+	}
+
+	public bool IsVoiceMuted()
+	{
+		return _voice.IsMuted();
+	}
+
+	/// <summary>アプリのフォーカスが外れたらBGMを止める(バックグラウンド再生の設定が無い時)</summary>
+	public void OnFocus(bool focus)
+	{
+		if (PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.PLAY_SOUND_IN_BACKGROUND))
+		{
+			return;
+		}
+		Audio.PauseAllBgm(!focus);
+	}
+
+	//--------------------------------------------------------------------
+	// BGM
+	//--------------------------------------------------------------------
+
+	public void LoadBGM(Bgm.BGM_TYPE type, Action callback)
+	{
+		LoadCueSheet(SUBFOLDER_BGM, GetBgmCueName(type), callback);
+	}
+
+	/// <summary>シナリオのBGMを読み込む。解放用のパスの一覧を返す</summary>
+	public List<string> LoadBGM(string fileName, Action callback)
+	{
+		return new List<string> { LoadCueSheet(SUBFOLDER_BGM, fileName, callback) };
+	}
+
+	public void UnloadBGM(Bgm.BGM_TYPE type)
+	{
+		UnloadCueSheet(SUBFOLDER_BGM, GetBgmCueName(type));
+	}
+
+	public bool IsPlayBGM(Bgm.BGM_TYPE type)
+	{
+		return _bgm.IsPlayBGM(type);
+	}
+
+	/// <summary>BGMを切り替える。NONEなら何もしない</summary>
+	public void PlayBGM(Bgm.BGM_TYPE type, float fadeTime = 0f, long startTime = 0)
+	{
+		if (type == Bgm.BGM_TYPE.NONE || _bgm.IsPlayBGM(type))
+		{
+			return;
+		}
+		_bgm.PlayCrossFade(type, fadeTime, fadeTime, startTime);
+	}
+
+	public void PlayBGM(string cueName, float fadeInTime, long startTime)
+	{
+		_bgm.PlayCrossFade(cueName, fadeInTime, fadeInTime, startTime);
+	}
+
+	/// <summary>BGMを止め、止まったらonStoppedを呼ぶ</summary>
+	public void StopBGM(Action onStopped = null, float fadeTime = DEFAULT_BGM_FADE_TIME)
+	{
+		_bgm.Stop(fadeTime, onStopped);
+	}
+
+	public void StopAllBGM(float fadeTime)
+	{
+		_bgm.StopAll(fadeTime);
+	}
+
+	/// <summary>今のBGMを止めてから、次のBGMを流す</summary>
+	public void Stop_Play_BGM(Bgm.BGM_TYPE type, Action onPlay, float fadeTime)
+	{
+		_bgm.Stop(fadeTime, () =>
+		{
+			_bgm.Play(type);
+			if (onPlay != null)
+			{
+				onPlay();
+			}
+		});
+	}
+
+	//--------------------------------------------------------------------
+	// SE
+	//--------------------------------------------------------------------
+
+	public string LoadSe(string cueSheet, Action callback = null)
+	{
+		return LoadCueSheet(SUBFOLDER_SE, cueSheet, callback);
+	}
+
+	public void UnloadSe(string cueSheet)
+	{
+		UnloadCueSheet(SUBFOLDER_SE, cueSheet);
+	}
+
+	/// <summary>環境音を読み込む。解放用のパスの一覧を返す</summary>
+	public List<string> LoadEnvSound(string fileName, Action callback)
+	{
+		return new List<string> { LoadCueSheet(SUBFOLDER_SE, fileName, callback) };
+	}
+
+	/// <summary>SEを鳴らす。delayTimeが正ならその秒数後に鳴らす</summary>
+	public void PlaySe(Se.TYPE type, float delayTime = -1f)
+	{
+		if (delayTime > 0f)
+		{
+			Audio.StartCoroutine_DelayMethod(delayTime, () => _se.Play(type));
+			return;
+		}
+		_se.Play(type);
+	}
+
+	public void PlaySeByStr(string cueName, string cueSheet)
+	{
+		_se.PlayByStr(cueName, cueSheet, 0f, 0);
+	}
+
+	/// <summary>キュー名と同じ名前のキューシートから鳴らす</summary>
+	public void PlaySeByStr(string cueName, float fadeInTime, long startTime)
+	{
+		_se.PlayByStr(cueName, cueName, fadeInTime, startTime);
+	}
+
+	public void PlayLoopSe(Se.TYPE type)
+	{
+		_se.PlayLoop(type);
+	}
+
+	public void StopSe(Se.TYPE type, float fadeTime = 0f)
+	{
+		_se.Stop(type, fadeTime);
+	}
+
+	public void StopSe(string cueName, float fadeTime)
+	{
+		_se.Stop(cueName, fadeTime);
+	}
+
+	public void StopSeAll(float fadeTime)
+	{
+		_se.StopAll(fadeTime);
+	}
+
+	//--------------------------------------------------------------------
+	// ボイス
+	//--------------------------------------------------------------------
+
+	public string LoadVoice(string cueSheet, Action callback = null)
+	{
+		return LoadCueSheet(SUBFOLDER_VOICE, cueSheet, callback);
+	}
+
+	/// <summary>ストーリー用の一時的なボイスを読み込む</summary>
+	public string LoadTemporaryVoice(string cueSheet, Action callback)
+	{
+		return LoadCueSheet(SUBFOLDER_STORY, cueSheet, callback);
+	}
+
+	public void UnloadVoice(string cueSheet)
+	{
+		UnloadCueSheet(SUBFOLDER_VOICE, cueSheet);
+	}
+
+	public void PlayVoice(ClassCharaPrm.EmotionType emotionType, int skinId, List<string> pathList)
+	{
+		_voice.Play(emotionType, skinId, pathList);
+	}
+
+	public void PlayVoiceByKey(string voiceId, bool forcePlay)
+	{
+		_voice.PlayByKey(voiceId, forcePlay);
+	}
+
+	public void PlayVoiceScenario(string cueName, float fadeOutTime)
+	{
+		_voice.PlayScenario(cueName, fadeOutTime);
+	}
+
+	/// <summary>全てのボイスを止める。止まるまでの時間を返す</summary>
+	public float StopVoiceAll(float fadeOutTime)
+	{
+		_voice.StopAll(fadeOutTime);
+		return fadeOutTime;
+	}
+}
