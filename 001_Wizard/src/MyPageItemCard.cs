@@ -5,8 +5,8 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard;
-using Wizard.Data;
-using ResourcesManager = Cute.Toolbox.ResourcesManager;
+using static Wizard.Data;
+using ResourcesManager = Cute.ResourcesManager;
 
 /// <summary>
 /// マイページカードアイテム
@@ -367,7 +367,7 @@ public class MyPageItemCard : MyPageItem
 		// tutorial ran.
 		if (this._loadAssetList.Count > 0)
 		{
-			ResourcesManager.RemoveAssetGroup(this._loadAssetList);
+			Toolbox.ResourcesManager.RemoveAssetGroup(this._loadAssetList);
 		}
 	}
 
