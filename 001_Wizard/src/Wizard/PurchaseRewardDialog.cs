@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using static Data;
+using static Wizard.Data;
 using UnityEngine;
 
 namespace Wizard
@@ -72,7 +72,7 @@ namespace Wizard
 		{
 			_dialog = UIManager.GetInstance().CreateDialogClose(false);
 			_dialog.SetSize(DialogBase.Size.M);
-			_dialog.SetTitleLabel(SystemText.Get("Shop_0142"));
+			_dialog.SetTitleLabel(Data.SystemText.Get("Shop_0142"));
 			_dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 			_dialog.SetObj(gameObject);
 		}
