@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.CardMaster;
+using static Wizard.CardMaster;
 using System;
 using Cute;
 

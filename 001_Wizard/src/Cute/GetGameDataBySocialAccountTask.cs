@@ -1,5 +1,5 @@
 using System;
-using Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 using LitJson;
@@ -53,7 +53,7 @@ namespace Cute
 			var param = new SocialAccountParams();
 			param.social_account_id = socialAccountId;
 			param.social_account_type = socialAccountType;
-			param.device_id = DeviceManager.GetDeviceUniqueIdentifier();
+			param.device_id = Toolbox.DeviceManager.GetDeviceUniqueIdentifier();
 			Params = param;
 		}
 

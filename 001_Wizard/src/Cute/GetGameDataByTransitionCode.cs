@@ -1,6 +1,6 @@
 using System;
 using LitJson;
-using Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
 

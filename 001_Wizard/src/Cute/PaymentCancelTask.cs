@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Toolbox;
+using static Cute.Toolbox;
 using UnityEngine;
 
 namespace Cute

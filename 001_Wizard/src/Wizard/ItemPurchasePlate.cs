@@ -50,7 +50,7 @@ namespace Wizard
 		private void UpdateDisplay(ItemPurchaseData data)
 		{
 			_itemData = data;
-			_textureThumbnail.mainTexture = Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(data.textureName, Cute.ResourcesManager.AssetLoadPathType.Item, true), true, false) as Texture;
+			_textureThumbnail.mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(data.textureName, Cute.ResourcesManager.AssetLoadPathType.Item, true), true, false) as Texture;
 			_labelItemName.text = data.purchase_name;
 
 			string num = string.Empty;

@@ -692,7 +692,7 @@ namespace Wizard.RoomMatch
             _receiveAliveForDisconnect = false;
 
             while(needLoop) {
-                var task = new OpenRoomBattleForceCloseRoomTask(_roomConnectController.IsConvention);
+                var task = new OpenRoomForceCloseTask(_roomConnectController.IsConvention);
 
                 var finishAPI = false;
                 ConnectAPI(task, () => {

@@ -1,6 +1,6 @@
 using Cute;
 using static Wizard.Data;
-using Friend;
+using static Wizard.UIFriend.Friend;
 using System;
 using System.Collections.Generic;
 using static Cute.Toolbox;
