@@ -1,0 +1,47 @@
+using System;
+using Cute;
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// The game's soft reset: setAction hands the framework the game's clean-up, exec resets.
+	/// </summary>
+	public static class SoftwareReset
+	{
+		/// <summary>
+		/// ソフトウェアリセット用のデリゲート設定
+		/// </summary>
+		public static void setAction()
+		{
+			SoftwareResetBase.OnSoftwareReset = CleanUp;
+		}
+
+		/// <summary>
+		/// callback runs first, then the reset.
+		/// </summary>
+		public static void exec(Action callback = null)
+		{
+			callback.Call();
+			SoftwareResetBase.SoftwareReset();
+		}
+
+		/// <summary>
+		/// The game's objects that outlive scene loads go, so that the boot makes them anew.
+		/// </summary>
+		private static void CleanUp()
+		{
+			ToolboxGame.DestroyNetworkAgent();
+			if (ToolboxGame.UIManager != null)
+			{
+				GameObject.Destroy(ToolboxGame.UIManager.gameObject);
+				ToolboxGame.UIManager = null;
+			}
+			if (ToolboxGame.SetUp != null)
+			{
+				GameObject.Destroy(ToolboxGame.SetUp.gameObject);
+				ToolboxGame.SetUp = null;
+			}
+		}
+	}
+}
