@@ -62,6 +62,9 @@ public class DataMgr
 		}
 	}
 
+	// リーダーの初期体力
+	private const int DEFAULT_MAX_LIFE = 20;
+
 	// バトル名のシステムテキスト (BattleType順)
 	private const string BATTLE_NAME_TEXT_ID = "BattleType_";
 
@@ -531,7 +534,7 @@ public class DataMgr
 	public void SetStoryAILogicAndDeckData(int enemyClassId, int enemyAIId)
 	{
 		var setting = Data.Master.StoryAISettingList.GetSettingData(enemyAIId);
-		SetCurrentEnemyDeckDataFromAIDeck(enemyClassId, setting.Difficulty, setting.LogicLevel, setting.MaxLife, setting.DeckId, setting.StyleId, setting.EmoteId, false);
+		SetCurrentEnemyDeckDataFromAIDeck(enemyClassId, 0, setting.LogicLevel, DEFAULT_MAX_LIFE, setting.DeckId, setting.StyleId, setting.EmoteId, setting.UseInnerEmote);
 	}
 
 	public void ClearSpecialBattleSettingInfo()
