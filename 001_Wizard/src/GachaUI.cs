@@ -553,7 +553,7 @@ public class GachaUI : UIBase
         SystemText text = Data.SystemText;
         UIManager.ChangeViewSceneParam param = new UIManager.ChangeViewSceneParam
         {
-            MyPageMenuIndex = (int)MyPageMenu.Status.SHOP_CARD, IsCutCardMotion = true,
+            MyPageMenuIndex = MyPageMenu.SHOP_INDEX, IsCutCardMotion = true,
         };
         param.OnFinishChangeView = () =>
         {
@@ -862,7 +862,7 @@ public class GachaUI : UIBase
     {
         // Any step other than 100 uses the tutorial pack-list API.
         bool isApiTutorial = Data.Load.data.user_tutorial.TutorialStep != 100;
-        var task = new PackInfoTask(isApiTutorial ? ApiType.Type.API_GACHA_PACK_TUTORIAL : ApiType.Type.API_GACHA_PACK_LIST);
+        var task = new PackInfoTask(isApiTutorial ? ApiType.Type.PackInfoTutorial : ApiType.Type.PackInfo);
         task.SetParameter();
         StartCoroutine(Toolbox.NetworkManager.Connect(task, OnRequestSuccessPackInfo));
     }
@@ -2158,7 +2158,7 @@ public class GachaUI : UIBase
     private void UpdateGachaPoint()
     {
         // 抽選形式がガチャ以外はガチャポイントゲージを表示しない.
-        if (m_CurrentPackConfig._packCategory != PackConfig.PackCategory.NORMALIZED)
+        if (m_CurrentPackConfig._packCategory != PackCategory.NORMALIZED)
         {
             _gachaPointGaugeRoot.gameObject.SetActive(false);
             _gachaPointExchangeButton.gameObject.SetActive(false);

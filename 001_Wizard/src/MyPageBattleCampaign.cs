@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 /// <summary>
 /// マイページ：キャンペーン情報表示
@@ -38,9 +38,9 @@ public class MyPageBattleCampaign : MonoBehaviour
 	{
 		gameObject.SetActive (false);
 
-		while (null == MyPage.data)		yield return 0;
+		while (null == Data.MyPage.data)		yield return 0;
 
-		var campaignBattleWin = MyPage.data.CampaignBattleWin;
+		var campaignBattleWin = Data.MyPage.data.CampaignBattleWin;
 		if (!campaignBattleWin.IsInSessionCampaign) {
 			gameObject.SetActive (false);
 			yield break;
@@ -49,20 +49,20 @@ public class MyPageBattleCampaign : MonoBehaviour
 		gameObject.SetActive (true);
 
 		// End time comes as Unix seconds and is shown in local time in the long date-time format.
-		_timeLabel.text = SystemText.Get( "MyPage_0048", new string[] {
+		_timeLabel.text = Data.SystemText.Get( "MyPage_0048", new string[] {
 			ConvertTime.ToLocal( ConvertTime.UnixTimeToDateTime( campaignBattleWin.EndUnixTime), ConvertTime.FORMAT.TIME_DATE_LONG )
 		});
 
 		// With no grade yet earned the narrow label shows the got/max box count beside sprite 00.
 		if ( campaignBattleWin.BoxGrade == BOX_GRADE.NONE) {
 			_boxLabel.width = MyPageBattleCampaign.BOX_NONE_LABEL_WIDTH;
-			_boxLabel.text = SystemText.Get( "MyPage_0046", new string[] {
+			_boxLabel.text = Data.SystemText.Get( "MyPage_0046", new string[] {
 				campaignBattleWin.GetBoxNum.ToString(), campaignBattleWin.MaxBoxNum.ToString()
 			});
 			_boxSprite.spriteName = "box_campaign_00";
 		} else {
 			_boxLabel.width =  MyPageBattleCampaign.BOX_LABEL_WIDTH;
-			_boxLabel.text = SystemText.Get( "MyPage_0047" );
+			_boxLabel.text = Data.SystemText.Get( "MyPage_0047" );
 			// Grades map to sprites one below their enum value, zero-padded: grade 3 gives
 			// "box_campaign_02".
 			_boxSprite.spriteName = MyPageBattleCampaign.BOX_SPRITE_NAME + ((int)campaignBattleWin.BoxGrade-1).ToString( "00" );
@@ -72,14 +72,14 @@ public class MyPageBattleCampaign : MonoBehaviour
 
 	void Update()
 	{
-		if (null == MyPage.data)	return;
+		if (null == Data.MyPage.data)	return;
 
 		this._updateTimer -= Time.deltaTime;
 		if (0.0f  <= this._updateTimer) return;
-		var campaignBattleWin = MyPage.data.CampaignBattleWin;
+		var campaignBattleWin = Data.MyPage.data.CampaignBattleWin;
 		// Estimated current server time in seconds: server time at sync plus seconds elapsed since
 		// then.
-		double _updateTimerRemainder = MyPage.data.ServerUnixTime + Time.realtimeSinceStartup - MyPage.data.SinceTime;
+		double _updateTimerRemainder = Data.MyPage.data.ServerUnixTime + Time.realtimeSinceStartup - Data.MyPage.data.SinceTime;
 		// Next check lands on the next whole minute; at 125.4 s the timer becomes 54.6 s.
 		this._updateTimer = (float)(60.0 - _updateTimerRemainder % 60.0);
 

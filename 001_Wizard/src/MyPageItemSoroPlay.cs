@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 
 public class MyPageItemSoroPlay : MyPageItem
 {
@@ -104,7 +104,7 @@ public class MyPageItemSoroPlay : MyPageItem
 
 		UIManager.GetInstance().CreateDeckDialogAllFormat(
 			(data) => deckSelectEnd.OnSelectDeck(data),
-			SystemText.Get("Story_0017"),
+			Data.SystemText.Get("Story_0017"),
 			null,
 			true,
 			null,

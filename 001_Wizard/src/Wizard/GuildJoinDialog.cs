@@ -2,7 +2,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Toolbox;
+using static Cute.Toolbox;
 
 namespace Wizard
 {
@@ -27,7 +27,7 @@ namespace Wizard
 			{
 				var task = new GuildJoinTask();
 				task.SetParameter(guildInfo.GuildId, isInvite);
-				StartCoroutine(NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
+				StartCoroutine(Toolbox.NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
 				{
 					ShowConfirmationJoinStatus(task.GuildStatus, onCloseConfirmationDialog);
 				}, null, null, true));

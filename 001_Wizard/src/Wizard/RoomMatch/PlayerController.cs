@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Network.WebSocket;
 using Cute;
-using Cute.Toolbox;
 using Wizard;
 using Wizard.ErrorDialog;
 using Wizard.Scripts.ObjectPool;
@@ -10,6 +9,7 @@ using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch
 {
+	using static Cute.Toolbox;
 	/// <summary>プレイヤーの通信を担うコントローラ</summary>
 	public abstract class PlayerController
 	{
@@ -240,9 +240,9 @@ namespace Wizard.RoomMatch
 		{
 			// The server value is cast straight to FirstTurn with no range check.
 			var turn = (RoomConnectController.FirstTurn)setting;
-			// ROCK does not overwrite the stored setting, so Target is told the previously chosen
+			// INVALID does not overwrite the stored setting, so Target is told the previously chosen
 			// turn type instead.
-			if (turn != RoomConnectController.FirstTurn.ROCK)
+			if (turn != RoomConnectController.FirstTurn.INVALID)
 			{
 				_roomConnectController.FirstTurnType = turn;
 			}

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Wizard;
-using Wizard.Data;
+using static Wizard.Data;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TableData.Arena;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
@@ -126,7 +126,7 @@ namespace Wizard.RoomMatch
                 _deckDialog = UIManager.GetInstance().CreateDeckDialogDeckList( new List<List<DeckData>>(){ HoFDeckList }, false, string.Empty,
                                                                                 onSelectDeck, false, true, true, null, null,
                                                                                 true, Format.HoFOnlyMenu, false, true, null, false, null, null );
-                _deckDialog.SetTitleLabel( SystemText.Get("RoomBattle_0123") );
+                _deckDialog.SetTitleLabel( Data.SystemText.Get("RoomBattle_0123") );
             }
             else
             {
