@@ -33,6 +33,17 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		}
 
 		public CardParameter BaseParameter { get; private set; }
+
+	/// <summary>
+	/// Reads the card data of the card's ID again from the card master.
+	/// </summary>
+	protected void ReloadParameter()
+	{
+		if (BaseParameter != null)
+		{
+			BaseParameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId(BaseParameter.CardId);
+		}
+	}
 		public bool IsPlayer { get; private set; }
 		public int Index { get; private set; }
 		public BattlePlayerBase SelfBattlePlayer { get; set; }
@@ -148,6 +159,17 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	//=========================================================
 
 	public CardParameter BaseParameter { get; private set; }
+
+	/// <summary>
+	/// Reads the card data of the card's ID again from the card master.
+	/// </summary>
+	protected void ReloadParameter()
+	{
+		if (BaseParameter != null)
+		{
+			BaseParameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId(BaseParameter.CardId);
+		}
+	}
 	public int Index { get; private set; }
 	public bool IsPlayer { get; private set; }
 	public int CardId { get { return BaseParameter != null ? BaseParameter.CardId : 0; } }
@@ -173,6 +195,11 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public virtual bool IsClass { get { return CharType == CardBasePrm.CharaType.CLASS; } }
 	public bool IsLegend { get { return BaseParameter != null && BaseParameter.Rarity >= 4; } }
 	public virtual CardBasePrm.TribeType Tribe { get { return BaseParameter != null ? SkillFilterCreator.ParseEnum(BaseParameter.TribeName, CardBasePrm.TribeType.NONE) : CardBasePrm.TribeType.NONE; } }
+
+	/// <summary>
+	/// The card itself, for filters that are given cards and card information alike.
+	/// </summary>
+	public BattleCardBase Card { get { return this; } }
 
 	public string GetName()
 	{
@@ -258,6 +285,11 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public bool IsEvolution { get; private set; }
 
 	/// <summary>
+	/// How much less damage the card takes each time.
+	/// </summary>
+	public int DamageCut { get; set; }
+
+	/// <summary>
 	/// Changes the cost in hand by the given amount (negative is cheaper).
 	/// </summary>
 	public VfxBase AddCost(int amount)
@@ -329,6 +361,7 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	/// </summary>
 	public VfxWith<int> Damage(int damage, bool isSkillDamage, bool isReflected = false)
 	{
+		damage = CalculateFinalDamageAmount(damage, !isSkillDamage, isSkillDamage);
 		if (damage <= 0 || !HasLife)
 		{
 			return new VfxWith<int>(NullVfx.GetInstance(), 0);
@@ -419,13 +452,13 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	/// </summary>
 	public bool CantBeFocusedAttack(BattleCardBase attackCard)
 	{
-		return SkillApplyInformation.IsSneak || !AreCanBeAttackedConditionsFulfilled;
+		return SkillApplyInformation.IsSneak || SkillApplyInformation.IsNotBeAttacked || !AreCanBeAttackedConditionsFulfilled;
 	}
 
 	public void CountAttack()
 	{
 		AttackedCount++;
-		IsFirstTurn = false;
+		SkillApplyInformation.ForceDepriveAbility("sneak");
 	}
 
 	public VfxBase RecoveryAttackCount()
@@ -820,6 +853,31 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public VfxBase CreateIconUpdateVfx()
 	{
 		return NullVfx.GetInstance();
+	}
+
+	/// <summary>
+	/// After a recovery the view of a card in play (at the given place) or in hand is made again.
+	/// </summary>
+	public VfxBase RecoveryInPlay(int index)
+	{
+		return BattleCardView != null ? BattleCardView.RecoveryInPlay() : NullVfx.GetInstance();
+	}
+
+	public VfxBase RecoveryInHand()
+	{
+		return BattleCardView != null ? BattleCardView.RecoveryInHand() : NullVfx.GetInstance();
+	}
+
+	/// <summary>
+	/// The damage the card would take from an amount, after its shield and damage cut.
+	/// </summary>
+	public int CalculateFinalDamageAmount(int damage, bool isAttack, bool isSkill)
+	{
+		if (SkillApplyInformation.IsShield)
+		{
+			return 0;
+		}
+		return Math.Max(0, damage - DamageCut);
 	}
 
 	public VfxBase LoadResource()

@@ -27,6 +27,7 @@ public abstract class BattleMgrBase
 		WIN,
 		LOSE,
 		DRAW,
+		CONSISTENCY,
 	}
 
 	public enum FINISH_TYPE
@@ -242,6 +243,15 @@ public abstract class BattleMgrBase
 		return card;
 	}
 
+	/// <summary>
+	/// A card of the given ID for a side, made to stand for a card that changed into it (for the
+	/// log and the details); it is not put into any zone.
+	/// </summary>
+	public virtual BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase card, int cardId, bool isPlayer, GameObject gameObject = null)
+	{
+		return CreateBattleCard(CardMaster.GetInstanceForBattle().GetCardParameterFromId(cardId), isPlayer, -1, gameObject);
+	}
+
 	public VfxWith<BattleCardBase> CreateBattleCardWithGameObject(CardCreateInfo createInfo, IndexInfo indexInfo)
 	{
 		var parameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId(createInfo.CardId);
@@ -289,6 +299,14 @@ public abstract class BattleMgrBase
 
 	protected virtual void SetupInstantEndTurnConditions()
 	{
+	}
+
+	/// <summary>
+	/// A side had to draw from an empty deck.
+	/// </summary>
+	protected virtual void OnShortageDeck(BattlePlayerBase player)
+	{
+		VfxMgr.RegisterSequentialVfx(JudgeBattleResult());
 	}
 
 	public virtual void SetupEnemyAI()
@@ -350,14 +368,11 @@ public abstract class BattleMgrBase
 	/// <summary>
 	/// Starts the battle with the first phase of the phase creator.
 	/// </summary>
-	public virtual void StartBattle()
+	public virtual VfxBase StartBattle()
 	{
 		SetupBattlePlayersEvent();
 		SetupInstantEndTurnConditions();
-		if (PhaseCreator != null)
-		{
-			VfxMgr.RegisterSequentialVfx(ChangePhase(PhaseCreator.CreateFirstPhase()));
-		}
+		return PhaseCreator != null ? ChangePhase(PhaseCreator.CreateFirstPhase()) : NullVfx.GetInstance();
 	}
 
 	public virtual VfxBase LoadOpponentObjects()

@@ -22,26 +22,51 @@ public class BattlePlayer : BattlePlayerBase
 	/// loads; null in a battle without a scene.
 	/// </summary>
 	public BattlePlayerView PlayerBattleView { get; set; }
-	public BattlePlayerViewBase BattleView { get { return PlayerBattleView; } }
-	public HandControl HandControl { get { return BattleView != null ? BattleView.HandControl : null; } }
-	public IStatusPanelControl StatusPanelControl { get { return BattleView != null ? BattleView.StatusPanelControl : null; } }
-	public BattleCamera BattleCamera { get { return BattleMgr._battleCamera; } }
-	public IPlayerEmotion Emotion { get; set; }
+	public override BattlePlayerViewBase BattleView { get { return PlayerBattleView; } }
 	public PlayerEmotion PlayerEmotion { get { return Emotion as PlayerEmotion; } }
-	public IClassInfomationUI _classInfomationUI;
+
+	/// <summary>
+	/// How many times the user touched a card to play it this battle.
+	/// </summary>
+	public int PlayCardTouchCount { get; set; }
+
+	/// <summary>
+	/// True from the start of the player's turn until its effects are over.
+	/// </summary>
+	public bool IsTurnStartEffectNotFinished { get; private set; }
+
+	/// <summary>
+	/// The cards left in the deck, for the information of the battle log.
+	/// </summary>
+	public List<BattleCardBase> DeckSkillCardList { get { return DeckCardList.ToList(); } }
+
+	/// <summary>
+	/// Whether any of the player's cards in play can attack.
+	/// </summary>
+	public bool CheckAttackableCards()
+	{
+		return InPlayCards.Any(c => c.Attackable);
+	}
 
 	/// <summary>
 	/// Raised after the player's turn has started (and the card was drawn); the effects it returns
 	/// are played in order.
 	/// </summary>
 	public event Func<VfxBase> OnAfterPlayerTurnStart;
-	public event Func<VfxBase> OnTurnStartBeforeDraw;
+	public event Func<SkillProcessor, VfxBase> OnTurnStartBeforeDraw;
 	public event Action OnShortageDeck;
 
 	public override VfxBase TurnStart(SkillProcessor skillProcessor, bool isDraw = true)
 	{
+		IsTurnStartEffectNotFinished = true;
 		var result = SequentialVfxPlayer.Create();
-		result.Register(Raise(OnTurnStartBeforeDraw));
+		if (OnTurnStartBeforeDraw != null)
+		{
+			foreach (Func<SkillProcessor, VfxBase> handler in OnTurnStartBeforeDraw.GetInvocationList())
+			{
+				result.Register(handler(skillProcessor));
+			}
+		}
 		result.Register(base.TurnStart(skillProcessor, isDraw));
 		result.Register(Raise(OnAfterPlayerTurnStart));
 		return result;
@@ -75,6 +100,7 @@ public class BattlePlayer : BattlePlayerBase
 	/// </summary>
 	public void TurnStartEffectEnd()
 	{
+		IsTurnStartEffectNotFinished = false;
 		UpdateHandCardsPlayability(true);
 	}
 
@@ -96,22 +122,6 @@ public class BattlePlayer : BattlePlayerBase
 	public void Recovery()
 	{
 		UpdateHandCardsPlayability(true);
-	}
-
-	public void InitHandParameterIconPos(HandParameter.IconLayout layout)
-	{
-		foreach (var card in HandCardList.Where(c => c.BattleCardView != null))
-		{
-			card.BattleCardView.InitHandParameterIconPos(layout);
-		}
-	}
-
-	public void UpdateHandCostViewStrategy()
-	{
-		foreach (var card in HandCardList.Where(c => c.BattleCardView != null))
-		{
-			card.BattleCardView.UpdateCostViewStrategy(true);
-		}
 	}
 
 	public override BattlePlayerBase CreateVirtualPlayer()

@@ -148,6 +148,84 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public bool IsExtraTurn { get; set; }
 	public int _cumulativeEvolutionCount;
 
+	/// <summary>
+	/// What the side's damage skills add to their damage.
+	/// </summary>
+	public int AddDamage { get; set; }
+
+	/// <summary>
+	/// How many copies of each token the side puts into its hand.
+	/// </summary>
+	public int TokenDrawMultiply { get; set; } = 1;
+
+	//=========================================================
+	// View
+	//=========================================================
+
+	/// <summary>
+	/// The view of the side, made when the battle scene loads; null in a battle without a scene.
+	/// </summary>
+	public abstract BattlePlayerViewBase BattleView { get; }
+	public HandControl HandControl { get { return BattleView != null && BattleView.HandView != null ? BattleView.HandControl : null; } }
+	public IStatusPanelControl StatusPanelControl { get { return BattleView != null && BattleView.StatusParentPanel != null ? BattleView.StatusParentPanel.GetComponent<IStatusPanelControl>() : null; } }
+	public BattleCamera BattleCamera { get { return BattleMgr._battleCamera; } }
+	public IPlayerEmotion Emotion { get; set; }
+	public IClassInfomationUI _classInfomationUI;
+
+	/// <summary>
+	/// The cards a skill targeted while the user picks targets.
+	/// </summary>
+	public List<BattleCardBase> LastTargetCardsList { get; private set; } = new List<BattleCardBase>();
+
+	public void InitHandParameterIconPos(HandParameter.IconLayout layout)
+	{
+		foreach (var card in HandCardList.Where(c => c.BattleCardView != null))
+		{
+			card.BattleCardView.InitHandParameterIconPos(layout);
+		}
+	}
+
+	public void UpdateHandCostViewStrategy()
+	{
+		foreach (var card in HandCardList.Where(c => c.BattleCardView != null))
+		{
+			card.BattleCardView.UpdateCostViewStrategy(true);
+		}
+	}
+
+	/// <summary>
+	/// Raised with the cards the side exchanged in its mulligan and the new cards' places, for the
+	/// record of the battle.
+	/// </summary>
+	public event Action<List<BattleCardBase>, int[]> OnRecordingMulligan;
+
+	public void CallRecordingMulligan(List<BattleCardBase> abandonCards, int[] newCardIndexes)
+	{
+		if (OnRecordingMulligan != null)
+		{
+			OnRecordingMulligan(abandonCards, newCardIndexes);
+		}
+	}
+
+	/// <summary>
+	/// Whether the card evolved without using an evolve point (a skill evolved it).
+	/// </summary>
+	public bool CheckNotConsumeEpCard(BattleCardBase card)
+	{
+		return !NowTurnEvol || _evolvedCards.LastOrDefault() != card;
+	}
+
+	/// <summary>
+	/// The cards of target ("me", "op" or "both") destroyed turnOffset turns ago.
+	/// </summary>
+	public IEnumerable<IReadOnlyBattleCardInfo> GetSpecificTurnDestroyCards(string target, int turnOffset)
+	{
+		int turn = BattleMgr.CurrentTurn - turnOffset;
+		var players = target == SkillFilterCreator.ContentKeyword.op.ToStringCustom() ? new[] { Opponent }
+			: target == SkillFilterCreator.ContentKeyword.both.ToStringCustom() ? new[] { this, Opponent } : new[] { this };
+		return players.SelectMany(p => p._destroyedCards).Where(t => t.Turn == turn).Select(t => (IReadOnlyBattleCardInfo)t.Card).ToList();
+	}
+
 	//=========================================================
 	// Events
 	//=========================================================
@@ -875,6 +953,43 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		{
 			skillProcessor.Register(card.Skills.CreateProcessInfo(s => s.OnWhenReturnOtherStart, skillProcessor, CreatePair(), option));
 		}
+	}
+
+	/// <summary>
+	/// Puts newCard where oldCard is (same zone and place); oldCard leaves the battle.
+	/// </summary>
+	public VfxBase Replace(BattleCardBase oldCard, BattleCardBase newCard, SkillProcessor skillProcessor)
+	{
+		var result = SequentialVfxPlayer.Create();
+		var zone = oldCard.Zone;
+		List<BattleCardBase> list = null;
+		if (zone == BattleCardBase.ZONE.INPLAY)
+		{
+			result.Register(oldCard.RemoveFromInPlay());
+			list = _inPlayCards;
+		}
+		else if (zone == BattleCardBase.ZONE.HAND)
+		{
+			list = HandCardList;
+		}
+		else if (zone == BattleCardBase.ZONE.DECK)
+		{
+			list = DeckCardList;
+		}
+		if (list == null)
+		{
+			return result;
+		}
+		int index = list.IndexOf(oldCard);
+		list[index] = newCard;
+		oldCard.SetZone(BattleCardBase.ZONE.NONE);
+		newCard.SetZone(zone);
+		if (zone == BattleCardBase.ZONE.INPLAY)
+		{
+			var option = new SkillConditionCheckerOption { SummonedCard = newCard };
+			skillProcessor.Register(newCard.Skills.CreateProcessInfo(s => s.OnResidentStart, skillProcessor, CreatePair(), option));
+		}
+		return result;
 	}
 
 	/// <summary>

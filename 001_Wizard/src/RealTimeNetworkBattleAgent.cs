@@ -686,10 +686,10 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 		}
 
 		// OnHideNotShowが呼ばれて消えてるとこもあるから
-		if ( Wizard.BattleMgrBase.GetIns() != null )
+		if ( BattleMgrBase.GetIns() != null )
 		{
-			Wizard.BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.OffNotHideAndNotCreate();
-			Wizard.BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.HideAlertDialogue();
+			BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.OffNotHideAndNotCreate();
+			BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.HideAlertDialogue();
 		}
 	}
 

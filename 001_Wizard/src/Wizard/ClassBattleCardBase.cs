@@ -41,6 +41,33 @@ namespace Wizard
 		public event Action<bool> OnBerserkCheck;
 		public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
 
+		/// <summary>
+		/// Raised when damage brings the leader's life to 0.
+		/// </summary>
+		public event Action OnDamageDestroy;
+
+		/// <summary>
+		/// Takes damage like any card; at 0 life OnDamageDestroy is raised.
+		/// </summary>
+		public VfxWith<int> DamageClass(int damage, bool isSkillDamage)
+		{
+			var result = Damage(damage, isSkillDamage);
+			if (Life <= 0 && OnDamageDestroy != null)
+			{
+				OnDamageDestroy();
+			}
+			CheckBerserk();
+			return result;
+		}
+
+		/// <summary>
+		/// The leader's card data is read again from the card master.
+		/// </summary>
+		public void CreateParameter()
+		{
+			ReloadParameter();
+		}
+
 		public void CheckBerserk()
 		{
 			if (OnBerserkCheck != null)

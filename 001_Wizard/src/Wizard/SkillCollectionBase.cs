@@ -90,6 +90,32 @@ namespace Wizard
 		}
 
 		/// <summary>
+		/// Whether a fanfare skill of the card makes the user pick targets and could start now.
+		/// </summary>
+		public bool CheckWhenPlaySelectTargetSkillCondition
+		{
+			get { return CheckWhenPlay(s => s.IsUserSelectType); }
+		}
+
+		/// <summary>
+		/// Whether a fanfare skill of the card makes the user choose among cards and could start now.
+		/// </summary>
+		public bool CheckWhenPlayChoice
+		{
+			get { return CheckWhenPlay(s => s.IsChoiceType); }
+		}
+
+		bool CheckWhenPlay(Func<SkillBase, bool> kind)
+		{
+			if (_ownerCard == null || _ownerCard.SelfBattlePlayer == null)
+			{
+				return false;
+			}
+			var pair = new BattlePlayerReadOnlyInfoPair(_ownerCard.SelfBattlePlayer, _ownerCard.OpponentBattlePlayer);
+			return _skillList.Where(s => s.OnWhenPlayStart != 0 && kind(s)).Any(s => s.CheckCondition(pair, null, new SkillConditionCheckerOption(), true));
+		}
+
+		/// <summary>
 		/// Whether any fanfare skill would start if the card were played now.
 		/// </summary>
 		public virtual bool CheckWhenPlayCondition(BattlePlayerReadOnlyInfoPair playerInfoPair, bool isPrePlay)

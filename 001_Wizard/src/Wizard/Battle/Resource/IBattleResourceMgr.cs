@@ -15,6 +15,7 @@ namespace Wizard.Battle.Resource
 		VfxBase LoadAsset(string path, AssetLoadPathType pathType, Action action);
 		VfxBase LoadAsset(string fullPath, Action action);
 		VfxBase LoadEffectBattle(string objectFullPath, string objectPath, string sePath);
+		VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
 		VfxBase DecrementEffectBattleRefCount(string path);
 		void DestroyEffectBattleInstance(EffectBattle effect);
 		VfxBase LoadCardImageMaterial(int cardId, bool isEvolve, bool isUnit);

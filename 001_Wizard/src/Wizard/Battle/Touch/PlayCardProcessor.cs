@@ -12,7 +12,7 @@ using Wizard.Battle.Guideline.InGame;
 using Wizard.Battle;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using NetworkBattleSender = Wizard.Battle.PacketSend.NetworkBattleSender;
+using NetworkBattleSender = Wizard.NetworkBattleSender;
 using Wizard.ShowView.Vfx;
 
 namespace Wizard.Battle.Touch

@@ -16,12 +16,7 @@ namespace Wizard.Battle.View.Vfx
 		}
 
 		public BattleEnemyView BattleEnemyView { get; set; }
-		public BattlePlayerViewBase BattleView { get { return BattleEnemyView; } }
-		public HandControl HandControl { get { return BattleView != null ? BattleView.HandControl : null; } }
-		public IStatusPanelControl StatusPanelControl { get { return BattleView != null ? BattleView.StatusPanelControl : null; } }
-		public BattleCamera BattleCamera { get { return BattleMgr._battleCamera; } }
-		public IPlayerEmotion Emotion { get; set; }
-		public IClassInfomationUI _classInfomationUI;
+		public override BattlePlayerViewBase BattleView { get { return BattleEnemyView; } }
 		public bool EnableEnemyAI { get; set; }
 
 		public event Action OnShortageDeck;
@@ -40,7 +35,7 @@ namespace Wizard.Battle.View.Vfx
 		/// </summary>
 		public VfxBase CreateThinkingVfx(BattleMgrBase battleMgr)
 		{
-			return battleMgr.BattleResourceMgr == null ? NullVfx.GetInstance() : (VfxBase)new ThinkIconShowVfx(battleMgr.BattleResourceMgr);
+			return battleMgr.BattleResourceMgr == null ? NullVfx.GetInstance() : (VfxBase)new ThinkIconShowVfx(() => Class.BattleCardView.Transform.position, battleMgr.BattleResourceMgr);
 		}
 
 		public VfxBase LoadResources()

@@ -134,6 +134,16 @@ namespace Wizard.Battle.View.Vfx
 			return _card.CreateIconUpdateVfx();
 		}
 
+		/// <summary>
+		/// Gives, takes back or clears an ability by its skill name (guard, killer, shield ...).
+		/// </summary>
+		public VfxBase GiveAbility(string ability) { return Give(ability); }
+		public VfxBase DepriveAbility(string ability) { return Deprive(ability); }
+		public VfxBase ForceDepriveAbility(string ability) { return ForceDeprive(ability); }
+		public bool HasAbility(string ability) { return Has(ability); }
+		public bool IsShield { get { return Has("shield"); } }
+		public bool IsNotBeAttacked { get { return Has("not_be_attacked"); } }
+
 		public VfxBase GiveRush() { return Give(RUSH); }
 		public VfxBase DepriveRush() { return Deprive(RUSH); }
 		public VfxBase ForceDepriveRush() { return ForceDeprive(RUSH); }

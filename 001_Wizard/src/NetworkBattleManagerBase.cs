@@ -1,0 +1,394 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cute;
+using UnityEngine;
+using Wizard;
+using Wizard.Battle;
+using Wizard.Battle.View.Vfx;
+using Wizard.BattleMgr;
+
+/// <summary>
+/// A battle against another user through the battle server: this client's operations are sent
+/// with the NetworkSender, the server's messages come in through the receiver, and the server
+/// judges the result.
+/// </summary>
+public abstract class NetworkBattleManagerBase : BattleMgrBase
+{
+	/// <summary>
+	/// Counts how long this client has been cut off; past the limit the battle is lost.
+	/// </summary>
+	public class DisconnectToLoseChecker : NetworkBattleIntervalCheckerBase
+	{
+		bool _isDisconnect;
+
+		public bool IsDisconnect()
+		{
+			return _isDisconnect;
+		}
+
+		public void SetIsDisconnect(bool isDisconnect)
+		{
+			_isDisconnect = isDisconnect;
+		}
+	}
+
+	/// <summary>
+	/// Checks the messages sent by this client against the operations they stand for.
+	/// </summary>
+	public class SendIntervalTrigger
+	{
+		public NetworkBattleDefine.NetworkBattleURI LastSentUri { get; private set; }
+
+		public void SendDataCheck(NetworkBattleManagerBase manager, NetworkBattleDefine.NetworkBattleURI uri)
+		{
+			LastSentUri = uri;
+			if (uri == NetworkBattleDefine.NetworkBattleURI.TurnEnd || uri == NetworkBattleDefine.NetworkBattleURI.TurnEndFinal)
+			{
+				manager.IsStopIntervalCheck = false;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Moves the opponent's hand card that the opponent drags.
+	/// </summary>
+	public class SlideObjectReceiver
+	{
+		public BattleCardBase SlidingCard { get; set; }
+
+		public void CancelSlide()
+		{
+			SlidingCard = null;
+		}
+	}
+
+	protected NetworkBattleManagerBase(IBattleMgrContentsCreator contentsCreator) : base(contentsCreator)
+	{
+		NetworkSender = new NetworkBattleSender(this);
+		networkBattleData = new NetworkBattleData(this);
+		networkReceiver = new NetworkBattleReceiver(this);
+		RegisterActionManager = new RegisterActionManager();
+		disconnectToDispChecker = new OpponentDisconnectToDispChecker();
+		opponentDisconnectToDispChecker = new OpponentDisconnectToDispChecker();
+		disconnectToLoseChecker = new DisconnectToLoseChecker();
+		SendIntervalTriggerMain = new SendIntervalTrigger();
+		SlideObjectReceiveCtrl = new SlideObjectReceiver();
+		OperateReceive = new OperateReceive(this, RegisterActionManager, OperateMgr, networkBattleData);
+		JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.Default;
+		PhaseCreator = contentsCreator != null ? contentsCreator.CreatePhaseCreator(this) : null;
+	}
+
+	public NetworkBattleSender NetworkSender { get; protected set; }
+	public NetworkBattleData networkBattleData;
+	protected NetworkBattleReceiver networkReceiver;
+	public OperateReceive OperateReceive { get; protected set; }
+	public RegisterActionManager RegisterActionManager { get; protected set; }
+	protected NetworkBattleSetupCardEvent _networkBattleSetupCardEventBase;
+	public OpponentDisconnectToDispChecker disconnectToDispChecker;
+	public OpponentDisconnectToDispChecker opponentDisconnectToDispChecker;
+	public DisconnectToLoseChecker disconnectToLoseChecker;
+	public RecoveryToDispChecker recoveryToDispChecker;
+	public TurnEndTimeController turnEndTimeController;
+	public SendIntervalTrigger SendIntervalTriggerMain { get; private set; }
+	public SlideObjectReceiver SlideObjectReceiveCtrl { get; private set; }
+	public GameObject ESelectSkillSideLog;
+	public NetworkBattleReceiver.RESULT_CODE JudgeResultReceiveCode { get; set; }
+	public bool IsStopIntervalCheck { get; set; }
+	bool _isEchoWait;
+	bool _isNetworkBattleEnd;
+
+	public NetworkBattleReceiver GetNetworkBattleReceiver()
+	{
+		return networkReceiver;
+	}
+
+	protected virtual bool isNetworkOepn()
+	{
+		var agent = ToolboxGame.RealTimeNetworkBattle;
+		return agent != null && agent.isOpen();
+	}
+
+	/// <summary>
+	/// Whether the operations of the server should be played now.
+	/// </summary>
+	protected virtual bool IsOperateReceiveCheck()
+	{
+		return !IsBattleEnd;
+	}
+
+	public bool IsEchoWait()
+	{
+		return _isEchoWait;
+	}
+
+	protected virtual NetworkOperationCollectionBase CreateNetworkOperationCollection(NetworkBattleReceiver.ReceiveData receivedData, bool isPlayer)
+	{
+		return new NetworkOperationCollectionBase(this, OperateMgr, receivedData, networkBattleData, isPlayer);
+	}
+
+	public NetworkOperationCollectionBase CreateOperationCollection(NetworkBattleReceiver.ReceiveData receivedData, bool isPlayer)
+	{
+		return CreateNetworkOperationCollection(receivedData, isPlayer);
+	}
+
+	public void ClearRegisterCardList()
+	{
+		networkBattleData.SetReceiveData(new NetworkBattleReceiver.ReceiveData());
+	}
+
+	//=========================================================
+	// Turns and operations
+	//=========================================================
+
+	/// <summary>
+	/// The player ends the turn: the server is told, the turn changes.
+	/// </summary>
+	public virtual void SendTurnEnd()
+	{
+		NetworkSender.SendTurnEnd(false, false);
+		VfxMgr.RegisterSequentialVfx(OperateMgr.TurnEndOperation(false));
+	}
+
+	/// <summary>
+	/// The setup of a card for the network: its skills are registered for the server's checks.
+	/// </summary>
+	public override void SetupCardEvent(BattleCardBase card)
+	{
+		base.SetupCardEvent(card);
+		if (_networkBattleSetupCardEventBase != null)
+		{
+			_networkBattleSetupCardEventBase.SetupCardSkillEvent(card);
+		}
+	}
+
+	/// <summary>
+	/// The targets picked for a skill are recorded for a recovery.
+	/// </summary>
+	public virtual void RecoveryRecordSkillTarget(IEnumerable<BattleCardBase> targetCards)
+	{
+		var recorder = ContentsCreator != null ? ContentsCreator.RecoveryRecordManager : null;
+		if (recorder != null)
+		{
+			recorder.RecordSkillTarget(targetCards);
+		}
+	}
+
+	/// <summary>
+	/// From now on the operations are recorded for a recovery.
+	/// </summary>
+	public void StartRecoveryRecording()
+	{
+		IsRecoveryRecording = true;
+	}
+
+	public bool IsRecoveryRecording { get; private set; }
+
+	protected virtual void FirstRecoverySetting()
+	{
+	}
+
+	protected virtual void SetupDisconnect()
+	{
+	}
+
+	//=========================================================
+	// Connection
+	//=========================================================
+
+	protected virtual void OpponentAliveCallback()
+	{
+		opponentDisconnectToDispChecker.SetIsDisconnect(false);
+	}
+
+	protected virtual void OpponentDisconnectCallback()
+	{
+		opponentDisconnectToDispChecker.SetIsDisconnect(true);
+	}
+
+	/// <summary>
+	/// While this client is cut off, touches stop and the notice shows.
+	/// </summary>
+	protected virtual void ControlDisconnectOffTouchAndView(bool flag)
+	{
+		IsStopOperate = flag;
+	}
+
+	public void BattleFinishToStopIntervalChecker()
+	{
+		IsStopIntervalCheck = true;
+		disconnectToDispChecker.FinishChecker();
+		opponentDisconnectToDispChecker.FinishChecker();
+		disconnectToLoseChecker.FinishChecker();
+	}
+
+	public void BattleFinishToEffectClear()
+	{
+		ControlDisconnectOffTouchAndView(false);
+	}
+
+	public void ReceiveStop()
+	{
+		IsStopOperate = true;
+	}
+
+	/// <summary>
+	/// The battle server failed: the battle ends with no contest.
+	/// </summary>
+	public void NodeErrorToNocontest()
+	{
+		JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoContest;
+		SettingNetworkBattleEnd();
+	}
+
+	//=========================================================
+	// End
+	//=========================================================
+
+	/// <summary>
+	/// The result as this client sees it, Default while the battle goes on.
+	/// </summary>
+	public NetworkBattleReceiver.RESULT_CODE JudgeCurrentFinishStatus()
+	{
+		bool playerLost = BattlePlayer.Class != null && BattlePlayer.Class.Life <= 0;
+		bool enemyLost = BattleEnemy.Class != null && BattleEnemy.Class.Life <= 0;
+		if (playerLost && enemyLost)
+		{
+			return BattlePlayer.IsSelfTurn ? NetworkBattleReceiver.RESULT_CODE.LifeWin : NetworkBattleReceiver.RESULT_CODE.LifeLose;
+		}
+		if (playerLost)
+		{
+			return NetworkBattleReceiver.RESULT_CODE.LifeLose;
+		}
+		if (enemyLost)
+		{
+			return NetworkBattleReceiver.RESULT_CODE.LifeWin;
+		}
+		if (BattlePlayer.IsShortageDeck)
+		{
+			return NetworkBattleReceiver.RESULT_CODE.DeckoutLose;
+		}
+		if (BattleEnemy.IsShortageDeck)
+		{
+			return NetworkBattleReceiver.RESULT_CODE.DeckoutWin;
+		}
+		return NetworkBattleReceiver.RESULT_CODE.Default;
+	}
+
+	public FINISH_TYPE GetFinishTypeByStatus()
+	{
+		switch (JudgeResultReceiveCode)
+		{
+			case NetworkBattleReceiver.RESULT_CODE.RetireWin:
+			case NetworkBattleReceiver.RESULT_CODE.RetireLose:
+				return FINISH_TYPE.RETIRE;
+			case NetworkBattleReceiver.RESULT_CODE.DeckoutWin:
+			case NetworkBattleReceiver.RESULT_CODE.DeckoutLose:
+				return FINISH_TYPE.DECK_OUT;
+			case NetworkBattleReceiver.RESULT_CODE.SpecialWin:
+			case NetworkBattleReceiver.RESULT_CODE.SpecialLose:
+				return FINISH_TYPE.SPECIAL_WIN;
+			case NetworkBattleReceiver.RESULT_CODE.DisconnectWin:
+			case NetworkBattleReceiver.RESULT_CODE.DisconnectLose:
+				return FINISH_TYPE.DISCONNECT;
+			default:
+				return FINISH_TYPE.NORMAL;
+		}
+	}
+
+	/// <summary>
+	/// The server's result arrived: the battle ends as it says.
+	/// </summary>
+	public void SettingNetworkBattleEnd()
+	{
+		if (_isNetworkBattleEnd)
+		{
+			return;
+		}
+		_isNetworkBattleEnd = true;
+		BattleFinishToStopIntervalChecker();
+		FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
+	}
+
+	/// <summary>
+	/// Ends the battle with the result code, telling the server when it asks for it.
+	/// </summary>
+	protected virtual void FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS log, bool isWin = false, bool isNotRetry = false)
+	{
+		if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.Default)
+		{
+			JudgeResultReceiveCode = JudgeCurrentFinishStatus();
+		}
+		if (log != NetworkBattleSender.JUDGE_RESULT_STATUS.Normal)
+		{
+			NetworkSender.SendJudgeResult(log);
+		}
+		switch (JudgeResultReceiveCode)
+		{
+			case NetworkBattleReceiver.RESULT_CODE.NoContest:
+			case NetworkBattleReceiver.RESULT_CODE.Invalid:
+				SettingResultUI_SpecialResultTypeText(BATTLE_RESULT_TYPE.CONSISTENCY);
+				FinishBattleEffect(false);
+				break;
+			case NetworkBattleReceiver.RESULT_CODE.Default:
+				break;
+			default:
+				FinishBattleEffect(JudgeResultReceiveCode.ToString().EndsWith("Win"));
+				break;
+		}
+	}
+
+	/// <summary>
+	/// The result screen follows; isWin tells which side won.
+	/// </summary>
+	public void FinishBattleEffect(bool isWin)
+	{
+		var result = SequentialVfxPlayer.Create();
+		result.Register(DeadClass(!isWin, GetFinishTypeByStatus()));
+		result.Register(InstantVfx.Create(() => InitiateGameEndSequence(isWin)));
+		VfxMgr.RegisterSequentialVfx(result);
+	}
+
+	public void SettingResultUI_SpecialResultTypeText(BATTLE_RESULT_TYPE resultType)
+	{
+		// Only a consistency finish (no contest) changes the result screen; a win or loss shows as
+		// such already.
+		if (BattleResultControl != null && resultType == BATTLE_RESULT_TYPE.CONSISTENCY)
+		{
+			BattleResultControl.SetBattleFinishConsistency();
+		}
+	}
+
+	public virtual void ReceiveRetire(bool isWin)
+	{
+		JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.RetireWin : NetworkBattleReceiver.RESULT_CODE.RetireLose;
+		FinishBattleEffect(isWin);
+	}
+
+	public virtual void ReceiveSpecialWin(bool isWin)
+	{
+		JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.SpecialWin : NetworkBattleReceiver.RESULT_CODE.SpecialLose;
+		FinishBattleEffect(isWin);
+	}
+
+	/// <summary>
+	/// The player gives up: the server is told.
+	/// </summary>
+	public override void PlayRetire()
+	{
+		NetworkSender.SendRetire();
+		ReceiveRetire(false);
+	}
+
+	/// <summary>
+	/// In a network battle the server judges the end; this client only asks it to.
+	/// </summary>
+	public override VfxBase JudgeBattleResult()
+	{
+		if (JudgeCurrentFinishStatus() != NetworkBattleReceiver.RESULT_CODE.Default && !IsBattleEnd)
+		{
+			NetworkSender.SendJudge();
+		}
+		return base.JudgeBattleResult();
+	}
+}

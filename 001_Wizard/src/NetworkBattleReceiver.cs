@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard;
+using Wizard.RoomMatch;
+
+/// <summary>
+/// Takes the messages of the battle server and hands each to the battle manager: turn starts,
+/// the opponent's operations, turn ends, retire, the judge of the result.
+/// </summary>
+public class NetworkBattleReceiver
+{
+	/// <summary>
+	/// The result of a network battle as the server judges it.
+	/// </summary>
+	public enum RESULT_CODE
+	{
+		Default = 0,
+		LifeWin,
+		LifeLose,
+		DeckoutWin,
+		DeckoutLose,
+		RetireWin,
+		RetireLose,
+		DisconnectWin,
+		DisconnectLose,
+		SpecialWin,
+		SpecialLose,
+		TurnstartWin,
+		TurnstartLose,
+		TurnendWin,
+		TurnendLose,
+		FirstcardWin,
+		FirstcardLose,
+		MaxTurnLose,
+		NoContest,
+		Invalid,
+	}
+
+	/// <summary>
+	/// The data of one received message.
+	/// </summary>
+	public class ReceiveData
+	{
+		public ReceiveData()
+		{
+			targetIndexes = new List<string>();
+			dealIndexes = new List<int>();
+		}
+
+		public ReceiveData(Dictionary<string, object> data) : this()
+		{
+			playCardIndex = GetInt(data, NetworkBattleDefine.NetworkParameter.playCardIndex, -1);
+			actionType = GetInt(data, NetworkBattleDefine.NetworkParameter.actionType, 0);
+			mutationAfterCardId = GetInt(data, NetworkBattleDefine.NetworkParameter.mutationAfterCardId, 0);
+			resultCode = (RESULT_CODE)GetInt(data, NetworkBattleDefine.NetworkParameter.result, 0);
+			isWin = GetInt(data, NetworkBattleDefine.NetworkParameter.isWin, 0) != 0;
+			object list;
+			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.targetIndexes, out list) && list is System.Collections.IEnumerable)
+			{
+				targetIndexes = ((System.Collections.IEnumerable)list).Cast<object>().Select(o => o.ToString()).ToList();
+			}
+			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.dealIndexes, out list) && list is System.Collections.IEnumerable)
+			{
+				dealIndexes = ((System.Collections.IEnumerable)list).Cast<object>().Select(o => Convert.ToInt32(o)).ToList();
+			}
+		}
+
+		public int playCardIndex;
+		public int actionType;
+		public int mutationAfterCardId;
+		public bool isWin;
+		public RESULT_CODE resultCode;
+		public List<string> targetIndexes;
+		public List<int> dealIndexes;
+
+		static int GetInt(Dictionary<string, object> data, string key, int defaultValue)
+		{
+			object value;
+			if (data == null || !data.TryGetValue(key, out value) || value == null)
+			{
+				return defaultValue;
+			}
+			if (value is bool)
+			{
+				return (bool)value ? 1 : 0;
+			}
+			int result;
+			return int.TryParse(value.ToString(), out result) ? result : defaultValue;
+		}
+	}
+
+	protected readonly NetworkBattleManagerBase _battleMgr;
+
+	public NetworkBattleReceiver(NetworkBattleManagerBase battleMgr)
+	{
+		_battleMgr = battleMgr;
+	}
+
+	/// <summary>
+	/// One message of the server; isPlayer tells whose operation it is.
+	/// </summary>
+	public virtual void ReceivedMessage(NetworkBattleDefine.NetworkBattleURI uri, bool hasSequenceNumber, Dictionary<string, object> data, bool isPlayer = false, WatchDataHandler dataHandler = null)
+	{
+		var receiveData = new ReceiveData(data);
+		_battleMgr.networkBattleData.SetReceiveData(receiveData);
+		var vfxMgr = _battleMgr.VfxMgr;
+		switch (uri)
+		{
+			case NetworkBattleDefine.NetworkBattleURI.Deal:
+				_battleMgr.OperateReceive.ReceiveDeal(receiveData, isPlayer);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.TurnStart:
+				vfxMgr.RegisterSequentialVfx(isPlayer ? _battleMgr.ControlTurnStartPlayer() : _battleMgr.ControlTurnStartOpponent());
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.SlideObject:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SlideObject();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.SelectObject:
+			case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SelectObjectOperation();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.TurnEndReady:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).TurnEndReady();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.TurnEndActions:
+				_battleMgr.networkBattleData.isReceiveTurnEndAction = true;
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.TurnEnd:
+			case NetworkBattleDefine.NetworkBattleURI.TurnEndFinal:
+				vfxMgr.RegisterSequentialVfx(_battleMgr.OperateMgr.TurnEndOperation(false));
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.Retire:
+				_battleMgr.ReceiveRetire(receiveData.isWin);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.SpecialWin:
+				_battleMgr.ReceiveSpecialWin(receiveData.isWin);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.JudgeResult:
+			case NetworkBattleDefine.NetworkBattleURI.BattleFinish:
+				_battleMgr.JudgeResultReceiveCode = receiveData.resultCode;
+				_battleMgr.SettingNetworkBattleEnd();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
+				_battleMgr.opponentDisconnectToDispChecker.SetIsDisconnect(true);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.Resume:
+				_battleMgr.opponentDisconnectToDispChecker.SetIsDisconnect(false);
+				break;
+		}
+	}
+
+	/// <summary>
+	/// A touch of the watched user (which card is lifted), for the spectators.
+	/// </summary>
+	public virtual void ReceivedTouchData(NetworkBattleDefine.NetworkBattleURI uri, bool hasSequenceNumber, Dictionary<string, object> data, bool isOwner, WatchDataHandler dataHandler)
+	{
+		_battleMgr.networkBattleData.SetReceiveData(new ReceiveData(data));
+	}
+}

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Wizard;
+using Wizard.Battle.View.Vfx;
+
+/// <summary>
+/// The operations of a battle, by the user, the AI or the network opponent: play a card, attack,
+/// evolve, pick skill targets, end the turn. Each checks that it is allowed, changes the battle
+/// through the side that acts and returns the effect to play.
+/// </summary>
+public class OperateMgr
+{
+	readonly BattleMgrBase _battleMgr;
+	readonly List<BattleCardBase> _selectingCards = new List<BattleCardBase>();
+	TouchControl _touchControl;
+
+	public OperateMgr(BattleMgrBase battleMgr)
+	{
+		_battleMgr = battleMgr;
+	}
+
+	public event Func<BattleCardBase, BattleCardBase, VfxBase> OnPlayerAttack;
+	public event Func<VfxBase> OnPlayerSetCard;
+	public event Func<VfxBase> OnPlayerEvolve;
+	public event Func<VfxBase> OnPlayerBattleCardSelect;
+	public event Action OnTurnEnd;
+	public event Action OnBeforePlayerTurnEnd;
+
+	/// <summary>
+	/// The card whose skill targets are being picked, null when none.
+	/// </summary>
+	public BattleCardBase SelectingCard { get; private set; }
+	public bool IsSelectingForEvolve { get; private set; }
+	public IEnumerable<BattleCardBase> SelectedCards { get { return _selectingCards; } }
+
+	public void SetTouchControl(TouchControl touchControl)
+	{
+		_touchControl = touchControl;
+	}
+
+	BattlePlayerBase GetPlayer(bool isPlayer)
+	{
+		return _battleMgr.GetBattlePlayer(isPlayer);
+	}
+
+	/// <summary>
+	/// Whether the side may act: it is its turn and the battle goes on.
+	/// </summary>
+	bool CanOperate(BattlePlayerBase player)
+	{
+		return player.IsSelfTurn && !_battleMgr.IsBattleEnd && !_battleMgr.IsStopOperate;
+	}
+
+	/// <summary>
+	/// The card is lifted from the hand to be played (it is not played yet).
+	/// </summary>
+	public VfxBase InitSetCard(BattleCardBase card, bool isPlayer, bool isTargetSelectSkill = false, bool isChoice = false, bool isFixedUse = false, bool isAccelerateCard = false, bool isRecovery = false)
+	{
+		return isPlayer ? Raise(OnPlayerSetCard) : NullVfx.GetInstance();
+	}
+
+	/// <summary>
+	/// Plays a card from the hand of the side, with the targets picked for its skills.
+	/// </summary>
+	public VfxBase PlayCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> selectedCards = null, bool isEvolve = false, List<int> choiceId = null)
+	{
+		var player = GetPlayer(isPlayer);
+		if (!CanOperate(player) || !card.Movable(true))
+		{
+			return NullVfx.GetInstance();
+		}
+		ClearSelect();
+		return player.PlayCard(card, new SkillProcessor(), selectedCards);
+	}
+
+	/// <summary>
+	/// attacker attacks target (an opponent's follower or leader).
+	/// </summary>
+	public VfxBase Attack(BattleCardBase attacker, BattleCardBase target, bool isPlayer)
+	{
+		var player = GetPlayer(isPlayer);
+		if (!CanOperate(player) || !CanAttack(attacker, target))
+		{
+			return NullVfx.GetInstance();
+		}
+		var result = SequentialVfxPlayer.Create();
+		if (isPlayer && OnPlayerAttack != null)
+		{
+			foreach (Func<BattleCardBase, BattleCardBase, VfxBase> handler in OnPlayerAttack.GetInvocationList())
+			{
+				result.Register(handler(attacker, target));
+			}
+		}
+		result.Register(player.Attack(attacker, target, new SkillProcessor()));
+		return result;
+	}
+
+	/// <summary>
+	/// The rules of an attack: the attacker may attack now; the target is the opponent's follower
+	/// in play or leader, may be attacked, and a follower with ward is attacked first (unless the
+	/// attacker ignores ward); a follower summoned this turn with rush may attack only followers.
+	/// </summary>
+	public bool CanAttack(BattleCardBase attacker, BattleCardBase target)
+	{
+		if (attacker == null || target == null || !attacker.AreCanAttackConditionsFulfilled)
+		{
+			return false;
+		}
+		if (target.SelfBattlePlayer == attacker.SelfBattlePlayer || !(target.IsClass || (target.IsUnit && target.IsInplay)))
+		{
+			return false;
+		}
+		if (target.CantBeFocusedAttack(attacker))
+		{
+			return false;
+		}
+		if (target.IsClass && attacker.IsCantAttackClass)
+		{
+			return false;
+		}
+		if (!attacker.SkillApplyInformation.IsIgnoreGuard && !target.SkillApplyInformation.IsGuard)
+		{
+			bool hasGuard = target.SelfBattlePlayer.InPlayCards.Any(c => c.IsUnit && c.SkillApplyInformation.IsGuard && !c.CantBeFocusedAttack(attacker));
+			if (hasGuard)
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	public void BeforeEvolutionCard(BattleCardBase card)
+	{
+		ClearSelect();
+	}
+
+	/// <summary>
+	/// Evolves a follower of the side with its evolve point.
+	/// </summary>
+	public VfxBase EvolutionCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> selectedCards, List<int> choiceId = null)
+	{
+		var player = GetPlayer(isPlayer);
+		if (!CanOperate(player) || !player.CanEvolution(card, false))
+		{
+			return NullVfx.GetInstance();
+		}
+		var result = SequentialVfxPlayer.Create();
+		if (isPlayer)
+		{
+			result.Register(Raise(OnPlayerEvolve));
+		}
+		ClearSelect();
+		result.Register(player.Evolve(card, new SkillProcessor(), false, selectedCards));
+		return result;
+	}
+
+	//=========================================================
+	// Picking skill targets
+	//=========================================================
+
+	public void StartSelectCard(BattleCardBase card, bool isEvolve)
+	{
+		SelectingCard = card;
+		IsSelectingForEvolve = isEvolve;
+		_selectingCards.Clear();
+	}
+
+	public void SelectCard(BattleCardBase card, bool isEvolve)
+	{
+		if (card != null && !_selectingCards.Contains(card))
+		{
+			_selectingCards.Add(card);
+		}
+	}
+
+	public void CompleteSelectCard(BattleCardBase card, bool isChoice = false)
+	{
+		SelectCard(card, IsSelectingForEvolve);
+	}
+
+	public void CancelSelect(bool isEvolve)
+	{
+		ClearSelect();
+	}
+
+	/// <summary>
+	/// A target was picked for actCard's skill; with isComplete the picking ends and the card is
+	/// played (or evolved) with the picked targets.
+	/// </summary>
+	public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase selectedCard, bool isPlayer, bool isComplete)
+	{
+		var result = SequentialVfxPlayer.Create();
+		if (isPlayer)
+		{
+			result.Register(Raise(OnPlayerBattleCardSelect));
+		}
+		SelectCard(selectedCard, IsSelectingForEvolve);
+		if (!isComplete)
+		{
+			return result;
+		}
+		var targets = _selectingCards.ToList();
+		bool isEvolve = IsSelectingForEvolve;
+		result.Register(isEvolve ? EvolutionCard(actCard, isPlayer, targets) : PlayCard(actCard, isPlayer, targets));
+		return result;
+	}
+
+	public VfxBase SelectCancel(BattleCardBase actCard, bool isPlayer, bool isReturnHand, bool isComplete)
+	{
+		ClearSelect();
+		return NullVfx.GetInstance();
+	}
+
+	static VfxBase Raise(Func<VfxBase> handlers)
+	{
+		if (handlers == null)
+		{
+			return NullVfx.GetInstance();
+		}
+		var result = SequentialVfxPlayer.Create();
+		foreach (Func<VfxBase> handler in handlers.GetInvocationList())
+		{
+			result.Register(handler());
+		}
+		return result;
+	}
+
+	void ClearSelect()
+	{
+		SelectingCard = null;
+		IsSelectingForEvolve = false;
+		_selectingCards.Clear();
+	}
+
+	//=========================================================
+	// Turn end
+	//=========================================================
+
+	/// <summary>
+	/// The user ends the turn.
+	/// </summary>
+	public VfxBase PlayerTurnEnd(bool isTimeOut)
+	{
+		if (!_battleMgr.BattlePlayer.IsSelfTurn)
+		{
+			return NullVfx.GetInstance();
+		}
+		if (OnBeforePlayerTurnEnd != null)
+		{
+			OnBeforePlayerTurnEnd();
+		}
+		return TurnEndOperation(isTimeOut);
+	}
+
+	/// <summary>
+	/// The side whose turn it is ends it.
+	/// </summary>
+	public VfxBase TurnEndOperation(bool isTimeOut)
+	{
+		if (_battleMgr.IsBattleEnd)
+		{
+			return NullVfx.GetInstance();
+		}
+		ClearSelect();
+		if (OnTurnEnd != null)
+		{
+			OnTurnEnd();
+		}
+		return _battleMgr.TurnEnd();
+	}
+}

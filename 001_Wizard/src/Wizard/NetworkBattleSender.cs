@@ -1,0 +1,172 @@
+namespace Wizard
+{
+	using System.Collections.Generic;
+	using System.Linq;
+	using Wizard.Battle;
+
+	/// <summary>
+	/// Sends the operations of this client's side of a network battle to the battle server, one
+	/// message a URI, through the real time network agent.
+	/// </summary>
+	public class NetworkBattleSender
+	{
+		public enum SELECT_SKILL_OPERATION
+		{
+			StartSelect,
+			SelectCard,
+			CompleteSelect,
+			CancelSelect,
+			StartChoiceSelect,
+			SelectChoiceCard,
+			CompleteChoiceSelect,
+			CancelChoiceSelect,
+		}
+
+		/// <summary>
+		/// The number URIs of the hand data (messages about cards still in hand).
+		/// </summary>
+		public enum HAND_URI_TYPE
+		{
+			SELECT_SKILL_URI = 1,
+			SLIDE_OBJECT_URI = 2,
+		}
+
+		public enum SLIDE_OBJECT_TYPE
+		{
+			Play,
+			Attack,
+			Evolve,
+			Cancel,
+		}
+
+		/// <summary>
+		/// Why a judge result is sent.
+		/// </summary>
+		public enum JUDGE_RESULT_STATUS
+		{
+			Normal,
+			RecoveryBattleFinishToJudge,
+			RecoveryError,
+			ReplayRetireDiff,
+		}
+
+		/// <summary>
+		/// A message: its URI and its data.
+		/// </summary>
+		public class EmitData
+		{
+			public EmitData(string uri, Dictionary<string, object> data)
+			{
+				Uri = uri;
+				Data = data;
+			}
+
+			public string Uri { get; private set; }
+			public Dictionary<string, object> Data { get; private set; }
+		}
+
+		/// <summary>
+		/// A log of the play actions, kept for trace logs.
+		/// </summary>
+		public static string PlayActionLogMsg = string.Empty;
+
+		readonly NetworkBattleManagerBase _battleMgr;
+		readonly List<EmitData> _sentData = new List<EmitData>();
+
+		public NetworkBattleSender(NetworkBattleManagerBase battleMgr)
+		{
+			_battleMgr = battleMgr;
+		}
+
+		/// <summary>
+		/// The messages sent so far, oldest first.
+		/// </summary>
+		public IEnumerable<EmitData> SentData { get { return _sentData; } }
+
+		public void Send(NetworkBattleDefine.NetworkBattleURI uri, Dictionary<string, object> data = null)
+		{
+			var emit = new EmitData(uri.ToString(), data ?? new Dictionary<string, object>());
+			_sentData.Add(emit);
+			var agent = ToolboxGame.RealTimeNetworkBattle;
+			if (agent != null && agent.isOpen())
+			{
+				agent.EmitMsgPack(emit.Uri, RealTimeNetworkAgent.EmitCategory.battle, new Dictionary<string, object>(emit.Data));
+			}
+		}
+
+		public void SendDeal()
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.Deal);
+		}
+
+		public void SendMulligan(IEnumerable<int> abandonIndexes)
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.Deal, new Dictionary<string, object> { { NetworkBattleDefine.NetworkParameter.dealIndexes, abandonIndexes.ToList() } });
+		}
+
+		public void SendPlay(BattleCardBase card, IEnumerable<BattleCardBase> targets)
+		{
+			SendAction(SLIDE_OBJECT_TYPE.Play, card, targets);
+		}
+
+		public void SendAttack(BattleCardBase attacker, BattleCardBase target)
+		{
+			SendAction(SLIDE_OBJECT_TYPE.Attack, attacker, new[] { target });
+		}
+
+		public void SendEvolve(BattleCardBase card, IEnumerable<BattleCardBase> targets)
+		{
+			SendAction(SLIDE_OBJECT_TYPE.Evolve, card, targets);
+		}
+
+		void SendAction(SLIDE_OBJECT_TYPE type, BattleCardBase card, IEnumerable<BattleCardBase> targets)
+		{
+			PlayActionLogMsg += type + " " + card.Index + "\n";
+			Send(NetworkBattleDefine.NetworkBattleURI.SlideObject, new Dictionary<string, object>
+			{
+				{ NetworkBattleDefine.NetworkParameter.actionType, (int)type },
+				{ NetworkBattleDefine.NetworkParameter.playCardIndex, card.Index },
+				{ NetworkBattleDefine.NetworkParameter.targetIndexes, (targets ?? Enumerable.Empty<BattleCardBase>()).Select(c => NetworkBattleGenericTool.CardToIndexText(c)).ToList() },
+			});
+		}
+
+		public void SendTurnEnd(bool isTimeOut, bool isFinal)
+		{
+			Send(isFinal ? NetworkBattleDefine.NetworkBattleURI.TurnEndFinal : NetworkBattleDefine.NetworkBattleURI.TurnEnd,
+				new Dictionary<string, object> { { NetworkBattleDefine.NetworkParameter.isTimeOut, isTimeOut } });
+		}
+
+		public void SendRetire()
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.Retire);
+		}
+
+		public void SendJudge()
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.Judge);
+		}
+
+		public void SendJudgeResult(JUDGE_RESULT_STATUS status)
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.JudgeResult, new Dictionary<string, object>
+			{
+				{ NetworkBattleDefine.NetworkParameter.result, (int)_battleMgr.JudgeCurrentFinishStatus() },
+				{ NetworkBattleDefine.NetworkParameter.errorType, (int)status },
+			});
+		}
+
+		public void SendRecoveryEnd()
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.RecoveryEnd);
+		}
+
+		public void SendEcho(int playCardIndex, int actionType)
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.TurnEndActions, new Dictionary<string, object>
+			{
+				{ NetworkBattleDefine.NetworkParameter.playCardIndex, playCardIndex },
+				{ NetworkBattleDefine.NetworkParameter.actionType, actionType },
+			});
+		}
+	}
+}
