@@ -1,3 +1,4 @@
+using Wizard.Battle.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -23,7 +23,7 @@ public class BattlePlayer : BattlePlayerBase
 	/// </summary>
 	public BattlePlayerView PlayerBattleView { get; set; }
 	public override BattlePlayerViewBase BattleView { get { return PlayerBattleView; } }
-	public PlayerEmotion PlayerEmotion { get { return Emotion as PlayerEmotion; } }
+	public IPlayerEmotion PlayerEmotion { get; set; }
 
 	/// <summary>
 	/// How many times the user touched a card to play it this battle.

@@ -1,9 +1,11 @@
+using Wizard.Battle.Model;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
+using Wizard.Battle.Card.InnerOptions;
 using Wizard.Battle.Player.Emotion;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
@@ -169,7 +171,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public HandControl HandControl { get { return BattleView != null && BattleView.HandView != null ? BattleView.HandControl : null; } }
 	public IStatusPanelControl StatusPanelControl { get { return BattleView != null && BattleView.StatusParentPanel != null ? BattleView.StatusParentPanel.GetComponent<IStatusPanelControl>() : null; } }
 	public BattleCamera BattleCamera { get { return BattleMgr._battleCamera; } }
-	public IPlayerEmotion Emotion { get; set; }
+	public IEmotion Emotion { get; set; }
 	public IClassInfomationUI _classInfomationUI;
 
 	/// <summary>

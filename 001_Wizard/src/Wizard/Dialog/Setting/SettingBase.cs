@@ -478,9 +478,9 @@ namespace Wizard.Dialog.Setting
 					bool isAnimation = PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SHOW_LEADER_ANIMATION);
 					BattleMgrBase.GetIns().VfxMgr.RegisterSequentialVfx(Wizard.Battle.View.Vfx.InstantVfx.Create(() =>
 					{
-						var playerClass = (ClassBattleCardBase)BattleMgrBase.GetIns().BattlePlayer.Class;
+						var playerClass = (Wizard.Battle.Model.ClassBattleCardBase)BattleMgrBase.GetIns().BattlePlayer.Class;
 						playerClass.ClassBattleCardView.ClassCharacter.SetAnimationEnable(isAnimation);
-						var enemyClass = (ClassBattleCardBase)BattleMgrBase.GetIns().BattleEnemy.Class;
+						var enemyClass = (Wizard.Battle.Model.ClassBattleCardBase)BattleMgrBase.GetIns().BattleEnemy.Class;
 						enemyClass.ClassBattleCardView.ClassCharacter.SetAnimationEnable(isAnimation);
 					}));
 				}

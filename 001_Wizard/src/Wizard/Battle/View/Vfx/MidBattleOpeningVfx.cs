@@ -1,3 +1,4 @@
+using Wizard.Battle.Model;
 using static Cute.Toolbox;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,4 +1,4 @@
-namespace Wizard
+namespace Wizard.Battle.Model
 {
 	using System;
 	using Wizard.Battle.Player.ClassCharacter;

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+
+namespace Wizard.Battle.Recovery
+{
+	/// <summary>
+	/// The setup of a recorded battle: both sides' starting conditions, who went first, the seed,
+	/// the player's mulligan, and the story chapter it belongs to.
+	/// </summary>
+	public class SetupConditionInfo : BattleConditionInfo
+	{
+		public SetupConditionInfo(JsonData jsonData) : base(jsonData, true)
+		{
+			DidPlayerGoFirst = GetBool(jsonData, "first_turn_is_player");
+			RandomSeed = GetInt(jsonData, "random_seed");
+			ScenarioCurrentChapterNumber = GetInt(jsonData, "scenario_current_chapter");
+			ScenarioNextChapterNumber = GetInt(jsonData, "scenario_next_chapter");
+			ScenarioNumberOfUnlockedChapters = GetInt(jsonData, "scenario_unlocked_chapters");
+			ScenarioDeckClassId = GetInt(jsonData, "scenario_deck_class_id");
+			ScenarioDeckNo = GetInt(jsonData, "scenario_deck_no");
+			ScenarioDeckIsPreBuild = GetBool(jsonData, "scenario_deck_is_pre_build");
+			if (jsonData != null && jsonData.IsObject && jsonData.Keys.Contains("player_mulligan") && jsonData["player_mulligan"].IsArray)
+			{
+				PlayerMulliganReplaceCards = jsonData["player_mulligan"].Cast<JsonData>().Select(d => int.Parse(d.ToString())).ToList();
+			}
+		}
+
+		public bool DidPlayerGoFirst { get; private set; }
+		public int RandomSeed { get; private set; }
+		public List<int> PlayerMulliganReplaceCards { get; private set; }
+		public int ScenarioCurrentChapterNumber { get; private set; }
+		public int ScenarioNextChapterNumber { get; private set; }
+		public int ScenarioNumberOfUnlockedChapters { get; private set; }
+		public int ScenarioDeckClassId { get; private set; }
+		public int ScenarioDeckNo { get; private set; }
+		public bool ScenarioDeckIsPreBuild { get; private set; }
+
+		static int GetInt(JsonData jsonData, string key)
+		{
+			int value;
+			return jsonData != null && jsonData.IsObject && jsonData.Keys.Contains(key) && int.TryParse(jsonData[key].ToString(), out value) ? value : 0;
+		}
+
+		static bool GetBool(JsonData jsonData, string key)
+		{
+			bool value;
+			return jsonData != null && jsonData.IsObject && jsonData.Keys.Contains(key) && bool.TryParse(jsonData[key].ToString(), out value) && value;
+		}
+	}
+}
