@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
+using Wizard.Battle.View.Vfx;
 
 namespace Wizard
 {
     /// <summary>
-    /// Runs the AI's planned operations on virtual clones of the battle's players, never on the
-    /// players themselves, and keeps the virtual field of the latest result.
+    /// Runs the AI's planned operations through the battle's own rules on virtual clones of the
+    /// battle's players, never on the players themselves, and keeps the virtual field of the
+    /// latest result. Each call clones its source pair, so a pair handed in stays as it was.
     /// </summary>
     public class AIOperationSimulatorAccessor
     {
@@ -30,7 +32,7 @@ namespace Wizard
             var card = Find(pair, playCard);
             if (card != null)
             {
-                pair.Self.BattleMgr.OperateMgr.PlayCard(card, pair.Self.IsPlayer, FindAll(pair, targets), false, null);
+                pair.Self.PlayCard(card, new SkillProcessor(), FindAll(pair, targets));
             }
             return Refresh(pair, playPtn);
         }
@@ -42,7 +44,7 @@ namespace Wizard
             if (card != null)
             {
                 var targets = target != null ? FindAll(pair, new List<BattleCardBase> { target }) : new List<BattleCardBase>();
-                pair.Self.BattleMgr.OperateMgr.EvolutionCard(card, pair.Self.IsPlayer, targets, null);
+                pair.Self.Evolve(card, new SkillProcessor(), false, targets);
             }
             return Refresh(pair, playPtn);
         }
@@ -54,40 +56,30 @@ namespace Wizard
             var attacked = Find(pair, target);
             if (card != null && attacked != null)
             {
-                pair.Self.BattleMgr.OperateMgr.Attack(card, attacked, pair.Self.IsPlayer);
+                pair.Self.Attack(card, attacked, new SkillProcessor());
             }
             return Refresh(pair, playPtn);
         }
 
         /// <summary>
-        /// The turn end of the AI's side: the turn end tags of its cards run on the field.
+        /// The end of the AI side's turn, with its turn end skills.
         /// </summary>
         public BattlePlayerPair CallTurnEnd(BattlePlayerPair sourcePair)
         {
             var pair = sourcePair.VirtualClone(CloneActualFlags.All);
-            Refresh(pair, CurrentField != null ? CurrentField.BestPlayPtn : EnemyAI.EmptyPlayPtn);
-            foreach (var card in CurrentField.CardListSet.AllyClassAndInplayCards.ToList())
-            {
-                card.TagCollections.TurnEndTags.Execute(card);
-            }
-            return pair;
+            pair.Self.TurnEnd(new SkillProcessor());
+            return Refresh(pair, CurrentField != null ? CurrentField.BestPlayPtn : EnemyAI.EmptyPlayPtn);
         }
 
         /// <summary>
-        /// The start of the opponent's turn: the AI's temporary buffs end and its followers attack
-        /// again next turn.
+        /// The start of the opponent's turn, with its turn start skills; the card it would draw is
+        /// unknown, so none is drawn.
         /// </summary>
         public BattlePlayerPair CallOpponentTurnStart(BattlePlayerPair sourcePair)
         {
             var pair = sourcePair.VirtualClone(CloneActualFlags.All);
-            Refresh(pair, CurrentField != null ? CurrentField.BestPlayPtn : EnemyAI.EmptyPlayPtn);
-            foreach (var card in CurrentField.AllyInplayCards)
-            {
-                if (card.IsDead) continue;
-                card.ModifyAttack(-card.TempAttack);
-                card.IsSummonDrunkenness = false;
-            }
-            return pair;
+            pair.Opponent.TurnStart(new SkillProcessor(), false);
+            return Refresh(pair, CurrentField != null ? CurrentField.BestPlayPtn : EnemyAI.EmptyPlayPtn);
         }
 
         private BattlePlayerPair Refresh(BattlePlayerPair pair, List<int> playPtn)
