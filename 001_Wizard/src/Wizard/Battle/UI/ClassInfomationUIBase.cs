@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using static Data;
+using static Wizard.Data;
 
 namespace Wizard.Battle.UI
 {
@@ -193,7 +193,7 @@ namespace Wizard.Battle.UI
             _alertlabel.height = (int)ALERT_LABEL_SIZE.y;
             // text is a SystemText key, not display text. ShrinkContent scales long text down to
             // fit 462x28.
-            _alertlabel.text = SystemText.Get( text );
+            _alertlabel.text = Data.SystemText.Get( text );
             _alertlabel.overflowMethod = UILabel.Overflow.ShrinkContent;
         }
 
