@@ -1,5 +1,3 @@
-using Wizard;
-
 /// <summary>
 /// バトル結果の演出(カットシーン)に渡すパラメータの種類。
 /// </summary>
@@ -22,7 +20,7 @@ public class CutscenesParameter
 	/// <summary>デッキのフォーマット。値はFormatと同じ</summary>
 	public enum DeckFormat
 	{
-		Rotation = Format.Rotation,
-		Unlimited = Format.Unlimited,
+		Rotation = Wizard.Format.Rotation,
+		Unlimited = Wizard.Format.Unlimited,
 	}
 }
