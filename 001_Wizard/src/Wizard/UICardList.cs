@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Cute;
+using Wizard.RoomMatch;
 
 namespace Wizard
 {

@@ -1,0 +1,30 @@
+using Wizard.RoomMatch;
+
+namespace Wizard
+{
+	/// <summary>
+	/// フォーマットの決まり(IFormatBehavior)を返す。ローテーションはローテーションの決まり、
+	/// それ以外(アンリミテッド、全カード、封印戦など)はアンリミテッドの決まりを使う。
+	/// </summary>
+	public static class FormatBehaviorManager
+	{
+		private static readonly IFormatBehavior _rotation = new RotationFormatBehavior();
+		private static readonly IFormatBehavior _unlimited = new UnlimitedFormatBehavior();
+
+		public static IFormatBehavior GetDefaultBehaviour(Format format)
+		{
+			return format == Format.Rotation ? _rotation : _unlimited;
+		}
+
+		/// <summary>デッキのフォーマットの決まり。大会のデッキもそのフォーマットの決まりに従う</summary>
+		public static IFormatBehavior Create(Format format, ConventionDeckList conventionDeckList)
+		{
+			return GetDefaultBehaviour(format);
+		}
+
+		public static string GetFormatName(Format format)
+		{
+			return GetDefaultBehaviour(format).Name;
+		}
+	}
+}
