@@ -2507,7 +2507,7 @@ public class AreaSelectUI : UIBase
         {
             Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase.BuildDeckPurchasePage.BuildDeckConfirmDialogShow(productId);
             UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.BuildDeckPurchasePage);
-            UIManager.GetInstance()._Footer.UpdateCurrentIndex((int)FooterUI.Type.BUTTON_SHOP);
+            UIManager.GetInstance()._Footer.UpdateCurrentIndex(MyPageMenu.SHOP_INDEX);
         };
     }
     public static void ClearClassChapterNum()

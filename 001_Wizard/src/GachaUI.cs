@@ -1330,7 +1330,7 @@ public class GachaUI : UIBase
         {
             footer.SetButtonEnableColorChange(i, !isTutorial);
         }
-        footer.SetButtonEnable((int)FooterMenu.FooterMenuType.SHOP, !isTutorial);
+        footer.SetButtonEnable(MyPageMenu.SHOP_INDEX, !isTutorial);
 
         // While the tutorial is on, the skip check mark is hidden. Afterwards it follows the saved
         // skip option.

@@ -130,7 +130,7 @@ public class TwoPickUI : ArenaUIBase
         IsShowFooterMenu = false;
         UIManager.GetInstance().ShowFooterMenu(false);
 
-        UIManager.GetInstance()._Footer.UpdateCurrentIndex((int)FooterMenu.DISPTYPE.BATTLE);
+        UIManager.GetInstance()._Footer.UpdateCurrentIndex(MyPageMenu.BATTLE_INDEX);
 
         main = this;
 
@@ -138,7 +138,7 @@ public class TwoPickUI : ArenaUIBase
         SystemText systemText = Data.SystemText;
         var changeViewScene = new UIManager.ChangeViewSceneParam
           {
-            MyPageMenuIndex = (int)Info_GNaviMenu.ArenaNew,
+            MyPageMenuIndex = MyPageMenu.ARENA_INDEX,
             IsCutCardMotion = true,
             OnFinishChangeView = delegate
             {

@@ -141,7 +141,7 @@ namespace Wizard
 
 		private void InitTopBar() {
 			var changeViewParam = new UIManager.ChangeViewSceneParam();
-			changeViewParam.MyPageMenuIndex = MenuFooter.MyPageMenu.MYPAGE;
+			changeViewParam.MyPageMenuIndex = MyPageMenu.HOME_INDEX;
 			changeViewParam.IsCutCardMotion = true;
 			var topBar = UIManager.GetInstance().CreateTopBar(gameObject, Data.SystemText.Get("Story_0059"),
 																												UIManager.ViewScene.MyPage,
@@ -153,7 +153,7 @@ namespace Wizard
 		private void InitFooter() {
 			UIManager uiMgr = UIManager.GetInstance();
 			uiMgr.setBackScene(gameObject, UIManager.ViewScene.MyPage);
-			uiMgr._Footer.UpdateCurrentIndex(MenuFooter.MyPageMenu.MYPAGE);  // フッター設定
+			uiMgr._Footer.UpdateCurrentIndex(MyPageMenu.HOME_INDEX);  // フッター設定
 		}
 
 		private void InitStorySelect() {

@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+using Wizard.RoomMatch;
+
+namespace Wizard
+{
+	/// <summary>
+	/// カードの無いデッキを選んだ時に出す、デッキ作成の案内。作るを選ぶとデッキ編集の画面へ進む。
+	/// </summary>
+	public class DeckCreateMenuUI : MonoBehaviour
+	{
+		/// <summary>
+		/// デッキ作成の案内を出す。作るを選ぶとchangeViewSceneAction(無ければUIManager)でデッキ編集へ進む。
+		/// 編集するデッキ(大会のデッキ一覧を含む)は呼ぶ側がデッキ編集に渡してある。
+		/// </summary>
+		public static void ShowDeckCreateMenu(Format format, ConventionDeckList conventionDeckList, Action<UIManager.ViewScene> changeViewSceneAction)
+		{
+			SystemText text = Data.SystemText;
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose();
+			dialog.SetSize(DialogBase.Size.M);
+			dialog.SetTitleLabel(FormatBehaviorManager.GetFormatName(format));
+			dialog.SetText(text.Get("Card_0007"), false);
+			dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
+			dialog.onPushButton1 = () =>
+			{
+				if (changeViewSceneAction != null)
+				{
+					changeViewSceneAction(UIManager.ViewScene.DeckCardEdit);
+				}
+				else
+				{
+					UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.DeckCardEdit);
+				}
+			};
+		}
+	}
+}
