@@ -1,0 +1,58 @@
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// 購入・作成・分解の確認ダイアログの中身。使う(得る)量と、使う前と後の所持量を出す。
+	/// </summary>
+	public class PurchaseConfirm : MonoBehaviour
+	{
+		[SerializeField] private UILabel _titleLabel;
+		[SerializeField] private UILabel _nameLabel;
+		[SerializeField] private UILabel _costLabel;
+		[SerializeField] private UILabel _haveBeforeLabel;
+		[SerializeField] private UILabel _haveAfterLabel;
+
+		private void Awake()
+		{
+			if (_titleLabel == null)
+			{
+				_titleLabel = AddLabel();
+				_nameLabel = AddLabel();
+				_costLabel = AddLabel();
+				_haveBeforeLabel = AddLabel();
+				_haveAfterLabel = AddLabel();
+			}
+		}
+
+		private UILabel AddLabel()
+		{
+			return NGUITools.AddChild(gameObject).AddComponent<UILabel>();
+		}
+
+		/// <summary>title(通貨の名前)をcost使う。所持haveからの残りを出す</summary>
+		public void SetCost(string title, string name, int have, int cost)
+		{
+			_titleLabel.text = title;
+			_nameLabel.text = name;
+			_costLabel.text = cost.ToString();
+			_haveBeforeLabel.text = have.ToString();
+			_haveAfterLabel.text = (have - cost).ToString();
+			_haveAfterLabel.color = have - cost < 0 ? LabelDefine.TEXT_COLOR_RED : LabelDefine.TEXT_COLOR_NORMAL;
+		}
+
+		/// <summary>カードの作成。レッドエーテルをused使う</summary>
+		public void SetCardBuy(string title, int haveRedEther, int usedRedEther, CardParameter card)
+		{
+			SetCost(title, card.CardName, haveRedEther, usedRedEther);
+			UIManager.GetInstance().getUIBase_CardManager().SetNameLabelStyle(_nameLabel, card.IsFoil);
+		}
+
+		/// <summary>カードの分解。レッドエーテルをget得る</summary>
+		public void SetCardSell(string title, int haveRedEther, int getRedEther, string cardName, bool isFoil)
+		{
+			SetCost(title, cardName, haveRedEther, -getRedEther);
+			UIManager.GetInstance().getUIBase_CardManager().SetNameLabelStyle(_nameLabel, isFoil);
+		}
+	}
+}
