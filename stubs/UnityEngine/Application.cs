@@ -1,6 +1,7 @@
 // Stand-in for the game engine: the application (its folders on this machine, platform, quit and
 // the log event), the screen and the input devices (nothing is pressed: no device is attached).
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -24,6 +25,20 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork = 2,
     }
 
+    public enum SystemLanguage
+    {
+        ChineseSimplified,
+        ChineseTraditional,
+        English,
+        French,
+        German,
+        Italian,
+        Japanese,
+        Korean,
+        Spanish,
+        Unknown,
+    }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
@@ -42,6 +57,29 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";
         public static string productName => "Wizard";
+        // The language of this machine's user interface.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo culture = CultureInfo.CurrentUICulture;
+                switch (culture.TwoLetterISOLanguageName)
+                {
+                    case "ja": return SystemLanguage.Japanese;
+                    case "en": return SystemLanguage.English;
+                    case "ko": return SystemLanguage.Korean;
+                    case "fr": return SystemLanguage.French;
+                    case "it": return SystemLanguage.Italian;
+                    case "de": return SystemLanguage.German;
+                    case "es": return SystemLanguage.Spanish;
+                    case "zh":
+                        bool simplified = culture.Name.StartsWith("zh-Hans") || culture.Name == "zh-CN" || culture.Name == "zh-SG";
+                        return simplified ? SystemLanguage.ChineseSimplified : SystemLanguage.ChineseTraditional;
+                    default: return SystemLanguage.Unknown;
+                }
+            }
+        }
+
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         public static RuntimePlatform platform
