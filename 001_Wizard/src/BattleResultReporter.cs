@@ -449,25 +449,25 @@ public class TutorialResultReporter : IBattleResultReporter
 		{
 			// Each step moves forward by exactly one stage. A step not listed here leaves
 			// tutorial_step at 0 and still sends the request.
-			if (Data.Load.data.user_tutorial.tutorial_step == (int)Data.Load.UserTutorial.TUTORIAL_STEP.BEF_BATTLE)
+			if (Data.Load.data.user_tutorial.tutorial_step == (int)UserTutorial.TUTORIAL_STEP.BEF_BATTLE)
 			{
-				tutorial_step = (int)Data.Load.UserTutorial.TUTORIAL_STEP.AFT_BATTLE;
+				tutorial_step = (int)UserTutorial.TUTORIAL_STEP.AFT_BATTLE;
 			}
-			else if (Data.Load.data.user_tutorial.tutorial_step == (int)Data.Load.UserTutorial.TUTORIAL_STEP.AFT_BATTLE)
+			else if (Data.Load.data.user_tutorial.tutorial_step == (int)UserTutorial.TUTORIAL_STEP.AFT_BATTLE)
 			{
-				tutorial_step = (int)Data.Load.UserTutorial.TUTORIAL_STEP.BEF_CARDCOMP;
+				tutorial_step = (int)UserTutorial.TUTORIAL_STEP.BEF_CARDCOMP;
 			}
-			else if (Data.Load.data.user_tutorial.tutorial_step == (int)Data.Load.UserTutorial.TUTORIAL_STEP.BEF_CARDCOMP)
+			else if (Data.Load.data.user_tutorial.tutorial_step == (int)UserTutorial.TUTORIAL_STEP.BEF_CARDCOMP)
 			{
-				tutorial_step = (int)Data.Load.UserTutorial.TUTORIAL_STEP.AFT_CARDCOMP;
+				tutorial_step = (int)UserTutorial.TUTORIAL_STEP.AFT_CARDCOMP;
 				// カード進化見たときにくじ引きチュートリアルを出して、くじ引きで突然ローテーション実装されることを回避する
 				PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.FIRST_TIPS_AFTER_ROTATION_USER_FLAG, (int)PlayerPrefsWrapper.FirstTipsAfterRotationUserFlag.NEW);
 			}
-			else if (Data.Load.data.user_tutorial.tutorial_step == (int)Data.Load.UserTutorial.TUTORIAL_STEP.AFT_CARDCOMP)
+			else if (Data.Load.data.user_tutorial.tutorial_step == (int)UserTutorial.TUTORIAL_STEP.AFT_CARDCOMP)
 			{
-				tutorial_step = (int)Data.Load.UserTutorial.TUTORIAL_STEP.BEF_LAST;
+				tutorial_step = (int)UserTutorial.TUTORIAL_STEP.BEF_LAST;
 			}
-			else if (Data.Load.data.user_tutorial.tutorial_step == (int)Data.Load.UserTutorial.TUTORIAL_STEP.BEF_LAST)
+			else if (Data.Load.data.user_tutorial.tutorial_step == (int)UserTutorial.TUTORIAL_STEP.BEF_LAST)
 			{
 				// The step after the last battle is sent as 100.
 				tutorial_step = 100;

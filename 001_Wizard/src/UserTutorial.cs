@@ -16,6 +16,16 @@ public class UserTutorial : HeaderData
 	public const int TUTORIAL_STEP_BUY_CARD_PACK = 41; //カードパック購入
 	public const int TUTORIAL_END = 100; // End
 
+	// チュートリアルバトルの進行段階
+	public enum TUTORIAL_STEP
+	{
+		BEF_BATTLE = TUTORIAL_STEP0,
+		AFT_BATTLE = TUTORIAL_STEP1,
+		BEF_CARDCOMP = TUTORIAL_STEP2,
+		AFT_CARDCOMP = TUTORIAL_STEP_RECEIVE_GIFT,
+		BEF_LAST = TUTORIAL_STEP_BUY_CARD_PACK,
+	}
+
 	public int    tutorial_step = 0; // チュートリアルのステップ
 	public int    tutorial_replay_step = 0; // 再プレイ状態のチュートリアルステップ
 	public string create_time; // データ作成日時
