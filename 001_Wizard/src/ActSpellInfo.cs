@@ -1,11 +1,8 @@
 using UnityEngine;
 using Wizard.Battle.View;
-using Wizard.Data.Battle;
 using Wizard.Battle.View.Vfx;
 
-using Wizard.Battle.View.Skill;
 using Wizard.Battle.Data;
-using Wizard.Battle.View.Battlefield;
 using static Wizard.Data;
 
 public class ActSpellInfo : MonoBehaviour

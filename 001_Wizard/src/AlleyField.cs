@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SofDragoons;
 
 /// <summary>
 /// 戦場背景クラス：路地裏

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections;
 
 using Wizard.Battle.View;
-using Wizard.Data.Battle;
 using Wizard.Battle.View.Vfx;
 
 

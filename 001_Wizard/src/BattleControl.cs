@@ -4,8 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Wizard;
 using Wizard.Battle.UI;
-using Wizard.Battle.View.Pad.Character;
-using Wizard.Battle.Loading;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using LitJson;
 
-using AppDataBase;
 
 /// <summary>
 /// Common battle-finish request fields. RankBattleFinishParam derives from it without adding any.

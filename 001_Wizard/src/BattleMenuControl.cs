@@ -1,9 +1,5 @@
 using Wizard;
-using Wizard.Battle.Message;
 using UnityEngine;
-using Wizard.ServerConnect.Bath;
-using Wizard.ServerConnect.Bath.Bean;
-using Wizard.Battle.View.UserInterface;
 
 /// <summary>
 /// バトル中メニューを管理するクラス

@@ -5,7 +5,6 @@ using LitJson;
 using UnityEngine;
 using Wizard;
 using static Wizard.Data;
-using Wizard.Logic;
 using Wizard.Lottery;
 using Wizard.Battle.Tutorial;
 using Data = Wizard.Data;

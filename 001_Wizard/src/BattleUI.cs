@@ -3,7 +3,6 @@ using UnityEngine;
 using Cute;
 using System;
 using Logger;
-using Wizard.Util;
 
 public class BattleUI : UIBase
 {

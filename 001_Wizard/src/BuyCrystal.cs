@@ -1,7 +1,6 @@
 using UnityEngine;
 using UI;
 using Wizard;
-using UI.Version1;
 
 public class BuyCrystal : MonoBehaviour
 {

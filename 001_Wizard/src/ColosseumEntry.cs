@@ -3,7 +3,6 @@ using static Cute.NetworkTask;
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard;
-using Wizard.UserSettings.Window;
 
 /// <summary>
 /// コロッセオエントリークラス

@@ -2,7 +2,6 @@ using UnityEngine;
 using static Cute.NetworkTask;
 using static Cute.Toolbox;
 using Wizard;
-using Wizard.UserSettings.Window;
 
 /// <summary>
 /// コロッセオエントリー確認用ダイアログクラス

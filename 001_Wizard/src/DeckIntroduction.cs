@@ -9,7 +9,6 @@ using UnityEngine;
 using Wizard;
 using static Wizard.Data;
 using Wizard.Dialog;
-using Wizard.Networks;
 using Wizard.UI.Common;
 
 /// <summary>

@@ -4,11 +4,9 @@ using System.Collections;
 using static Cute.Toolbox;
 using Cute;
 using Cute.Data;
-using Cute.UI;
 using UnityEngine;
 
 using Wizard;
-using Wizard.Networks;
 
 public class DeckIntroductionItem : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using static Wizard.Data;
 using Wizard.Lottery;
 using System.Collections.Generic;
 using LitJson;
-using MasterData.Value.Annotation;
 using ClassEnum = CutscenesParameter.ClassEnum;
 
 /// <summary>

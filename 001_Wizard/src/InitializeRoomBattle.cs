@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using Wizard.RoomMatch;
-using Wizard.Story;
 
 public class InitializeRoomBattle : HeaderData
 {

@@ -1,6 +1,5 @@
 using LitJson;
 using Wizard.RoomMatch;
-using Wizard.Story;
 
 /// <summary>
 /// フレンド対戦申込、承認

@@ -1,6 +1,4 @@
-using Data.Entity;
 using UnityEngine;
-using Wizard.Dialog.Mission;
 using Feed = Wizard.SNS.Feed;
 
 /// <summary>

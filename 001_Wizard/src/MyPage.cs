@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using Wizard;
-using Wizard.Arena;
-using Wizard.LevelUp;
 using Wizard.Lottery;
 using static Wizard.NetworkDefine;
 using Wizard.RoomMatch;
-using Wizard.TaskData.CampaignOpenReward;
-using Wizard.Item.ItemCompensation;
 
 public class MyPage : HeaderData
 {

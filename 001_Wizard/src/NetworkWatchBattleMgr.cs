@@ -7,7 +7,6 @@ using static Wizard.Data;
 using Wizard.Battle.Data;
 using Wizard.RoomMatch;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Skill;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>

@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Cute;
 using Wizard;
-using Wizard.Network;
 
 /// <summary>
 /// PC store purchases: the game server starts the purchase, the platform approves the

@@ -3,7 +3,6 @@ using Wizard;
 using static Wizard.Data;
 using LitJson;
 using DeckFormat = CutscenesParameter.DeckFormat;
-using MasterData.Value.Annotation;
 using ClassEnum = CutscenesParameter.ClassEnum;
 using Wizard.Lottery;
 using System.Collections.Generic;

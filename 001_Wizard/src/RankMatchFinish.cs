@@ -1,6 +1,5 @@
 using LitJson;
 using Wizard.Scripts;
-using Wizard.Scripts.GameSystem.Adventure;
 
 public class RankMatchFinish : HeaderData
 {

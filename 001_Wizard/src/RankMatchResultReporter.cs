@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Wizard;
 using static Wizard.Data;
 using LitJson;
-using MasterData.Value.Annotation;
 using ClassEnum = CutscenesParameter.ClassEnum;
 using Wizard.Lottery;
 

@@ -12,7 +12,6 @@ using MiniJSON;
 using MessagePack;
 using DeviceManager = Cute.DeviceManager;
 using Wizard;
-using Wizard.Battle.Command;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
 using Wizard.RoomMatch;

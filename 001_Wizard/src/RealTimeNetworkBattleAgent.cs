@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using Network;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
@@ -11,9 +10,7 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 using static Wizard.RoomMatch.PlayerController;
-using Wizard.Sound;
 using File = Wizard.File;
-using Network.Miyabi;
 
 public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 {

@@ -4,7 +4,6 @@ using Wizard;
 using static Wizard.Data;
 using Wizard.Lottery;
 using LitJson;
-using MasterData.Value.Annotation;
 using ClassEnum = CutscenesParameter.ClassEnum;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Wizard.Scripts.Data;
 
 /// <summary>
 /// Both counts and the list come from the server response; applyList starts empty rather than null.

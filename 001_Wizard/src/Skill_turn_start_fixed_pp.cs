@@ -3,7 +3,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Wizard.Battle.Util;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.UI;
 

@@ -4,7 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using Wizard.Battle.Util;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 

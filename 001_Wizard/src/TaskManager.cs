@@ -4,11 +4,8 @@ using LitJson;
 
 using Wizard;
 using static Wizard.Data;
-using Wizard.Scripts.Data_Structure.Util;
 
 using Cute;
-using Wizard.Scripts.Game.UI.MyPage;
-using Wizard.Scripts.Data_Structure;
 using Wizard.Scripts.Network.Task.Arena;
 using Wizard.Scripts.Network.Task.Arena.TwoPick;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using Wizard;
 using System.Collections;
 using System.Security.Cryptography;
-using Cute.Core;
 
 /// <summary>
 /// Entry object for the title scene; it hands control to the UI manager and then removes itself.

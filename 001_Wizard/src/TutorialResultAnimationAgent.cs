@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Wizard.Tutorial;
 using static Wizard.Data;
 
 public class TutorialResultAnimationAgent : ResultAnimationAgent {

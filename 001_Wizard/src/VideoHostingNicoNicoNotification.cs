@@ -1,7 +1,6 @@
 using UnityEngine;
 using Wizard;
 using Wizard.Dialog.Setting;
-using Wizard.Net;
 
 // ニコニコ実況ご利用についてダイアログ
 public class VideoHostingNicoNicoNotification : MonoBehaviour

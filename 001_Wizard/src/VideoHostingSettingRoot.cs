@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using Wizard;
 using Wizard.Dialog.Setting;
-using Wizard.Net;
-using Wizard.VideoController;
 
 // 動画共有設定のトップダイアログ
 public class VideoHostingSettingRoot : MonoBehaviour

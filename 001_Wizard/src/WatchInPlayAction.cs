@@ -4,9 +4,7 @@ using System.Linq;
 
 using Wizard.Battle.Model;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Vfx.CardData;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle.Define;
 using Wizard.Battle.Touch;
 
 /// <summary>

@@ -4,7 +4,6 @@ using LitJson;
 
 using Cute;
 
-using AppDataBase;
 
 namespace Wizard
 {

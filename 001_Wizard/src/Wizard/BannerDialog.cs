@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UI;
-using UI.Version1;
 
 namespace Wizard
 {

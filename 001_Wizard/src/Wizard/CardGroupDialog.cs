@@ -5,9 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Cute;
 using Wizard;
-using WrapJson;
-using WizardData;
-using CodeGeneration.Modules;
 using CardStatus = UIBase_CardManager.CardStatus;
 using CardObjData = UIBase_CardManager.CardObjData;
 

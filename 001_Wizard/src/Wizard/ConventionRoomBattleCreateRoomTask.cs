@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using UnityEngine;
-using AppDataBase;
 using Cute;
 
 using Wizard.Scripts.Network.Task;

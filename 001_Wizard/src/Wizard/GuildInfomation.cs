@@ -8,9 +8,7 @@ namespace Wizard
     using Cute;
     using Wizard.Scripts.Network.Data.TaskData.Guild;
     using static Data;
-    using Env;
     using Data.Master;
-    using Wizard.Scripts.UI.Menu.Guild;
 
     /// <summary>
     /// Guild information tab. Fills its labels from _guildManager.GuildInfo after a refresh; only

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Scripts.Event;
 using UnityEngine;
 
 namespace Wizard

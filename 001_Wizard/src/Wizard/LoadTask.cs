@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Wizard.Scripts.Network.Tool;
 using LitJson;
 
 using Wizard.Scripts.Network;
 using Wizard.Scripts.UI.Maintenance;
-using Cute.Tool.Serializable;
-using Wizard.Scripts.Class;
 using Wizard.Scripts.Network.Data;
 
 

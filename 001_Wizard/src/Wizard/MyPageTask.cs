@@ -2,12 +2,6 @@ using System;
 using Cute;
 using LitJson;
 using System.Collections.Generic;
-using Cute.Toolbox.DateTimeExtender;
-using Wizard.ObsoleteApi;
-using Wizard.Scripts.Extensions;
-using Wizard.Scripts.Network.Data.Task.Tables;
-using Wizard.Wars;
-using Wizard.Wars.Logging;
 using Logger = Cute.Logger;
 
 namespace Wizard

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Wizard.Lib.InGameRecord;
 
 namespace Wizard
 {

@@ -2,7 +2,6 @@ using System; using System.IO; using System.Text; using System.Collections; usin
 using UnityEngine;
 using LitJson;
 
-using AppDataBase;
 using Cute;
 
 namespace Wizard

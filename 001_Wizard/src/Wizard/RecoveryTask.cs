@@ -4,7 +4,6 @@ using LitJson;
 
 using Cute;
 
-using AppDataBase;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard

@@ -1,6 +1,5 @@
 namespace Wizard {
     using Wizard.Battle;
-    using Wizard.Battle.Helper;
     using System.Collections.Generic;
 
     /// <summary>

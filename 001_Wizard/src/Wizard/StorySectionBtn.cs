@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Wizard.Scripts.Network.Data.TaskData.Story;
-using Wizard.Scripts.Common;
 
 namespace Wizard
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Cute;
-using Wizard.Scripts.ObjectPool;
-using Wizard.Scripts.Network.Data.TableData.Battle;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 
 namespace Wizard.RoomMatch

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Network.WebSocket;
 using Cute;
 using Wizard;
 using Wizard.ErrorDialog;
-using Wizard.Scripts.ObjectPool;
 using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch

@@ -6,7 +6,6 @@ using UnityEngine;
 using Cute;
 using Wizard.Scripts.Network.Data.TableData;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Wizard.EscStack;
 using TWOPICK_EMIT_PARAMETER = Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.Deck.TWOPICK_EMIT_PARAMETER;
 
 namespace Wizard.RoomMatch

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Battle.View.Pad.Selectbox;
 using UnityEngine;
 using Wizard.Battle.UI;
 

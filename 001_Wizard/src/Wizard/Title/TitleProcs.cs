@@ -8,9 +8,7 @@ using Wizard.Title;
 using Wizard.RoomMatch;
 using Wizard.BattleMgr;
 using Wizard.Battle.Recovery;
-using Wizard.Log;
 using Convention;
-using Temp;
 
 namespace Wizard.Title {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Linq;
 using UnityEngine;
 using Cute;
 using Wizard.ErrorDialog;
-using Wizard.MissionLogic;
 
 /*
  =================================

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameDataProvider;
 using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using static Wizard.Data;
-using GameDataProvider;
-using Lua;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Object = System.Object;

@@ -2,7 +2,6 @@ using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using static Wizard.Data;
-using Lua;
 
 namespace Wizard.Battle.Mulligan
 {

@@ -1,7 +1,5 @@
 using System;
-using Wizard.Battle.Core;
 using Wizard.Battle.Recovery;
-using Wizard.Battle.Skill.ApplyEffect;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 

@@ -1,4 +1,3 @@
-using Wizard.Battle.Recovery.RecordInfo;
 using System.Collections.Generic;
 
 namespace Wizard.Battle.Recovery

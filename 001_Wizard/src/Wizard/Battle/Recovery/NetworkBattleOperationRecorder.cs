@@ -6,8 +6,6 @@ using UnityEngine;
 using Wizard.Battle.Model;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Network;
-using Wizard.Network.StreamingData;
 
 namespace Wizard.Battle.Recovery
 {

@@ -3,14 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Wizard.Battle.ClassData.ExEffect;
 using Wizard.Battle.Operation;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Card;
 using Wizard.Battle.View.Vfx;
-using Wizard.Customization.GlobalData;
-using Wizard.Environment;
-using Wizard.Skill.Data;
 
 namespace Wizard.Battle.Recovery
 {

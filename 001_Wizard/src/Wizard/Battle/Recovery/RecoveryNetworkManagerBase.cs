@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Customization.GlobalData;
-using Wizard.Environment;
-using Wizard.Skill.Data;
 namespace Wizard.Battle.Recovery
 {
     /// <summary>

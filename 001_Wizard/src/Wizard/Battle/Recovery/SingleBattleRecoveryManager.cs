@@ -7,9 +7,7 @@ using Wizard.Battle.Mulligan;
 using Wizard.Battle.Operation;
 using System.Linq;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Card;
 using Wizard.Battle.View.Vfx;
-using Wizard.Skill.Data;
 
 namespace Wizard.Battle.Recovery
 {

@@ -6,7 +6,6 @@ using Wizard.Battle.Card;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Dialog;
-using Wizard.Dialog.Home;
 using Wizard.Dialog.Setting;
 
 namespace Wizard.Battle.Touch

@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Wizard.Common;
 using Cute;
 using Wizard.Battle;
 using System;
-using Wizard.Common.Data;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Touch;
 using Wizard.Battle.UI;
 
 namespace Wizard.Battle.Touch

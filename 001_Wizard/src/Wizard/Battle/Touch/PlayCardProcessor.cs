@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Deferred;
 using Wizard.Battle.Card;
 using UI;
 using DG.Tweening;
 using UnityEngine;
-using Wizard.Battle.Directing;
-using Wizard.Battle.Guideline.InGame;
 using Wizard.Battle;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using NetworkBattleSender = Wizard.NetworkBattleSender;
-using Wizard.ShowView.Vfx;
 
 namespace Wizard.Battle.Touch
 {

@@ -5,9 +5,7 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard.Battle;
-using Wizard.Battle.Handler;
 using Wizard.Battle.UI;
-using Wizard.Battle.View.UI;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Touch

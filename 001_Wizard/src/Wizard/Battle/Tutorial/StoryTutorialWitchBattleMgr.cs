@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using Cute;
-using Event;
 using TMPro;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.BattleMgr;
-using Wizard.Player;
 
 namespace Wizard.Battle.Tutorial
 {

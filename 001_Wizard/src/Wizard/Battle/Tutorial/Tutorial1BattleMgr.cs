@@ -5,8 +5,6 @@ using Wizard.BattleMgr;
 using StateBase = Wizard.BattleMgr.Operator.BattleOperatorStateBase;
 using Wizard.Battle;
 using Wizard.Battle.View.Vfx;
-using Battle.Option;
-using Battle.Data;
 using Wizard.Battle.View;
 using Wizard.Battle.Data;
 using Sound;

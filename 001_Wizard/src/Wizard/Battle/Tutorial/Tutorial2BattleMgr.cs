@@ -2,15 +2,10 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UIDefine;
-using StringManager;
 using Wizard.BattleMgr;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Battle.Data;
-using Battle.Option;
 using Wizard.Battle.Data;
-using DeckEdit;
 using Sound;
 using Cute;
 

@@ -3,19 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Data.Master;
-using Wizard.Battle.DataModel;
 using Wizard.Battle.Mulligan;
-using Wizard.Battle.Skill;
 using UnityEngine.Assertions;
 using Wizard.Battle;
-using Wizard.Battle.Controller;
 using Wizard.Battle.View;
-using Wizard.Battle.Layout;
-using Wizard.Battle.View.ActionControl;
 using Wizard.Battle.View.Vfx;
 using UnityEngine;
 using Cute;
-using DataModel.Auth;
 
 namespace Wizard.Battle.Tutorial
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine;
-using Wizard.Tutorial;
 
 namespace Wizard.Battle.UI
 {

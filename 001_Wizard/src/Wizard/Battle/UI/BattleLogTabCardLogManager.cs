@@ -1,13 +1,7 @@
-using SkillBehaviors;
 using UnityEngine;
 using UnityEngine.UI;
-using Wizard.Battle.Gimmicks;
 using static Wizard.Data;
-using Event;
 using Wizard;
-using Wizard.LineUp;
-using Wizard.SearchRefine;
-using Wizard.Sound;
 using EffectUtility;
 
 namespace Wizard.Battle.UI

@@ -1,17 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using Evolve;
-using SkillBehaviors;
 using UnityEngine;
-using Wizard.Battle.Gimmicks;
 using Common;
 using static Wizard.Data;
-using Event;
 using Wizard;
-using Wizard.LineUp;
-using Wizard.SearchRefine;
-using Wizard.Sound;
-using Wizard.Summon;
 using EffectUtility;
 using Rect = Common.Rect;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Event;
 
 namespace Wizard.Battle.UI
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GameDataProvider;
-using Lua;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;

@@ -4,8 +4,6 @@ using System;
 using System.Linq;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Resource;
-using Wizard.Battle.Modifier;
-using Wizard.Battle.Condition;
 
 using Wizard.Battle.View;
 using Wizard.Battle;

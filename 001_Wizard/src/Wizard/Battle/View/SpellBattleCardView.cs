@@ -1,6 +1,5 @@
 using static Cute.Toolbox;
 using UnityEngine;
-using Wizard.Battle.Function;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.View

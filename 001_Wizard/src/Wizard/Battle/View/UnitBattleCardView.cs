@@ -1,7 +1,6 @@
 using Cute;
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Battle.Function;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View.Vfx;
 using ResourcesManager = Cute.ResourcesManager;

@@ -4,12 +4,9 @@ using System.Linq;
 using System.Collections;
 using UnityEngine;
 using Cute;
-using WizardScript;
-using Wizard.Scripts.Model;
 using Wizard.Scripts.Network.Data.TableData.Ranking;
 using Wizard.Scripts.Network.Data.TaskData;
 using Wizard.Scripts.Network.Data.TaskData.Ranking;
-using Wizard.Scripts.Network.Param.TaskParam;
 using Wizard;
 
 namespace Wizard.UI.Ranking

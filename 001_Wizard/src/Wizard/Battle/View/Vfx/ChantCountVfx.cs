@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard.Battle.Resource;
-using Wizard.Battle.View.Effect;
 
 namespace Wizard.Battle.View.Vfx
 {

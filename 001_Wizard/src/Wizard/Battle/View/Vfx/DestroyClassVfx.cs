@@ -1,6 +1,5 @@
 using UnityEngine;
 using Wizard.Battle.Resource;
-using Wizard.GameData;
 
 namespace Wizard.Battle.View.Vfx
 {

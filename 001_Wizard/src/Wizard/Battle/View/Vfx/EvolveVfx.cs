@@ -2,8 +2,6 @@ using Wizard.Battle.Model;
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Sound;
-using Cute.UI;
 using Wizard.Battle.UI;
 
 namespace Wizard.Battle.View.Vfx

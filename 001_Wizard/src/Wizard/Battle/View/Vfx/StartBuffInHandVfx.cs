@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Wizard.Effect;
 using Wizard.Battle.View;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Battle.Command.Network;
-using Wizard.Battle.TargetRecognizers;
-using Wizard.Battle.View.InPlay;
-using PandaTween;
 using UnityEngine;
 using Wizard.Battle.Extension;
 using Wizard.Battle.Logic;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Wizard.Scripts.Network.Data.TaskData.Shop;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {

@@ -4,9 +4,7 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using Wizard.Scripts.Network.Data.TaskData.BuildDeck;
 using Wizard.DeckCardEdit;
-using Wizard.Scripts.Network.Data.TaskData.ShopPack.TagetPackList;
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 {

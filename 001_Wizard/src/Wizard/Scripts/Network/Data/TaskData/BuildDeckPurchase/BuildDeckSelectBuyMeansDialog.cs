@@ -1,5 +1,4 @@
 using UnityEngine;
-using Wizard.Scripts.Network.Data.TaskData.ShopPack;
 
 
 namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase

@@ -1,7 +1,6 @@
 using System;
 using LitJson;
 using Wizard;
-using Wizard.Farm;
 
 namespace Wizard.Scripts.Network.Data.TaskData.Guild
 {

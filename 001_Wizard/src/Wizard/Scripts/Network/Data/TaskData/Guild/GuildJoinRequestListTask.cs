@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LitJson;
 using Wizard;
-using Wizard.Farm;
 
 namespace Wizard.Scripts.Network.Data.TaskData.Guild
 {

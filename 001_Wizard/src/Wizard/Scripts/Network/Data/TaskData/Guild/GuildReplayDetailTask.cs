@@ -1,6 +1,5 @@
 using System;
 using LitJson;
-using Deiwin.Unity;
 
 namespace Wizard.Scripts.Network.Data.TaskData.Guild
 {

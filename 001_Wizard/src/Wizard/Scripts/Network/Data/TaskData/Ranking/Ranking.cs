@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LitJson;
-using Wizard.Common.JsonSerialize;
 
 namespace Wizard.Scripts.Network.Data.TaskData.Ranking
 {

@@ -3,7 +3,6 @@ using Cute;
 using static Cute.Toolbox;
 using LitJson;
 using UnityEngine;
-using Wizard.Scripts.Network.Logic.Card.Single;
 
 namespace Wizard.Scripts.Network.Data.TaskData.SkinPurchase
 {

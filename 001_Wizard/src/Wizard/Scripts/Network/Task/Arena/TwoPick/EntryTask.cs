@@ -2,11 +2,9 @@ using System; using System.IO; using System.Text; using System.Collections; usin
 using UnityEngine;
 using LitJson;
 
-using AppDataBase;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using Wizard.Scripts.Network.Task.Arena;
-using Wizard.Scripts.Network.Data.TaskData.Arena.Info.Parts;
 using ConsumeItemCategory = Wizard.Scripts.Network.Task.Arena.ArenaEntryTaskBase.eConsumeItemType;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
 

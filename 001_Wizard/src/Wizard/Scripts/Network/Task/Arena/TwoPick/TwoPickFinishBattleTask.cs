@@ -1,6 +1,5 @@
 using System;
 
-using AppDataBase;
 using LitJson;
 
 using Wizard.Scripts.Network.Task.Arena;
