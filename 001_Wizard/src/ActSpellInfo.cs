@@ -2,7 +2,6 @@ using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 
-using Wizard.Battle.Data;
 using static Wizard.Data;
 
 public class ActSpellInfo : MonoBehaviour

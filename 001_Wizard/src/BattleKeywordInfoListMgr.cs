@@ -405,13 +405,13 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
         keywordTitle = string.Empty;
         skillinfo = string.Empty;
 
-        if (Master.BattleKeyWordDic.ContainsKey(skill))
+        if (Data.Master.BattleKeyWordDic.ContainsKey(skill))
         {
             // ContainsKey requires an exact key match. The title then comes from the first
             // dictionary entry whose key matches ignoring case, in the dictionary's enumeration
             // order.
             string skillToLower = skill.ToLower();
-            KeyValuePair<string, string> keywordData = Master.BattleKeyWordDic.First((data) => { return data.Key.ToLower() == skillToLower; });
+            KeyValuePair<string, string> keywordData = Data.Master.BattleKeyWordDic.First((data) => { return data.Key.ToLower() == skillToLower; });
 
             keywordTitle = keywordData.Key;
             skillinfo = keywordData.Value;
@@ -518,7 +518,7 @@ public class BattleKeywordInfoListMgr : MonoBehaviour
 
                 string tempKeyOrg = match.Groups[KEYWORD].Value;
 
-                if (!Master.BattleKeyWordDic.ContainsKey(tempKeyOrg))
+                if (!Data.Master.BattleKeyWordDic.ContainsKey(tempKeyOrg))
                 {
                     continue;
                 }

@@ -1,5 +1,4 @@
 using Wizard;
-using Wizard.Battle.Data;
 using Wizard.Battle.UI;
 using static Wizard.Data;
 

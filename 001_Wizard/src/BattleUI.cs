@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Cute;
 using System;
-using Logger;
 
 public class BattleUI : UIBase
 {

@@ -261,9 +261,9 @@ public class CardDetailUI : UIBase {
 	private void InitializeCardObject() {
 		// The three hand-card prefabs are built once and reused for every card shown. Only one is
 		// active at a time.
-		UnitCardObject  = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Unit",  Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
-		SpellCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Spell", Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
-		FieldCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Field", Toolbox.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		UnitCardObject  = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Unit",  Cute.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		SpellCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Spell", Cute.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
+		FieldCardObject = (GameObject)Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath("Field", Cute.ResourcesManager.AssetLoadPathType.HandCard, true), true, false);
 		UnitCardObject  = NGUITools.AddChild(CardTexture, UnitCardObject);
 		UnitCardObject.SetActive( false);
 		SpellCardObject = NGUITools.AddChild(CardTexture, SpellCardObject);
@@ -292,23 +292,23 @@ public class CardDetailUI : UIBase {
 
 	private void InitializeCardMesh() {
 		MeshFilter[] UnitMeshFilter  = UnitCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh Unitmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh Unitmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Unitmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Unitmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_unit_low", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		UnitMeshFilter[0].sharedMesh = Unitmesh;
 		UnitMeshFilter[1].sharedMesh = Unitmesh_low;
 		// Both LOD meshes are turned 180 degrees on Y so the card front faces the camera.
 		UnitMeshFilter[0].transform.rotation = UnitMeshFilter[1].transform.rotation = Quaternion.Euler( 0f, UnitMeshFilter[0].transform.rotation.y + 180, 0);
 
 		MeshFilter[] SpellMeshFilter = SpellCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh Spellmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh Spellmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Spellmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh Spellmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_spell_low", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		SpellMeshFilter[0].sharedMesh = Spellmesh;
 		SpellMeshFilter[1].sharedMesh = Spellmesh_low;
 		SpellMeshFilter[0].transform.rotation = SpellMeshFilter[1].transform.rotation = Quaternion.Euler(0f, SpellMeshFilter[0].transform.rotation.y + 180, 0);
 
 		MeshFilter[] FieldMeshFilter = FieldCardObject.GetComponentsInChildren<MeshFilter>();
-		Mesh fieldmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
-		Mesh fieldmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field_low", Toolbox.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh fieldmesh = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
+		Mesh fieldmesh_low = Toolbox.ResourcesManager.LoadObject<Mesh>(Toolbox.ResourcesManager.GetAssetTypePath("md_card_field_low", Cute.ResourcesManager.AssetLoadPathType.CardFrameMesh, true));
 		FieldMeshFilter[0].sharedMesh = fieldmesh;
 		FieldMeshFilter[1].sharedMesh = fieldmesh_low;
 		FieldMeshFilter[0].transform.rotation = FieldMeshFilter[1].transform.rotation = Quaternion.Euler(0f, FieldMeshFilter[0].transform.rotation.y + 180, 0);
@@ -765,7 +765,7 @@ public class CardDetailUI : UIBase {
 		if (isSpell) {
 			card = SpellCardObject;
 			try {
-				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			}
 			catch (Exception e) {
@@ -781,7 +781,7 @@ public class CardDetailUI : UIBase {
 		else if (isField) {
 			card = FieldCardObject;
 			try {
-				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(master.GetCardParameterFromId(cardId).BaseCardId));
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			} catch (Exception e) {
 				Debug.LogError(e.ToString());
@@ -798,7 +798,7 @@ public class CardDetailUI : UIBase {
 			try {
 				// Only followers load a separate evolved material. Spells and amulets use the
 				// mutation check on the base card ID instead.
-				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial, _isEvolCard, false);
+				cardMaterial = Toolbox.ResourcesManager.FindCardMaterial(cardResourceId, Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial, _isEvolCard, false);
 				CardShaderDefine.ReplaceShader(cardMaterial);
 			}
 			catch (Exception e) {
@@ -1299,17 +1299,17 @@ public class CardDetailUI : UIBase {
 		CardBasePrm.CharaType charType = CardPrm.CharType;
 		switch (charType) {
 			case CardBasePrm.CharaType.NORMAL : {
-				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
 			case CardBasePrm.CharaType.SPELL : {
-				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
 			default : {
-				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
+				string path = Toolbox.ResourcesManager.GetAssetTypePath(ResourceCardId.ToString(), Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial);
 				_assetTokenPathList.Add(path);
 				break;
 			}
@@ -1487,12 +1487,12 @@ public class CardDetailUI : UIBase {
 		}
 		else
 		{
-			string path = Toolbox.ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH,  Toolbox.ResourcesManager.AssetLoadPathType.Effect2D);
+			string path = Toolbox.ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH,  Cute.ResourcesManager.AssetLoadPathType.Effect2D);
 			_assetPathList.Add(path);
 			// The evolution effect is loaded and built on the first toggle. Later toggles replay
 			// the same instance.
 			StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(path, () => {
-				GameObject prefab = (GameObject)ResourcesManager.LoadObject( ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH, ResourcesManager.AssetLoadPathType.Effect2D, true), true, false);
+				GameObject prefab = (GameObject)Toolbox.ResourcesManager.LoadObject( Toolbox.ResourcesManager.GetAssetTypePath(EVO_EFFECT_PATH, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true), true, false);
 				if(prefab != null)
 				{
 					ParticleSystem ps = prefab.GetComponent<ParticleSystem>();

@@ -77,12 +77,12 @@ public class CardSleevePurchasePage :
             // ドラムロールの初期位置を最後に見たスリーブにする
             int lastSeriesId = PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.LAST_PURCHASE_SLEEVE_SERIES_ID);
             // If the saved series id is no longer offered, the first series is used instead.
-            int seriesIndex = SleevePurchaseInfo.seriesList.FindIndex( (data) => { return data.series_id == lastSeriesId; } );
+            int seriesIndex = Data.SleevePurchaseInfo.seriesList.FindIndex( (data) => { return data.series_id == lastSeriesId; } );
             if( seriesIndex < 0 ) {
                 seriesIndex = DEFAULT_INDEX;
             }
 
-            List<SleeveSeriesPurchaseInfo> seriesList = SleevePurchaseInfo.seriesList;
+            List<SleeveSeriesPurchaseInfo> seriesList = Data.SleevePurchaseInfo.seriesList;
             List<ShopDrumrollScrollManager.DrumrollItem> drumRollTexList = _drumrollSeriesImageList.Select((tex, index) =>
             {
                 // Drum-roll items are paired with seriesList by index, so the loaded image list
@@ -115,7 +115,7 @@ public class CardSleevePurchasePage :
     private Dictionary<int, BaseSeriesData> GetSeriesDataDictionary()
     {
         Dictionary<int, BaseSeriesData> seriesDic = new Dictionary<int, BaseSeriesData>();
-        foreach (var seriesData in Master.SleeveSeriesIdDic)
+        foreach (var seriesData in Data.Master.SleeveSeriesIdDic)
         {
             seriesDic.Add(seriesData.Key, (BaseSeriesData)seriesData.Value);
         }
@@ -173,7 +173,7 @@ public class CardSleevePurchasePage :
         SleeveSeriesPurchaseInfo seriesInfo = Data.SleevePurchaseInfo.seriesList[seriesIndex];
         _selectSeriesInfo = seriesInfo;
         _titleLogoTexture.mainTexture = _seriesTitleImageList[seriesIndex];
-        _labelSeriesDescription.text = Master.SleeveSeriesIdDic[seriesInfo.series_id].Introduction;
+        _labelSeriesDescription.text = Data.Master.SleeveSeriesIdDic[seriesInfo.series_id].Introduction;
 
         // すでにキャッシュが存在するか？
         int cacheIndex = _cacheSeriesIdList.IndexOf(seriesInfo.series_id);
@@ -523,7 +523,7 @@ public class CardSleevePurchasePage :
                 Dictionary <int, BaseSeriesData> seriesDataDic = this.GetSeriesDataDictionary();
                 StartCoroutine(loadSeriesImages(ResourcesManager.AssetLoadPathType.ShopSleeve, seriesIDList, seriesDataDic, () =>
                 {
-                    List<SleeveSeriesPurchaseInfo> latestSeriesList = SleevePurchaseInfo.seriesList;
+                    List<SleeveSeriesPurchaseInfo> latestSeriesList = Data.SleevePurchaseInfo.seriesList;
 
                     List<ShopDrumrollScrollManager.DrumrollItem> drumRollTexList = _drumrollSeriesImageList.Select((tex, index) =>
                     {

@@ -146,7 +146,7 @@ public class ColosseumUIRewardBox : MonoBehaviour
         // gives "cmn_arena_treasure_3".
         string loadEffectName = string.Format(effectNameFormat, colossData.BoxGradeList[colossData.WinBattleNum]);
 
-        loadList.Add(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Toolbox.ResourcesManager.AssetLoadPathType.Effect2D, false));
+        loadList.Add(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Cute.ResourcesManager.AssetLoadPathType.Effect2D, false));
 
 
         // エフェクトを読み込む.
@@ -156,7 +156,7 @@ public class ColosseumUIRewardBox : MonoBehaviour
         inLoadAssetList.AddRange(loadList);
 
         // エフェクトを開封するボックスの子オブジェクトに追加する.
-        GameObject tresureEffectObject = Instantiate(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Toolbox.ResourcesManager.AssetLoadPathType.Effect2D, true)) as GameObject);
+        GameObject tresureEffectObject = Instantiate(Toolbox.ResourcesManager.LoadObject(Toolbox.ResourcesManager.GetAssetTypePath(loadEffectName, Cute.ResourcesManager.AssetLoadPathType.Effect2D, true)) as GameObject);
         // Parenting under the box sprite makes the effect follow the box to its moved position.
         tresureEffectObject.transform.SetParent(_nowBoxSprite.gameObject.transform);
         tresureEffectObject.transform.localPosition = Vector3.zero;

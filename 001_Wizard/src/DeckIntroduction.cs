@@ -198,7 +198,7 @@ public class DeckIntroduction : MonoBehaviour
 		// The file name is the zero-padded clan number, e.g. clan 3 gives "bg_deck_info_03".
 		var classBGname = string.Format("bg_deck_info_{0:00}",(int)classType);
 		return Toolbox.ResourcesManager.GetAssetTypePath(classBGname,
-				Toolbox.ResourcesManager.AssetLoadPathType.Background, isFetch);
+				Cute.ResourcesManager.AssetLoadPathType.Background, isFetch);
 	}	
 	
 	private string GetClassCharaPath(CardBasePrm.ClanType classType, bool isFetch)
@@ -207,7 +207,7 @@ public class DeckIntroduction : MonoBehaviour
 		var classCharaPrm = GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(classNo);
 		var classChara = Wizard.UI.Profile.ClassPage.GetCharaTexName(classCharaPrm.skin_id);
 		return Toolbox.ResourcesManager.GetAssetTypePath(classChara,
-				Toolbox.ResourcesManager.AssetLoadPathType.ClassCharaProfile, isFetch);
+				Cute.ResourcesManager.AssetLoadPathType.ClassCharaProfile, isFetch);
 	}
 
 	/// <summary>

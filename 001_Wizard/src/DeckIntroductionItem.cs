@@ -3,7 +3,6 @@ using System.Collections;
 
 using static Cute.Toolbox;
 using Cute;
-using Cute.Data;
 using UnityEngine;
 
 using Wizard;
@@ -128,13 +127,13 @@ public class DeckIntroductionItem : MonoBehaviour
 		// The asset comes from the normal-version card's resource id, not the id in the deck.
 		var param = cardMaster.GetCardParameterFromId(paramBase.NormalCardId);
 
-		var type = Toolbox.ResourcesManager.AssetLoadPathType.UnitCardMaterial;
+		var type = Cute.ResourcesManager.AssetLoadPathType.UnitCardMaterial;
 
 		// Non-follower cards use spell material, except mutation cards, which keep unit material.
 		if (cardMaster.GetCardParameterFromId(cardId).CharType != CardBasePrm.CharaType.NORMAL &&
 			!CardMaster.IsMutationCardCheck(cardMaster.GetCardParameterFromId(cardId).BaseCardId))
 		{
-			type = Toolbox.ResourcesManager.AssetLoadPathType.SpellCardMaterial;
+			type = Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial;
 		}
 
 		return Toolbox.ResourcesManager.GetAssetTypePath(param.ResourceCardId.ToString(),
@@ -145,18 +144,18 @@ public class DeckIntroductionItem : MonoBehaviour
 	{
 		var cardMaster = CardMaster.GetInstance(CardMaster.UseType.Default);
 
-		var type = Toolbox.ResourcesManager.AssetLoadPathType.UnitHeader;
+		var type = Cute.ResourcesManager.AssetLoadPathType.UnitHeader;
 		// A "0" is appended to the resource id, e.g. resource 100 gives "1000".
 		var cardIdString = cardMaster.GetCardParameterFromId(cardId).ResourceCardId.ToString() + "0";
 
 		if (cardMaster.GetCardParameterFromId(cardId).CharType == CardBasePrm.CharaType.NORMAL ||
 			CardMaster.IsMutationCardCheck(cardMaster.GetCardParameterFromId(cardId).BaseCardId))
 		{
-			type = Toolbox.ResourcesManager.AssetLoadPathType.UnitHeader;
+			type = Cute.ResourcesManager.AssetLoadPathType.UnitHeader;
 		}
 		else
 		{
-			type = Toolbox.ResourcesManager.AssetLoadPathType.OtherHeader;
+			type = Cute.ResourcesManager.AssetLoadPathType.OtherHeader;
 		}
 
 		return Toolbox.ResourcesManager.GetAssetTypePath(cardIdString, type, true);

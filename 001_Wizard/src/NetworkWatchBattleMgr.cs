@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Wizard;
 using static Wizard.Data;
-using Wizard.Battle.Data;
 using Wizard.RoomMatch;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

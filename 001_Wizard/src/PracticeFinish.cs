@@ -2,7 +2,6 @@ using LitJson;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData;
 using static Wizard.NetworkDefine;
-using Wizard.TaskData;
 
 public class PracticeFinish : HeaderData
 {

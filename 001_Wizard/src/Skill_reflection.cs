@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Wizard;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
-using Wizard.Utility;
 
 public class Skill_reflection : SkillBase {
 	public Skill_reflection(SkillParameter skillPrm, string option) : base(skillPrm, option) {}

@@ -5,6 +5,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {
+    using Reward = Wizard.Scripts.Network.Data.TaskData.Arena.Reward;
     // ガチャポイント交換情報の格納
     public class GachaPointExchangeInfo
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Cute;
-using Cute.Cri;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 using ResourcesManager = Cute.ResourcesManager;

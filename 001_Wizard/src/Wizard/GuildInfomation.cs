@@ -8,7 +8,6 @@ namespace Wizard
     using Cute;
     using Wizard.Scripts.Network.Data.TaskData.Guild;
     using static Data;
-    using Data.Master;
 
     /// <summary>
     /// Guild information tab. Fills its labels from _guildManager.GuildInfo after a refresh; only

@@ -6,6 +6,7 @@ using Wizard.Battle.Tutorial;
 
 namespace Wizard
 {
+    using static Cute.Toolbox;
     /// <summary>
     /// Intro story screen: types the prologue text, then on tap shows the chosen class character
     /// and moves to the next scene.

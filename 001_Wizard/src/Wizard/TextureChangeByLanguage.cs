@@ -1,5 +1,5 @@
 using Cute;
-using Global;
+using static Wizard.Global;
 using UnityEngine;
 
 namespace Wizard

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Data.Master;
 
 namespace Wizard
 {

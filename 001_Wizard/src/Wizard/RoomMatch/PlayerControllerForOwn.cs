@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using ToolboxGame;
 using UnityEngine;
 using Cute;
 using Wizard.Scripts.Network.Data.TableData;

@@ -6,6 +6,7 @@ using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard.UI
 {
+    using Reward = Wizard.Scripts.Network.Data.TaskData.Arena.Reward;
     namespace LoginBonus
     {
         /// <summary>

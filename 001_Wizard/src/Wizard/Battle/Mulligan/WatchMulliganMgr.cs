@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using static Wizard.Data;

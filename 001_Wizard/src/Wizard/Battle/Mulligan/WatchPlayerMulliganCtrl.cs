@@ -1,4 +1,3 @@
-using ToolboxGame;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using static Wizard.Data;

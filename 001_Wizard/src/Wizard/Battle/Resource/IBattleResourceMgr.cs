@@ -1,5 +1,5 @@
 using System;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 

@@ -4,7 +4,6 @@ using Wizard.Battle.Player.Emotion;
 using UnityEngine;
 using Wizard.Battle.Player;
 using Cute;
-using Sound;
 using Wizard.Battle.Resource;
 
 namespace Wizard.Battle.Touch

@@ -6,8 +6,6 @@ using StateBase = Wizard.BattleMgr.Operator.BattleOperatorStateBase;
 using Wizard.Battle;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
-using Wizard.Battle.Data;
-using Sound;
 
 
 namespace Wizard.Battle.Tutorial

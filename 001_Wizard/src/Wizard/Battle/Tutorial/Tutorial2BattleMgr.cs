@@ -5,8 +5,6 @@ using UnityEngine;
 using Wizard.BattleMgr;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle.Data;
-using Sound;
 using Cute;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Data.Master;
 using Wizard.Battle.Mulligan;
 using UnityEngine.Assertions;
 using Wizard.Battle;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using static Wizard.Data;
 using Wizard;
-using EffectUtility;
 
 namespace Wizard.Battle.UI
 {

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Common;
 using static Wizard.Data;
 using Wizard;
-using EffectUtility;
 using Rect = Common.Rect;
 
 namespace Wizard.Battle.UI

@@ -35,7 +35,7 @@ namespace Wizard.Battle.View
 			// usable ResourceCardId.
 			var resourceCardId = cardMaster.GetCardParameterFromId(cardParameter.NormalCardId).ResourceCardId.ToString(); // CardMaster.UseType.Normalのカードから取得(CardMaster.UseType.Mutationで、.ResourceCardId が取れなかったため)
 			var assetTypePath = ResourcesManager.GetAssetTypePath(resourceCardId,
-				(CardMaster.IsMutationCardCheck(cardParameter.BaseCardId)) ? ResourcesManager.AssetLoadPathType.MutationSpellCardMaterial : ResourcesManager.AssetLoadPathType.SpellCardMaterial, false);
+				(CardMaster.IsMutationCardCheck(cardParameter.BaseCardId)) ? Cute.ResourcesManager.AssetLoadPathType.MutationSpellCardMaterial : Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false);
 			sequentialVfx.Register(new WaitLoadResourceVfx(new[] { assetTypePath }));
 
 			sequentialVfx.Register(_resourceMgr.LoadRerityMaterial(true, true, cardParameter.Rarity));
@@ -43,7 +43,7 @@ namespace Wizard.Battle.View
 			{
 				// Found under SpellCardMaterial with a mutation flag, not by the mutation path
 				// type used when loading.
-				var material = ResourcesManager.FindCardMaterial(cardParameter.ResourceCardId, ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId));
+				var material = ResourcesManager.FindCardMaterial(cardParameter.ResourceCardId, Cute.ResourcesManager.AssetLoadPathType.SpellCardMaterial, false, CardMaster.IsMutationCardCheck(cardParameter.BaseCardId));
 				CardShaderDefine.ReplaceShader(material);
 
 				var skillTransform = parentObj.Find("Skill");

@@ -17,7 +17,7 @@ namespace Wizard.UI.LoginBonus
         string Title { get; }
 
         // 1周分の報酬
-        List<Reward> RewardList { get; }
+        List<Scripts.Network.Data.TaskData.Arena.Reward> RewardList { get; }
 
         // 今回の報酬となるインデックス
         int ThisTimeRewardIndex { get; }

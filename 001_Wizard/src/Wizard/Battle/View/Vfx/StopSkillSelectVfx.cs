@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Wizard.Battle.Extension;
-using Wizard.Battle.Logic;
 using Random = System.Random;
 
 namespace Wizard.Battle.View.Vfx

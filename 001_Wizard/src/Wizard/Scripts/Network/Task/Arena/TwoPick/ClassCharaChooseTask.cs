@@ -5,7 +5,6 @@ using LitJson;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.Arena;
 using Wizard.Scripts.Network.Task.Arena;
-using ConsumeItemCategory = Wizard.Scripts.Network.Task.Arena.ArenaEntryTaskBase.eConsumeItemType;
 
 namespace Wizard.Scripts.Network.Task.Arena.TwoPick
 {

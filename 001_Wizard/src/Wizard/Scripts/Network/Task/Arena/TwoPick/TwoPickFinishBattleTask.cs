@@ -3,7 +3,6 @@ using System;
 using LitJson;
 
 using Wizard.Scripts.Network.Task.Arena;
-using ConsumeItemCategory = Wizard.Scripts.Network.Task.Arena.ArenaEntryTaskBase.eConsumeItemType;
 
 namespace Wizard.Scripts.Network.Task.Arena.TwoPick
 {
