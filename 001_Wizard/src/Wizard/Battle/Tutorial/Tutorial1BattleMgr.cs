@@ -5,11 +5,7 @@ using Wizard.BattleMgr;
 using StateBase = Wizard.BattleMgr.Operator.BattleOperatorStateBase;
 using Wizard.Battle;
 using Wizard.Battle.View.Vfx;
-using Battle.Option;
-using Battle.Data;
 using Wizard.Battle.View;
-using Wizard.Battle.Data;
-using Sound;
 
 
 namespace Wizard.Battle.Tutorial
