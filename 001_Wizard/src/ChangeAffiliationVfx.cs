@@ -1,3 +1,4 @@
+using Wizard;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;

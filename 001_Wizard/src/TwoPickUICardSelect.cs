@@ -1,3 +1,4 @@
+using Wizard;
 using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;

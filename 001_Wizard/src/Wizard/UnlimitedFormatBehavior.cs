@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Data.Master;
 
 namespace Wizard
 {
@@ -123,7 +122,7 @@ namespace Wizard
 
         public List<CardSetName> AvailableCardSetNameList
 		{
-			get { return CardSetNameMgr.GetListBasicAndPack(); }
+			get { return Data.Master.CardSetNameMgr.GetListBasicAndPack(); }
 		}
 
 		public bool IsShowPrizeCardSetFilter

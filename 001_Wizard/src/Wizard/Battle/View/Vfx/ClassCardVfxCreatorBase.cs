@@ -5,7 +5,7 @@ using Wizard.Battle.Player.ClassCharacter;
 using Wizard.Battle.Resource;
 using Wizard.Battle.View;
 using Wizard.UI;
-using EmotionType = Wizard.Battle.Player.ClassCharacter.ClassCharaPrm.EmotionType;
+using EmotionType = ClassCharaPrm.EmotionType;
 
 namespace Wizard.Battle.View.Vfx
 {

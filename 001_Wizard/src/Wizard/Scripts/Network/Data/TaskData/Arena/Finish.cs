@@ -1,7 +1,7 @@
 namespace Wizard.Scripts.Network.Data.TaskData.Arena
 {
 	/// <summary>
-	/// アリーナ(2Pick、封印戦)の対戦終了の結果
+	/// アリーナ (2Pick・シールド) の対戦終了の応答
 	/// </summary>
 	public class Finish : HeaderData
 	{

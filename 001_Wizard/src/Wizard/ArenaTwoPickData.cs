@@ -1,0 +1,9 @@
+namespace Wizard
+{
+	/// <summary>
+	/// 2Pickのエントリー条件
+	/// </summary>
+	public class ArenaTwoPickData : ArenaEntryDataBase
+	{
+	}
+}

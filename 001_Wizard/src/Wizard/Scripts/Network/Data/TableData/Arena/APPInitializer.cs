@@ -1,0 +1,21 @@
+namespace Wizard.Scripts.Network.Data.TableData.Arena
+{
+	/// <summary>
+	/// 観戦時のリソースの準備
+	/// </summary>
+	public static class APPInitializer
+	{
+		/// <summary>
+		/// 観戦するルームのサーバーが使うリソースのバージョン
+		/// </summary>
+		public static int ResourceVersion { get; private set; }
+
+		/// <summary>
+		/// 観戦先のリソースのバージョンに合わせる
+		/// </summary>
+		public static void ResourceUtilityInit(int resourceVersion)
+		{
+			ResourceVersion = resourceVersion;
+		}
+	}
+}
