@@ -194,7 +194,7 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public virtual bool IsChantField { get { return CharType == CardBasePrm.CharaType.CHANT_FIELD; } }
 	public virtual bool IsClass { get { return CharType == CardBasePrm.CharaType.CLASS; } }
 	public bool IsLegend { get { return BaseParameter != null && BaseParameter.Rarity >= 4; } }
-	public virtual CardBasePrm.TribeType Tribe { get { return BaseParameter != null ? SkillFilterCreator.ParseEnum(BaseParameter.TribeName, CardBasePrm.TribeType.NONE) : CardBasePrm.TribeType.NONE; } }
+	public virtual CardBasePrm.TribeType Tribe { get { return BaseParameter != null ? BaseParameter.Tribe : CardBasePrm.TribeType.NONE; } }
 
 	/// <summary>
 	/// The card itself, for filters that are given cards and card information alike.

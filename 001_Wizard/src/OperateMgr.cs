@@ -130,9 +130,15 @@ public class OperateMgr
 		return true;
 	}
 
+	/// <summary>
+	/// The card the user is about to evolve.
+	/// </summary>
+	public BattleCardBase EvolvingCard { get; private set; }
+
 	public void BeforeEvolutionCard(BattleCardBase card)
 	{
 		ClearSelect();
+		EvolvingCard = card;
 	}
 
 	/// <summary>
@@ -145,6 +151,7 @@ public class OperateMgr
 		{
 			return NullVfx.GetInstance();
 		}
+		EvolvingCard = null;
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer)
 		{

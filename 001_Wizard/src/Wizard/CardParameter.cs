@@ -63,6 +63,8 @@ namespace Wizard
 		public int EvoAtk { get; private set; }
 		public int EvoLife { get; private set; }
 		public int Rarity { get; private set; }
+		public string Skill { get; private set; }
+		public string SkillTiming { get; private set; }
 		public string SkillCondition { get; private set; }
 		public string SkillTarget { get; private set; }
 		public string SkillOption { get; private set; }
@@ -111,7 +113,7 @@ namespace Wizard
 			ResourceCardId = cardId;
 			CardName = string.Empty;
 			TribeName = string.Empty;
-			SkillCondition = SkillTarget = SkillOption = SkillPreprocess = string.Empty;
+			Skill = SkillTiming = SkillCondition = SkillTarget = SkillOption = SkillPreprocess = string.Empty;
 			SkillDescription = EvoSkillDescription = Description = EvoDescription = string.Empty;
 			CardVoice = string.Empty;
 			DestroyEffectPath = string.Empty;
@@ -144,6 +146,8 @@ namespace Wizard
 			EvoAtk = GetInt(data, "evo_atk", Atk);
 			EvoLife = GetInt(data, "evo_life", Life);
 			Rarity = GetInt(data, "rarity", 1);
+			Skill = GetString(data, "skill", string.Empty);
+			SkillTiming = GetString(data, "timing", string.Empty);
 			SkillCondition = GetString(data, "skill_condition", string.Empty);
 			SkillTarget = GetString(data, "skill_target", string.Empty);
 			SkillOption = GetString(data, "skill_option", string.Empty);

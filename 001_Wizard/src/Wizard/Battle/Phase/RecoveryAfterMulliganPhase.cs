@@ -1,5 +1,4 @@
 using System;
-using Wizard.Battle.Core;
 using Wizard.Battle.Recovery;
 using Wizard.Battle.Skill.ApplyEffect;
 using Wizard.Battle.UI;

@@ -1,4 +1,3 @@
-using Wizard.Battle.Core;
 using Wizard.Battle.Recovery;
 using Wizard.Battle.UI;
 

@@ -1,4 +1,3 @@
-using Wizard.Battle.Core;
 using Wizard.Battle.Network;
 using Wizard.Battle.View.Vfx;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Wizard.BattleMgr;
-using StateBase = Wizard.BattleMgr.Operator.BattleOperatorStateBase;
 using Wizard.Battle;
 using Wizard.Battle.View.Vfx;
 using Battle.Option;

@@ -27,20 +27,47 @@ namespace Wizard.Battle.Player.ClassCharacter
 		/// <summary>
 		/// The emotion lines of the leader's skin.
 		/// </summary>
-		protected virtual Dictionary<ClassCharaPrm.EmotionType, Emotion> EmotionData
+		protected virtual Dictionary<ClassCharaPrm.EmotionType, Wizard.Emotion> EmotionData
 		{
 			get { return GameMgr.GetIns().GetDataMgr().GetEmotionDataBySkinId(_emotionId); }
 		}
 
 		public VfxBase PlayEmotion(ClassCharaPrm.EmotionType emotionType, float hideTextTime)
 		{
-			Emotion emotion;
+			Wizard.Emotion emotion;
 			var data = EmotionData;
 			if (!Enable || data == null || !data.TryGetValue(emotionType, out emotion))
 			{
 				return NullVfx.GetInstance();
 			}
-			return PlayEmotion(emotion.motion, emotion.face, emotion.voice_id, emotion.text, hideTextTime);
+			return PlayEmotion(GetMotionType(emotionType), GetFaceType(emotionType), emotion.voice_id, string.Empty, hideTextTime);
+		}
+
+		/// <summary>
+		/// Damage lines play the damage motion, evolution lines the special motion.
+		/// </summary>
+		protected static ClassCharaPrm.MotionType GetMotionType(ClassCharaPrm.EmotionType emotionType)
+		{
+			switch (emotionType)
+			{
+				case ClassCharaPrm.EmotionType.DAMAGE_L_1:
+				case ClassCharaPrm.EmotionType.DAMAGE_L_2:
+				case ClassCharaPrm.EmotionType.DAMAGE_S_1:
+				case ClassCharaPrm.EmotionType.DAMAGE_S_2:
+				case ClassCharaPrm.EmotionType.DAMAGE_S_3:
+					return ClassCharaPrm.MotionType.damage;
+				case ClassCharaPrm.EmotionType.EVOLUTION_1:
+				case ClassCharaPrm.EmotionType.EVOLUTION_2:
+				case ClassCharaPrm.EmotionType.EVOLUTION_3:
+					return ClassCharaPrm.MotionType.extra;
+				default:
+					return ClassCharaPrm.MotionType.idle;
+			}
+		}
+
+		protected static ClassCharaPrm.FaceType GetFaceType(ClassCharaPrm.EmotionType emotionType)
+		{
+			return GetMotionType(emotionType) == ClassCharaPrm.MotionType.damage ? ClassCharaPrm.FaceType.skin_02 : ClassCharaPrm.FaceType.skin_01;
 		}
 
 		public virtual VfxBase PlayEmotion(ClassCharaPrm.MotionType motionType, ClassCharaPrm.FaceType faceType, string voiceId, string text)
@@ -61,9 +88,9 @@ namespace Wizard.Battle.Player.ClassCharacter
 					_classCharacter.PlayMotion(motionType);
 					_classCharacter.ChangeFace(faceType);
 				}),
-				ParallelVfxPlayer.Create(_classCharacter.PlayVoice(voiceId, forcePlay), _classCharacter.ShowVoiceMessage(text)),
+				ParallelVfxPlayer.Create(_classCharacter.PlayVoice(voiceId, forcePlay), string.IsNullOrEmpty(text) ? NullVfx.GetInstance() : _classCharacter.ShowVoiceMessage(text)),
 				WaitVfx.Create(hideTextTime),
-				_classCharacter.HideVoiceMessage());
+				string.IsNullOrEmpty(text) ? NullVfx.GetInstance() : _classCharacter.HideVoiceMessage());
 		}
 
 		/// <summary>

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Battle.Extension;
-using Wizard.Battle.Logic;
 
 namespace Wizard.Battle.View.Vfx
 {

@@ -7,7 +7,6 @@ using Wizard.Battle.View.InPlay;
 using PandaTween;
 using UnityEngine;
 using Wizard.Battle.Extension;
-using Wizard.Battle.Logic;
 using Random = System.Random;
 
 namespace Wizard.Battle.View.Vfx

@@ -55,7 +55,7 @@ namespace Wizard.Battle.View.Vfx
                     "easetype", iTween.EaseType.easeOutExpo
                 ));
                 iTween.ScaleTo(cardView.GameObject, iTween.Hash(
-                    "scale", Wizard.Battle.Logic.Global.CARD_BATTLE_SCALE,
+                    "scale", Global.CARD_BATTLE_SCALE,
                     "time", rearrangeTime,
                     "islocal", true,
                     "easetype", iTween.EaseType.easeOutExpo
@@ -94,7 +94,7 @@ namespace Wizard.Battle.View.Vfx
                     "easetype", iTween.EaseType.easeOutExpo
                 ));
                 iTween.ScaleTo(cardView.GameObject, iTween.Hash(
-                    "scale", Wizard.Battle.Logic.Global.CARD_BATTLE_SCALE,
+                    "scale", Global.CARD_BATTLE_SCALE,
                     "time", rearrangeTime,
                     "islocal", true,
                     "easetype", iTween.EaseType.easeOutExpo

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Wizard.Battle.Resource
+namespace Wizard
 {
 	/// <summary>
 	/// The shaders of card materials: a material loaded from an asset bundle gets the shader of the
