@@ -675,6 +675,19 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		return FixedUseCost >= 0 && SelfBattlePlayer != null && SelfBattlePlayer.Pp >= FixedUseCost;
 	}
 
+	/// <summary>
+	/// The accelerate or crystallize skill with which the card is played in its other form, or
+	/// null when it has none.
+	/// </summary>
+	public SkillBase GetAccelerateOrCrystallizeTransformSkill()
+	{
+		if (Skills == null)
+		{
+			return null;
+		}
+		return Skills.FirstOrDefault(s => s.SkillPrm.buildInfo.Name == "accelerate" || s.SkillPrm.buildInfo.Name == "crystallize");
+	}
+
 	public MUTATION_TYPE GetTypeAccelerateOrCrystallize()
 	{
 		if (Skills == null)

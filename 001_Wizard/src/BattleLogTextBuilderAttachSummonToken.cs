@@ -106,7 +106,7 @@ public class BattleLogTextBuilderAttachSummonToken : BattleLogTextBuilderAttachS
     {
       list = CreateSummonDicBySelf();
     }
-    else if (SkillFilterCreator.ContentKeyword.OPT_NULL != option)
+    else if (SkillFilterCreator.ContentKeyword.OPT_NULL.ToStringCustom() != option)
     {
       list = CreateSummonDicByTokenIDs(SkillOptionValue.ParseOptionTokenID(option));
     }

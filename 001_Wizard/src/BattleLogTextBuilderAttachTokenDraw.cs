@@ -65,7 +65,7 @@ public class BattleLogTextBuilderAttachTokenDraw : BattleLogTextBuilderAttachSki
     {
       dic = CreateSummonDicBySelf();
     }
-    else if (SkillFilterCreator.ContentKeyword.OPT_NULL != option)
+    else if (SkillFilterCreator.ContentKeyword.OPT_NULL.ToStringCustom() != option)
     {
       dic = CreateTokenDrawDicByTokenIDs(SkillOptionValue.ParseOptionTokenID(option));
     }

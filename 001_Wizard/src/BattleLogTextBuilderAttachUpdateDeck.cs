@@ -27,7 +27,7 @@ public class BattleLogTextBuilderAttachUpdateDeck : BattleLogTextBuilderAttachSk
     var option = skill.OptionValue.GetOption(SkillFilterCreator.ContentKeyword.token_draw);
     // The token_draw option wins; its own swap count is used unless it is -1, then the number of
     // listed IDs.
-    if (option != SkillFilterCreator.ContentKeyword.OPT_NULL)
+    if (option != SkillFilterCreator.ContentKeyword.OPT_NULL.ToStringCustom())
     {
       IEnumerable<int> tokenIds = SkillOptionValue.ParseOptionTokenID(option);
       int swapCount = SkillOptionValue.ParseTokenOption(option);

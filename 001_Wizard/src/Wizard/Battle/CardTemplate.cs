@@ -23,5 +23,9 @@ namespace Wizard.Battle
 		public GameObject FrameEffectEvolve;
 		public GameObject FrameEffectHandCard;
 		public Collider Collider;
+		public LODGroup CardNormalLodGroup;
+		public MeshRenderer NormalCardBaseMeshTemp;
+		public GameObject _spellBoostFrameEffect;
+		public Renderer[] FrameEffectHandRenderer;
 	}
 }

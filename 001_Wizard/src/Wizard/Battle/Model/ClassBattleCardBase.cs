@@ -94,6 +94,24 @@ namespace Wizard.Battle.Model
 		}
 
 		/// <summary>
+		/// The defeated leader leaves the field: its life is 0 and its destruction is shown.
+		/// With isForce the destruction is shown even if its life was not brought to 0 by damage
+		/// (a battle restored at its end).
+		/// </summary>
+		public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isForce)
+		{
+			if (!isForce && Life > 0)
+			{
+				return NullVfx.GetInstance();
+			}
+			if (Life > 0)
+			{
+				Damage(Life, false);
+			}
+			return VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
+		}
+
+		/// <summary>
 		/// Shows the buffs given to the leader again.
 		/// </summary>
 		public void UpdateBuffView()
