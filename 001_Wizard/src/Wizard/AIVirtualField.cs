@@ -417,15 +417,22 @@ namespace Wizard
             int index = Array.IndexOf(CLASS_ORDER, clan);
             if (index < 0)
             {
-                return clan == AIScriptTokenArgType.NEMESIS_FOLLOWER && Convert.ToInt32(card.BaseCard.BaseParameter.Clan) == CLASS_ORDER.Length;
+                return clan == AIScriptTokenArgType.NEMESIS_FOLLOWER && ClanOf(card) == CLASS_ORDER.Length;
             }
-            return Convert.ToInt32(card.BaseCard.BaseParameter.Clan) == index;
+            return ClanOf(card) == index;
+        }
+
+        private static int ClanOf(AIVirtualCard card)
+        {
+            var prm = card.BaseCard.BaseParameter;
+            return prm != null ? (int)prm.Clan : 0;
         }
 
         private static bool IsTribe(AIVirtualCard card, AIScriptTokenArgType tribe)
         {
-            string name = card.BaseCard.Tribe.ToString().ToUpperInvariant().Replace(" ", "_");
-            return name.Contains(tribe.ToString());
+            var prm = card.BaseCard.BaseParameter;
+            string names = prm != null && prm.TribeName != null ? prm.TribeName.ToUpperInvariant().Replace(" ", "_") : string.Empty;
+            return names.Contains(tribe.ToString()) || card.BaseCard.Tribe.ToString() == tribe.ToString();
         }
 
         private bool MatchArgument(AIVirtualCard card, AIScriptTokenArgType type, float bound, AIVirtualCard owner, AIVirtualCard clashTarget)

@@ -37,8 +37,6 @@ namespace Wizard
             return Mathf.Abs(lhs - rhs) < 0.0001f;
         }
 
-        private static AISetUpData s_bufferedSetUp;
-
         private AIDeckData _deckData = new AIDeckData();
         private List<AIPolicyData> _policies = new List<AIPolicyData>();
         private readonly Dictionary<int, AIHandPlayEstimator> _handPlayEstimators = new Dictionary<int, AIHandPlayEstimator>();
@@ -84,33 +82,30 @@ namespace Wizard
         }
 
         /// <summary>
-        /// Buffers the set-up of the next AI: LoadBufferedBattleState of the AI made for the battle
-        /// reads it.
-        /// </summary>
-        public bool SetUpBattleState(int classId, AI_LOGIC_LV logicLv, string deckName, string styleName, string emoteName)
-        {
-            s_bufferedSetUp = new AISetUpData(classId, logicLv, deckName, styleName, emoteName, !string.IsNullOrEmpty(emoteName), false);
-            return LoadBufferedBattleState();
-        }
-
-        /// <summary>
-        /// Applies the buffered set-up: the class, the logic level and the deck's AI card data.
-        /// False when nothing was buffered.
+        /// Takes the enemy AI set-up that the data manager holds for this battle (logic level and
+        /// AI deck, set with the enemy deck): the deck's AI card data become the AI's. False when
+        /// that deck is not loaded; the AI then plays on the cards' own worth.
         /// </summary>
         public bool LoadBufferedBattleState()
         {
-            var setUp = s_bufferedSetUp;
-            if (setUp == null)
+            var dataMgr = GameMgr.GetIns().GetDataMgr();
+            LogicLevel = (AI_LOGIC_LV)Mathf.Clamp(dataMgr.m_EnemyAILogicLevel, (int)AI_LOGIC_LV.WEAK, (int)AI_LOGIC_LV.STRONG);
+            AIDeckData deck = null;
+            var fileNames = Data.Master != null ? Data.Master.AIDeckFileNameList : null;
+            if (fileNames != null && fileNames.GetFileNameList().Count > 0)
             {
-                return false;
+                try
+                {
+                    deck = dataMgr.m_AIDataLibrary.SearchDeckData("ai/" + fileNames.GetFileName(dataMgr.m_EnemyAIDeckId));
+                }
+                catch (KeyNotFoundException)
+                {
+                    deck = null;
+                }
             }
-            LogicLevel = setUp.logicLv;
-            _category = (AICategory)Mathf.Clamp(setUp.classID, 0, (int)AICategory.NEMESIS);
-            var library = GameMgr.GetIns().GetDataMgr().m_AIDataLibrary;
-            var deck = library != null && !string.IsNullOrEmpty(setUp.deckName) ? library.SearchDeckData(setUp.deckName) : null;
             _deckData = deck ?? new AIDeckData();
             StyleQuery = new AIStyleQuery(this, _policies, _category);
-            return true;
+            return deck != null;
         }
 
         /// <summary>
@@ -157,6 +152,12 @@ namespace Wizard
         {
             SelfBattlePlayer = selfBattlePlayer;
             OpponentBattlePlayer = opponentBattlePlayer;
+            // The AI's class is the one most of its non-neutral cards belong to.
+            var clans = selfBattlePlayer.DeckCardList.Concat(selfBattlePlayer.HandCardList)
+                .Where(c => c.BaseParameter != null && (int)c.BaseParameter.Clan > 0)
+                .GroupBy(c => (int)c.BaseParameter.Clan).OrderByDescending(g => g.Count()).FirstOrDefault();
+            _category = clans != null && clans.Key <= (int)AICategory.NEMESIS ? (AICategory)clans.Key : AICategory.ALL;
+            StyleQuery = new AIStyleQuery(this, _policies, _category);
             tokenManager.Clear();
             RefreshField(EmptyPlayPtn);
         }
@@ -252,6 +253,18 @@ namespace Wizard
                 var action = Cr_playoutActionSequence != null && Cr_playoutActionSequence.Count > 0
                     ? Cr_playoutActionSequence[0]
                     : ChooseAction();
+                if (LogicLevel == AI_LOGIC_LV.STRONG && action != null && action.Command == PlayOutCommand.ATTACK)
+                {
+                    // The order of the attacks is searched as a whole; its first attack is made.
+                    var attackSearch = new BestInstantAttackAI(this, ParamQuery);
+                    yield return attackSearch._CrSimulate(CurrentVirtualField, GetPlayPlans());
+                    var first = attackSearch.Cr_FirstActionInfo;
+                    if (first != null && first.Actor != null && (first.IsAttackLeader || first.Target != null))
+                    {
+                        var target = first.IsAttackLeader ? OpponentBattlePlayer.Class : first.Target.BaseCard;
+                        action = new AIPlayOutAction(PlayOutCommand.ATTACK, first.Actor.BaseCard, new List<BattleCardBase> { target });
+                    }
+                }
                 if (action == null || action.Command == PlayOutCommand.TURNEND)
                 {
                     mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(SelfBattlePlayer.IsPlayer));
@@ -308,6 +321,28 @@ namespace Wizard
             field.PlayPtnCostCache.RegistPlayPtnCostInfo(playPtn, field.AllyHandCards, SelfBattlePlayer.Pp);
             field.BestPlayPtn = playPtn;
             return playPtn;
+        }
+
+        /// <summary>
+        /// The plays to score after the attacks, by how many allies die in them: the best play
+        /// pattern with the tokens each of its cards brings, the same whatever dies.
+        /// </summary>
+        public PlayPtnWithToken[] GetPlayPlans()
+        {
+            var field = CurrentVirtualField;
+            var playPtn = field.BestPlayPtn;
+            var tokens = new List<TokenPlayPattern>();
+            foreach (int index in playPtn)
+            {
+                var ids = ParamQuery.GetAddedCardIdsWhenPlayout(field.AllyHandCards[index].BaseCard);
+                tokens.Add(new TokenPlayPattern(index, ids.Count * AIVirtualCard.VALUE_PER_COST, ids));
+            }
+            var plans = new PlayPtnWithToken[field.AllyInplayCards.Count + 1];
+            for (int i = 0; i < plans.Length; i++)
+            {
+                plans[i] = new PlayPtnWithToken(playPtn, tokens);
+            }
+            return plans;
         }
 
         /// <summary>
@@ -403,6 +438,10 @@ namespace Wizard
             var t = sim.CardListSet.AllCards.First(c => c.CardIndex == target.CardIndex && !c.IsAlly);
             float before = AISimulationUtility.EvaluateField(sim, EvaluationType.SELF_TURN);
             SimulateAttack(sim, a, t);
+            if (t.IsLeader)
+            {
+                sim.RunAfterLeaderAttackSimulation();
+            }
             float after = AISimulationUtility.EvaluateField(sim, EvaluationType.SELF_TURN);
             float score = after - before;
             if (!t.IsLeader)
@@ -430,10 +469,6 @@ namespace Wizard
             }
             attacker.TagCollections.AttackDamageTags.Execute(attacker, target);
             attacker.AttackableCount = Mathf.Max(0, attacker.AttackableCount - 1);
-            if (target.IsLeader)
-            {
-                field.RunAfterLeaderAttackSimulation();
-            }
         }
 
         /// <summary>

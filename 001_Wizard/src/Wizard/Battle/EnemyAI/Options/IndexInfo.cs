@@ -8,13 +8,13 @@ namespace Battle.EnemyAI.Options
     {
         public IndexInfo(int cardIndex, int zoneIndex, bool isInplay, int order)
         {
-            CardIndex = cardIndex;
+            Index = cardIndex;
             ZoneIndex = zoneIndex;
             IsInplay = isInplay;
             Order = order;
         }
 
-        public int CardIndex { get; private set; }
+        public int Index { get; private set; }
         public int ZoneIndex { get; private set; }
         public bool IsInplay { get; private set; }
         public int Order { get; private set; }
