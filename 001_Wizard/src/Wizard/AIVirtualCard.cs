@@ -532,13 +532,27 @@ namespace Wizard
         }
 
         /// <summary>
-        /// The worth of this card being destroyed for its side (its Break tags), less nothing for a
-        /// card that is not destroyed; isAttacked leaves out the tags that use EVAL, which the
-        /// attack evaluation counts itself.
+        /// The worth to its side of this card being destroyed (its Break tags; those that use EVAL
+        /// are left to the attack evaluation). When isAttacked, the break comes from an attack, and
+        /// a card that must be broken last is worth nothing then while its side has other cards.
         /// </summary>
         public float GetBreakBonus(List<int> playPtn, bool isAttacked)
         {
+            if (isAttacked && IsBreakLast(playPtn) && (IsAlly ? SelfField.AllyInplayCards : SelfField.EnemyInplayCards).Any(c => c != this && !c.IsDead))
+            {
+                return 0f;
+            }
             return TagCollections.BreakBonusTags.GetBreakBonus(this, playPtn);
+        }
+
+        /// <summary>
+        /// Scales the stats by rate (a play pattern's base stats rate), rounding down.
+        /// </summary>
+        internal void ScaleStats(float rate)
+        {
+            Attack = (int)(Attack * rate);
+            MaxLife = Math.Max(1, (int)(MaxLife * rate));
+            Life = Math.Min(Life, MaxLife);
         }
     }
 }

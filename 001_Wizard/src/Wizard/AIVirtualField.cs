@@ -159,7 +159,13 @@ namespace Wizard
 
         private AIVirtualCard CreateCard(BattleCardBase card, bool isAlly)
         {
-            return new AIVirtualCard(card, this, isAlly, AI != null ? AI.GetCardTags(card) : null);
+            var vcard = new AIVirtualCard(card, this, isAlly, AI != null ? AI.GetCardTags(card) : null);
+            float rate = ParamQuery != null ? ParamQuery.GetBaseStatsRate(card) : 1f;
+            if (rate != 1f)
+            {
+                vcard.ScaleStats(rate);
+            }
+            return vcard;
         }
 
         public EnemyAI AI { get; private set; }
@@ -656,9 +662,38 @@ namespace Wizard
                     card.SummonEvoTags.ExecuteSummonEvo(card, ParamQuery, summoned);
                     card.SummonRushTags.ApplySummonRush(card, BestPlayPtn, summoned);
                     card.TagCollections.SummonTags.Execute(card, summoned);
+                    ApplySummonBarriers(card, summoned);
                 }
             }
             return summoned;
+        }
+
+        // The SummonBarrier tags of holder: a damage cut or clip for the summoned cards they
+        // match, the holder itself or its leader.
+        private void ApplySummonBarriers(AIVirtualCard holder, List<AIVirtualCard> summoned)
+        {
+            foreach (var tag in holder.TagCollections.GetTags(AIPlayTagType.SummonBarrier))
+            {
+                var barrier = tag.ArgumentExpressions as AISummonBarrier;
+                if (barrier == null || barrier.CutOrClippingValue == null || !tag.CheckCondition(holder, BestPlayPtn, ParamQuery, this))
+                {
+                    continue;
+                }
+                var matched = MultipleFiltering(summoned, barrier.Filters, holder, BestPlayPtn, null, true);
+                if (matched == null || matched.Count == 0)
+                {
+                    continue;
+                }
+                var targets = barrier.BarrierTarget == AIScriptTokenArgType.SUMMON_FOLLOWER ? matched
+                    : new List<AIVirtualCard> { barrier.BarrierTarget == AIScriptTokenArgType.ALLY_CLASS ? (holder.IsAlly ? AllyClass : EnemyClass) : holder };
+                int value = (int)barrier.CutOrClippingValue.EvalArg(holder, BestPlayPtn, ParamQuery, this);
+                int range = barrier.ClippingRange != null ? (int)barrier.ClippingRange.EvalArg(holder, BestPlayPtn, ParamQuery, this) : 1000;
+                foreach (var target in targets)
+                {
+                    if (barrier.BarrierType == AIScriptTokenArgType.DAMAGE_CUT) target.DamageCutAmount += value;
+                    else target.AddDamageClippingInfo(value, range);
+                }
+            }
         }
 
         /// <summary>
