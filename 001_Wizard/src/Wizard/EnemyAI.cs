@@ -38,7 +38,7 @@ namespace Wizard
         }
 
         private AIDeckData _deckData = new AIDeckData();
-        private List<AIPolicyData> _policies = new List<AIPolicyData>();
+        private readonly List<AIPolicyData> _policies = new List<AIPolicyData>();
         private readonly Dictionary<int, AIHandPlayEstimator> _handPlayEstimators = new Dictionary<int, AIHandPlayEstimator>();
         private IEnumerator _coroutine;
         private AICategory _category = AICategory.ALL;
@@ -106,23 +106,6 @@ namespace Wizard
             _deckData = deck ?? new AIDeckData();
             StyleQuery = new AIStyleQuery(this, _policies, _category);
             return deck != null;
-        }
-
-        /// <summary>
-        /// Registers the AI data of a card (its play tags).
-        /// </summary>
-        public void RegisterCardData(AICardDataAsset asset)
-        {
-            _deckData.RegisterCardData(asset);
-        }
-
-        /// <summary>
-        /// Sets the style's policies, as read from the AI's style data.
-        /// </summary>
-        public void SetPolicies(List<AIPolicyData> policies)
-        {
-            _policies = policies ?? new List<AIPolicyData>();
-            StyleQuery = new AIStyleQuery(this, _policies, _category);
         }
 
         public AICardData SearchCardData(int baseCardId)
