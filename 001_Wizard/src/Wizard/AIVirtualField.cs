@@ -71,6 +71,14 @@ namespace Wizard
                 AllyHandCards.Add(copy);
                 CardListSet.AddHandCard(copy);
             }
+            foreach (var card in src.CardListSet.AllyDestroyedCards)
+            {
+                CardListSet.AddAllyDestroyedCard(new AIVirtualCard(card, this));
+            }
+            foreach (var card in src.CardListSet.EnemyDestroyedCards)
+            {
+                CardListSet.AddEnemyDestroyedCard(new AIVirtualCard(card, this));
+            }
         }
 
         /// <summary>
