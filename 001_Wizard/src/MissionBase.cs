@@ -1,7 +1,6 @@
 using Data.Entity;
 using UnityEngine;
 using Wizard.Dialog.Mission;
-using Feed = Wizard.SNS.Feed;
 
 /// <summary>
 /// Holds the inspector references for the mission list: the scroll view and the row objects.

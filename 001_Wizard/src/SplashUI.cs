@@ -1,8 +1,7 @@
-using Dortedor.Framework;
 using UnityEngine;
 using System.Collections;
 
-public class SplashUI : Dortedor.Framework.UIBase {
+public class SplashUI : UIBase {
 	[SerializeField]
 	private UITexture DortedorLogo;
 	[SerializeField]

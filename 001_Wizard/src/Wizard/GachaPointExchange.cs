@@ -22,7 +22,7 @@ namespace Wizard
         const float CARD_OBJECT_COLLIDER_SCALE = 0.9f;
 
         [SerializeField]
-        SimpleScrollViewUI _gachaPointScrollView;
+        GuildScrollViewUI _gachaPointScrollView;
         [SerializeField]
         TabList _tabListClass;
         [SerializeField]

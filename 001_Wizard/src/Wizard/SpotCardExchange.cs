@@ -18,7 +18,7 @@ namespace Wizard
         [SerializeField]
         private UILabel _labelSpotCardPoint;                // スポットカードポイント
         [SerializeField]
-        private SimpleScrollViewUI _spotCardScrollView;     // スポットカードリストスクロールビュー
+        private GuildScrollViewUI _spotCardScrollView;     // スポットカードリストスクロールビュー
         [SerializeField]
         private UILabel _labelNoSpotCardList;               // スポットカードがないメッセージラベル
         [SerializeField]

@@ -8,7 +8,7 @@ using Wizard;
 using Wizard.LineUp;
 using Wizard.SearchRefine;
 using Wizard.Sound;
-using EffectUtility;
+using static Wizard.EffectUtility;
 
 namespace Wizard.Battle.UI
 {

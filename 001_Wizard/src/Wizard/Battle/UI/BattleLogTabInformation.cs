@@ -4,7 +4,6 @@ using Evolve;
 using SkillBehaviors;
 using UnityEngine;
 using Wizard.Battle.Gimmicks;
-using Common;
 using static Wizard.Data;
 using Event;
 using Wizard;
@@ -12,8 +11,7 @@ using Wizard.LineUp;
 using Wizard.SearchRefine;
 using Wizard.Sound;
 using Wizard.Summon;
-using EffectUtility;
-using Rect = Common.Rect;
+using static Wizard.EffectUtility;
 
 namespace Wizard.Battle.UI
 {

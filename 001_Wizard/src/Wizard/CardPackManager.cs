@@ -1,0 +1,63 @@
+using System;
+using Cute;
+using UnityEngine;
+
+namespace Wizard
+{
+	/// <summary>
+	/// Opens the card packs just bought: the pack of the gacha is shown, a tap opens it, and the
+	/// screen goes back to the scene it came from, where the drawn cards are listed. With opening
+	/// skipped, or with no pack to show, the cards are listed at once.
+	/// </summary>
+	public class CardPackManager : MonoBehaviour
+	{
+		private const string CARD_PACK_PREFAB_PATH = "Prefab/Gacha/CardPack_";
+
+		[SerializeField]
+		private Transform _packParent;
+
+		private CardDetailUI _cardDetail;
+		private UIManager.ViewScene _returnScene;
+		private GameObject _pack;
+
+		/// <summary>
+		/// True when the packs were not opened one by one; the scene then lists all the cards.
+		/// </summary>
+		public bool IsSkipped { get; private set; }
+
+		public void Init(bool isSkipOpen, CardDetailUI cardDetail, UIManager.ViewScene returnScene, Action onReady)
+		{
+			IsSkipped = isSkipOpen;
+			_cardDetail = cardDetail;
+			_returnScene = returnScene;
+			onReady.Call();
+		}
+
+		public void StartInstantiateCardPack(PackConfig packConfig)
+		{
+			var prefab = IsSkipped ? null : Resources.Load(CARD_PACK_PREFAB_PATH + packConfig.parent_gacha_id) as GameObject;
+			if (prefab == null)
+			{
+				IsSkipped = true;
+				Finish();
+				return;
+			}
+			_pack = Instantiate(prefab, _packParent != null ? _packParent : transform);
+			UIEventListener.Get(_pack).onClick = go => Finish();
+		}
+
+		private void Finish()
+		{
+			if (_pack != null)
+			{
+				Destroy(_pack);
+				_pack = null;
+			}
+			if (_cardDetail != null)
+			{
+				_cardDetail.CloseDefault(false);
+			}
+			UIManager.GetInstance().ChangeViewScene(_returnScene);
+		}
+	}
+}
