@@ -873,7 +873,7 @@ public class UIManager : MonoBehaviour, IManager {
 	}
 
 	// OnReadyViewSceneによる画面切り替えの解除を行う
-	public void OnReadyViewScene(bool isFadein, Action onFinishChangeView = null, Action onFinishFadeIn = null)
+	public void OnReadyViewScene(bool isFadein = true, Action onFinishChangeView = null, Action onFinishFadeIn = null)
 	{
 		// The fade-in is queued before onFinishChangeView, and multicast delegates run in the
 		// order they were added, so the fade starts first.
@@ -2525,7 +2525,7 @@ public class UIManager : MonoBehaviour, IManager {
 		}
 	}
 
-	public void CreateLegendCrystalDialog(string scrollToProductId, Action onCancel = null, Action onFinish = null)
+	public void CreateLegendCrystalDialog(string scrollToProductId = null, Action onCancel = null, Action onFinish = null)
 	{
 		SpecialCrystalDialog.Create(_legendCrystalBuyDialogPrefab, scrollToProductId, onCancel, onFinish);
 	}
