@@ -817,11 +817,7 @@ public class AreaSelectUI : UIBase
 
                 deckSelectEnd.OnSelectDeckWithConfirmAction(
                     deck: deck
-                    , confirmAction: DecideDeckAndStartStory
-                    , exitAction: null
-                    , changeAction: null
-                    , infoAction: null
-                    , helpAction: null
+                    , onConfirmEvent: DecideDeckAndStartStory
                     );
             };
 
@@ -1395,7 +1391,7 @@ public class AreaSelectUI : UIBase
             _loadStatusTutorialEffect = LoadStatusTutorialEffect.Loading;
 
             // Loaded synchronously. The Loading state is kept as a guard for the wait loop below.
-            GameMgr.GetIns().GetEffectMgr().InitCommonEffect("Json/EffectTutorialData", isAsync:false, isCache:false, isLoadForBattle:false, () =>
+            GameMgr.GetIns().GetEffectMgr().InitCommonEffect("Json/EffectTutorialData", false, false, false, () =>
             {
                 _loadStatusTutorialEffect = LoadStatusTutorialEffect.Loaded;
             });

@@ -146,7 +146,7 @@ public class Bgm
 		var cueName = info.CueName;
 		m_PlayBgmCueName = cueName;
 
-		Cute.Toolbox.AudioManager.PlayBgmFromName(cuesheet, m_PlayBgmCueName, cuesheet, cuesheet, m_CurrentBgmIdx, loop: false, FadeTime: FadeInTime, FadeOutTime: FadeOutTime);
+		Cute.Toolbox.AudioManager.PlayBgmFromName(cuesheet, m_PlayBgmCueName, cuesheet, cuesheet, m_CurrentBgmIdx, loop: false, FadeTime: FadeInTime, OffsetTime: FadeOutTime);
 	}
 
 	public virtual void Play(string cuename, float fadeInTime, long startTime)

@@ -2310,7 +2310,7 @@ public class CardDetailUI : UIBase {
 	/// The layer and card master must be set before InitializeCard. The card objects take
 	/// LayerDetail, and the event setup needs those objects to exist.
 	/// </summary>
-	public void Initialize(int DetailLayer, CardMaster.UseType useType, IFormatBehavior formatBehaviorForCardPoolChange = null) {
+	public void Initialize(int DetailLayer, CardMaster.UseType useType = CardMaster.UseType.Default, IFormatBehavior formatBehaviorForCardPoolChange = null) {
 		_formatBehaviorForCardPoolChange = formatBehaviorForCardPoolChange;
 		ChangeCardMaster(useType);
 		LayerDetail = DetailLayer;

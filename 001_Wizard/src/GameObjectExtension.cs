@@ -8,7 +8,7 @@ public static class GameObjectExtension
     /// <param name="gameObject">ゲームオブジェクト</param>
     /// <param name="layer">レイヤー</param>
     /// <param name="isSetChildren">子にも反映するか</param>
-    public static void SetLayer( this GameObject gameObject, int layer, bool isSetChildren )
+    public static void SetLayer( this GameObject gameObject, int layer, bool isSetChildren = true )
     {
         // Unity's == also treats destroyed objects as null, so they are skipped.
         if( gameObject == null )

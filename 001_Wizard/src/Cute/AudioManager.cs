@@ -621,7 +621,7 @@ namespace Cute
 		/// <param name="acbName">流したい曲の名前</param>
 		/// <param name="awbName">AWBファイルを使用する場合の名前</param>
 		/// <param name="bgmId">BGMのID</param>
-		public int PlayBgmFromName(string cueSheet, string cueName, string acbName, string awbName = "", int bgmId = 0, bool loop = true, float FadeInfime = 0f, float OffsetTime = 0f, long startTime = 0L)
+		public int PlayBgmFromName(string cueSheet, string cueName, string acbName, string awbName = "", int bgmId = 0, bool loop = true, float FadeTime = 0f, float OffsetTime = 0f, long startTime = 0L)
 		{
 			// Compares against the last cue started by name. StopBgm clears _bgmName, so a stopped
 			// cue can be started again.
@@ -651,7 +651,7 @@ namespace Cute
 				// フェードイン開始時間を保存したのでいったんセット
 				_bgm[bgmId].player.ResetFaderParameters();
 				_bgm[bgmId].player.SetStartTime(startTime);
-				_bgm[bgmId].player.SetFadeInTime( (int)(FadeInfime * 1000.0f) );
+				_bgm[bgmId].player.SetFadeInTime( (int)(FadeTime * 1000.0f) );
 				_bgm[bgmId].player.SetFadeInStartOffset( (int)( OffsetTime * 1000.0f) );
 				_bgm[bgmId].loop = loop;
 				// _bgmPlayback is replaced on every start, and later volume updates target it.

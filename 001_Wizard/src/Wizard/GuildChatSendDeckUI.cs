@@ -99,7 +99,7 @@ namespace Wizard
 
 			var deckDecisionUI = Instantiate(_prefabDeckDecisionUI);
 			deckDecisionUI.SetText(systemText.Get("Guild_Chat_0012", deckData.GetDeckName()));
-			deckDecisionUI.Initialize(deckData);
+			deckDecisionUI.Initialize(deckData, null);
 
 			dialog.SetObj(deckDecisionUI.gameObject);
 			// Button 2 opens the deck's card list and leaves the confirm dialog open.

@@ -69,7 +69,7 @@ namespace Wizard
                 /// value without it throws at resolution[1]. Rows are added next to any existing
                 /// ones, and _items and PossibleValues are left unchanged.
                 /// </summary>
-                public void SetPossibleResolutionValues(List<string> possibleValues, bool resizeListSprite)
+                public void SetPossibleResolutionValues(List<string> possibleValues, bool resizeListSprite = true)
                 {
                     for (int i = 0; i < possibleValues.Count; ++i)
                     {
@@ -120,7 +120,7 @@ namespace Wizard
                     }
                 }
 
-                public void SetPossibleIdValues(List<string> possibleValues, bool resizeListSprite)
+                public void SetPossibleIdValues(List<string> possibleValues, bool resizeListSprite = true)
                 {
                     // Entries are text ids. PossibleValues then holds the translated text, not the
                     // ids.
@@ -132,7 +132,7 @@ namespace Wizard
                 /// so ["a", "", "b"] gives PossibleValues ["a", "b"] and indices can differ from
                 /// the input.
                 /// </summary>
-                public void SetPossibleValues(List<string> possibleValues, bool resizeListSprite, System.Func<string, string> textChange = null)
+                public void SetPossibleValues(List<string> possibleValues, bool resizeListSprite = true, System.Func<string, string> textChange = null)
                 {
                     if (_possibleValues != null)
                     {

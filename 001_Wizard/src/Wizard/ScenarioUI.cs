@@ -1283,7 +1283,7 @@ namespace Wizard
 				// 戦闘シーンが無いストーリの場合は、クリアの結果を見せてから
 				// 次の画面遷移をする
 				var resultAnimationAgent = new NoBattleStoryResultAnimationAgent();
-				yield return StartCoroutine(resultAnimationAgent.RunUI(resultControl));
+				yield return StartCoroutine(resultAnimationAgent.RunUI(resultControl, null, true));
 			}
 
 			// 次画面遷移

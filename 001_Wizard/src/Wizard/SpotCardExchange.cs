@@ -235,7 +235,7 @@ namespace Wizard
 
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_SLIDE_BTN);
 
-            _cardDetail.CloseDefault();
+            _cardDetail.CloseDefault(false);
             _cardDetail.ShowCardDetail(_cardObjectList[nextIndex].CardObj);
             _cardDetailIndex = nextIndex;
             UpdateCardDetailArrowButtonVisible();

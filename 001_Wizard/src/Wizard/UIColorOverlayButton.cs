@@ -108,7 +108,7 @@ namespace Wizard
             }
             else
             {
-                _sprite.SetShader(_defaultShader, recreateMaterial: true);
+                _sprite.SetShader(_defaultShader, isSharedMaterial: false);
             }
 
             // Remembered so SetMaterialParameter swaps shaders only when the collider state

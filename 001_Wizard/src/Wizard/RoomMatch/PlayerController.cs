@@ -248,7 +248,7 @@ namespace Wizard.RoomMatch
 		}
 
 		/// <summary>BattleServerへのNetworkTask通信</summary>
-		public void ConnectAPI(BaseTask task, Action callback)
+		public void ConnectAPI(BaseTask task, Action callback = null)
 		{
 			// IsConnect stays true until either the success callback or an error handler clears
 			// it.

@@ -991,7 +991,7 @@ namespace Wizard.RoomMatch
                 // The shader setup returns extra asset paths. These are added to
                 // RoomResourcePathList so ReleaseResource frees them along with the background.
                 RoomResourcePathList.AddRange(GameMgr.GetIns().GetEffectMgr().SetUIParticleShader(
-                    _backEffectObject, null, drawOrder: false, absoluteRenderQueue: false));
+                    _backEffectObject, null, false, false));
                 _backEffectObject.SetActive(true);
 
                 // 背景エフェクト位置調整

@@ -536,7 +536,7 @@ namespace Wizard.RoomMatch {
 		}
 
 		private void OnClickGuildAndFriendInvite(Player player) {
-			DialogBase dialog = parent.CreateDialog(Data.SystemText.Get("RoomBattle_0119"));
+			DialogBase dialog = parent.CreateDialog(Data.SystemText.Get("RoomBattle_0119"), null);
 			dialog.SetButtonLayout(DialogBase.ButtonLayout.CloseBtn);
 			var obj = GameObject.Instantiate(parent.RoomRoot.GuildAndFriendInvitePrefab);
 			dialog.SetObj(obj);

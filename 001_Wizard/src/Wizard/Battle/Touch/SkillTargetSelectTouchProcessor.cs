@@ -557,7 +557,7 @@ namespace Wizard.Battle.Touch
 			{
 				// When more than 4 cards are selectable, the large alert layout is used.
 				PanelMgr.BattleAlertType type = ((_selectCardCount > 4) ? PanelMgr.BattleAlertType.SelectTargetCardOver : PanelMgr.BattleAlertType.SelectTargetCard);
-				_battlePlayer.PlayerBattleView.ShowAlert(type, is_reverse_x: false, text);
+				_battlePlayer.PlayerBattleView.ShowAlert(type, false, text);
 				_isShowMassage = true;
 			}
 		}

@@ -206,7 +206,7 @@ namespace Wizard.Battle.Tutorial
                 TutoSkipBtn.gameObject.SetActive(false);
                 MulliganInfoControl mulliganInfoControl = MulliganMgr.GetMulliganInfo();
                 mulliganInfoControl.SubmitBtn.isEnabled = false;
-                mulliganInfoControl.SubmitBtn.UpdateColor(in_isFancy: true);
+                mulliganInfoControl.SubmitBtn.UpdateColor(true);
                 
                 // The first popup waits until the mulligan screen actually opens; it is shown
                 // after a one second delay and random drawing is turned on.
@@ -253,7 +253,7 @@ namespace Wizard.Battle.Tutorial
                     // Submit becomes clickable only after both swaps and the explaining popup, so
                     // the player cannot skip the swap.
                     mulliganInfoControl.SubmitBtn.isEnabled = true;
-                    mulliganInfoControl.SubmitBtn.UpdateColor(in_isFancy: true);
+                    mulliganInfoControl.SubmitBtn.UpdateColor(true);
                 };
             }
 

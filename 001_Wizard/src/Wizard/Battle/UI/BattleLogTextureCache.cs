@@ -169,7 +169,7 @@ namespace Wizard.Battle.UI
 			// callback.
 			cachedTextureCard.AddOnLoadEndListener(setTarget);
 			_cachedTextureCard.Add(cachedTextureCard);
-			DetailPanelControl.LoadCardHeaderTexture(card.BaseParameter.NormalCardId, card.IsUnit, setTarget, isEvolution, isReplace: true, delegate(Texture tex)
+			DetailPanelControl.LoadCardHeaderTexture(card.BaseParameter.NormalCardId, card.IsUnit, setTarget, isEvolution, isBattleLogHeader: true, delegate(Texture tex)
 			{
 				cachedTextureCard.OnLoadEnd(tex);
 			});

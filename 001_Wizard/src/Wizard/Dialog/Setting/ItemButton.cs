@@ -63,7 +63,7 @@ namespace Wizard.Dialog.Setting
 			_button.pressedSprite = spriteName;
 		}
 
-		public void SetSpriteOnButtonName( string spriteName, bool isMakePixelPerfect )
+		public void SetSpriteOnButtonName( string spriteName, bool isMakePixelPerfect = false )
 		{
 			_spriteOnButton.spriteName = spriteName;
 

@@ -148,7 +148,7 @@ namespace Wizard.UI.Profile
 			foreach (ClassPageItem current in this._itemDict.Values)
 			{
 				current.Init();
-				this._mainScript.StartTweenAlpha(current._tweenAlpha, false);
+				this._mainScript.StartTweenAlpha(current._tweenAlpha, false, false);
 			}
 		}
 

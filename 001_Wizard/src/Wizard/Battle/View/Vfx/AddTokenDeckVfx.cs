@@ -77,7 +77,7 @@ namespace Wizard.Battle.View.Vfx
                 unSpreadParallelVfx.Register(InstantVfx.Create(() =>
                 {
                     iTween.MoveTo(drawList[index].BattleCardView.GameObject, iTween.Hash(
-                        "position", GetSortPosition(drawList), "time", CARD_UN_SORT_TIME,
+                        "position", GetSortPosition(drawList, 0, 1), "time", CARD_UN_SORT_TIME,
                         "islocal", true,
                         "easetype", iTween.EaseType.easeInOutQuad));
                 }));

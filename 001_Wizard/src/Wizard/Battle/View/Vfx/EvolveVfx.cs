@@ -56,7 +56,7 @@ namespace Wizard.Battle.View.Vfx
                 if (GameMgr.GetIns().IsWatchBattle)
                 {
                     var watch = mgr as NetworkWatchBattleMgr;
-                    if( watch != null ) mgr.VfxMgr.RegisterImmediateVfx(watch.CreateVfxResetPositionByCardBase(card));
+                    if( watch != null ) mgr.VfxMgr.RegisterImmediateVfx(watch.CreateVfxResetPositionByCardBase(card, null));
                 }
                 
             }));
@@ -183,7 +183,7 @@ namespace Wizard.Battle.View.Vfx
                             "easetype", iTween.EaseType.easeInOutExpo
                             ) );
                 } ),
-                new PlayEffectVfx( ()=>{return  effect1GameObject; }, card.BattleCardView.GameObject.transform, playSE: false ),
+                new PlayEffectVfx( ()=>{return  effect1GameObject; }, card.BattleCardView.GameObject.transform ),
                 WaitVfx.Create( 0.25f ) // フィールドに来るまで少し待つ
                 ) );
             
@@ -217,7 +217,7 @@ namespace Wizard.Battle.View.Vfx
             {
                 parallelVfx.Register( card.BattleCardView.m_BattleCamera.ShakeCamera( Vector3.one * ( count * 0.02f ), 0.1f, (count * 0.1f) ) );
             }
-            parallelVfx.Register( new PlayEffectVfx( ()=>{ return effect2GameObject; }, card.BattleCardView.Transform, playSE: false ) );
+            parallelVfx.Register( new PlayEffectVfx( ()=>{ return effect2GameObject; }, card.BattleCardView.Transform ) );
             this.Register( parallelVfx );
 
 
@@ -277,7 +277,7 @@ namespace Wizard.Battle.View.Vfx
                         ));
                     }),
 
-                    new PlayEffectVfx(() =>{ return effect3GameObject; }, card.BattleCardView.GameObject.transform, playSE: false)));
+                    new PlayEffectVfx(() =>{ return effect3GameObject; }, card.BattleCardView.GameObject.transform)));
 
             // 進化後の絵でカードを出す
             this.Register( InstantVfx.Create( () =>

@@ -15,7 +15,7 @@ namespace Wizard.Battle.View.Vfx
         // エフェクト生成を追加
         public PlayEffectAndSeVfx PlayEffectAndSeVfxData { get; private set; }
 
-        public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime)
+        public LoadAndPlayEffectVfx(string fileName, string criSeName, Transform baseTransform, float waitTime = 0f)
         {
             // Only the transform's position is passed, through a delegate. Following stays off.
             Setup(fileName, criSeName, () => baseTransform.position, waitTime);

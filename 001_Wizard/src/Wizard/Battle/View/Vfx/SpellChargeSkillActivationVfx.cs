@@ -34,8 +34,8 @@ namespace Wizard.Battle.View.Vfx
 				//コストさげるエフェクト
 				Register(new PlayEffectAndSeVfx(
 					()=>effectGameObject, targetCardView.Transform, 
-					isSpreadOut: false, isHandCard: false, 
-					isHandViewCard: true));
+					false, false, 
+					true));
 				Register(WaitVfx.Create(0.4f));
 			}));
 		}

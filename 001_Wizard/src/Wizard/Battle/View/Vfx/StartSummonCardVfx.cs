@@ -43,7 +43,7 @@ namespace Wizard.Battle.View.Vfx
             //召喚前の準備
             Register(new SummonCardPreperationVfx(_card));
             //召喚
-            Register(new SummonUnitVfx(_card,resourceMgr: resourceMgr));
+            Register(new SummonUnitVfx(_card, false, true, resourceMgr: resourceMgr));
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Wizard.Battle.View.Vfx
             }
 
             //枚数表記
-            Register(new ShowCardNumberLabelVfx(cardView));
+            Register(new ShowCardNumberLabelVfx(cardView, true));
             Register(InstantVfx.Create(() =>
             {
                 // A zero time skips the move entirely; the card stays where it is.

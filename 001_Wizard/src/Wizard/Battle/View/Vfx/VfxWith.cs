@@ -5,7 +5,7 @@ namespace Wizard.Battle.View.Vfx
     /// </summary>
     public class VfxWith<T>
     {
-        public VfxWith(VfxBase vfx, T value)
+        public VfxWith(VfxBase vfx, T value = default)
         {
             Vfx = vfx;
             Value = value;
