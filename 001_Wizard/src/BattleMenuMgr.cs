@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Wizard;
 
 
 public class BattleMenuMgr : MonoBehaviour

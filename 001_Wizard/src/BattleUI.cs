@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Cute;
 using System;
+using Wizard;
 
 public class BattleUI : UIBase
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using Wizard;
 
 /// <summary>
 /// Plays the class-change effect tinted with the colour of the new clan.

@@ -6,6 +6,7 @@ using Wizard.Battle;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.UI;
+using Wizard;
 
 /// <summary>
 /// Opponent-side status panel with deck, grave and hand counts, the PP and EP panels, and their

@@ -1,3 +1,4 @@
+using Wizard.Battle;
 /// <summary>
 /// 観戦用にレジスト時の操作を管理します。
 /// </summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using Wizard;
 
 /// <summary>
 /// プレイヤーのプレイキューを画面に反映するクラス

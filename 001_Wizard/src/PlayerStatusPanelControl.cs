@@ -4,6 +4,7 @@ using Wizard.Battle.View;
 using System.Collections.Generic;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.UI;
+using Wizard;
 
 public class PlayerStatusPanelControl : MonoBehaviour,IStatusPanelControl
 {

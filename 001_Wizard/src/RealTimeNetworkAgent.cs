@@ -16,6 +16,7 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
 using Wizard.RoomMatch;
 using Wizard.Battle.Recovery;
+using Wizard.Battle;
 
 public class RealTimeNetworkAgent : MonoBehaviour
 {

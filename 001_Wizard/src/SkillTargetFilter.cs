@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle;
+using Wizard;
 
 public class SkillTargetSkillDestroyedCardFilter : ISkillTargetFilter
 {

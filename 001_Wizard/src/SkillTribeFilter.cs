@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle;
+using Wizard;
 
 /// <summary>
 /// Keeps the cards of one tribe ("=") or of every other tribe ("!=").

@@ -4,6 +4,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle.Recovery;
 using Wizard.Title;
+using Wizard.Scripts.UI.Maintenance;
 
 /// <summary>
 /// Title screen controller. Buttons respond only while no game setup is running and no automatic

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Wizard;
 using static Wizard.Data;
 
 public class TutorialResultAnimationAgent : ResultAnimationAgent {

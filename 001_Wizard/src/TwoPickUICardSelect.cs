@@ -1,6 +1,7 @@
 using static Wizard.Data;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 using Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick;
+using Wizard;
 
 
 /// <summary>

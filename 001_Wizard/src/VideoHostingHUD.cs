@@ -489,7 +489,7 @@ public class VideoHostingHUD : MonoBehaviour {
             {
                 VideoHostingUtil.AutoPauseRecording(false);
             }
-            _menuDialog = UIManager.GetInstance().createSetting(Dialog.Setting.SettingBase.Type.VIDEOHOSTING_MENU_RECORD);
+            _menuDialog = UIManager.GetInstance().createSetting(Wizard.Dialog.Setting.SettingBase.Type.VIDEOHOSTING_MENU_RECORD);
             _menuDialog.SetTitleLabel(Data.SystemText.Get("VideoHosting_0047"));
             // Clearing _menuDialog on close is what allows the menu to open again.
             _menuDialog.OnClose += OnCloseRecordingMenu;

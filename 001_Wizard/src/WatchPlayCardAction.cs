@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.View.Vfx;
+using Wizard.Battle;
 using static NetworkBattleDefine;
 
 /// <summary>

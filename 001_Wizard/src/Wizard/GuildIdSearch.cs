@@ -4,6 +4,7 @@ using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// ギルドID検索
 	/// </summary>

@@ -1,6 +1,7 @@
 using static Cute.Toolbox;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
+using Wizard.Battle.Resource;
 
 namespace Wizard.Battle.View
 {
