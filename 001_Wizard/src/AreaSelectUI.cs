@@ -922,21 +922,21 @@ public class AreaSelectUI : UIBase
             };
             //デッキ作成、デッキリスト表示へ
             DialogBase dialog = UIManager.GetInstance().CreateDeckDialogDeckList(
-                deckDataList: deckList
-                , isVisibleCreateNewDeckButton: isVisibleCreateNewDeckButton
-                , onBackNewCreate: null
-                , onSelectDeck: onSelectDeck
-                , isExitDeckSelect: true
-                , isOpenNewCreateOnInit: true
-                , isVisibleDeckEditButton: false
-                , ableDeckClassIdList: ableDeckClassIdList
-                , function: null
+                deckList: deckList
+                , isVisibleCreateNew: isVisibleCreateNewDeckButton
+                , customDeckHeader: null
+                , OnSelectDeck: onSelectDeck
+                , isVisibleDefaultDeck: true
+                , disableAllEmptyPage: true
+                , isDisplayCurrentChara: false
+                , activeClassIdList: ableDeckClassIdList
+                , customDisplayHandler: null
                 , isActiveIncompleteDeck: isActiveIncompleteDeck
-                , deckIndividualFilter: Format.LastBattle
-                , isVisibleFormatObj: false
-                , isWithSlide: true
-                , createDeckListHeader: StoryDeckSelectHeader
-                , isPreFillAtLastBattle: true
+                , format: Format.Max
+                , needRequestDeckListAPI: false
+                , isVisiblePageTitle: true
+                , deckHeaderCustomize: StoryDeckSelectHeader
+                , enableFormatDisplayChangeDynamic: true
                 , CustomizeDeckSelectBeforeLoad
                 , CustomizeDeckSelectAfterLoad
                 , true

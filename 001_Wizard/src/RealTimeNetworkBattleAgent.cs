@@ -10,7 +10,6 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 using static Wizard.RoomMatch.PlayerController;
-using File = Wizard.File;
 
 public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 {
@@ -343,7 +342,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 	)
 	{
 		base.PlayReceiveData( synchronizeData );
-		Wizard.Battle.NetworkBattleDefine.NetworkBattleURI receiveUri = Wizard.Battle.NetworkBattleDefine.NetworkBattleURI.None;
+		NetworkBattleDefine.NetworkBattleURI receiveUri = NetworkBattleDefine.NetworkBattleURI.None;
 		bool isException = false;
 		try
 		{

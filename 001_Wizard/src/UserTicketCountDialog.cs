@@ -228,7 +228,7 @@ public class UserTicketCountDialog : MonoBehaviour
 			 
 				    // Only items with a gift transition entry of item reward type get a card pack
 				    // link; the others lose the button.
-				    Wizard.GiftTransition data2 = Wizard.Data.Master.GiftTransitionList.Find(gift => gift._rewardType == (int)Wizard.NetworkDefine.REWARDTYPE.ITEM && gift._rewardDetailId == UserGoodsId);
+				    Wizard.GiftTransition data2 = Wizard.Data.Master.GiftTransitionList.Find(gift => gift._rewardType == (int)Wizard.UserGoods.Type.Item && gift._rewardDetailId == UserGoodsId);
 				
 			        if( data2 != null )
 			        {

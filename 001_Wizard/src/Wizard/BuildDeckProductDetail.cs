@@ -77,7 +77,7 @@ namespace Wizard
 				var cardId = sortedRewardCardList[i];
 				var cardName = UserGoods.getUserGoodsName(UserGoods.Type.Card, cardId);
 				var num = rewardCardDict[cardId];
-				cardNameStringBuilder.Append(SystemText.Get("Shop_0121", cardName, num.ToString()));
+				cardNameStringBuilder.Append(Data.SystemText.Get("Shop_0121", cardName, num.ToString()));
 				cardNameStringBuilder.Append("\n");
 				cardTotalNum += num;
 			}

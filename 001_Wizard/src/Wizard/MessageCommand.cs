@@ -61,7 +61,7 @@ namespace Wizard{
 							// Only characters in the speaker's group are changed: the speaker goes
 							// to the very front and the rest go to the back. Other groups keep
 							// their layers.
-							chara.SetLayer( (key == frontCharaID)? ScenarioFormat.CHARA_LAYER.最初面 : ScenarioFormat.CHARA_LAYER.後ろ面);
+							chara.SetLayer( (key == frontCharaID)? ScenarioFormat.CHARA_LAYER.前 : ScenarioFormat.CHARA_LAYER.後);
 						}
 					}
 				}

@@ -168,7 +168,7 @@ namespace Wizard
         case UserGoods.Type.Item:
           // An item missing from Master.ItemList, or any other type, returns early and leaves the
           // texture unchanged.
-          Item item = Master.ItemList.Find( data => data.UserGoodsId == rewardInfo.UserGoodsId);
+          Item item = Data.Master.ItemList.Find( data => data.UserGoodsId == rewardInfo.UserGoodsId);
           if (item == null)
           {
             return;

@@ -122,7 +122,7 @@ namespace Wizard
 		{
 			// Distinct drops repeated set ids so each set is listed once. The ids are looked up as
 			// strings, and a new list is built on every read.
-			get { return Data.Load.data.RotationCardSetList.Distinct().Select(id => CardSetNameMgr.Get(id.ToString())).ToList(); }
+			get { return Data.Load.data.RotationCardSetList.Distinct().Select(id => Data.Master.CardSetNameMgr.Get(id.ToString())).ToList(); }
 		}
 
 		public bool IsShowPrizeCardSetFilter

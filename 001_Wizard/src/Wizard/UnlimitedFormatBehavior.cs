@@ -122,7 +122,7 @@ namespace Wizard
 
         public List<CardSetName> AvailableCardSetNameList
 		{
-			get { return CardSetNameMgr.GetListBasicAndPack(); }
+			get { return Data.Master.CardSetNameMgr.GetListBasicAndPack(); }
 		}
 
 		public bool IsShowPrizeCardSetFilter

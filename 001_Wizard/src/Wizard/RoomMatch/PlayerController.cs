@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cute;
 using Wizard;
 using Wizard.ErrorDialog;
-using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch
 {

@@ -227,7 +227,7 @@ namespace Wizard.ScenarioData
 					// Zは通常では0のため、UIのスケンールで補正をかける
 					pos.z *= UIManager.GetInstance().UIManagerRoot.transform.localScale.z;
 				}
-				else if (_type == ScenarioFormat.PREFAB_TYPE.エフェクト) {
+				else if (_type == ScenarioFormat.PREFAB_TYPE.背景エフェクト) {
 					pos.x = _posX;
 					// Plain effects are placed slightly lower than the stored Y, by 0.0625.
 					pos.y = _posY - 0.0625f;

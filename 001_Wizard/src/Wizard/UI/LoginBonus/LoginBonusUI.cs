@@ -11,7 +11,7 @@ namespace Wizard.UI.LoginBonus
     /// Login bonus screen. It loads every asset up front, then plays the normal bonus, then the
     /// streak bonus if there is one, then each special bonus in turn, and finally moves to MyPage.
     /// </summary>
-    public class LoginBonusUI : Wizard.UIBase
+    public class LoginBonusUI : UIBase
     {
         // 各パーツ管理用スクリプト
         [SerializeField] private Common         _common;
