@@ -20,7 +20,7 @@ namespace Wizard
         private CardSleeveRewardView _cardSleeveRewardView;
 
         public void SetData(
-            TaskData.SleevePurchase.SleeveProductInfo productInfo)
+            Scripts.Network.Data.TaskData.SleevePurchase.SleeveProductInfo productInfo)
         {
             SystemText systemText = Data.SystemText;
             // Line breaks are stripped so the name sits inline in the description.

@@ -65,7 +65,7 @@ namespace Wizard.Title
             }
             else
             {
-                TutorialBattleMgrBase.ReportSuccessfulActionToServer(die_shared.tutorial_tactics_flag.USER_NAME_INPUTED, 1);
+                TutorialBattleMgrBase.ReportSuccessfulActionToServer(UserTutorial.PRE_TUTORIAL_STEP, 1);
 
                 NameUpdateTask nameUpdate = new NameUpdateTask();
                 nameUpdate.SetParameter(m_inputName);

@@ -241,11 +241,11 @@ namespace Wizard.Battle.Phase
             var restoreVfx = SequentialVfxPlayer.Create();
 
             //今ターン進化していない場合はEPアイコンをオフ表示に戻す
-            restoreVfx.Register(battleMgr.BattlePlayer.NowTurnEvol
+            restoreVfx.Register<VfxBase>(battleMgr.BattlePlayer.NowTurnEvol
                 ? NullVfx.GetInstance() : InstantVfx.Create(() => { battleMgr.BattlePlayer.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off"; }));
 
             // Same rule for the enemy: the icon is reset to off only when NowTurnEvol is false.
-            restoreVfx.Register(battleMgr.BattleEnemy.NowTurnEvol
+            restoreVfx.Register<VfxBase>(battleMgr.BattleEnemy.NowTurnEvol
                 ? NullVfx.GetInstance() : InstantVfx.Create(() => { battleMgr.BattleEnemy.BattleView.EpIcon.GetComponent<UISprite>().spriteName = "battle_icon_evo_off"; }));
 
             //デッキの残り枚数を正常表示にする為にダミーのカードをデッキの枚数分だけ復帰させる

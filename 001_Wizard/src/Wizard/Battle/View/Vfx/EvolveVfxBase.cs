@@ -19,7 +19,7 @@ namespace Wizard.Battle.View.Vfx
 
         protected VfxBase CreateEvolveTrailEffect(BattleCardBase evolvedCard)
         {
-            return SequentialVfxPlayer.Create(new[]
+            return SequentialVfxPlayer.Create(new VfxBase[]
             {
                 InstantVfx.Create(() =>
                 {

@@ -256,7 +256,7 @@ namespace Wizard.Battle.View.Vfx
                     // Starts empty and is filled step by step. In total it waits about 1.0 + 0.3 +
                     // 1.8 + 0.2 = 3.3 s, plus effect load time, running in parallel with the
                     // versus animation.
-                    SequentialVfxPlayer rewardPlayer = Create(new VfxBase[] { });
+                    SequentialVfxPlayer rewardPlayer = SequentialVfxPlayer.Create(new VfxBase[] { });
 
                     rewardPlayer.Register<WaitVfx>(WaitVfx.Create(1.0f));
                     rewardPlayer.Register<InstantVfx>(InstantVfx.Create(() =>
@@ -559,7 +559,7 @@ namespace Wizard.Battle.View.Vfx
                     }));
                 }
                 else {
-                    this.Register<SequentialVfxPlayer>(Create(
+                    this.Register<SequentialVfxPlayer>(SequentialVfxPlayer.Create(
 
                         InstantVfx.Create(() =>
                         {
@@ -728,7 +728,7 @@ namespace Wizard.Battle.View.Vfx
                 }
                 else
                 {
-                    this.Register<SequentialVfxPlayer>(Create(
+                    this.Register<SequentialVfxPlayer>(SequentialVfxPlayer.Create(
 
                         // 先に出す
                         InstantVfx.Create(() => {
