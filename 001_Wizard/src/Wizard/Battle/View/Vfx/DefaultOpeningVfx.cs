@@ -1,4 +1,5 @@
 using Wizard.Battle.Model;
+
 namespace Wizard.Battle.View.Vfx
 {
     /// <summary>
