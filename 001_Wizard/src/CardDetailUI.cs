@@ -8,7 +8,6 @@ using Cute;
 using static Cute.Toolbox;
 using Wizard;
 using Wizard.Battle.View;
-using Wizard.Battle.Resource;
 
 public class CardDetailUI : UIBase {
 

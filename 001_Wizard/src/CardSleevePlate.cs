@@ -143,10 +143,10 @@ public class CardSleevePlate : MonoBehaviour
     {
         // The sleeve order here follows rewardList order, and that order decides which sleeve is
         // drawn in front.
-        List<CardSleeveRewardItem> sleeveList = rewardList.FindAll(a => (a.Info.Type == (int)CardType.sleeve));
+        List<CardSleeveRewardItem> sleeveList = rewardList.FindAll(a => (a.Info.Type == (int)UserGoods.Type.Sleeve));
         int sleeveCount = sleeveList.Count;
 
-        int emblemCount = rewardList.FindAll(a => (a.Info.Type == (int)CardType.emblem)).Count;
+        int emblemCount = rewardList.FindAll(a => (a.Info.Type == (int)UserGoods.Type.Emblem)).Count;
 
         // Each later sleeve is drawn one depth lower than the one before it, so the first sleeve
         // is on top. With three sleeves the depths are 13, 12 and 11.

@@ -27,12 +27,12 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
     /// <summary>カードセレクト画面で使用するDeckデータを作成</summary>
     protected override Deck GetDeckInfo()
     {
-        return ArenaData.ColosseumData.TwoPickData.DeckData;
+        return Data.ArenaData.ColosseumData.TwoPickData.DeckData;
     }
     /// <summary>カードセレクト画面で使用するCandidateCardデータを作成</summary>
     protected override CandidateCardInfo GetCardInfo()
     {
-        return ArenaData.ColosseumData.TwoPickData.CandidateCard;
+        return Data.ArenaData.ColosseumData.TwoPickData.CandidateCard;
     }
     /// <summary>カードセレクト終了時に行う処理</summary>
     protected override void CardSelectEndAction()
@@ -44,8 +44,8 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
         // The drafted ids are copied into a new list, so the deck in slot 0 does not share the
         // draft's own list.
         var newDeckCardIds = new List<int>();
-        newDeckCardIds.AddRange(ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
-        ArenaData.ColosseumData.DeckList[0].SetCardIdList(newDeckCardIds);
+        newDeckCardIds.AddRange(Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+        Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(newDeckCardIds);
     }
     /// <summary>カード選択時の便利スキルのタスクを作成</summary>
     protected override void ConnectTask(int selectedCardId)
@@ -70,8 +70,8 @@ public class ColosseumTwoPickCardSelect : TwoPickCardSelectBase
     {
         // Mirrors the deck copy in CardSelectEndAction; nothing shown here calls this method.
         var newDeckCardIds = new List<int>();
-        newDeckCardIds.AddRange(ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
-        ArenaData.ColosseumData.DeckList[0].SetCardIdList(newDeckCardIds);
+        newDeckCardIds.AddRange(Data.ArenaData.ColosseumData.TwoPickData.DeckData.cardIds);
+        Data.ArenaData.ColosseumData.DeckList[0].SetCardIdList(newDeckCardIds);
         gameObject.SendMessage("returnPost");
     }
 }

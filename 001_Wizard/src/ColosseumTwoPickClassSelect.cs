@@ -28,7 +28,7 @@ public class ColosseumTwoPickClassSelect : TwoPickClassSelectBase
     /// <summary>クラスピックの画面で使用するCandidateClassの作成</summary>
     protected override CandidateClass GetClassInfo()
     {
-        return ArenaData.ColosseumData.TwoPickData.CandidateClass;
+        return Data.ArenaData.ColosseumData.TwoPickData.CandidateClass;
     }
 
     /// <summary>画面を戻るボタンの処理を初期化</summary>

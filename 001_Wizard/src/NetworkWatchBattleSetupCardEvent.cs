@@ -1,4 +1,3 @@
-using Wizard.Battle;
 /// <summary>
 /// 観戦用にレジスト時の操作を管理します。
 /// </summary>

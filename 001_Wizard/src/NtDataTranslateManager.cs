@@ -213,7 +213,7 @@ public class NtDataTranslateManager
     {
         // Dialog 330 is the error dialog used for refused logins. The same id is passed when
         // hiding its contact button.
-        DialogBase dialog = ErrorDialog.Dialog.Create(330);
+        DialogBase dialog = Wizard.ErrorDialog.Dialog.Create(330);
         dialog.SetTitleLabel(TranslateInfo.titleTip);
         // containTip takes curBindEmail as {0}, so an empty bound address leaves that slot blank.
         dialog.SetText(String.Format(TranslateInfo.containTip, curBindEmail), false);

@@ -198,7 +198,7 @@ public class PaymentUI
 	public void PurchaseFailedPC(Cute.NetworkTask.ResultCode resultCode) {
         // Only a timeout produces a dialog. Every other result code returns silently.
         if (resultCode == Cute.NetworkTask.ResultCode.TimeOut) {
-            var dialog = ErrorDialog.Dialog.Create("TIMEOUT_NORETRY");
+            var dialog = Wizard.ErrorDialog.Dialog.Create("TIMEOUT_NORETRY");
             SystemText c_sText = Data.SystemText;
             dialog.SetTitleLabel(c_sText.Get("ErrorHeader_0012"));
             dialog.SetText(c_sText.Get("Error_0006"), false);

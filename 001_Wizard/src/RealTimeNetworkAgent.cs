@@ -16,7 +16,6 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.View;
 using Wizard.RoomMatch;
 using Wizard.Battle.Recovery;
-using Wizard.Battle;
 
 public class RealTimeNetworkAgent : MonoBehaviour
 {
@@ -1187,7 +1186,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
             if (!isMatching)
             {
                 StopNetworkBattle(false);
-                ErrorDialog.Dialog.Create(errorCode);
+                Wizard.ErrorDialog.Dialog.Create(errorCode);
                 DestroyObj();
             }
             else
@@ -1195,7 +1194,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
                 // During matching, 501 is passed to OnNodeError but gets no dialog.
                 if (errorCode != 501)
                 {
-                    ErrorDialog.Dialog.Create(errorCode);
+                    Wizard.ErrorDialog.Dialog.Create(errorCode);
                 }
             }
         }
@@ -1678,7 +1677,7 @@ public class RealTimeNetworkAgent : MonoBehaviour
 
     protected virtual void ShowMaintenanceError()
     {
-        ErrorDialog.Dialog.Create(ERROR_MAINTENANCE);
+        Wizard.ErrorDialog.Dialog.Create(ERROR_MAINTENANCE);
     }
 
     public virtual void StopNetworkBattle(bool isNotCloseWindow = false)

@@ -356,7 +356,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 			isException = true;
 		}
 
-		if ( Wizard.Battle.NetworkBattleGenericTool.IsLogURI( receiveUri ) )
+		if ( NetworkBattleGenericTool.IsLogURI( receiveUri ) )
 		{
 			LocalLog.AccumulateLastTraceLog( "PlayReceiveData:" + receiveUri.ToString() );
 		}

@@ -193,7 +193,7 @@ public class StoryNextSceneSelector : INextSceneSelector {
         GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.STORY;
         var chapterData = AreaSelectUtility.GetStoryDetailData(AreaSelectUI._selectCharaId, AreaSelectUI._selectChapter);
         // The deck choice is limited to the classes this chapter allows.
-        AreaSelectUI.CreateDeckSelectForStory(OnSelectDeck, chapterData.story_id, chapterData.AvailableDeckClassList);
+        AreaSelectUI.CreateDeckSelectForStory(OnSelectDeck, chapterData.story_id, chapterData.AvailableDeckClassList, true, true);
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ using Wizard.Battle.Model;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Touch;
-using Wizard.Battle;
 
 /// <summary>
 /// Plays another player's evolve selection as effects: the evolving card is focused, the selection

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle;
 using static NetworkBattleDefine;
 
 /// <summary>

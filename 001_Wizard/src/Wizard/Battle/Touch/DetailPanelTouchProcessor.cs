@@ -113,7 +113,7 @@ namespace Wizard.Battle.Touch
 					{
 						isShowingAlertPanel = true;
 						PanelMgr.BattleAlertType cannotAttackAlertType = PanelMgr.GetCannotAttackAlertType(_firstTouchCard);
-						_battlePlayer.PlayerBattleView.ShowAlert(cannotAttackAlertType);
+						_battlePlayer.PlayerBattleView.ShowAlert(cannotAttackAlertType, _firstTouchCard.IsClass);
 						if (BattleMgrBase.UseCustomMouse)
 						{
 							return true;

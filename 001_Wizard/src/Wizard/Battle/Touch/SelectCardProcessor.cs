@@ -242,7 +242,7 @@ namespace Wizard.Battle.Touch
                     this._battlePlayerView.MoveCardCancel(
                             this._actCard,
                             this._actCard.BattleCardView.GameObject.transform.localPosition,
-                            this._actCard.BattleCardView.GameObject.transform.localRotation);
+                            this._actCard.BattleCardView.GameObject.transform.localRotation, false);
 
                     // A drag past the play distance, or a double click when that is the play
                     // shortcut, hands control to the set-card processor. That processor is the

@@ -1,7 +1,6 @@
 using Cute;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
-using Wizard.Battle.Resource;
 
 namespace Wizard.Battle.View
 {
