@@ -58,7 +58,7 @@ namespace Wizard.Battle.Touch
         // while moving, MoveFree otherwise. Shortcuts are only read before any movement.
         if (_mouseState == MouseState.Idle)
         {
-          if (_inputMgr.GetPos() != _positionStart)
+          if ((Vector2)_inputMgr.GetPos() != _positionStart)
           {
             if (_inputMgr.IsPress())
             {
