@@ -652,7 +652,7 @@ public class AreaSelectUI : UIBase
             NetworkManager = Cute.Toolbox.NetworkManager;
         }
 
-        Wizard.ToolboxGame.UIManager.createInSceneLoading(pIsNoAutoOff: true);
+        Wizard.ToolboxGame.UIManager.createInSceneLoading(true);
 
         Wizard.StoryStartTask task = new Wizard.StoryStartTask();
         task.SetParameter(_selectStoryId);
@@ -1374,7 +1374,7 @@ public class AreaSelectUI : UIBase
 
         IsFadeInEnd = false;
 
-        UIManager.GetInstance().OnReadyViewScene( isOn: true, onComplete: null, onFadeEnd: OnFadeInEnd);
+        UIManager.GetInstance().OnReadyViewScene( true, null, OnFadeInEnd);
 
         //カメラType,背景のフルスクリーン表示用UIを再調整する
         _BG.SetupEnd();

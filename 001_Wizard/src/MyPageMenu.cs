@@ -983,7 +983,7 @@ public class MyPageMenu : UIBase
 
     private void OnClickCrystalBuyButton()
     {
-        UIManager.GetInstance().createBuyCrystal(isResultDialog:true);
+        UIManager.GetInstance().createBuyCrystal(true);
     }
 
     // プロフィールシーンへの遷移ボタン

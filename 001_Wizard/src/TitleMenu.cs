@@ -61,7 +61,7 @@ public class TitleMenu : MonoBehaviour
 		GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_COMMON_BUTTON, -1);
 		SystemText systemText = Data.SystemText;
 		// Each click creates a new dialog and overwrites dia.
-		this.dia = UIManager.GetInstance().CreateDialogClose(false, -1.0f);
+		this.dia = UIManager.GetInstance().CreateDialogClose(false);
 		this.dia.SetSize(DialogBase.Size.M);
 		this.dia.SetTitleLabel(systemText.Get("Title_0007"));
 		this.dia.SetText(systemText.Get("Title_0008"), false);

@@ -503,7 +503,7 @@ public class TitleUI : UIBase
             this.dia.CloseWithoutSelect();
         }
 
-        UIManager.GetInstance().createInSceneLoading(false, false, true, loadingType: -1);
+        UIManager.GetInstance().createInSceneLoading(false, false, true, -1);
 
         // WebViewのキャッシュクリア
         WebViewManager.getInstance().CacheClear();

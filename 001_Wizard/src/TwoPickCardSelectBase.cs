@@ -409,7 +409,7 @@ public abstract class TwoPickCardSelectBase : MonoBehaviour
 
         // ここでカードの３D情報を取得させます！
         UIManager.GetInstance().CardLoadSelect(gameObject, downloadList,
-                                               scene_layer);
+                                               scene_layer, false);
 
         // ロード
         while (!UIManager.GetInstance().getUIBase_CardManager().getCreateEndFlag() || !UIManager.GetInstance().getUIBase_CardManager().isAssetAllReady)

@@ -731,7 +731,7 @@ public class TwoPickUI : ArenaUIBase
     {
         TaskManager.GetInstance().StartArenaPrepareData(gameObject, "return_arenaPrepare", (int)mode, (int)payType);
 
-        UIManager.GetInstance().createInSceneLoading(replace: false, nextSync: true);
+        UIManager.GetInstance().createInSceneLoading(false, true);
     }
 
     void return_arenaPrepare()

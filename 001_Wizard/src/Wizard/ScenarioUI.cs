@@ -588,7 +588,7 @@ namespace Wizard
 			SetMessageUIByLanguage();
 
 			// シーン画面表示可能にすることを通知して、シナリオ処理を開始する
-			UIManager.GetInstance().OnReadyViewScene(param: true, callback: () =>
+			UIManager.GetInstance().OnReadyViewScene(true, () =>
 			{
 				m_scenario.Start();
 			});
@@ -823,7 +823,7 @@ namespace Wizard
 			SystemText systemText = Data.SystemText;
 
 			// uiScrollView.verticalScrollBar.value がfloat値、0〜1まで値を持つので、0が上部、1が下部のシーク値でスクロールバーにアタッチする
-			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isOpenSe: false);
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 			dialog.SetSize(DialogBase.Size.M);
 			dialog.SetTitleLabel(systemText.Get("Scenario_0002"));
 			dialog.SetObj(objView);
@@ -869,7 +869,7 @@ namespace Wizard
 			int charaId = isTutorial ? 0 : AreaSelectUI._selectCharaId;
 			ScenarioSummary.Data data = m_scenarioSummary.GetData(charaId, chapter);
 
-			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(isOpenSe: false);
+			DialogBase dialog = UIManager.GetInstance().CreateDialogClose(false);
 
 			dialog.SetTitleLabel(data.Title);
 			// After-battle text is shown only for non-tutorial after-battle scenarios. The
@@ -1101,7 +1101,7 @@ namespace Wizard
 					
 					// ログインボーナスが取得可能かどうか判定する
 					nextScene = !Data.Load.data.IsExistLoginBonusData() ?
-						UIManager.ViewScene.Home : UIManager.ViewScene.LoginBonus;
+						UIManager.ViewScene.MyPage : UIManager.ViewScene.LoginBonus;
 					break;
 			}
 

@@ -17,8 +17,8 @@ namespace Wizard
 
         private void OnClickButton(GameObject clickedObject)
         {
-            // INVALID is treated as unset, so a click does nothing until a type is assigned.
-            if(UIManager.WebViewType.INVALID == _webViewType) return;
+            // NONE is treated as unset, so a click does nothing until a type is assigned.
+            if(UIManager.WebViewType.NONE == _webViewType) return;
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
             UIManager.GetInstance().OpenWebView(_webViewType);
         }

@@ -11,6 +11,8 @@ namespace Wizard
 		None = 2,
 		PreRotation = 3,
 		Sealed = 4,
+		/// <summary>どんな形式とも対戦できるアリーナのデッキ (PreRotation のルームで登録する形式)</summary>
+		Arena = 5,
 		HoFOnlyMenu = 31,
 		All = 100
 	}

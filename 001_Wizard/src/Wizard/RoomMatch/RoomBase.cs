@@ -715,9 +715,9 @@ namespace Wizard.RoomMatch
                 // _isFinishReadyViewScene gates OnRoomReady in Update. Matching cannot start until
                 // the scene has reported ready.
                 UIManager.GetInstance().OnReadyViewScene(
-                    isShow: true,
-                    onFinish: () => { _isFinishReadyViewScene = true; },
-                    onFinishOtherPlayerComplete: null);
+                    true,
+                    () => { _isFinishReadyViewScene = true; },
+                    null);
             }
 
             if (ConnectController != null)

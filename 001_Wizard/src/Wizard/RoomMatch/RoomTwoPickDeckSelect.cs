@@ -72,7 +72,7 @@ namespace Wizard.RoomMatch
         private IEnumerator InitCoroutine(OpenRoomBattleGetRecoveryParamTask recoveryRoom = null)
         {
             // 今のシーン
-            UIManager.GetInstance().createInSceneCenterLoading(false, isDisableAll: false, isDecoration: true, null);
+            UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
             // Loading dialogs are opened here and are closed by the end of this coroutine or by
             // RoomBase.FinishDiloagLoading in the failure callback.
             RoomBase.StartDialogLoading();
@@ -122,7 +122,7 @@ namespace Wizard.RoomMatch
             }
 
             // 今のシーン
-            UIManager.GetInstance().createInSceneCenterLoading(false, isDisableAll: false, isDecoration: true, null);
+            UIManager.GetInstance().createInSceneCenterLoading(false, false, true, null);
 
             //サーバーからはデッキ作成中の情報しか受け取れないので、ロック解除は自分で（変数は初期化してデッキ作成命令を送る）
             SelectClassId = 0;

@@ -48,7 +48,7 @@ namespace Wizard.Title
 
         private void UpdateName()
         {
-            UIManager.GetInstance().createInSceneLoading(true, false, true, loadingType: -1);
+            UIManager.GetInstance().createInSceneLoading(true, false, true, -1);
 
             m_inputName = m_dialog.InputAreaObjs.labels[0].text;
             // An empty name shows an error, and closing it reopens the input through Start.

@@ -249,7 +249,7 @@ public class BattlePlayerView : BattlePlayerViewBase
 
         bool noNeedTouchableCondition =
             showRequest == DetailPanelControl.ShowRequest.BATTLELOG ||
-            showRequest.IsDestroyOrDeckCardList() ||
+            DetailPanelControl.IsDestroyOrDeckCardList(showRequest) ||
             showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL;
 
         // Watch mode skips all of these checks. Otherwise a selection in progress always blocks
@@ -394,7 +394,7 @@ public class BattlePlayerView : BattlePlayerViewBase
         }
 
         // These requests show no selection effect on the card itself.
-        if (showRequest == DetailPanelControl.ShowRequest.EVOLUTION_SELECT || showRequest == DetailPanelControl.ShowRequest.BATTLELOG || showRequest.IsDestroyOrDeckCardList() || showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL)
+        if (showRequest == DetailPanelControl.ShowRequest.EVOLUTION_SELECT || showRequest == DetailPanelControl.ShowRequest.BATTLELOG || DetailPanelControl.IsDestroyOrDeckCardList(showRequest) || showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL)
         {
             return;
         }
