@@ -10,7 +10,7 @@ namespace Cute
 	{
 		public static string ToLocal(this DateTime time, ConvertTime.FORMAT format)
 		{
-			return ConvertTime.ToLocal(time, format).ToString();
+			return ConvertTime.ToLocal(time, format);
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using Cute;
 using LitJson;
 using System.Collections.Generic;
-using Cute.Toolbox.DateTimeExtender;
+using static Cute.DateTimeExtender;
 using Wizard.ObsoleteApi;
 using Wizard.Scripts.Extensions;
 using Wizard.Scripts.Network.Data.Task.Tables;
