@@ -45,10 +45,8 @@ namespace Cute
 		//初期化完了
 		public static bool isPreferenceComplete = false;
 
-		//言語ごとのリソースパス(createResourcePathで作る)
+		//言語ごとのアセットのURL(createResourcePathで作る)
 		public static string ResourceURL { get; private set; }
-		public static string SoundResourceURL { get; private set; }
-		public static string MovieResourceURL { get; private set; }
 
 		public static string Signature { get { return signature; } }
 
@@ -75,7 +73,6 @@ namespace Cute
 
 		public static string GetTextLanguage() { return textLanguage; }
 		public static string GetSoundMovieLanguage() { return soundLanguage; }
-		public static string GetLocale() { return locale; }
 
 		public static string GetApplicationServerURL()
 		{
@@ -87,7 +84,7 @@ namespace Cute
 			return ToMachineURL(deckBuilderServerURL, SchemeOf(schemeMode));
 		}
 
-		public static string GetResourceServerURL()
+		private static string GetResourceServerURL()
 		{
 			return ToMachineURL(resourceServerURL, SchemeOf(schemeModeCDN));
 		}
@@ -103,10 +100,7 @@ namespace Cute
 		/// </summary>
 		public static void createResourcePath()
 		{
-			string root = GetResourceServerURL();
-			ResourceURL = string.Format("{0}{1}{2}/", root, assetBundleFolderName, textLanguage);
-			SoundResourceURL = string.Format("{0}{1}{2}/", root, soundFolderName, soundLanguage);
-			MovieResourceURL = string.Format("{0}{1}{2}/", root, movieFolderName, soundLanguage);
+			ResourceURL = string.Format("{0}{1}{2}/", GetResourceServerURL(), assetBundleFolderName, textLanguage);
 		}
 
 		private static string SchemeOf(eSchemeType type)

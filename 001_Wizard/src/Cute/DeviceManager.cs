@@ -63,7 +63,8 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// withVersion is kept for the callers; there is no version of no device.
+		/// This machine has no graphics device of the engine's, so there is no version to add
+		/// either.
 		/// </summary>
 		public string GetGraphicsDeviceName(bool withVersion = true)
 		{

@@ -7,6 +7,17 @@ namespace Wizard.Scripts.Network.Task.Arena
 	public abstract class ArenaEntryTaskBase : BaseTask
 	{
 		/// <summary>
+		/// 消費アイテムの種類: consume_item_type, numbered as ArenaData.eARENA_PAY.
+		/// </summary>
+		public enum eConsumeItemType
+		{
+			Ticket = 1,
+			Rupy,
+			Crystal,
+			Free,
+		}
+
+		/// <summary>
 		/// Only mode 1 gives a task (the TwoPick entry task); any other mode returns null.
 		/// </summary>
 		public static ArenaEntryTaskBase GetTaskInstance(int mode)
