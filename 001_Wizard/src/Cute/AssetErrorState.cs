@@ -1,8 +1,8 @@
 namespace Utility
 {
 	/// <summary>
-	/// Where an asset request records that it failed; an AssetRequestContext may carry one.
-	/// Nothing in the game hands one over yet.
+	/// Where an asset request (AssetRequestContext.errorState) shares its failures with the
+	/// requests of the same group. No request here carries one.
 	/// </summary>
 	public class AssetErrorState
 	{

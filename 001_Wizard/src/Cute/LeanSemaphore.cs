@@ -1,8 +1,8 @@
 namespace Utility
 {
 	/// <summary>
-	/// Limits how many asset requests run at once; an AssetRequestContext may carry one.
-	/// Nothing in the game hands one over yet.
+	/// The semaphore an asset request may carry (AssetRequestContext.semaphore) to share a limit
+	/// of loads at a time with other requests. No request here carries one.
 	/// </summary>
 	public class LeanSemaphore
 	{

@@ -1,10 +1,8 @@
 using System;
 
-using AppDataBase;
 using LitJson;
 
 using Wizard.Scripts.Network.Task.Arena;
-using ConsumeItemCategory = Wizard.Scripts.Network.Task.Arena.ArenaEntryTaskBase.eConsumeItemType;
 
 namespace Wizard.Scripts.Network.Task.Arena.TwoPick
 {
