@@ -112,8 +112,10 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM2", 0);
 		public static readonly KeyValuePair<string, int> LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3 = new KeyValuePair<string, int>("LAST_BATTLE_ENEMY_SKIN_ID_MULTI_DECK_ROOM3", 0);
 
-		// ルームマッチ
-		public static readonly KeyValuePair<string, int> ROOM_MATCH_RULE = new KeyValuePair<string, int>("ROOM_MATCH_RULE", (int)RoomMatch.RoomConnectController.eRule.Normal);
+		// ルームマッチ (ルールは RoomConnectController.eRule の値: None = 0, Normal = 1)
+		private const int ROOM_RULE_NONE = 0;
+		private const int ROOM_RULE_NORMAL = 1;
+		public static readonly KeyValuePair<string, int> ROOM_MATCH_RULE = new KeyValuePair<string, int>("ROOM_MATCH_RULE", ROOM_RULE_NORMAL);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_FORMAT = new KeyValuePair<string, int>("ROOM_MATCH_FORMAT", (int)Format.Rotation);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_DISPLAY_ID = new KeyValuePair<string, int>("ROOM_MATCH_DISPLAY_ID", 0);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_OWNER_IS_FIRST_TURN = new KeyValuePair<string, int>("ROOM_MATCH_OWNER_IS_FIRST_TURN", 0);
@@ -125,8 +127,8 @@ namespace Wizard
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_FRIEND_WATCH_PERMIT = new KeyValuePair<string, int>("ROOM_MATCH_FRIEND_WATCH_PERMIT", 1);
 		public static readonly KeyValuePair<string, int> ROOM_MATCH_GUILD_WATCH_PERMIT = new KeyValuePair<string, int>("ROOM_MATCH_GUILD_WATCH_PERMIT", 1);
 		public static readonly KeyValuePair<string, string> ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK = new KeyValuePair<string, string>("ROOM_MATCH_2PICK_DRAFT_MY_SELECT_DECK", "[]");
-		public static readonly KeyValuePair<string, int> LAST_ROOM_MATCH_RULE = new KeyValuePair<string, int>("LAST_ROOM_MATCH_RULE", (int)RoomMatch.RoomConnectController.eRule.None);
-		public static readonly KeyValuePair<string, int> LAST_ROOM_MATCH_RULE_2PICK = new KeyValuePair<string, int>("LAST_ROOM_MATCH_RULE_2PICK", (int)RoomMatch.RoomConnectController.eRule.None);
+		public static readonly KeyValuePair<string, int> LAST_ROOM_MATCH_RULE = new KeyValuePair<string, int>("LAST_ROOM_MATCH_RULE", ROOM_RULE_NONE);
+		public static readonly KeyValuePair<string, int> LAST_ROOM_MATCH_RULE_2PICK = new KeyValuePair<string, int>("LAST_ROOM_MATCH_RULE_2PICK", ROOM_RULE_NONE);
 		public static readonly KeyValuePair<string, int> LAST_ROOM_MATCH_BASE_RULE = new KeyValuePair<string, int>("LAST_ROOM_MATCH_BASE_RULE", 0);
 
 		// ストーリー

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using LitJson;
+
+namespace Wizard
+{
+	/// <summary>
+	/// ミッション一覧の応答 (user_mission_list, mission_receive_type)
+	/// </summary>
+	public class MissionInfoDetail
+	{
+		/// <summary>
+		/// ミッション報酬の受け取り方
+		/// </summary>
+		public enum eMissionReceiveType
+		{
+			Auto = 0,
+			Manual = 1,
+		}
+
+		public List<UserMission> user_mission_list = new List<UserMission>();
+		public eMissionReceiveType mission_receive_type;
+
+		public MissionInfoDetail(JsonData data)
+		{
+			var keys = data.Keys;
+			for (int i = 0; keys.Contains("user_mission_list") && i < data["user_mission_list"].Count; i++)
+			{
+				user_mission_list.Add(new UserMission(data["user_mission_list"][i]));
+			}
+			if (keys.Contains("mission_receive_type"))
+			{
+				mission_receive_type = (eMissionReceiveType)data["mission_receive_type"].ToInt();
+			}
+		}
+	}
+}
