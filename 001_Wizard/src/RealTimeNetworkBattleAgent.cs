@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using Network;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
@@ -11,9 +10,7 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 using static Wizard.RoomMatch.PlayerController;
-using Wizard.Sound;
 using File = Wizard.File;
-using Network.Miyabi;
 
 public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 {
@@ -686,10 +683,10 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 		}
 
 		// OnHideNotShowが呼ばれて消えてるとこもあるから
-		if ( Wizard.BattleMgrBase.GetIns() != null )
+		if ( BattleMgrBase.GetIns() != null )
 		{
-			Wizard.BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.OffNotHideAndNotCreate();
-			Wizard.BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.HideAlertDialogue();
+			BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.OffNotHideAndNotCreate();
+			BattleMgrBase.GetIns().BattlePlayer.PlayerBattleView.HideAlertDialogue();
 		}
 	}
 

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using ToolboxGame;
 using UnityEngine;
 using Cute;
 using Wizard.Scripts.Network.Data.TableData;
 using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
-using Wizard.EscStack;
 using TWOPICK_EMIT_PARAMETER = Wizard.Scripts.Network.Data.TableData.Arena.TwoPick.Deck.TWOPICK_EMIT_PARAMETER;
 
 namespace Wizard.RoomMatch
@@ -692,7 +690,7 @@ namespace Wizard.RoomMatch
             _receiveAliveForDisconnect = false;
 
             while(needLoop) {
-                var task = new OpenRoomBattleForceCloseRoomTask(_roomConnectController.IsConvention);
+                var task = new OpenRoomForceCloseTask(_roomConnectController.IsConvention);
 
                 var finishAPI = false;
                 ConnectAPI(task, () => {

@@ -1,5 +1,5 @@
 using System;
-using Cute.ResourcesManager;
+using static Cute.ResourcesManager;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 
@@ -15,6 +15,7 @@ namespace Wizard.Battle.Resource
 		VfxBase LoadAsset(string path, AssetLoadPathType pathType, Action action);
 		VfxBase LoadAsset(string fullPath, Action action);
 		VfxBase LoadEffectBattle(string objectFullPath, string objectPath, string sePath);
+		VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
 		VfxBase DecrementEffectBattleRefCount(string path);
 		void DestroyEffectBattleInstance(EffectBattle effect);
 		VfxBase LoadCardImageMaterial(int cardId, bool isEvolve, bool isUnit);

@@ -1,8 +1,7 @@
+using Wizard.Battle.Model;
 using System;
 using UnityEngine;
 using Cute;
-using Cute.Sound;
-using Cute.UI;
 using Wizard.Battle.UI;
 
 namespace Wizard.Battle.View.Vfx

@@ -1,4 +1,4 @@
-namespace Wizard
+namespace Wizard.Battle.Model
 {
 	using System;
 	using Wizard.Battle.Player.ClassCharacter;
@@ -41,6 +41,33 @@ namespace Wizard
 		public event Action<bool> OnBerserkCheck;
 		public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
 
+		/// <summary>
+		/// Raised when damage brings the leader's life to 0.
+		/// </summary>
+		public event Action OnDamageDestroy;
+
+		/// <summary>
+		/// Takes damage like any card; at 0 life OnDamageDestroy is raised.
+		/// </summary>
+		public VfxWith<int> DamageClass(int damage, bool isSkillDamage)
+		{
+			var result = Damage(damage, isSkillDamage);
+			if (Life <= 0 && OnDamageDestroy != null)
+			{
+				OnDamageDestroy();
+			}
+			CheckBerserk();
+			return result;
+		}
+
+		/// <summary>
+		/// The leader's card data is read again from the card master.
+		/// </summary>
+		public void CreateParameter()
+		{
+			ReloadParameter();
+		}
+
 		public void CheckBerserk()
 		{
 			if (OnBerserkCheck != null)
@@ -64,6 +91,24 @@ namespace Wizard
 				}
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// The defeated leader leaves the field: its life is 0 and its destruction is shown.
+		/// With isForce the destruction is shown even if its life was not brought to 0 by damage
+		/// (a battle restored at its end).
+		/// </summary>
+		public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isForce)
+		{
+			if (!isForce && Life > 0)
+			{
+				return NullVfx.GetInstance();
+			}
+			if (Life > 0)
+			{
+				Damage(Life, false);
+			}
+			return VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
 		}
 
 		/// <summary>
