@@ -672,7 +672,49 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 
 	public bool CheckConditionFixedUseCost(bool isPrePlay)
 	{
-		return FixedUseCost >= 0 && SelfBattlePlayer != null && SelfBattlePlayer.Pp >= FixedUseCost;
+		return SelfBattlePlayer != null && CalcFixedUseCost(SelfBattlePlayer.Pp, isPrePlay) >= 0;
+	}
+
+	/// <summary>
+	/// Adds an enhance cost of the card (UseCostList stays in rising order).
+	/// </summary>
+	public void AddFixedUseCost(int cost)
+	{
+		if (cost < 0 || UseCostList.Contains(cost))
+		{
+			return;
+		}
+		UseCostList.Add(cost);
+		UseCostList.Sort();
+		FixedUseCost = cost;
+	}
+
+	/// <summary>
+	/// The highest enhance cost that the play points pay for, or -1 when none is reached (then the
+	/// card is played for its cost).
+	/// </summary>
+	public int CalcFixedUseCost(int pp, bool isPrePlay)
+	{
+		int result = -1;
+		foreach (var cost in UseCostList)
+		{
+			if (cost <= pp && cost > result)
+			{
+				result = cost;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// The play points the card was played for (its enhance cost when one was used), or its cost
+	/// when it was not played.
+	/// </summary>
+	public int PlayedCost { get; set; } = -1;
+
+	public int GetPlayedCost()
+	{
+		return PlayedCost >= 0 ? PlayedCost : Cost;
 	}
 
 	/// <summary>

@@ -8,6 +8,7 @@ using Wizard.Battle;
 using Wizard.Battle.Card.InnerOptions;
 using Wizard.Battle.Player.Emotion;
 using Wizard.Battle.View;
+using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -537,7 +538,11 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 			return NullVfx.GetInstance();
 		}
 		var result = SequentialVfxPlayer.Create();
-		result.Register(UsePp(card.Cost));
+		int cost = card.Cost;
+		int fixedUseCost = card.CalcFixedUseCost(Pp, false);
+		card.ExecutedFixedUseCostIndex = fixedUseCost > cost ? card.UseCostList.IndexOf(fixedUseCost) : -1;
+		card.PlayedCost = fixedUseCost > cost ? fixedUseCost : cost;
+		result.Register(UsePp(card.PlayedCost));
 		TurnPlayCardCount++;
 		result.Register(card.RaiseOnPlay());
 		var option = new SkillConditionCheckerOption { PlayedCard = card };

@@ -1,3 +1,4 @@
+using Wizard;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle;

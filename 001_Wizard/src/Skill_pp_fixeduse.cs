@@ -12,7 +12,7 @@ public class Skill_pp_fixeduse : SkillBase
 {
 	public Skill_pp_fixeduse(SkillParameter skillPrm, string option) : base(skillPrm, option)
 	{
-		skillPrm.ownerCard.FixedUseCost = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.set, -1);
+		skillPrm.ownerCard.AddFixedUseCost(OptionValue.GetInt(SkillFilterCreator.ContentKeyword.set, -1));
 	}
 
 	public override bool IsTargetIndicate { get { return false; } }

@@ -1,5 +1,5 @@
 using System;
-using Cute.ResourcesManager;
+using Cute;
 using UnityEngine;
 using Wizard.Battle.View.Vfx;
 
@@ -12,7 +12,7 @@ namespace Wizard.Battle.Resource
 	/// </summary>
 	public interface IBattleResourceMgr
 	{
-		VfxBase LoadAsset(string path, AssetLoadPathType pathType, Action action);
+		VfxBase LoadAsset(string path, ResourcesManager.AssetLoadPathType pathType, Action action);
 		VfxBase LoadAsset(string fullPath, Action action);
 		VfxBase LoadEffectBattle(string objectFullPath, string objectPath, string sePath);
 		VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
