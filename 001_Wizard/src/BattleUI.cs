@@ -2,8 +2,6 @@ using System.Collections;
 using UnityEngine;
 using Cute;
 using System;
-using Logger;
-using Wizard.Util;
 
 public class BattleUI : UIBase
 {

@@ -1,6 +1,5 @@
 using System;
 using Wizard.Battle.Recovery;
-using Wizard.Battle.Skill.ApplyEffect;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 

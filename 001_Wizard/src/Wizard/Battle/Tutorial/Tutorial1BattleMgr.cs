@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using Wizard.BattleMgr;
 using Wizard.Battle;
 using Wizard.Battle.View.Vfx;
-using Battle.Option;
-using Battle.Data;
 using Wizard.Battle.View;
-using Wizard.Battle.Data;
-using Sound;
 
 
 namespace Wizard.Battle.Tutorial
