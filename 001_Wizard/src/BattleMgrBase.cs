@@ -256,7 +256,7 @@ public abstract class BattleMgrBase
 	public VfxWith<BattleCardBase> CreateBattleCardWithGameObject(CardCreateInfo createInfo, IndexInfo indexInfo)
 	{
 		var parameter = CardMaster.GetInstanceForBattle().GetCardParameterFromId(createInfo.CardId);
-		var card = CreateBattleCard(parameter, createInfo.IsPlayer, indexInfo.CardIndex);
+		var card = CreateBattleCard(parameter, createInfo.IsPlayer, indexInfo.Index);
 		return new VfxWith<BattleCardBase>(card.LoadResource(), card);
 	}
 

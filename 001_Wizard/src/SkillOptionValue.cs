@@ -73,7 +73,7 @@ public class SkillOptionValue
 	/// <summary>
 	/// Remembers the battle state that the variables of the option are read from.
 	/// </summary>
-	public void SetupFilterVariable(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillProcessor skillProcessor, BattleCardBase ownerCard, bool isPast, SkillConditionCheckerOption checkerOption = null)
+	public void SetupFilterVariable(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillProcessor skillProcessor, BattleCardBase ownerCard, bool isPast = false, SkillConditionCheckerOption checkerOption = null)
 	{
 		_playerInfoPair = playerInfoPair;
 		_ownerCard = ownerCard;
