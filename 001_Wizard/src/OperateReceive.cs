@@ -29,37 +29,65 @@ public class OperateReceive
 	public event Func<VfxBase> OnEndMulligan;
 
 	/// <summary>
-	/// The first deal (both sides' cards), then each side's mulligan, then the end of it.
+	/// The first deal (both sides' cards), then each side's mulligan, then the end of it (once this
+	/// side's mulligan came back).
 	/// </summary>
 	public virtual void ReceiveDeal(NetworkBattleReceiver.ReceiveData receiveData, bool isPlayer)
 	{
-		var vfxMgr = _battleMgr.VfxMgr;
-		if (!_networkBattleData.isPlayerMulliganEnd && receiveData.dealIndexes.Count > 0 && OnReceiveDeal != null)
+		if (IsFirstDeal(receiveData))
 		{
-			foreach (Func<List<int>, List<int>, VfxBase> handler in OnReceiveDeal.GetInvocationList())
-			{
-				vfxMgr.RegisterSequentialVfx(handler(isPlayer ? receiveData.dealIndexes : new List<int>(), isPlayer ? new List<int>() : receiveData.dealIndexes));
-			}
+			RaiseDeal(receiveData, isPlayer);
 			return;
 		}
-		var mulligan = isPlayer ? OnReceivePlayerMulligan : OnReceiveOpponentMulligan;
-		if (mulligan != null)
-		{
-			foreach (Func<List<int>, VfxBase> handler in mulligan.GetInvocationList())
-			{
-				vfxMgr.RegisterSequentialVfx(handler(receiveData.dealIndexes));
-			}
-		}
+		RaiseMulligan(receiveData, isPlayer);
 		if (isPlayer)
 		{
 			_networkBattleData.isPlayerMulliganEnd = true;
 		}
-		if (_networkBattleData.isPlayerMulliganEnd && OnEndMulligan != null)
+		if (_networkBattleData.isPlayerMulliganEnd)
 		{
-			foreach (Func<VfxBase> handler in OnEndMulligan.GetInvocationList())
-			{
-				vfxMgr.RegisterSequentialVfx(handler());
-			}
+			RaiseEndMulligan();
+		}
+	}
+
+	protected bool IsFirstDeal(NetworkBattleReceiver.ReceiveData receiveData)
+	{
+		return !_networkBattleData.isPlayerMulliganEnd && receiveData.dealIndexes.Count > 0 && OnReceiveDeal != null && !_isDealt;
+	}
+
+	bool _isDealt;
+
+	protected void RaiseDeal(NetworkBattleReceiver.ReceiveData receiveData, bool isPlayer)
+	{
+		_isDealt = true;
+		foreach (Func<List<int>, List<int>, VfxBase> handler in OnReceiveDeal.GetInvocationList())
+		{
+			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(isPlayer ? receiveData.dealIndexes : new List<int>(), isPlayer ? new List<int>() : receiveData.dealIndexes));
+		}
+	}
+
+	protected void RaiseMulligan(NetworkBattleReceiver.ReceiveData receiveData, bool isPlayer)
+	{
+		var mulligan = isPlayer ? OnReceivePlayerMulligan : OnReceiveOpponentMulligan;
+		if (mulligan == null)
+		{
+			return;
+		}
+		foreach (Func<List<int>, VfxBase> handler in mulligan.GetInvocationList())
+		{
+			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(receiveData.dealIndexes));
+		}
+	}
+
+	protected void RaiseEndMulligan()
+	{
+		if (OnEndMulligan == null)
+		{
+			return;
+		}
+		foreach (Func<VfxBase> handler in OnEndMulligan.GetInvocationList())
+		{
+			_battleMgr.VfxMgr.RegisterSequentialVfx(handler());
 		}
 	}
 }
