@@ -55,14 +55,23 @@ namespace Wizard
 		/// </summary>
 		public class EmitData
 		{
-			public EmitData(string uri, Dictionary<string, object> data)
+			public EmitData(string uri, Dictionary<string, object> data) : this(uri, data, -1)
+			{
+			}
+
+			/// <summary>
+			/// With the sequence number of the last message sent before it (-1: none).
+			/// </summary>
+			public EmitData(string uri, Dictionary<string, object> data, int sequenceNumber)
 			{
 				Uri = uri;
 				Data = data;
+				SequenceNumber = sequenceNumber;
 			}
 
 			public string Uri { get; private set; }
 			public Dictionary<string, object> Data { get; private set; }
+			public int SequenceNumber { get; private set; }
 		}
 
 		/// <summary>

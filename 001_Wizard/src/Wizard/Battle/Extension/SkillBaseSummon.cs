@@ -26,9 +26,10 @@ namespace Wizard.Battle.Extension
 		}
 
 		/// <summary>
-		/// The cards that came into play and the cards that overflowed.
+		/// The cards a summon put into play and those that did not fit (they are banished);
+		/// enumerated, it gives the cards put into play.
 		/// </summary>
-		public class SummonedCardsList
+		public class SummonedCardsList : IEnumerable<BattleCardBase>
 		{
 			public SummonedCardsList()
 			{
@@ -40,6 +41,16 @@ namespace Wizard.Battle.Extension
 			public List<CardEffectPair> overflowCardEffectPairList;
 			public IEnumerable<BattleCardBase> summonedCards { get { return summonedCardEffectPairList.Select(p => p.card).ToList(); } }
 			public IEnumerable<BattleCardBase> overflowCards { get { return overflowCardEffectPairList.Select(p => p.card).ToList(); } }
+
+			public IEnumerator<BattleCardBase> GetEnumerator()
+			{
+				return summonedCards.GetEnumerator();
+			}
+
+			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+			{
+				return GetEnumerator();
+			}
 		}
 
 		protected SkillBaseSummon(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
