@@ -480,14 +480,25 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public virtual VfxBase ControlTurnStartOpponent()
 	{
-		return TurnStart(BattleEnemy);
+		var result = SequentialVfxPlayer.Create();
+		result.Register(TurnStart(BattleEnemy));
+		result.Register(InstantVfx.Create(() =>
+		{
+			// Against the AI, it plays the opponent's turn once the turn start has been shown.
+			if (!IsBattleEnd && EnemyAI != null && BattleEnemy.EnableEnemyAI && BattleEnemy.IsSelfTurn)
+			{
+				EnemyAI.ExecuteEnemyAI(true);
+			}
+		}));
+		return result;
 	}
 
 	VfxBase TurnStart(BattlePlayerBase player)
 	{
+		var judge = JudgeBattleResult();
 		if (IsBattleEnd)
 		{
-			return NullVfx.GetInstance();
+			return judge;
 		}
 		CurrentTurn++;
 		var result = SequentialVfxPlayer.Create();
@@ -497,7 +508,9 @@ public abstract class BattleMgrBase
 	}
 
 	/// <summary>
-	/// The side whose turn it is ends it; the other side's turn starts.
+	/// The side whose turn it is ends it. The other side's turn is started by what follows the end
+	/// of a turn (OnTurnEndFinish of the side) in a battle on this device, and by the server's
+	/// turn start in a network battle.
 	/// </summary>
 	public virtual VfxBase TurnEnd()
 	{
@@ -505,10 +518,6 @@ public abstract class BattleMgrBase
 		var result = SequentialVfxPlayer.Create();
 		result.Register(player.TurnEnd(new SkillProcessor()));
 		result.Register(JudgeBattleResult());
-		if (!IsBattleEnd)
-		{
-			result.Register(player == BattlePlayer ? ControlTurnStartOpponent() : ControlTurnStartPlayer());
-		}
 		return result;
 	}
 

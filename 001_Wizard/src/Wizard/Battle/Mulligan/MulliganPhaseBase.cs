@@ -72,10 +72,23 @@ namespace Wizard.Battle.Mulligan
 			if (_isSubmitted && !_isCompleted)
 			{
 				_isCompleted = true;
-				var vfx = _mulliganMgr.CompleteMulligan(_battleMgr);
+				var vfx = SequentialVfxPlayer.Create(_mulliganMgr.CompleteMulligan(_battleMgr), StartFirstTurn());
 				return new VfxWith<IPhase>(vfx, _battleMgr.PhaseCreator.CreateMainPhase());
 			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
+		}
+
+		/// <summary>
+		/// The first turn, of the side that goes first. A network battle's turns start on the
+		/// server's word instead.
+		/// </summary>
+		protected virtual VfxBase StartFirstTurn()
+		{
+			if (_battleMgr is NetworkBattleManagerBase)
+			{
+				return NullVfx.GetInstance();
+			}
+			return _battleMgr.IsFirst ? _battleMgr.ControlTurnStartPlayer() : _battleMgr.ControlTurnStartOpponent();
 		}
 
 		public virtual VfxBase Teardown()

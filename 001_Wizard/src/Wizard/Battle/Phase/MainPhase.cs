@@ -54,6 +54,11 @@ namespace Wizard.Battle.Phase
 				_enableTouch = false;
 				return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
 			}
+			// The user's touches act only while the phase allows them and nothing stops operation.
+			if (_enableTouch && !_battleMgr.IsStopOperate && _battleMgr.TouchControl != null)
+			{
+				_battleMgr.VfxMgr.RegisterImmediateVfx(_battleMgr.TouchControl.Update(dt));
+			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
 		}
 

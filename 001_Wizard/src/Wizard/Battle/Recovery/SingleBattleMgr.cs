@@ -15,6 +15,16 @@ namespace Wizard.Battle.Recovery
 			OperateMgr.SetTouchControl(TouchControl);
 		}
 
+		/// <summary>
+		/// On this device the end of one side's turn starts the other side's.
+		/// </summary>
+		protected override void SetupEvent()
+		{
+			base.SetupEvent();
+			BattlePlayer.OnTurnEndFinish += ControlTurnStartOpponent;
+			BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
+		}
+
 		public override VfxBase StartBattle()
 		{
 			var recorder = ContentsCreator != null ? ContentsCreator.RecoveryRecordManager : null;
@@ -25,6 +35,18 @@ namespace Wizard.Battle.Recovery
 			}
 			SetupEnemyAI();
 			return base.StartBattle();
+		}
+
+		/// <summary>
+		/// The AI plays the opponent's side, with the battle state it buffered.
+		/// </summary>
+		public override void SetupEnemyAI()
+		{
+			var enemyAI = new EnemyAI();
+			enemyAI.LoadBufferedBattleState();
+			EnemyAI = enemyAI;
+			EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
+			BattleEnemy.EnableEnemyAI = true;
 		}
 	}
 }
