@@ -367,13 +367,92 @@ public abstract class BattleMgrBase
 	//=========================================================
 
 	/// <summary>
-	/// Starts the battle with the first phase of the phase creator.
+	/// The battle scene is loading: the first phase of the phase creator (loading) starts.
+	/// </summary>
+	public VfxBase BeginLoading()
+	{
+		if (PhaseCreator == null || _currentPhase != null)
+		{
+			return NullVfx.GetInstance();
+		}
+		return ChangePhase(PhaseCreator.CreateFirstPhase());
+	}
+
+	/// <summary>
+	/// The battle proper starts (after the opening and the mulligan): the main phase, and the first
+	/// turn of the side that goes first.
 	/// </summary>
 	public virtual VfxBase StartBattle()
 	{
 		SetupBattlePlayersEvent();
 		SetupInstantEndTurnConditions();
-		return PhaseCreator != null ? ChangePhase(PhaseCreator.CreateFirstPhase()) : NullVfx.GetInstance();
+		var result = SequentialVfxPlayer.Create();
+		if (PhaseCreator != null)
+		{
+			result.Register(ChangePhase(PhaseCreator.CreateMainPhase()));
+		}
+		result.Register(StartFirstTurn());
+		return result;
+	}
+
+	/// <summary>
+	/// The first turn, of the side that goes first.
+	/// </summary>
+	protected virtual VfxBase StartFirstTurn()
+	{
+		return IsFirst ? ControlTurnStartPlayer() : ControlTurnStartOpponent();
+	}
+
+	/// <summary>
+	/// Both sides' leaders and decks, from the battle's data (the chosen leaders and the card lists
+	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random, so
+	/// both clients of a network battle get the same order.
+	/// </summary>
+	public virtual void SetupBattlePlayers()
+	{
+		if (BattlePlayer.Class != null)
+		{
+			return;
+		}
+		var gameMgr = GameMgr.GetIns();
+		var dataMgr = gameMgr != null ? gameMgr.GetDataMgr() : null;
+		if (dataMgr == null)
+		{
+			return;
+		}
+		CreateClassCard(true, dataMgr.GetPlayerCharaId());
+		CreateClassCard(false, dataMgr.GetEnemyCharaId(), dataMgr.m_EnemyAIMaxLife > 0 ? dataMgr.m_EnemyAIMaxLife : ClassBattleCardBase.DEFAULT_LIFE);
+		SetupDeck(true, ToCardParameters(dataMgr.GetCurrentDeckData()));
+		SetupDeck(false, ToCardParameters(dataMgr.GetCurrentEnemyDeckData()));
+	}
+
+	List<CardParameter> ToCardParameters(IEnumerable<int> cardIds)
+	{
+		var master = CardMaster.GetInstanceForBattle();
+		var result = new List<CardParameter>();
+		if (cardIds == null || master == null)
+		{
+			return result;
+		}
+		foreach (var cardId in cardIds)
+		{
+			var parameter = master.GetCardParameterFromId(cardId);
+			if (parameter != null)
+			{
+				result.Add(parameter);
+			}
+		}
+		if (IsRandomDraw)
+		{
+			for (int i = result.Count - 1; i > 0; i--)
+			{
+				int j = StableRandom(i + 1);
+				var swap = result[i];
+				result[i] = result[j];
+				result[j] = swap;
+			}
+		}
+		return result;
 	}
 
 	public virtual VfxBase LoadOpponentObjects()
@@ -386,6 +465,7 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public virtual void StartOpening(int FirstAttack)
 	{
+		SetupBattlePlayers();
 		IsFirst = FirstAttack != 0;
 		SetupEvolCount(IsFirst);
 		if (OnStartOpening != null)

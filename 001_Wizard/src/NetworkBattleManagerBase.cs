@@ -98,6 +98,14 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	bool _isEchoWait;
 	bool _isNetworkBattleEnd;
 
+	/// <summary>
+	/// The turns of a network battle start when the server says so (its turn start message).
+	/// </summary>
+	protected override VfxBase StartFirstTurn()
+	{
+		return NullVfx.GetInstance();
+	}
+
 	public NetworkBattleReceiver GetNetworkBattleReceiver()
 	{
 		return networkReceiver;

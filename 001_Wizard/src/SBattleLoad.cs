@@ -66,6 +66,7 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr.Battle3DContainer = Battle3DContainer;
 			battleMgr.CardHolder = CardHolder;
 			battleMgr.ECardHolder = ECardHolder;
+			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.BeginLoading());
 		}
 		isLoadEnd = true;
 	}

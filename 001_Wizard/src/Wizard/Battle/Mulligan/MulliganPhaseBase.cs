@@ -72,23 +72,11 @@ namespace Wizard.Battle.Mulligan
 			if (_isSubmitted && !_isCompleted)
 			{
 				_isCompleted = true;
-				var vfx = SequentialVfxPlayer.Create(_mulliganMgr.CompleteMulligan(_battleMgr), StartFirstTurn());
-				return new VfxWith<IPhase>(vfx, _battleMgr.PhaseCreator.CreateMainPhase());
+				// StartBattle moves on to the main phase itself.
+				var vfx = SequentialVfxPlayer.Create(_mulliganMgr.CompleteMulligan(_battleMgr), _battleMgr.StartBattle());
+				return new VfxWith<IPhase>(vfx, null);
 			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
-		}
-
-		/// <summary>
-		/// The first turn, of the side that goes first. A network battle's turns start on the
-		/// server's word instead.
-		/// </summary>
-		protected virtual VfxBase StartFirstTurn()
-		{
-			if (_battleMgr is NetworkBattleManagerBase)
-			{
-				return NullVfx.GetInstance();
-			}
-			return _battleMgr.IsFirst ? _battleMgr.ControlTurnStartPlayer() : _battleMgr.ControlTurnStartOpponent();
 		}
 
 		public virtual VfxBase Teardown()

@@ -3,8 +3,9 @@ using Wizard.Battle.View.Vfx;
 namespace Wizard.Battle.Phase
 {
 	/// <summary>
-	/// Loads what the battle shows (the cards of both sides); the opening follows once the battle
-	/// scene has loaded.
+	/// Loads what the battle shows (the cards of both sides). The phase lasts until the battle
+	/// control, once the scene and the opponent's objects have loaded, starts the opening
+	/// (BattleMgrBase.StartOpening).
 	/// </summary>
 	public class LoadingPhase : IPhase
 	{
@@ -17,22 +18,14 @@ namespace Wizard.Battle.Phase
 
 		public virtual VfxBase Setup()
 		{
+			_battleMgr.SetupBattlePlayers();
 			return ParallelVfxPlayer.Create(_battleMgr.BattlePlayer.LoadResources(), _battleMgr.BattleEnemy.LoadResources());
-		}
-
-		protected virtual bool IsLoadEnd
-		{
-			get { return _battleMgr.SBattleLoad == null || _battleMgr.SBattleLoad.isLoadEnd; }
 		}
 
 		public virtual VfxWith<IPhase> Update(float dt)
 		{
 			_battleMgr.VfxMgr.Update(dt);
-			if (!IsLoadEnd)
-			{
-				return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
-			}
-			return new VfxWith<IPhase>(NullVfx.GetInstance(), _battleMgr.PhaseCreator.CreateOpeningPhase());
+			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
 		}
 
 		public virtual VfxBase Teardown()

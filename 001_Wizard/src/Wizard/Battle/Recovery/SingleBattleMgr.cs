@@ -33,7 +33,6 @@ namespace Wizard.Battle.Recovery
 				var dataMgr = GameMgr.GetIns().GetDataMgr();
 				recorder.SetupRecording(this, dataMgr.m_BattleType, ContentsCreator.RandomSeed, CreateBackgroundId(), -1);
 			}
-			SetupEnemyAI();
 			return base.StartBattle();
 		}
 
@@ -42,6 +41,7 @@ namespace Wizard.Battle.Recovery
 		/// </summary>
 		public override void SetupEnemyAI()
 		{
+			SetupBattlePlayers();
 			var enemyAI = new EnemyAI();
 			enemyAI.LoadBufferedBattleState();
 			EnemyAI = enemyAI;
