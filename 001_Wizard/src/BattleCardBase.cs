@@ -370,7 +370,15 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		DamagedCounter.Count(SelfBattlePlayer != null && SelfBattlePlayer.IsSelfTurn);
 		SkillApplyInformation.RecordDamage(SelfBattlePlayer != null ? SelfBattlePlayer.BattleMgr.CurrentTurn : 0, damage);
 		var vfx = VfxCreator.CreateDamage(damage, Life, MaxLife, BaseMaxLife, isReflected, isSkillDamage);
+		OnDamaged(damage);
 		return new VfxWith<int>(vfx, damage);
+	}
+
+	/// <summary>
+	/// Called after the card took damage (its life is already lowered).
+	/// </summary>
+	protected virtual void OnDamaged(int damage)
+	{
 	}
 
 	/// <summary>

@@ -47,17 +47,24 @@ namespace Wizard.Battle.Model
 		public event Action OnDamageDestroy;
 
 		/// <summary>
-		/// Takes damage like any card; at 0 life OnDamageDestroy is raised.
+		/// Takes damage like any card (OnDamaged raises OnDamageDestroy at 0 life).
 		/// </summary>
 		public VfxWith<int> DamageClass(int damage, bool isSkillDamage)
 		{
-			var result = Damage(damage, isSkillDamage);
+			return Damage(damage, isSkillDamage);
+		}
+
+		/// <summary>
+		/// Whatever damaged the leader (an attack or a skill): at 0 life OnDamageDestroy is raised,
+		/// and the vengeance state is checked again.
+		/// </summary>
+		protected override void OnDamaged(int damage)
+		{
 			if (Life <= 0 && OnDamageDestroy != null)
 			{
 				OnDamageDestroy();
 			}
 			CheckBerserk();
-			return result;
 		}
 
 		/// <summary>
