@@ -152,6 +152,10 @@ public abstract class BattleMgrBase
 	public UILabel AlertDialogueLabel;
 	public UITweener SubUIOverLayBG;
 	public ArrowControl ArrowControl;
+	/// <summary>
+	/// The head of the arrow drawn from an attacker to the pointer.
+	/// </summary>
+	public GameObject AttackArrowHead;
 	public BattleStartControl BattleStartControl;
 	public BattleResultNewControl BattleResultControl;
 	public BattleUIContainer BattleUIContainer;

@@ -18,6 +18,7 @@ namespace Wizard.Battle.Mulligan
 		protected readonly BattlePlayerView _view;
 		protected readonly List<BattleCardBase> _firstDrawList = new List<BattleCardBase>();
 		readonly List<BattleCardBase> _abandonList = new List<BattleCardBase>();
+		List<int> _mulliganAfterCardIndexList;
 
 		public PlayerMulliganCtrl(BattlePlayerBase player, MulliganInfoControl mulliganInfo, BattlePlayerView view)
 		{
@@ -105,11 +106,74 @@ namespace Wizard.Battle.Mulligan
 		}
 
 		/// <summary>
+		/// The first cards stand on the side's panel.
+		/// </summary>
+		UnityEngine.GameObject KeepZone { get { return _player.BattleView == null ? null : _player.BattleView.CommonPanel; } }
+
+		/// <summary>
+		/// The indexes of the cards in hand once the side has exchanged (sent by the server when the
+		/// exchange was made elsewhere: a watched or replayed battle).
+		/// </summary>
+		public void SetMulliganAfterCardIndexList(List<int> mulliganAfterCardIndexList)
+		{
+			_mulliganAfterCardIndexList = mulliganAfterCardIndexList;
+		}
+
+		/// <summary>
+		/// The first cards that are not in the hand after the exchange (or, without that hand, the
+		/// marked ones), and their slots.
+		/// </summary>
+		public void GetAbandonCardList(BattleMgrBase battleMgr, ref List<BattleCardBase> abandonList, ref List<int> abandonListIndex)
+		{
+			abandonList = new List<BattleCardBase>();
+			abandonListIndex = new List<int>();
+			for (int i = 0; i < _firstDrawList.Count; i++)
+			{
+				var card = _firstDrawList[i];
+				bool isAbandoned = _mulliganAfterCardIndexList != null ? !_mulliganAfterCardIndexList.Contains(card.Index) : _abandonList.Contains(card);
+				if (isAbandoned)
+				{
+					abandonList.Add(card);
+					abandonListIndex.Add(i);
+				}
+			}
+		}
+
+		/// <summary>
+		/// An exchange made elsewhere: the returned cards go back into the deck, the cards of the
+		/// hand after the exchange are drawn, and each takes the slot of a returned card.
+		/// </summary>
+		public VfxBase SubmitMulliganVfx(List<BattleCardBase> abandonList)
+		{
+			IsSubmitted = true;
+			var afterIndexes = _mulliganAfterCardIndexList ?? new List<int>();
+			var newCards = _player.DeckCardList.Where(c => afterIndexes.Contains(c.Index) && !abandonList.Contains(c)).ToList();
+			var result = SequentialVfxPlayer.Create();
+			result.Register(_player.MoveToHand(newCards));
+			result.Register(_player.MoveToDeck(abandonList));
+			var newList = new Dictionary<int, BattleCardBase>();
+			for (int i = 0; i < abandonList.Count && i < newCards.Count; i++)
+			{
+				newList[_firstDrawList.IndexOf(abandonList[i])] = newCards[i];
+			}
+			result.Register(_MulliganSwap(newList, abandonList));
+			return result;
+		}
+
+		/// <summary>
+		/// A first card moves to its slot of the kept cards or of the returned ones.
+		/// </summary>
+		public VfxBase MoveCardToStaticPosition(BattleCardBase card, int index, bool isAbandon)
+		{
+			return MulliganViewBase.MoveCardToMulliganZone(card, KeepZone, index, _mulliganInfo, isAbandon);
+		}
+
+		/// <summary>
 		/// The effect of the exchange: each new card takes the place of a returned one.
 		/// </summary>
 		protected virtual VfxBase _MulliganSwap(IDictionary<int, BattleCardBase> newList, IList<BattleCardBase> oldList)
 		{
-			return NullVfx.GetInstance();
+			return MulliganViewBase.SwapCards(_firstDrawList, newList, oldList, KeepZone, _mulliganInfo, true, false);
 		}
 	}
 }

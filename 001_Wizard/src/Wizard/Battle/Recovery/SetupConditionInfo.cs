@@ -10,9 +10,11 @@ namespace Wizard.Battle.Recovery
 	/// </summary>
 	public class SetupConditionInfo : BattleConditionInfo
 	{
+		const string PLAYER_MULLIGAN_KEY = "player_mulligan_replace_cards";
+
 		public SetupConditionInfo(JsonData jsonData) : base(jsonData, true)
 		{
-			DidPlayerGoFirst = GetBool(jsonData, "first_turn_is_player");
+			DidPlayerGoFirst = GetInt(jsonData, "start_turn_is_player") == 1 || GetBool(jsonData, "start_turn_is_player");
 			RandomSeed = GetInt(jsonData, "random_seed");
 			ScenarioCurrentChapterNumber = GetInt(jsonData, "scenario_current_chapter");
 			ScenarioNextChapterNumber = GetInt(jsonData, "scenario_next_chapter");
@@ -20,9 +22,18 @@ namespace Wizard.Battle.Recovery
 			ScenarioDeckClassId = GetInt(jsonData, "scenario_deck_class_id");
 			ScenarioDeckNo = GetInt(jsonData, "scenario_deck_no");
 			ScenarioDeckIsPreBuild = GetBool(jsonData, "scenario_deck_is_pre_build");
-			if (jsonData != null && jsonData.IsObject && jsonData.Keys.Contains("player_mulligan") && jsonData["player_mulligan"].IsArray)
+			PlayerMulliganReplaceCards = new List<int>();
+			if (jsonData != null && jsonData.IsObject && jsonData.Keys.Contains(PLAYER_MULLIGAN_KEY) && jsonData[PLAYER_MULLIGAN_KEY].IsArray)
 			{
-				PlayerMulliganReplaceCards = jsonData["player_mulligan"].Cast<JsonData>().Select(d => int.Parse(d.ToString())).ToList();
+				var cards = jsonData[PLAYER_MULLIGAN_KEY];
+				for (int i = 0; i < cards.Count; i++)
+				{
+					int index;
+					if (int.TryParse(cards[i].ToString(), out index))
+					{
+						PlayerMulliganReplaceCards.Add(index);
+					}
+				}
 			}
 		}
 
