@@ -4,10 +4,8 @@ using System.Collections.Generic;
 
 using Wizard;
 using static Wizard.Data;
-using Wizard.Battle.Data;
 using Wizard.RoomMatch;
 using Wizard.Battle.View;
-using Wizard.Battle.View.Skill;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
