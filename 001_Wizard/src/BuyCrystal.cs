@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI;
 using Wizard;
 
 public class BuyCrystal : MonoBehaviour

@@ -686,14 +686,14 @@ public class UIManager : MonoBehaviour, IManager {
 
 		if( prefab == null )
 		{
+			// Without its prefab the scene opens as a bare screen, so the change of scene goes on.
 			Debug.LogError( "" + sceneName + " そのようなUIシーンプレハブは存在しません ");
-			return null;
 		}
 
 		// The new view is registered under its scene, and ViewOpen reuses it from then on.
 		// Registering a second view for the same scene would throw, because Dictionary.Add rejects
 		// a duplicate key.
-		GameObject newScene = ( GameObject )Instantiate( prefab );
+		GameObject newScene = prefab != null ? ( GameObject )Instantiate( prefab ) : new GameObject( sceneName, typeof( UIBase ) );
 		newScene.transform.parent = creatSceneUIPoint;
 		newScene.transform.localPosition = Vector3.zero;
 		newScene.transform.localScale = new Vector3( 1, 1, 1 );

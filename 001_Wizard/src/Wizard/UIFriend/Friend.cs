@@ -413,7 +413,7 @@ namespace Wizard.UIFriend
 				// Header opens from the My Page menu at this index.
 				param.MyPageMenuIndex = 6;
 
-                UIBaseMyPageHeader header = UIManager.GetInstance().CreateTopBar(gameObject, SysText.Get("OtherTop_0005"), UIManager.ViewScene.MyPage, true, param);
+                TopBar header = UIManager.GetInstance().CreateTopBar(gameObject, SysText.Get("OtherTop_0005"), UIManager.ViewScene.MyPage, true, param);
                 GameObject header_object = header.gameObject;
 
                 // ヘッダーのレイヤーを設定（レイヤーはProject Settings/Tags and Layers/で設定）

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Cute;
 using Wizard.Battle.Card;
-using UI;
 using DG.Tweening;
 using UnityEngine;
 using Wizard.Battle;
