@@ -573,7 +573,7 @@ public class DialogBase : MonoBehaviour
 	}
 
 	/// <summary>ボタンが押された時にtargetへ送るメッセージ(ボタン1〜3、閉じる)</summary>
-	public void SetReturnMsg(GameObject target, string msg1 = "", string msg2 = "", string msg3 = "", string msgClose = "")
+	public void SetReturnMsg(GameObject target = null, string msg1 = "", string msg2 = "", string msg3 = "", string msgClose = "")
 	{
 		_returnTarget = target;
 		_returnMsgs = new[] { msg1, msg2, msg3, msgClose };
@@ -719,6 +719,12 @@ public class DialogBase : MonoBehaviour
 	public bool IsOpen()
 	{
 		return _scene != DialogScene.CLOSE && gameObject.activeInHierarchy;
+	}
+
+	/// <summary>出すか隠すか(閉じはしない)</summary>
+	public void SetActive(bool isActive)
+	{
+		gameObject.SetActive(isActive);
 	}
 
 	/// <summary>一時的に表示を切り替える(閉じはしない)</summary>

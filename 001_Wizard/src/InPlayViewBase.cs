@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
@@ -52,6 +53,20 @@ public abstract class InPlayViewBase
 	{
 		battleCardViewList.Remove(cardViewToRemove);
 		RearrangeInplay(deckRearrangeTime);
+	}
+
+	/// <summary>場から何枚か一度に外し、残りを並べ直す演出</summary>
+	public VfxBase CreateRemoveCardsFromViewVfx(IEnumerable<BattleCardView> cardViewsToRemove, float rearrangeTime)
+	{
+		var cardViews = cardViewsToRemove.ToList();
+		return InstantVfx.Create(() =>
+		{
+			foreach (var cardView in cardViews)
+			{
+				battleCardViewList.Remove(cardView);
+			}
+			RearrangeInplay(rearrangeTime);
+		});
 	}
 
 	/// <summary>変身したカードを元のカードの位置に置き換える</summary>

@@ -29,7 +29,19 @@ public class SoundMgr
 		_bgm = new Bgm();
 		_voice = new Voice();
 
-		// SEは種類名をキュー名として登録する(範囲の目印は除く)
+		AssignSe();
+		CreateBGMList();
+	}
+
+	/// <summary>常に入っているキューシートを読み込む</summary>
+	public void SetCueInfo()
+	{
+		LoadCueSheet(string.Empty, PREINSTALL_CUESHEET, null);
+	}
+
+	/// <summary>SEは種類名をキュー名として登録する(範囲の目印は除く)。登録済みの種類はそのまま</summary>
+	public void AssignSe()
+	{
 		foreach (Se.TYPE type in Enum.GetValues(typeof(Se.TYPE)))
 		{
 			string name = type.ToString();
@@ -39,6 +51,11 @@ public class SoundMgr
 			}
 			_se.Load(type, name.ToLower());
 		}
+	}
+
+	/// <summary>BGMは種類名から作ったキュー名で登録する。登録済みの種類はそのまま</summary>
+	public void CreateBGMList()
+	{
 		foreach (Bgm.BGM_TYPE type in Enum.GetValues(typeof(Bgm.BGM_TYPE)))
 		{
 			if (type == Bgm.BGM_TYPE.NONE || type == Bgm.BGM_TYPE.MAX)
@@ -111,6 +128,24 @@ public class SoundMgr
 		return _voice.GetVolume();
 	}
 
+	public void SetSeVolume(float volume)
+	{
+		_se.SetVolume(volume);
+	}
+
+	public void SetVoiceVolume(float volume)
+	{
+		_voice.SetVolume(volume);
+	}
+
+	public void SetMovieVolume(float volume)
+	{
+		if (Toolbox.MovieManager != null)
+		{
+			Toolbox.MovieManager.SetVolume(volume);
+		}
+	}
+
 	public bool IsVoiceMuted()
 	{
 		return _voice.IsMuted();
@@ -170,6 +205,12 @@ public class SoundMgr
 	public void StopBGM(Action onStopped = null, float fadeTime = DEFAULT_BGM_FADE_TIME)
 	{
 		_bgm.Stop(fadeTime, onStopped);
+	}
+
+	/// <summary>今のBGMをfadeOutTimeで消しながら、次のBGMをfadeInTimeで流す</summary>
+	public void PlayCrossFadeBGM(string cueName, float fadeOutTime, float fadeInTime, long startTime)
+	{
+		_bgm.PlayCrossFade(cueName, fadeOutTime, fadeInTime, startTime);
 	}
 
 	public void StopAllBGM(float fadeTime)
@@ -232,6 +273,24 @@ public class SoundMgr
 		_se.PlayByStr(cueName, cueName, fadeInTime, startTime);
 	}
 
+	/// <summary>環境音をループで鳴らす</summary>
+	public void PlayEnvSound(string cueName, float fadeInTime, long startTime)
+	{
+		_se.PlayLoopByStr(cueName, fadeInTime, startTime);
+	}
+
+	/// <summary>トグルを切り替えた音(ONとOFFで違う)</summary>
+	public void PlayToggleSe(bool isOn)
+	{
+		PlaySe(isOn ? Se.TYPE.SYS_TOGGLE_ON : Se.TYPE.SYS_TOGGLE_OFF);
+	}
+
+	/// <summary>鳴っているSEのAISACの値を変える</summary>
+	public void SetAisac(Se.TYPE type, string param, float value)
+	{
+		_se.SetAisac(type, param, value);
+	}
+
 	public void PlayLoopSe(Se.TYPE type)
 	{
 		_se.PlayLoop(type);
@@ -280,6 +339,11 @@ public class SoundMgr
 	public void PlayVoiceByKey(string voiceId, bool forcePlay)
 	{
 		_voice.PlayByKey(voiceId, forcePlay);
+	}
+
+	public bool IsVoicePlaying()
+	{
+		return _voice.IsPlaying();
 	}
 
 	public void PlayVoiceScenario(string cueName, float fadeOutTime)

@@ -409,6 +409,12 @@ public class UIBase_CardManager : MonoBehaviour
 		texture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(GetSleevePath(sleeveId, true));
 	}
 
+	/// <summary>スリーブの絵だけを貼る(プレミアムスリーブの光る絵は重ねない)</summary>
+	public void SetSleeveTextureWithoutPremium(UITexture texture, long sleeveId)
+	{
+		SetSleeveTexture(texture, (int)sleeveId);
+	}
+
 	/// <summary>カード名の文字。プレミアムカードは金色</summary>
 	public void SetNameLabelStyle(UILabel label, bool isPremiere)
 	{

@@ -2829,7 +2829,7 @@ public class UIManager : MonoBehaviour, IManager {
 		return uiCardManager.MyPageHomeCreateDefaultDeckCard( returnObj, deckNum, layer, false );
 	}
 
-	public void CardLoadSelect( GameObject returnObj, IList<int> CardNums, int layer, bool is2D, Action onFinish = null, bool isDefaultSleeve = false, CardMaster.UseType cardMasterUseType = CardMaster.UseType.Default )
+	public void CardLoadSelect( GameObject returnObj, IList<int> CardNums, int layer, bool is2D = false, Action onFinish = null, bool isDefaultSleeve = false, CardMaster.UseType cardMasterUseType = CardMaster.UseType.Default )
 	{
 		uiCardManager.CrateSelectCard(returnObj, CardNums, layer, is2D, onFinish, isDefaultSleeve, cardMasterUseType);
 	}
@@ -3669,6 +3669,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 
 	public enum WebViewType{
+		INVALID = -1,	/**<	ボタンに種類が決まっていない	*/
 		NONE = 0,	/**<	WEBVIEW未使用(GAMEコードで値の評価あり)	*/
 		INFO,		/**<	お知らせ	*/
 		HELP,		/**<	遊び方ガイド	*/

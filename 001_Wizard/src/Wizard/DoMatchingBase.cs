@@ -8,7 +8,7 @@ namespace Wizard
 	/// </summary>
 	public class DoMatchingBase : BaseTask
 	{
-		public class DoMatchingParam
+		public class DoMatchingParam : BaseParam
 		{
 			public int deck_no;
 			public int need_init;

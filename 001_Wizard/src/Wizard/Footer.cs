@@ -13,6 +13,7 @@ namespace Wizard
 		private const int BUTTON_NUM = 7;
 		private const int ARENA_INDEX = 3;
 		private const int BATTLE_INDEX = 2;
+		private const int OTHER_INDEX = 6;
 		private static readonly Color DISABLE_COLOR = new Color(0.5f, 0.5f, 0.5f, 1f);
 
 		public GameObject _footerMenuObj;
@@ -21,6 +22,7 @@ namespace Wizard
 		[SerializeField] private GameObject[] _currentMarks;
 		[SerializeField] private GameObject _arenaIcon;
 		[SerializeField] private GameObject _inviteIcon;
+		[SerializeField] private GameObject _otherIcon;
 
 		public UILabel[] UnderButtonLabels { get { return _underButtonLabels; } }
 
@@ -55,6 +57,11 @@ namespace Wizard
 			{
 				_inviteIcon = NGUITools.AddChild(_underButtons[BATTLE_INDEX].gameObject);
 				_inviteIcon.SetActive(false);
+			}
+			if (_otherIcon == null)
+			{
+				_otherIcon = NGUITools.AddChild(_underButtons[OTHER_INDEX].gameObject);
+				_otherIcon.SetActive(false);
 			}
 			for (int i = 0; i < _underButtons.Length; i++)
 			{
@@ -119,6 +126,13 @@ namespace Wizard
 		public void UpdateArenaBadgeIcon()
 		{
 			ArenaIconDisp(Data.ArenaData.ColosseumData.IsFreeEntry);
+		}
+
+		/// <summary>その他のバッジ(届いたフレンド申請)</summary>
+		public void UpdateOtherBadgeIcon()
+		{
+			var myPage = Data.MyPage.data;
+			_otherIcon.SetActive(myPage != null && myPage.ReceiveFriendApplyCount > 0);
 		}
 
 		/// <summary>ルーム招待のバッジ</summary>

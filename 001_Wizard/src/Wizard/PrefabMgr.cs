@@ -46,6 +46,18 @@ namespace Wizard
 			return Object.Instantiate(prefab);
 		}
 
+		/// <summary>元のオブジェクトを親の下に複製する。元が無ければ空のオブジェクトを置く</summary>
+		public GameObject CloneObjectToParent(GameObject original, GameObject parent)
+		{
+			if (original == null)
+			{
+				var empty = new GameObject("Clone");
+				empty.transform.SetParent(parent == null ? null : parent.transform, false);
+				return empty;
+			}
+			return NGUITools.AddChild(parent, original);
+		}
+
 		public void UnLoad(string path)
 		{
 			_prefabs.Remove(path);

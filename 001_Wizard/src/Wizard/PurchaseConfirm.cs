@@ -12,6 +12,7 @@ namespace Wizard
 		[SerializeField] private UILabel _costLabel;
 		[SerializeField] private UILabel _haveBeforeLabel;
 		[SerializeField] private UILabel _haveAfterLabel;
+		[SerializeField] private UITexture _iconTexture;
 
 		private void Awake()
 		{
@@ -39,6 +40,48 @@ namespace Wizard
 			_haveBeforeLabel.text = have.ToString();
 			_haveAfterLabel.text = (have - cost).ToString();
 			_haveAfterLabel.color = have - cost < 0 ? LabelDefine.TEXT_COLOR_RED : LabelDefine.TEXT_COLOR_NORMAL;
+		}
+
+		/// <summary>クリスタルをcost使う</summary>
+		public void SetClystalConfirmDialog(int cost, string text, int have)
+		{
+			SetCost(Data.SystemText.Get("Common_0200"), text, have, cost);
+		}
+
+		/// <summary>ルピーをcost使う</summary>
+		public void SetRupyConfirmDialog(int cost, string text, int have)
+		{
+			SetCost(Data.SystemText.Get("Common_0201"), text, have, cost);
+		}
+
+		/// <summary>スポットカードポイントをcost使う</summary>
+		public void SetSpotCardPointConfirmDialog(int cost, string text, int have)
+		{
+			SetCost(UserGoods.getUserGoodsName(UserGoods.Type.SpotCardPoint, 0), text, have, cost);
+		}
+
+		/// <summary>チケットをcost枚使う。チケットの絵を出す</summary>
+		public void SetTicketConfirmDialog(int cost, string text, int have, Texture icon)
+		{
+			SetCost(string.Empty, text, have, cost);
+			SetIcon(icon);
+		}
+
+		/// <summary>所持品(種類とID)をcost使う。あればその絵を出す</summary>
+		public void SetConfirmDialog(int cost, string text, int have, UserGoods.Type type, long userGoodsId, Texture icon)
+		{
+			SetCost(UserGoods.getUserGoodsName(type, userGoodsId), text, have, cost);
+			SetIcon(icon);
+		}
+
+		private void SetIcon(Texture icon)
+		{
+			if (_iconTexture == null)
+			{
+				return;
+			}
+			_iconTexture.mainTexture = icon;
+			_iconTexture.gameObject.SetActive(icon != null);
 		}
 
 		/// <summary>カードの作成。レッドエーテルをused使う</summary>

@@ -1101,7 +1101,7 @@ namespace Wizard
 					
 					// ログインボーナスが取得可能かどうか判定する
 					nextScene = !Data.Load.data.IsExistLoginBonusData() ?
-						UIManager.ViewScene.Home : UIManager.ViewScene.LoginBonus;
+						UIManager.ViewScene.MyPage : UIManager.ViewScene.LoginBonus;
 					break;
 			}
 

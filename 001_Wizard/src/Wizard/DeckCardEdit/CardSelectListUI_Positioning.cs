@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,9 +21,9 @@ namespace Wizard.DeckCardEdit
 		private GameObject[] _objects = new GameObject[0];
 
 		/// <summary>並べるカードを替える</summary>
-		public void Change(GameObject[] objects)
+		public void Change(CardObject[] cards)
 		{
-			_objects = objects;
+			_objects = cards.Select(card => card.CardObj).ToArray();
 		}
 
 		/// <summary>すぐに目標の位置に置く</summary>

@@ -14,49 +14,19 @@ namespace Wizard.Battle.Recovery
 		private const string OPERATIONS_KEY = "operations";
 		private const string OPERATION_KEY = "operation";
 
-		public class RecoverySetupInfo
-		{
-			public RecoverySetupInfo(JsonData data)
-			{
-				RandomSeed = ReadInt(data, "random_seed");
-				DidPlayerGoFirst = ReadInt(data, "start_turn_is_player") == 1;
-				var replaceCards = new List<int>();
-				if (data.IsObject && data.Keys.Contains("player_mulligan_replace_cards") && data["player_mulligan_replace_cards"].IsArray)
-				{
-					var cards = data["player_mulligan_replace_cards"];
-					for (int i = 0; i < cards.Count; i++)
-					{
-						int index;
-						if (int.TryParse(cards[i].ToString(), out index))
-						{
-							replaceCards.Add(index);
-						}
-					}
-				}
-				PlayerMulliganReplaceCards = replaceCards;
-			}
-
-			public int RandomSeed { get; private set; }
-
-			public bool DidPlayerGoFirst { get; private set; }
-
-			/// <summary>
-			/// The indexes of the cards the user returned in the mulligan.
-			/// </summary>
-			public IEnumerable<int> PlayerMulliganReplaceCards { get; private set; }
-
-			private static int ReadInt(JsonData data, string key)
-			{
-				int value;
-				return data.IsObject && data.Keys.Contains(key) && int.TryParse(data[key].ToString(), out value) ? value : 0;
-			}
-		}
-
 		private readonly List<IOperationCommand> _actionCommands = new List<IOperationCommand>();
 
 		public RecoveryOperationInfo(JsonData recoveryData)
 		{
-			SetupInfo = new RecoverySetupInfo(recoveryData);
+			// The sides' setup is read from the root; a file with none gives empty sides.
+			foreach (var side in new[] { "player", "enemy" })
+			{
+				if (recoveryData.IsObject && !recoveryData.Keys.Contains(side))
+				{
+					recoveryData[side] = null;
+				}
+			}
+			SetupInfo = new SetupConditionInfo(recoveryData);
 			if (recoveryData.IsObject && recoveryData.Keys.Contains(OPERATIONS_KEY) && recoveryData[OPERATIONS_KEY].IsArray)
 			{
 				var operations = recoveryData[OPERATIONS_KEY];
@@ -71,7 +41,7 @@ namespace Wizard.Battle.Recovery
 			}
 		}
 
-		public RecoverySetupInfo SetupInfo { get; private set; }
+		public SetupConditionInfo SetupInfo { get; private set; }
 
 		/// <summary>
 		/// The recorded operations that have a command, in the order recorded.

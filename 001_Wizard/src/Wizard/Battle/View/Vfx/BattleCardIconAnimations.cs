@@ -60,6 +60,16 @@ namespace Wizard.Battle.View.Vfx
 			Reposition();
 		}
 
+		/// <summary>場でだけ要るアイコンを全て消す(手札に戻った時など)</summary>
+		public void DeleteUnneededSkillIcons()
+		{
+			foreach (GameObject icon in _iconDict.Values)
+			{
+				Destroy(icon);
+			}
+			_iconDict.Clear();
+		}
+
 		public void DeleteSkillIcon(string iconType)
 		{
 			GameObject icon;

@@ -9,6 +9,7 @@ namespace Wizard.Battle.View.Vfx
 	public class BattleUIContainer : MonoBehaviour
 	{
 		[SerializeField] private BattleButtonControl _buttonControl;
+		[SerializeField] private GameObject _battery;
 
 		private bool _isEnableMenu = true;
 
@@ -26,6 +27,21 @@ namespace Wizard.Battle.View.Vfx
 					}
 				}
 				return _buttonControl;
+			}
+		}
+
+		/// <summary>端末のバッテリーの表示。マリガンが終わるまでは隠しておく</summary>
+		public GameObject Battery
+		{
+			get
+			{
+				if (_battery == null)
+				{
+					_battery = NGUITools.AddChild(gameObject);
+					_battery.name = "Battery";
+					_battery.SetActive(false);
+				}
+				return _battery;
 			}
 		}
 

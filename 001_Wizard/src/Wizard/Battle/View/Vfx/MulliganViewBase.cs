@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard.Battle.Mulligan;
@@ -13,6 +14,11 @@ namespace Wizard.Battle.View.Vfx
 		private const float SLOT_INTERVAL = 2.2f;
 		private const float ABANDON_OFFSET_Y = 1.5f;
 		private const float MOVE_TIME = 0.3f;
+
+		/// <summary>
+		/// Called with the effects to play when the user has dragged a card to the return zone.
+		/// </summary>
+		public Func<VfxBase> OnMulliganDragSuccess;
 
 		private readonly GameObject _keepZone;
 		private readonly MulliganInfoControl _mulliganInfo;
