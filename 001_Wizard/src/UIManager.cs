@@ -352,6 +352,16 @@ public class UIManager : MonoBehaviour, IManager {
 		SetDeviceOrientation();
 
 		dialogObjList = new List<DialogBase>();
+		// Without the scene's layers, plain ones are made so that dialogs have a place.
+		if (frontLayer == null)
+		{
+			frontLayer = CreateLayer("FrontLayer");
+			frontLayer.AddComponent<Camera>();
+		}
+		if (SystemLayer == null)
+		{
+			SystemLayer = CreateLayer("SystemLayer");
+		}
 		frontCamera = frontLayer.GetComponent<Camera>();
 
 		uiCardManager = GetComponent<UIBase_CardManager>();
@@ -1441,7 +1451,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 	public DialogBase CreateDialogBaseOpenCardDetail(CardDetailUI detailUI)
 	{
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		dialog.cardDetailDialog = detailUI;
 		dialog.InactiveBackView();
 		// This wrapper starts inactive and is not parented to a layer, unlike CreateDialogClose.
@@ -1450,6 +1460,21 @@ public class UIManager : MonoBehaviour, IManager {
 		return dialog;
 	}
 	
+	private GameObject CreateLayer(string layerName)
+	{
+		var layer = new GameObject(layerName);
+		layer.transform.SetParent(transform, false);
+		return layer;
+	}
+
+	/// <summary>
+	/// A dialog from the scene's original; without it the dialog builds its own parts.
+	/// </summary>
+	private DialogBase InstantiateDialogOriginalClose()
+	{
+		return dialogOriginalClose != null ? Instantiate( dialogOriginalClose ) : new GameObject("Dialog").AddComponent<DialogBase>();
+	}
+
 	public DialogBase CreateDialogClose( bool isSystem = false )
 	{
 		// When memory is low, this returns null and every caller gets no dialog.
@@ -1458,7 +1483,7 @@ public class UIManager : MonoBehaviour, IManager {
 			return null;
 		}
 		
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		if( isSystem )
 		{
 			dialog.transform.parent = SystemLayer.transform;
@@ -3329,7 +3354,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 	public DialogBase CreateInputDialogClose( int charalimitinput , int charalimitfix , UIInput.KeyboardType keyboard = UIInput.KeyboardType.Default)
 	{
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		dialog.transform.parent = frontLayer.transform;
 		dialog.transform.localPosition = new Vector3(0,0,0);
 		dialogObjList.Add(dialog);
