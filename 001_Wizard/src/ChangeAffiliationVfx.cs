@@ -2,6 +2,7 @@ using Wizard;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using Wizard;
 
 /// <summary>
 /// Plays the class-change effect tinted with the colour of the new clan.

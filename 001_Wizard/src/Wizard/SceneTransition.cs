@@ -1,90 +1,93 @@
 using System.Collections.Generic;
+using Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase;
 
 namespace Wizard
 {
 	/// <summary>
-	/// Goes to the screen a banner or a dialog names by its click key ("2pick", "card_pack" ...).
+	/// バナー・報酬等からの画面遷移
+	/// A transition is named by its click key ("2pick", "colosseum", "card_pack" ...); its Status
+	/// picks what the screen opens on where the screen takes one (the product of the build deck
+	/// shop).
 	/// </summary>
 	public static class SceneTransition
 	{
-		/// <summary>
-		/// Where a click key leads, with what it names there (Status: the card pack of
-		/// "card_pack", for example).
-		/// </summary>
 		public class TransitionData
 		{
-			private const string TEXT_ID_PREFIX = "SceneTransition_";
-
-			private static readonly Dictionary<string, UIManager.ViewScene> _scenes = new Dictionary<string, UIManager.ViewScene>
+			private class Destination
 			{
-				{ "2pick", UIManager.ViewScene.TwoPick },
-				{ "colosseum", UIManager.ViewScene.Colosseum },
-				{ "card_pack", UIManager.ViewScene.Gacha },
-				{ "sealed", UIManager.ViewScene.Sealed },
-				{ "rank_match", UIManager.ViewScene.RankMatch },
-				{ "room", UIManager.ViewScene.Room },
-				{ "story", UIManager.ViewScene.StorySelectPage },
-				{ "deck_list", UIManager.ViewScene.DeckList },
-				{ "card_list", UIManager.ViewScene.CardAllList },
-				{ "build_deck", UIManager.ViewScene.BuildDeckPurchasePage },
-				{ "sleeve", UIManager.ViewScene.CardSleevePurchasePage },
-				{ "class_skin", UIManager.ViewScene.ClassSkinPurchasePage },
-				{ "mission", UIManager.ViewScene.Mission },
-				{ "mail", UIManager.ViewScene.Mail },
-				{ "guild", UIManager.ViewScene.Guild },
-				{ "ranking", UIManager.ViewScene.Ranking },
+				public UIManager.ViewScene Scene;
+				public string TextId;
+
+				public Destination(UIManager.ViewScene scene, string textId)
+				{
+					Scene = scene;
+					TextId = textId;
+				}
+			}
+
+			private static readonly Dictionary<string, Destination> DESTINATIONS = new Dictionary<string, Destination>
+			{
+				{ "mypage", new Destination(UIManager.ViewScene.MyPage, "Transition_MyPage") },
+				{ "story", new Destination(UIManager.ViewScene.StorySelectPage, "Transition_Story") },
+				{ "rank_match", new Destination(UIManager.ViewScene.RankMatch, "Transition_RankMatch") },
+				{ "room", new Destination(UIManager.ViewScene.Room, "Transition_Room") },
+				{ "2pick", new Destination(UIManager.ViewScene.TwoPick, "Transition_TwoPick") },
+				{ "colosseum", new Destination(UIManager.ViewScene.Colosseum, "Transition_Colosseum") },
+				{ "sealed", new Destination(UIManager.ViewScene.Sealed, "Transition_Sealed") },
+				{ "card_pack", new Destination(UIManager.ViewScene.Gacha, "Transition_CardPack") },
+				{ "sleeve", new Destination(UIManager.ViewScene.CardSleevePurchasePage, "Transition_Sleeve") },
+				{ "leader_skin", new Destination(UIManager.ViewScene.ClassSkinPurchasePage, "Transition_LeaderSkin") },
+				{ "build_deck", new Destination(UIManager.ViewScene.BuildDeckPurchasePage, "Transition_BuildDeck") },
+				{ "deck", new Destination(UIManager.ViewScene.DeckList, "Transition_Deck") },
+				{ "card_list", new Destination(UIManager.ViewScene.CardAllList, "Transition_CardList") },
+				{ "mission", new Destination(UIManager.ViewScene.Mission, "Transition_Mission") },
+				{ "lottery", new Destination(UIManager.ViewScene.LotteryPage, "Transition_Lottery") },
+				{ "ranking", new Destination(UIManager.ViewScene.Ranking, "Transition_Ranking") },
+				{ "guild", new Destination(UIManager.ViewScene.Guild, "Transition_Guild") },
+				{ "profile", new Destination(UIManager.ViewScene.Profile, "Transition_Profile") },
+				{ "mail", new Destination(UIManager.ViewScene.Mail, "Transition_Mail") },
 			};
 
+			private readonly Destination _destination;
+
+			public string Click { get; private set; }
+			public int Status { get; set; }
+
+			public UIManager.ViewScene Scene
+			{
+				get { return _destination.Scene; }
+			}
+
+			/// <summary>
+			/// An unknown click key throws KeyNotFoundException; check HasTransitionData first.
+			/// </summary>
 			public TransitionData(string click)
 			{
 				Click = click;
-				Scene = GetScene(click);
+				_destination = DESTINATIONS[click];
 			}
-
-			public string Click { get; private set; }
-
-			public UIManager.ViewScene Scene { get; private set; }
-
-			/// <summary>
-			/// The id of what the screen opens on; 0 for its usual start.
-			/// </summary>
-			public int Status { get; set; }
 
 			public static bool HasTransitionData(string click)
 			{
-				return click != null && _scenes.ContainsKey(click);
+				return click != null && DESTINATIONS.ContainsKey(click);
 			}
 
 			/// <summary>
-			/// The text telling where the key leads.
+			/// 遷移先の名前 (知らない遷移は空)
 			/// </summary>
 			public static string GetTransitionText(string click)
 			{
-				return HasTransitionData(click) ? Data.SystemText.Get(TEXT_ID_PREFIX + click) : string.Empty;
-			}
-
-			private static UIManager.ViewScene GetScene(string click)
-			{
-				UIManager.ViewScene scene;
-				return click != null && _scenes.TryGetValue(click, out scene) ? scene : UIManager.ViewScene.None;
+				return HasTransitionData(click) ? Data.SystemText.Get(DESTINATIONS[click].TextId) : string.Empty;
 			}
 		}
 
-		/// <summary>
-		/// Changes to the screen; a card pack named by Status is the one the shop opens on. A key
-		/// that leads nowhere leaves the screen as it is.
-		/// </summary>
-		public static void ChangeScene(TransitionData transitionData)
+		public static void ChangeScene(TransitionData data)
 		{
-			if (transitionData == null || transitionData.Scene == UIManager.ViewScene.None)
+			if (data.Scene == UIManager.ViewScene.BuildDeckPurchasePage && data.Status != 0)
 			{
-				return;
+				BuildDeckPurchasePage.BuildDeckConfirmDialogShow(data.Status);
 			}
-			if (transitionData.Scene == UIManager.ViewScene.Gacha && transitionData.Status != 0)
-			{
-				PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.LAST_PURCHASE_PACK_ID, transitionData.Status);
-			}
-			UIManager.GetInstance().ChangeViewScene(transitionData.Scene);
+			UIManager.GetInstance().ChangeViewScene(data.Scene);
 		}
 	}
 }
