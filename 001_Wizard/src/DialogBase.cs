@@ -438,6 +438,12 @@ public class DialogBase : MonoBehaviour
 		_backView.gameObject.SetActive(false);
 	}
 
+	/// <summary>ダイアログと中身を名前のレイヤーに置く</summary>
+	public void SetLayer(string layerName)
+	{
+		gameObject.SetLayer(LayerMask.NameToLayer(layerName));
+	}
+
 	public void SetBackViewLayer(int layer)
 	{
 		_backView.gameObject.layer = layer;
