@@ -652,7 +652,7 @@ public class AreaSelectUI : UIBase
             NetworkManager = Cute.Toolbox.NetworkManager;
         }
 
-        Wizard.ToolboxGame.UIManager.createInSceneLoading(pIsNoAutoOff: true);
+        Wizard.ToolboxGame.UIManager.createInSceneLoading(true);
 
         Wizard.StoryStartTask task = new Wizard.StoryStartTask();
         task.SetParameter(_selectStoryId);
@@ -817,11 +817,7 @@ public class AreaSelectUI : UIBase
 
                 deckSelectEnd.OnSelectDeckWithConfirmAction(
                     deck: deck
-                    , confirmAction: DecideDeckAndStartStory
-                    , exitAction: null
-                    , changeAction: null
-                    , infoAction: null
-                    , helpAction: null
+                    , onConfirmEvent: DecideDeckAndStartStory
                     );
             };
 
@@ -926,21 +922,21 @@ public class AreaSelectUI : UIBase
             };
             //デッキ作成、デッキリスト表示へ
             DialogBase dialog = UIManager.GetInstance().CreateDeckDialogDeckList(
-                deckDataList: deckList
-                , isVisibleCreateNewDeckButton: isVisibleCreateNewDeckButton
-                , onBackNewCreate: null
-                , onSelectDeck: onSelectDeck
-                , isExitDeckSelect: true
-                , isOpenNewCreateOnInit: true
-                , isVisibleDeckEditButton: false
-                , ableDeckClassIdList: ableDeckClassIdList
-                , function: null
+                deckList: deckList
+                , isVisibleCreateNew: isVisibleCreateNewDeckButton
+                , customDeckHeader: null
+                , OnSelectDeck: onSelectDeck
+                , isVisibleDefaultDeck: true
+                , disableAllEmptyPage: true
+                , isDisplayCurrentChara: false
+                , activeClassIdList: ableDeckClassIdList
+                , customDisplayHandler: null
                 , isActiveIncompleteDeck: isActiveIncompleteDeck
-                , deckIndividualFilter: Format.LastBattle
-                , isVisibleFormatObj: false
-                , isWithSlide: true
-                , createDeckListHeader: StoryDeckSelectHeader
-                , isPreFillAtLastBattle: true
+                , format: Format.Max
+                , needRequestDeckListAPI: false
+                , isVisiblePageTitle: true
+                , deckHeaderCustomize: StoryDeckSelectHeader
+                , enableFormatDisplayChangeDynamic: true
                 , CustomizeDeckSelectBeforeLoad
                 , CustomizeDeckSelectAfterLoad
                 , true
@@ -1378,7 +1374,7 @@ public class AreaSelectUI : UIBase
 
         IsFadeInEnd = false;
 
-        UIManager.GetInstance().OnReadyViewScene( isOn: true, onComplete: null, onFadeEnd: OnFadeInEnd);
+        UIManager.GetInstance().OnReadyViewScene( true, null, OnFadeInEnd);
 
         //カメラType,背景のフルスクリーン表示用UIを再調整する
         _BG.SetupEnd();
@@ -1395,7 +1391,7 @@ public class AreaSelectUI : UIBase
             _loadStatusTutorialEffect = LoadStatusTutorialEffect.Loading;
 
             // Loaded synchronously. The Loading state is kept as a guard for the wait loop below.
-            GameMgr.GetIns().GetEffectMgr().InitCommonEffect("Json/EffectTutorialData", isAsync:false, isCache:false, isLoadForBattle:false, () =>
+            GameMgr.GetIns().GetEffectMgr().InitCommonEffect("Json/EffectTutorialData", false, false, false, () =>
             {
                 _loadStatusTutorialEffect = LoadStatusTutorialEffect.Loaded;
             });

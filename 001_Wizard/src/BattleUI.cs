@@ -2,8 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Cute;
 using System;
-using Logger;
-using Wizard.Util;
+using Wizard;
 
 public class BattleUI : UIBase
 {

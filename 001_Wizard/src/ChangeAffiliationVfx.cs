@@ -1,6 +1,8 @@
+using Wizard;
 using UnityEngine;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
+using Wizard;
 
 /// <summary>
 /// Plays the class-change effect tinted with the colour of the new clan.

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Cute;
-using Network;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
@@ -11,9 +10,6 @@ using Wizard.Battle.View.Vfx;
 using Wizard.Battle.Recovery;
 using Wizard.RoomMatch;
 using static Wizard.RoomMatch.PlayerController;
-using Wizard.Sound;
-using File = Wizard.File;
-using Network.Miyabi;
 
 public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 {
@@ -346,7 +342,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 	)
 	{
 		base.PlayReceiveData( synchronizeData );
-		Wizard.Battle.NetworkBattleDefine.NetworkBattleURI receiveUri = Wizard.Battle.NetworkBattleDefine.NetworkBattleURI.None;
+		NetworkBattleDefine.NetworkBattleURI receiveUri = NetworkBattleDefine.NetworkBattleURI.None;
 		bool isException = false;
 		try
 		{
@@ -360,7 +356,7 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 			isException = true;
 		}
 
-		if ( Wizard.Battle.NetworkBattleGenericTool.IsLogURI( receiveUri ) )
+		if ( NetworkBattleGenericTool.IsLogURI( receiveUri ) )
 		{
 			LocalLog.AccumulateLastTraceLog( "PlayReceiveData:" + receiveUri.ToString() );
 		}

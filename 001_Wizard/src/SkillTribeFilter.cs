@@ -1,6 +1,8 @@
+using Wizard;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard.Battle;
+using Wizard;
 
 /// <summary>
 /// Keeps the cards of one tribe ("=") or of every other tribe ("!=").

@@ -4,6 +4,7 @@ using UnityEngine;
 using Wizard;
 using Wizard.Battle.Recovery;
 using Wizard.Title;
+using Wizard.Scripts.UI.Maintenance;
 
 /// <summary>
 /// Title screen controller. Buttons respond only while no game setup is running and no automatic
@@ -502,7 +503,7 @@ public class TitleUI : UIBase
             this.dia.CloseWithoutSelect();
         }
 
-        UIManager.GetInstance().createInSceneLoading(false, false, true, loadingType: -1);
+        UIManager.GetInstance().createInSceneLoading(false, false, true, -1);
 
         // WebViewのキャッシュクリア
         WebViewManager.getInstance().CacheClear();

@@ -352,6 +352,16 @@ public class UIManager : MonoBehaviour, IManager {
 		SetDeviceOrientation();
 
 		dialogObjList = new List<DialogBase>();
+		// Without the scene's layers, plain ones are made so that dialogs have a place.
+		if (frontLayer == null)
+		{
+			frontLayer = CreateLayer("FrontLayer");
+			frontLayer.AddComponent<Camera>();
+		}
+		if (SystemLayer == null)
+		{
+			SystemLayer = CreateLayer("SystemLayer");
+		}
 		frontCamera = frontLayer.GetComponent<Camera>();
 
 		uiCardManager = GetComponent<UIBase_CardManager>();
@@ -686,14 +696,14 @@ public class UIManager : MonoBehaviour, IManager {
 
 		if( prefab == null )
 		{
+			// Without its prefab the scene opens as a bare screen, so the change of scene goes on.
 			Debug.LogError( "" + sceneName + " そのようなUIシーンプレハブは存在しません ");
-			return null;
 		}
 
 		// The new view is registered under its scene, and ViewOpen reuses it from then on.
 		// Registering a second view for the same scene would throw, because Dictionary.Add rejects
 		// a duplicate key.
-		GameObject newScene = ( GameObject )Instantiate( prefab );
+		GameObject newScene = prefab != null ? ( GameObject )Instantiate( prefab ) : new GameObject( sceneName, typeof( UIBase ) );
 		newScene.transform.parent = creatSceneUIPoint;
 		newScene.transform.localPosition = Vector3.zero;
 		newScene.transform.localScale = new Vector3( 1, 1, 1 );
@@ -873,7 +883,7 @@ public class UIManager : MonoBehaviour, IManager {
 	}
 
 	// OnReadyViewSceneによる画面切り替えの解除を行う
-	public void OnReadyViewScene(bool isFadein, Action onFinishChangeView = null, Action onFinishFadeIn = null)
+	public void OnReadyViewScene(bool isFadein = true, Action onFinishChangeView = null, Action onFinishFadeIn = null)
 	{
 		// The fade-in is queued before onFinishChangeView, and multicast delegates run in the
 		// order they were added, so the fade starts first.
@@ -1441,7 +1451,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 	public DialogBase CreateDialogBaseOpenCardDetail(CardDetailUI detailUI)
 	{
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		dialog.cardDetailDialog = detailUI;
 		dialog.InactiveBackView();
 		// This wrapper starts inactive and is not parented to a layer, unlike CreateDialogClose.
@@ -1450,6 +1460,21 @@ public class UIManager : MonoBehaviour, IManager {
 		return dialog;
 	}
 	
+	private GameObject CreateLayer(string layerName)
+	{
+		var layer = new GameObject(layerName);
+		layer.transform.SetParent(transform, false);
+		return layer;
+	}
+
+	/// <summary>
+	/// A dialog from the scene's original; without it the dialog builds its own parts.
+	/// </summary>
+	private DialogBase InstantiateDialogOriginalClose()
+	{
+		return dialogOriginalClose != null ? Instantiate( dialogOriginalClose ) : new GameObject("Dialog").AddComponent<DialogBase>();
+	}
+
 	public DialogBase CreateDialogClose( bool isSystem = false )
 	{
 		// When memory is low, this returns null and every caller gets no dialog.
@@ -1458,7 +1483,7 @@ public class UIManager : MonoBehaviour, IManager {
 			return null;
 		}
 		
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		if( isSystem )
 		{
 			dialog.transform.parent = SystemLayer.transform;
@@ -2525,7 +2550,7 @@ public class UIManager : MonoBehaviour, IManager {
 		}
 	}
 
-	public void CreateLegendCrystalDialog(string scrollToProductId, Action onCancel = null, Action onFinish = null)
+	public void CreateLegendCrystalDialog(string scrollToProductId = null, Action onCancel = null, Action onFinish = null)
 	{
 		SpecialCrystalDialog.Create(_legendCrystalBuyDialogPrefab, scrollToProductId, onCancel, onFinish);
 	}
@@ -2829,7 +2854,7 @@ public class UIManager : MonoBehaviour, IManager {
 		return uiCardManager.MyPageHomeCreateDefaultDeckCard( returnObj, deckNum, layer, false );
 	}
 
-	public void CardLoadSelect( GameObject returnObj, IList<int> CardNums, int layer, bool is2D, Action onFinish = null, bool isDefaultSleeve = false, CardMaster.UseType cardMasterUseType = CardMaster.UseType.Default )
+	public void CardLoadSelect( GameObject returnObj, IList<int> CardNums, int layer, bool is2D = false, Action onFinish = null, bool isDefaultSleeve = false, CardMaster.UseType cardMasterUseType = CardMaster.UseType.Default )
 	{
 		uiCardManager.CrateSelectCard(returnObj, CardNums, layer, is2D, onFinish, isDefaultSleeve, cardMasterUseType);
 	}
@@ -3329,7 +3354,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 	public DialogBase CreateInputDialogClose( int charalimitinput , int charalimitfix , UIInput.KeyboardType keyboard = UIInput.KeyboardType.Default)
 	{
-		DialogBase dialog = Instantiate( dialogOriginalClose );
+		DialogBase dialog = InstantiateDialogOriginalClose();
 		dialog.transform.parent = frontLayer.transform;
 		dialog.transform.localPosition = new Vector3(0,0,0);
 		dialogObjList.Add(dialog);
@@ -3669,6 +3694,7 @@ public class UIManager : MonoBehaviour, IManager {
 
 
 	public enum WebViewType{
+		INVALID = -1,	/**<	ボタンに種類が決まっていない	*/
 		NONE = 0,	/**<	WEBVIEW未使用(GAMEコードで値の評価あり)	*/
 		INFO,		/**<	お知らせ	*/
 		HELP,		/**<	遊び方ガイド	*/

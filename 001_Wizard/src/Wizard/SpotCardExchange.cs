@@ -18,7 +18,7 @@ namespace Wizard
         [SerializeField]
         private UILabel _labelSpotCardPoint;                // スポットカードポイント
         [SerializeField]
-        private SimpleScrollViewUI _spotCardScrollView;     // スポットカードリストスクロールビュー
+        private GuildScrollViewUI _spotCardScrollView;     // スポットカードリストスクロールビュー
         [SerializeField]
         private UILabel _labelNoSpotCardList;               // スポットカードがないメッセージラベル
         [SerializeField]
@@ -235,7 +235,7 @@ namespace Wizard
 
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_SLIDE_BTN);
 
-            _cardDetail.CloseDefault();
+            _cardDetail.CloseDefault(false);
             _cardDetail.ShowCardDetail(_cardObjectList[nextIndex].CardObj);
             _cardDetailIndex = nextIndex;
             UpdateCardDetailArrowButtonVisible();

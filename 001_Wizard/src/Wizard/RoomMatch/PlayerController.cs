@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Network.WebSocket;
 using Cute;
 using Wizard;
 using Wizard.ErrorDialog;
-using Wizard.Scripts.ObjectPool;
-using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch
 {
@@ -250,7 +247,7 @@ namespace Wizard.RoomMatch
 		}
 
 		/// <summary>BattleServerへのNetworkTask通信</summary>
-		public void ConnectAPI(BaseTask task, Action callback)
+		public void ConnectAPI(BaseTask task, Action callback = null)
 		{
 			// IsConnect stays true until either the success callback or an error handler clears
 			// it.

@@ -47,17 +47,24 @@ namespace Wizard.Battle.Model
 		public event Action OnDamageDestroy;
 
 		/// <summary>
-		/// Takes damage like any card; at 0 life OnDamageDestroy is raised.
+		/// Takes damage like any card (OnDamaged raises OnDamageDestroy at 0 life).
 		/// </summary>
 		public VfxWith<int> DamageClass(int damage, bool isSkillDamage)
 		{
-			var result = Damage(damage, isSkillDamage);
+			return Damage(damage, isSkillDamage);
+		}
+
+		/// <summary>
+		/// Whatever damaged the leader (an attack or a skill): at 0 life OnDamageDestroy is raised,
+		/// and the vengeance state is checked again.
+		/// </summary>
+		protected override void OnDamaged(int damage)
+		{
 			if (Life <= 0 && OnDamageDestroy != null)
 			{
 				OnDamageDestroy();
 			}
 			CheckBerserk();
-			return result;
 		}
 
 		/// <summary>
@@ -91,6 +98,24 @@ namespace Wizard.Battle.Model
 				}
 			}
 			return result;
+		}
+
+		/// <summary>
+		/// The defeated leader leaves the field: its life is 0 and its destruction is shown.
+		/// With isForce the destruction is shown even if its life was not brought to 0 by damage
+		/// (a battle restored at its end).
+		/// </summary>
+		public VfxBase DestroyInPlay(SkillProcessor skillProcessor, bool isForce)
+		{
+			if (!isForce && Life > 0)
+			{
+				return NullVfx.GetInstance();
+			}
+			if (Life > 0)
+			{
+				Damage(Life, false);
+			}
+			return VfxCreator.CreateDestroy(DeathTypeInfo, SelfBattlePlayer);
 		}
 
 		/// <summary>

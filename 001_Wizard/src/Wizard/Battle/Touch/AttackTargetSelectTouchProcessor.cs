@@ -6,7 +6,6 @@ using Wizard.Battle.Card;
 using Wizard.Battle.View;
 using Wizard.Battle.View.Vfx;
 using Wizard.Dialog;
-using Wizard.Dialog.Home;
 using Wizard.Dialog.Setting;
 
 namespace Wizard.Battle.Touch
@@ -59,7 +58,7 @@ namespace Wizard.Battle.Touch
         // while moving, MoveFree otherwise. Shortcuts are only read before any movement.
         if (_mouseState == MouseState.Idle)
         {
-          if (_inputMgr.GetPos() != _positionStart)
+          if ((Vector2)_inputMgr.GetPos() != _positionStart)
           {
             if (_inputMgr.IsPress())
             {

@@ -4,7 +4,6 @@ using Wizard.Battle.Player.Emotion;
 using UnityEngine;
 using Wizard.Battle.Player;
 using Cute;
-using Sound;
 using Wizard.Battle.Resource;
 
 namespace Wizard.Battle.Touch
@@ -114,7 +113,7 @@ namespace Wizard.Battle.Touch
 					{
 						isShowingAlertPanel = true;
 						PanelMgr.BattleAlertType cannotAttackAlertType = PanelMgr.GetCannotAttackAlertType(_firstTouchCard);
-						_battlePlayer.PlayerBattleView.ShowAlert(cannotAttackAlertType);
+						_battlePlayer.PlayerBattleView.ShowAlert(cannotAttackAlertType, _firstTouchCard.IsClass);
 						if (BattleMgrBase.UseCustomMouse)
 						{
 							return true;

@@ -5,9 +5,7 @@ using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard.Battle;
-using Wizard.Battle.Handler;
 using Wizard.Battle.UI;
-using Wizard.Battle.View.UI;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Touch
@@ -559,7 +557,7 @@ namespace Wizard.Battle.Touch
 			{
 				// When more than 4 cards are selectable, the large alert layout is used.
 				PanelMgr.BattleAlertType type = ((_selectCardCount > 4) ? PanelMgr.BattleAlertType.SelectTargetCardOver : PanelMgr.BattleAlertType.SelectTargetCard);
-				_battlePlayer.PlayerBattleView.ShowAlert(type, is_reverse_x: false, text);
+				_battlePlayer.PlayerBattleView.ShowAlert(type, false, text);
 				_isShowMassage = true;
 			}
 		}

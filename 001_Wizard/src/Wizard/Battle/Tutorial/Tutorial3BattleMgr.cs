@@ -2,20 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Data.Master;
-using Wizard.Battle.DataModel;
 using Wizard.Battle.Mulligan;
-using Wizard.Battle.Skill;
 using UnityEngine.Assertions;
 using Wizard.Battle;
-using Wizard.Battle.Controller;
 using Wizard.Battle.View;
-using Wizard.Battle.Layout;
-using Wizard.Battle.View.ActionControl;
 using Wizard.Battle.View.Vfx;
 using UnityEngine;
 using Cute;
-using DataModel.Auth;
 
 namespace Wizard.Battle.Tutorial
 {
@@ -213,7 +206,7 @@ namespace Wizard.Battle.Tutorial
                 TutoSkipBtn.gameObject.SetActive(false);
                 MulliganInfoControl mulliganInfoControl = MulliganMgr.GetMulliganInfo();
                 mulliganInfoControl.SubmitBtn.isEnabled = false;
-                mulliganInfoControl.SubmitBtn.UpdateColor(in_isFancy: true);
+                mulliganInfoControl.SubmitBtn.UpdateColor(true);
                 
                 // The first popup waits until the mulligan screen actually opens; it is shown
                 // after a one second delay and random drawing is turned on.
@@ -260,7 +253,7 @@ namespace Wizard.Battle.Tutorial
                     // Submit becomes clickable only after both swaps and the explaining popup, so
                     // the player cannot skip the swap.
                     mulliganInfoControl.SubmitBtn.isEnabled = true;
-                    mulliganInfoControl.SubmitBtn.UpdateColor(in_isFancy: true);
+                    mulliganInfoControl.SubmitBtn.UpdateColor(true);
                 };
             }
 

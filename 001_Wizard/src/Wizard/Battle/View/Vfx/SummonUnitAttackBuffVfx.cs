@@ -33,7 +33,7 @@ namespace Wizard.Battle.View.Vfx
             }
 
             //枚数表記
-            Register(new ShowCardNumberLabelVfx(cardView));
+            Register(new ShowCardNumberLabelVfx(cardView, true));
             Register(InstantVfx.Create(() =>
             {
                 // A zero time skips the move entirely; the card stays where it is.
@@ -55,7 +55,7 @@ namespace Wizard.Battle.View.Vfx
                     "easetype", iTween.EaseType.easeOutExpo
                 ));
                 iTween.ScaleTo(cardView.GameObject, iTween.Hash(
-                    "scale", Wizard.Battle.Logic.Global.CARD_BATTLE_SCALE,
+                    "scale", Global.CARD_BATTLE_SCALE,
                     "time", rearrangeTime,
                     "islocal", true,
                     "easetype", iTween.EaseType.easeOutExpo
@@ -94,7 +94,7 @@ namespace Wizard.Battle.View.Vfx
                     "easetype", iTween.EaseType.easeOutExpo
                 ));
                 iTween.ScaleTo(cardView.GameObject, iTween.Hash(
-                    "scale", Wizard.Battle.Logic.Global.CARD_BATTLE_SCALE,
+                    "scale", Global.CARD_BATTLE_SCALE,
                     "time", rearrangeTime,
                     "islocal", true,
                     "easetype", iTween.EaseType.easeOutExpo
