@@ -72,8 +72,9 @@ namespace Wizard.Battle.Mulligan
 			if (_isSubmitted && !_isCompleted)
 			{
 				_isCompleted = true;
-				var vfx = _mulliganMgr.CompleteMulligan(_battleMgr);
-				return new VfxWith<IPhase>(vfx, _battleMgr.PhaseCreator.CreateMainPhase());
+				// StartBattle moves on to the main phase itself.
+				var vfx = SequentialVfxPlayer.Create(_mulliganMgr.CompleteMulligan(_battleMgr), _battleMgr.StartBattle());
+				return new VfxWith<IPhase>(vfx, null);
 			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
 		}

@@ -15,6 +15,16 @@ namespace Wizard.Battle.Recovery
 			OperateMgr.SetTouchControl(TouchControl);
 		}
 
+		/// <summary>
+		/// On this device the end of one side's turn starts the other side's.
+		/// </summary>
+		protected override void SetupEvent()
+		{
+			base.SetupEvent();
+			BattlePlayer.OnTurnEndFinish += ControlTurnStartOpponent;
+			BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
+		}
+
 		public override VfxBase StartBattle()
 		{
 			var recorder = ContentsCreator != null ? ContentsCreator.RecoveryRecordManager : null;
@@ -23,8 +33,20 @@ namespace Wizard.Battle.Recovery
 				var dataMgr = GameMgr.GetIns().GetDataMgr();
 				recorder.SetupRecording(this, dataMgr.m_BattleType, ContentsCreator.RandomSeed, CreateBackgroundId(), -1);
 			}
-			SetupEnemyAI();
 			return base.StartBattle();
+		}
+
+		/// <summary>
+		/// The AI plays the opponent's side, with the battle state it buffered.
+		/// </summary>
+		public override void SetupEnemyAI()
+		{
+			SetupBattlePlayers();
+			var enemyAI = new EnemyAI();
+			enemyAI.LoadBufferedBattleState();
+			EnemyAI = enemyAI;
+			EnemyAI.InitOnGame(BattleEnemy, BattlePlayer);
+			BattleEnemy.EnableEnemyAI = true;
 		}
 	}
 }
