@@ -162,9 +162,9 @@ public class ColosseumDetail : MonoBehaviour
 			// 降って湧いてきたご注文とき.
 			formatText = systemText.Get("Colosseum_0115");
 		}
-		else if (colosseumInfoData.DeckFormat == J.BattleFormat.eFormat.Standard)
+		else if (colosseumInfoData.DeckFormat == Wizard.Format.Unlimited)
 		{
-			// スタンダードとき.
+			// アンリミテッドとき.
 			formatText = systemText.Get("Common_0155") + systemText.Get("Colosseum_0093");
 		}
 		else

@@ -193,7 +193,7 @@ public class ColosseumResultAnimationAgent : ResultAnimationAgent
 			yield return PlayGaugeUpSe();
 			yield return new WaitForSeconds(0.5f);
 		}
-		ArenaColosseum colosseumData = Data.ArenaData.ColosseumData;
+		ArenaColosseum colosseumData = Wizard.Data.ArenaData.ColosseumData;
 		// Zero means no stage banner. GroupA and Final have their own sprites; every other
 		// non-zero value shares the third.
 		if (colosseumData.ResultEffect != 0)

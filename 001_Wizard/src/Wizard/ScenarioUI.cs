@@ -371,7 +371,7 @@ namespace Wizard
 
 					// データの種類が
 					// -- メッセージ系ではない場合はスキップする
-					if (int.Parse(data[j]) != (int)eScenarioData.MESSAGE)
+					if (int.Parse(data[j]) != (int)ScenarioFormat.SETTING_TYPE.メッセージ)
 					{
 						continue;
 					}

@@ -40,7 +40,7 @@ namespace Wizard
 
             // 必要スポットカードポイント表記
             string rewardName, rewardNum;
-            ShopCommonUtility.GetRewardNames((int)ShopData.RewardType.SpotCard, 0, spotCardInfo.ExchangePoint, out rewardName, out rewardNum);
+            ShopCommonUtility.GetRewardNames((int)UserGoods.Type.SpotCard, 0, spotCardInfo.ExchangePoint, out rewardName, out rewardNum);
             _labelCostSpotCardPoint.text = Data.SystemText.Get("Shop_0129", new string[] { rewardName, rewardNum });
 
             if (spotCardInfo.IsExchanged)

@@ -438,7 +438,7 @@ namespace Wizard.Battle.Tutorial
 
 		public override void SetupEnemyAI()
 		{
-			EnemyAI = new Battle.EnemyAI.EnemyAITutorial(CreateEnemyActions());
+			EnemyAI = new EnemyAITutorial(CreateEnemyActions());
 			// Enabling the AI is enough to start it. Its moves come from CreateEnemyActions in
 			// queue order.
 			BattleEnemy.EnableEnemyAI = true; // Ai will automatically start

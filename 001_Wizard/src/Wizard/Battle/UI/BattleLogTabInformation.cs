@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using static Wizard.Data;
 using Wizard;
-using Rect = Common.Rect;
 
 namespace Wizard.Battle.UI
 {
