@@ -165,7 +165,7 @@ namespace Wizard
 		void SendTextMessage( string text )
 		{
 			GuildChatTask task = new GuildChatTask();
-			task.SetParameter( (int)ChatMessageInfo.eMessageType.NORMAL, text );
+			task.SetParameter( eSendType.MESSAGE, text );
 
 			// Closing the input panel and reloading the log both run only on success. On an error
 			// the typed text stays open.
@@ -195,7 +195,7 @@ namespace Wizard
 		void SendStamp( int id )
 		{
 			GuildChatTask task = new GuildChatTask();
-			task.SetParameter( (int)ChatMessageInfo.eMessageType.STAMP, id.ToString() );
+			task.SetParameter( eSendType.STAMP, id.ToString() );
 
 			StartConnectCommon( task, delegate ( NetworkTask.ResultCode code )
 			{
