@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -65,18 +66,18 @@ namespace Wizard
 			new LanguageProps(LANG_TYPE.Spa, "Español"),
 		};
 
-		// 端末の言語 → 言語キー
-		private static readonly Dictionary<SystemLanguage, LANG_TYPE> SYSTEM_LANGUAGES = new Dictionary<SystemLanguage, LANG_TYPE>
+		// 端末の言語 (CultureInfo の名前) → 言語キー
+		private static readonly Dictionary<string, LANG_TYPE> SYSTEM_LANGUAGES = new Dictionary<string, LANG_TYPE>
 		{
-			{ SystemLanguage.Japanese, LANG_TYPE.Jpn },
-			{ SystemLanguage.English, LANG_TYPE.Eng },
-			{ SystemLanguage.Korean, LANG_TYPE.Kor },
-			{ SystemLanguage.ChineseTraditional, LANG_TYPE.Cht },
-			{ SystemLanguage.ChineseSimplified, LANG_TYPE.Chs },
-			{ SystemLanguage.French, LANG_TYPE.Fre },
-			{ SystemLanguage.Italian, LANG_TYPE.Ita },
-			{ SystemLanguage.German, LANG_TYPE.Ger },
-			{ SystemLanguage.Spanish, LANG_TYPE.Spa },
+			{ "ja", LANG_TYPE.Jpn },
+			{ "en", LANG_TYPE.Eng },
+			{ "ko", LANG_TYPE.Kor },
+			{ "zh-Hant", LANG_TYPE.Cht },
+			{ "zh-Hans", LANG_TYPE.Chs },
+			{ "fr", LANG_TYPE.Fre },
+			{ "it", LANG_TYPE.Ita },
+			{ "de", LANG_TYPE.Ger },
+			{ "es", LANG_TYPE.Spa },
 		};
 
 		// BBCode ([ff0000] [-] [b] [/b] [url=...] ...)
@@ -136,11 +137,19 @@ namespace Wizard
 		public static readonly Color PROTECTION_COLOR_MULTI_INVALID = new Color(0.6f, 1f, 0.6f, 1f);
 
 		/// <summary>
-		/// 端末の言語 (SystemLanguage の名前)
+		/// 端末の言語: the language of the device's culture ("ja", "en" ...); Chinese is told
+		/// apart by its script ("zh-Hant", "zh-Hans").
 		/// </summary>
 		public static string GetSystemLanguage()
 		{
-			return Application.systemLanguage.ToString();
+			var culture = CultureInfo.CurrentUICulture;
+			if (culture.TwoLetterISOLanguageName != "zh")
+			{
+				return culture.TwoLetterISOLanguageName;
+			}
+			string name = culture.Name;
+			bool isTraditional = name.Contains("Hant") || name.EndsWith("TW") || name.EndsWith("HK") || name.EndsWith("MO");
+			return isTraditional ? "zh-Hant" : "zh-Hans";
 		}
 
 		public static bool IsSupportedSystemLanguage(string systemLanguage)
@@ -153,14 +162,8 @@ namespace Wizard
 		/// </summary>
 		public static string GetLanguageType(string systemLanguage)
 		{
-			foreach (var pair in SYSTEM_LANGUAGES)
-			{
-				if (pair.Key.ToString() == systemLanguage)
-				{
-					return pair.Value.ToString();
-				}
-			}
-			return null;
+			LANG_TYPE langType;
+			return systemLanguage != null && SYSTEM_LANGUAGES.TryGetValue(systemLanguage, out langType) ? langType.ToString() : null;
 		}
 
 		public static bool IsSupportedLanguageType(string langType)

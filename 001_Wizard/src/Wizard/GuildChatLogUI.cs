@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Cute;
 using UnityEngine;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
