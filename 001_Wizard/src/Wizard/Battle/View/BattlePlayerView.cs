@@ -464,7 +464,7 @@ public class BattlePlayerView : BattlePlayerViewBase
     {
         if (!IsTouchable()) return;
         ParallelVfxPlayer player = ParallelVfxPlayer.Create();
-        player.Register(new StartCardMoveVfx(moveCard, _battlePlayer, isEffectAndSoundOn));
+        player.Register(new StartCardMoveVfx(moveCard, (BattlePlayer)_battlePlayer, isEffectAndSoundOn));
         BattleMgr.VfxMgr.RegisterImmediateVfx(player);
         OnStartMoveCard.Call();
     }
