@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Cute;
 using Wizard;
 using Wizard.ErrorDialog;
-using UF = global::Wizard.Scripts.User.UserFacade;
 using Wizard.Battle.Recovery;
 namespace Wizard.RoomMatch
 {
@@ -248,7 +247,7 @@ namespace Wizard.RoomMatch
 		}
 
 		/// <summary>BattleServerへのNetworkTask通信</summary>
-		public void ConnectAPI(BaseTask task, Action callback)
+		public void ConnectAPI(BaseTask task, Action callback = null)
 		{
 			// IsConnect stays true until either the success callback or an error handler clears
 			// it.
