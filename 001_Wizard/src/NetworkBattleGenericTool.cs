@@ -20,7 +20,12 @@ public static class NetworkBattleGenericTool
 	public static bool IsLogURI(string uri)
 	{
 		NetworkBattleDefine.NetworkBattleURI parsed;
-		return System.Enum.TryParse(uri, out parsed) && LOG_URIS.Contains(parsed);
+		return System.Enum.TryParse(uri, out parsed) && IsLogURI(parsed);
+	}
+
+	public static bool IsLogURI(NetworkBattleDefine.NetworkBattleURI uri)
+	{
+		return LOG_URIS.Contains(uri);
 	}
 
 	/// <summary>
