@@ -104,15 +104,6 @@ public class BattlePlayer : BattlePlayerBase
 		UpdateHandCardsPlayability(true);
 	}
 
-	public VfxBase LoadResources()
-	{
-		var result = ParallelVfxPlayer.Create();
-		foreach (var card in AllCards)
-		{
-			result.Register(card.LoadResource());
-		}
-		return result;
-	}
 
 	public BattleCardBase FindCardFromGameObject(GameObject gameObject)
 	{

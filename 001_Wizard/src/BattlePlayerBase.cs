@@ -8,6 +8,7 @@ using Wizard.Battle;
 using Wizard.Battle.Card.InnerOptions;
 using Wizard.Battle.Player.Emotion;
 using Wizard.Battle.View;
+using Wizard.Battle.Resource;
 using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 
@@ -291,13 +292,44 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	//=========================================================
 
 	/// <summary>
-	/// Sets the play point maximum (at most 10) and fills the play points to it.
+	/// Sets the play point maximum (at most 10) and fills the play points to it; with playSe the
+	/// change is heard.
 	/// </summary>
-	public VfxBase SetPpTotal(int ppTotal)
+	public VfxBase SetPpTotal(int ppTotal, bool playSe = false)
 	{
 		_ppTotal = Mathf.Clamp(ppTotal, 0, MAX_PP);
 		Pp = _ppTotal;
-		return CreatePpChangeVfx();
+		var vfx = CreatePpChangeVfx();
+		if (!playSe || BattleMgr.IsVirtualBattle)
+		{
+			return vfx;
+		}
+		return SequentialVfxPlayer.Create(InstantVfx.Create(PlayPpSe), vfx);
+	}
+
+	/// <summary>
+	/// The sound of the play point gems appearing.
+	/// </summary>
+	protected virtual void PlayPpSe()
+	{
+		var gameMgr = GameMgr.GetIns();
+		if (gameMgr != null && gameMgr.GetSoundMgr() != null)
+		{
+			gameMgr.GetSoundMgr().PlaySe(Se.TYPE.SYS_APPEAR_MANA);
+		}
+	}
+
+	/// <summary>
+	/// Loads what every card of the side shows.
+	/// </summary>
+	public VfxBase LoadResources(IBattleResourceMgr resourceMgr = null)
+	{
+		var result = ParallelVfxPlayer.Create();
+		foreach (var card in AllCards)
+		{
+			result.Register(card.LoadResource());
+		}
+		return result;
 	}
 
 	/// <summary>

@@ -22,7 +22,7 @@ namespace Wizard.Battle
 		public GameObject FrameEffectNormal;
 		public GameObject FrameEffectEvolve;
 		public GameObject FrameEffectHandCard;
-		public Collider Collider;
+		public BoxCollider Collider;
 		public LODGroup CardNormalLodGroup;
 		public MeshRenderer NormalCardBaseMeshTemp;
 		public GameObject _spellBoostFrameEffect;

@@ -38,15 +38,6 @@ namespace Wizard.Battle.View.Vfx
 			return battleMgr.BattleResourceMgr == null ? NullVfx.GetInstance() : (VfxBase)new ThinkIconShowVfx(() => Class.BattleCardView.Transform.position, battleMgr.BattleResourceMgr);
 		}
 
-		public VfxBase LoadResources()
-		{
-			var result = ParallelVfxPlayer.Create();
-			foreach (var card in AllCards)
-			{
-				result.Register(card.LoadResource());
-			}
-			return result;
-		}
 
 		public BattleCardBase FindCardFromGameObject(GameObject gameObject)
 		{
