@@ -375,6 +375,14 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	}
 
 	/// <summary>
+	/// Sets the damage the card has taken (a prepared board state), within its max life.
+	/// </summary>
+	protected void SetDamage(int damage)
+	{
+		_damage = Math.Max(0, Math.Min(damage, MaxLife));
+	}
+
+	/// <summary>
 	/// Called after the card took damage (its life is already lowered).
 	/// </summary>
 	protected virtual void OnDamaged(int damage)

@@ -354,6 +354,78 @@ public abstract class BattleMgrBase
 	/// <summary>
 	/// Starts a battle in the middle: each side's play point maximum is set (when asked).
 	/// </summary>
+	/// <summary>
+	/// A prepared board state (tutorials): both sides' play points, evolve points, leaders' life
+	/// and the opponent's deck size. A value of 0 for a life or the deck size keeps what there is;
+	/// setItem1 marks the tutorial's first item as given.
+	/// </summary>
+	public void SetupInitialGameState(bool checkPlayerPP, bool checkEnemyPP, int playerMaxPP, int playerCurrentPP,
+		int enemyMaxPP, int enemyCurrentPP, int playerCurrentSP, int playerMaxSP, int playerMaxSPCap,
+		int enemyCurrentSP, int enemyMaxSP, int enemyMaxSPCap, int playerCurrentHp, int enemyCurrentHp,
+		int enemyRemainingDeckCount, bool setItem1)
+	{
+		if (checkPlayerPP)
+		{
+			BattlePlayer.SetPpTotal(playerMaxPP);
+			BattlePlayer.Pp = Math.Min(playerCurrentPP, BattlePlayer.PpTotal);
+		}
+		if (checkEnemyPP)
+		{
+			BattleEnemy.SetPpTotal(enemyMaxPP);
+			BattleEnemy.Pp = Math.Min(enemyCurrentPP, BattleEnemy.PpTotal);
+		}
+		BattlePlayer.EvolCount = Math.Min(playerCurrentSP, Math.Max(playerMaxSP, playerMaxSPCap));
+		BattleEnemy.EvolCount = Math.Min(enemyCurrentSP, Math.Max(enemyMaxSP, enemyMaxSPCap));
+		if (playerCurrentHp > 0 && BattlePlayer.Class != null)
+		{
+			BattlePlayer.Class.SetLife(playerCurrentHp, BattlePlayer.Class.MaxLife);
+		}
+		if (enemyCurrentHp > 0 && BattleEnemy.Class != null)
+		{
+			BattleEnemy.Class.SetLife(enemyCurrentHp, BattleEnemy.Class.MaxLife);
+		}
+		if (enemyRemainingDeckCount > 0)
+		{
+			while (BattleEnemy.DeckCardList.Count > enemyRemainingDeckCount)
+			{
+				BattleEnemy.DeckCardList.RemoveAt(BattleEnemy.DeckCardList.Count - 1);
+			}
+		}
+		IsSetTutorialItem1 = setItem1;
+	}
+
+	/// <summary>
+	/// A prepared board state of a story battle: who goes first, whether the player's own leader
+	/// is shown, both leaders' life and maximum, and the extra damage each side's followers and
+	/// spells deal.
+	/// </summary>
+	public void SetupInitialGameState(bool isFirstAttackPlayer, bool useOwnerChara, int playerHp, int playerMaxHp,
+		int enemyHp, int enemyMaxHp, int oilPoint, int powerBonus, int playerExCharaDmg, int playerExSpellDmg,
+		int enemyExCharaDmg, int enemyExSpellDmg)
+	{
+		IsFirst = isFirstAttackPlayer;
+		UseOwnerChara = useOwnerChara;
+		if (BattlePlayer.Class != null)
+		{
+			BattlePlayer.Class.SetLife(playerHp, playerMaxHp);
+		}
+		if (BattleEnemy.Class != null)
+		{
+			BattleEnemy.Class.SetLife(enemyHp, enemyMaxHp);
+		}
+		OilPoint = oilPoint;
+		PowerBonus = powerBonus;
+		BattlePlayer.ExCharaDamage = playerExCharaDmg;
+		BattlePlayer.AddDamage = playerExSpellDmg;
+		BattleEnemy.ExCharaDamage = enemyExCharaDmg;
+		BattleEnemy.AddDamage = enemyExSpellDmg;
+	}
+
+	public bool IsSetTutorialItem1 { get; private set; }
+	public bool UseOwnerChara { get; private set; }
+	public int OilPoint { get; private set; }
+	public int PowerBonus { get; private set; }
+
 	public void SetupInitialGameState(bool checkPlayerPP, bool checkEnemyPP, int playerPP, int enemyPP)
 	{
 		if (checkPlayerPP)

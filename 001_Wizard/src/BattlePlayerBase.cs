@@ -158,6 +158,11 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public int AddDamage { get; set; }
 
 	/// <summary>
+	/// What the side's followers add to the damage they deal in combat.
+	/// </summary>
+	public int ExCharaDamage { get; set; }
+
+	/// <summary>
 	/// How many copies of each token the side puts into its hand.
 	/// </summary>
 	public int TokenDrawMultiply { get; set; } = 1;
@@ -676,8 +681,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		if (attacker.IsInplay && (target.IsInplay || target.IsClass))
 		{
 			result.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
-			int attackerAtk = attacker.Atk;
-			int targetAtk = target.IsUnit ? target.Atk : 0;
+			int attackerAtk = attacker.Atk + (attacker.IsUnit && attacker.Atk > 0 ? ExCharaDamage : 0);
+			int targetAtk = target.IsUnit ? target.Atk + (target.Atk > 0 ? target.SelfBattlePlayer.ExCharaDamage : 0) : 0;
 			var damageToTarget = target.Damage(attackerAtk, false);
 			result.Register(damageToTarget.Vfx);
 			if (target.IsUnit)

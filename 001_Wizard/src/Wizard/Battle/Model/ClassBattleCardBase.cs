@@ -13,7 +13,7 @@ namespace Wizard.Battle.Model
 	{
 		public const int DEFAULT_LIFE = 20;
 
-		readonly int _maxLife;
+		int _maxLife;
 
 		public ClassBattleCardBase(BuildInfo buildInfo, int charaId, int maxLife = DEFAULT_LIFE) : base(buildInfo)
 		{
@@ -64,6 +64,16 @@ namespace Wizard.Battle.Model
 			{
 				OnDamageDestroy();
 			}
+			CheckBerserk();
+		}
+
+		/// <summary>
+		/// A prepared board state: the leader's life and its maximum (at least the life).
+		/// </summary>
+		public void SetLife(int life, int maxLife)
+		{
+			_maxLife = Math.Max(Math.Max(life, maxLife), 1);
+			SetDamage(_maxLife - Math.Max(life, 0));
 			CheckBerserk();
 		}
 
