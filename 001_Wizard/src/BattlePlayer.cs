@@ -105,6 +105,14 @@ public class BattlePlayer : BattlePlayerBase
 	}
 
 
+	/// <summary>
+	/// The user's hand shows which cards can be played now (isCanPlayCard false: none).
+	/// </summary>
+	public new void UpdateHandCardsPlayability(bool isCanPlayCard = true)
+	{
+		base.UpdateHandCardsPlayability(isCanPlayCard);
+	}
+
 	public BattleCardBase FindCardFromGameObject(GameObject gameObject)
 	{
 		return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);

@@ -71,6 +71,15 @@ public class SkillOptionValue
 	}
 
 	/// <summary>
+	/// A variable given as text (a number; anything else counts as 0).
+	/// </summary>
+	public void SetVariable(string name, string value)
+	{
+		int number;
+		SetVariable(name, int.TryParse(value, out number) ? number : 0);
+	}
+
+	/// <summary>
 	/// Remembers the battle state that the variables of the option are read from.
 	/// </summary>
 	public void SetupFilterVariable(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillProcessor skillProcessor, BattleCardBase ownerCard, bool isPast = false, SkillConditionCheckerOption checkerOption = null)
