@@ -104,14 +104,13 @@ public class BattlePlayer : BattlePlayerBase
 		UpdateHandCardsPlayability(true);
 	}
 
-	public VfxBase LoadResources()
+
+	/// <summary>
+	/// The user's hand shows which cards can be played now (isCanPlayCard false: none).
+	/// </summary>
+	public new void UpdateHandCardsPlayability(bool isCanPlayCard = true)
 	{
-		var result = ParallelVfxPlayer.Create();
-		foreach (var card in AllCards)
-		{
-			result.Register(card.LoadResource());
-		}
-		return result;
+		base.UpdateHandCardsPlayability(isCanPlayCard);
 	}
 
 	public BattleCardBase FindCardFromGameObject(GameObject gameObject)
