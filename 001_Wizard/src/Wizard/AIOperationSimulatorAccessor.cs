@@ -84,8 +84,27 @@ namespace Wizard
 
         private BattlePlayerPair Refresh(BattlePlayerPair pair, List<int> playPtn)
         {
-            CurrentField = AIVirtualField.CreateTemporaryVirtualField(_ai, _ai.ParamQuery, _ai.StyleQuery, pair, playPtn);
+            CurrentField = AIVirtualField.CreateTemporaryVirtualField(_ai, _ai.ParamQuery, _ai.StyleQuery, pair, RemapPlayPtn(playPtn, pair));
             return pair;
+        }
+
+        // The play pattern's hand positions in the resulting hand: played cards drop out, the
+        // others move up.
+        private List<int> RemapPlayPtn(List<int> playPtn, BattlePlayerPair pair)
+        {
+            if (playPtn == null || playPtn.Count == 0 || CurrentField == null)
+            {
+                return EnemyAI.EmptyPlayPtn;
+            }
+            var result = new List<int>();
+            foreach (int index in playPtn)
+            {
+                if (index < 0 || index >= CurrentField.AllyHandCards.Count) continue;
+                int cardIndex = CurrentField.AllyHandCards[index].CardIndex;
+                int position = pair.Self.HandCardList.FindIndex(c => c.Index == cardIndex);
+                if (position >= 0) result.Add(position);
+            }
+            return result;
         }
 
         // The clone of card in pair: the card of the same index on the same side.

@@ -162,6 +162,11 @@ namespace Wizard
                 VirtualCemetery.Add(CreateCard(card, false));
             }
             VirtualCemetery.SaveAsInitial();
+            // A pattern made for another hand keeps only the positions this hand has.
+            if (!BestPlayPtn.All(i => 0 <= i && i < AllyHandCards.Count))
+            {
+                BestPlayPtn = BestPlayPtn.Where(i => 0 <= i && i < AllyHandCards.Count).ToList();
+            }
             PlayPtnCostCache.RegistPlayPtnCostInfo(BestPlayPtn, AllyHandCards, ally.Pp);
         }
 

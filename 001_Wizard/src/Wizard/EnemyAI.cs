@@ -407,6 +407,17 @@ namespace Wizard
             score += ParamQuery.GetPriority(card, playPtn) * 0.01f;
             var tokens = ParamQuery.GetAddedCardIdsWhenPlayout(card.BaseCard);
             score += tokens.Count * AIVirtualCard.VALUE_PER_COST;
+            if (field == CurrentVirtualField)
+            {
+                // The play run through the battle's rules on a clone: the leader damage its skills
+                // deal and the other cards it brings into play.
+                var estimator = GetHandPlayEstimator(handIndex);
+                score += estimator.SkillDamageToOpponentLeaderByPlay * AIVirtualCard.LEADER_LIFE_VALUE;
+                if (estimator.InplayEstimations != null)
+                {
+                    score += estimator.InplayEstimations.Where(c => c.CardIndex != card.CardIndex && !c.IsLeader).Sum(c => c.Value);
+                }
+            }
             return score;
         }
 
@@ -467,7 +478,16 @@ namespace Wizard
             c.TagCollections.EvoBuffTags.ApplyEvoBuff(c, playPtn, c);
             c.TagCollections.EvoTokenTags.ApplyEvoToken(c, playPtn, c);
             float after = AISimulationUtility.EvaluateField(sim, EvaluationType.SELF_TURN);
-            return after - before + card.TagCollections.EvoBonusTags.GetEvoBonus(card, playPtn) - 1f;
+            float score = after - before + card.TagCollections.EvoBonusTags.GetEvoBonus(card, playPtn) - 1f;
+            // The evolution run through the battle's rules on a clone: the leader damage its skills
+            // deal and the other cards it brings into play.
+            var estimator = new AIEvolutionEstimator(card, Pair, ParamQuery, this);
+            score += estimator.SkillDamageToOpponentLeaderByEvolving * AIVirtualCard.LEADER_LIFE_VALUE;
+            if (estimator.EvolutionEstimations != null)
+            {
+                score += estimator.EvolutionEstimations.Where(c => c.CardIndex != card.CardIndex && !c.IsLeader).Sum(c => c.IsAlly ? c.Value : -c.Value);
+            }
+            return score;
         }
     }
 }
