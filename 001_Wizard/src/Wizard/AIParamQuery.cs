@@ -139,7 +139,7 @@ namespace Wizard
             {
                 return new List<BattleCardBase>();
             }
-            return skill.GetSelectableCards(pair, null) ?? new List<BattleCardBase>();
+            return skill.GetSelectableCards(pair, new SkillConditionCheckerOption()) ?? new List<BattleCardBase>();
         }
 
         /// <summary>
