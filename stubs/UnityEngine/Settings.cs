@@ -137,6 +137,8 @@ namespace UnityEngine
     {
         LOD[] lods = new LOD[0];
 
+        public bool enabled { get; set; } = true;
+
         public LOD[] GetLODs() => (LOD[])lods.Clone();
 
         public void SetLODs(LOD[] lods) => this.lods = (LOD[])lods.Clone();
