@@ -56,7 +56,7 @@ public class BattleFinishSendBase {
     {
         Wizard.LocalLog.AccumulateLastTraceLog("StartMatchingFinish");
         // The trace entry is logged before the connection coroutine starts.
-        BattleCoroutine.GetInstance().StartCoroutine(_networkManager.Connect(_finishTaskBase, success: _onSuccess, isCritical: true, pollingCancellable: false));
+        BattleCoroutine.GetInstance().StartCoroutine(_networkManager.Connect(_finishTaskBase, onSuccess: _onSuccess, isCritical: true, pollingCancellable: false));
     }
 
     /// <summary>

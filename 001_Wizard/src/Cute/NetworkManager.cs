@@ -47,6 +47,10 @@ namespace Cute
 
 		private int connectingCount;
 		private readonly HashSet<string> connectingUrls = new HashSet<string>();
+		private readonly HashSet<UnityWebRequest> runningRequests = new HashSet<UnityWebRequest>();
+
+		//StopConnectCoroutineで止めた回数(これが変わった通信は結果を返さずに終わる)
+		private int stopCount;
 
 		//リトライダイアログの選択
 		private bool retryRequested;
@@ -75,8 +79,10 @@ namespace Cute
 		/// API asked again while it is still running (CALL_API_RUNNING_AGAIN). With
 		/// showsDialogOnFailure or showsDialogOnTimeout a failure first opens the retry dialog;
 		/// Retry sends the request again. showsLoading shows the NetworkUI's loading meanwhile.
+		/// A critical request (isCritical) must reach the server: its failures always open the
+		/// retry dialog. One that is not pollingCancellable goes on through StopConnectCoroutine.
 		/// </summary>
-		public IEnumerator Connect(NetworkTask task, Action<NetworkTask.ResultCode> onSuccess = null, Action<NetworkTask.ResultCode> onFailure = null, Action<int> onOtherResultCode = null, bool showsDialogOnFailure = true, bool showsLoading = false, bool showsDialogOnTimeout = true)
+		public IEnumerator Connect(NetworkTask task, Action<NetworkTask.ResultCode> onSuccess = null, Action<NetworkTask.ResultCode> onFailure = null, Action<int> onOtherResultCode = null, bool showsDialogOnFailure = true, bool showsLoading = false, bool showsDialogOnTimeout = true, bool isCritical = false, bool pollingCancellable = true)
 		{
 			string url = task.Url;
 			if (connectingUrls.Contains(url))
@@ -87,6 +93,8 @@ namespace Cute
 
 			connectingUrls.Add(url);
 			connectingCount++;
+			int stopCountAtStart = stopCount;
+			Func<bool> isStopped = () => pollingCancellable && stopCount != stopCountAtStart;
 			try
 			{
 				//送信前のチェック
@@ -96,6 +104,10 @@ namespace Cute
 					while (NetworkUI != null && NetworkUI.IsKeepLastRequest())
 					{
 						yield return null;
+					}
+					if (isStopped())
+					{
+						yield break;
 					}
 					if (Application.internetReachability == NetworkReachability.NotReachable)
 					{
@@ -123,7 +135,16 @@ namespace Cute
 					JsonData json = null;
 					using (UnityWebRequest www = CreateRequest(task, url))
 					{
+						if (pollingCancellable)
+						{
+							runningRequests.Add(www);
+						}
 						yield return www.SendWebRequest();
+						runningRequests.Remove(www);
+						if (isStopped())
+						{
+							yield break;
+						}
 						timeOut = www.error == REQUEST_TIMEOUT;
 						error = www.error;
 						if (error == null && task.CallbackOnUnityWebRequestDone != null)
@@ -150,7 +171,7 @@ namespace Cute
 						isTimeOut = timeOut;
 						isError = !timeOut;
 						Logger.Log(string.Format("{0}: {1}", url, error));
-						bool showsDialog = timeOut ? (showsDialogOnTimeout && !task.IsSkipTimeOutPopup) : (showsDialogOnFailure && !task.IsSkipHttpStatusErrorPopup);
+						bool showsDialog = isCritical || (timeOut ? (showsDialogOnTimeout && !task.IsSkipTimeOutPopup) : (showsDialogOnFailure && !task.IsSkipHttpStatusErrorPopup));
 						if (showsDialog && NetworkUI != null)
 						{
 							string errorId = timeOut ? ERROR_TIMEOUT : ERROR_COMMUNICATION;
@@ -200,6 +221,18 @@ namespace Cute
 				}
 				connectingUrls.Remove(url);
 				connectingCount--;
+			}
+		}
+
+		/// <summary>
+		/// Ends every request under way: each is aborted and reports nothing to its callbacks.
+		/// </summary>
+		public void StopConnectCoroutine()
+		{
+			stopCount++;
+			foreach (UnityWebRequest www in runningRequests)
+			{
+				www.Abort();
 			}
 		}
 

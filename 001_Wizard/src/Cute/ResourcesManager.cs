@@ -193,18 +193,18 @@ namespace Cute
 		#region path
 
 		/// <summary>
-		/// The bundle of the asset name of that type, or with isFetch (or isNormalizePath) the path
-		/// of the object inside it, for LoadObject. Every asset is found by the one search here, so
-		/// isOverAllSearch changes nothing.
+		/// The bundle of the asset name of that type, or with isFetch (or isNormalizePath, or
+		/// isScriptableObject for a data object) the path of the object inside it, for LoadObject.
+		/// Every asset is found by the one search here, so isOverAllSearch changes nothing.
 		/// </summary>
-		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isFetch = false, bool isOverAllSearch = true, bool isNormalizePath = false)
+		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isFetch = false, bool isOverAllSearch = true, bool isNormalizePath = false, bool isScriptableObject = false)
 		{
 			string path = assetTypeFolder[type] + name;
 			if (isNormalizePath)
 			{
 				path = path.ToLowerInvariant();
 			}
-			return (isFetch || isNormalizePath) ? path : BundleName(path);
+			return (isFetch || isNormalizePath || isScriptableObject) ? path : BundleName(path);
 		}
 
 		private static string BundleName(string path)
@@ -353,9 +353,9 @@ namespace Cute
 			yield break;
 		}
 
-		public IEnumerator LoadAssetAsync(string path, Action onFinish = null)
+		public IEnumerator LoadAssetAsync(string path, Action onCompletedLoadAcb = null)
 		{
-			return LoadAssetGroupAsync(new List<string> { path }, onFinish);
+			return LoadAssetGroupAsync(new List<string> { path }, onCompletedLoadAcb);
 		}
 
 		public Coroutine StartCoroutine_LoadAssetGroupAsync(List<string> pathList, Action onFinish = null, bool isKeep = false)
@@ -363,15 +363,35 @@ namespace Cute
 			return StartCoroutine(LoadAssetGroupAsync(pathList, onFinish, isKeep));
 		}
 
-		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> pathList, Action onFinish = null)
+		/// <summary>
+		/// With loadErase the group is unloaded again once onFinish has used it.
+		/// </summary>
+		public Coroutine StartCoroutine_LoadAssetGroupSync(List<string> pathList, Action onFinish = null, bool isKeep = false, bool loadErase = false)
 		{
-			return StartCoroutine(LoadAssetGroupSync(pathList, onFinish));
+			return StartCoroutine(LoadAssetGroupSync(pathList, () =>
+			{
+				if (isKeep)
+				{
+					pathList.ForEach(path => Toolbox.AssetManager.AddNoUnloadAssetGroupName(BundleName(path)));
+				}
+				onFinish.Call();
+				if (loadErase)
+				{
+					RemoveAssetGroup(pathList);
+				}
+			}));
+		}
+
+		public Coroutine StartCoroutine_LoadAssetGroupSync(string path, Action onFinish = null, bool isKeep = false)
+		{
+			return StartCoroutine_LoadAssetGroupSync(new List<string> { path }, onFinish, isKeep);
 		}
 
 		/// <summary>
-		/// Downloads the group without loading it.
+		/// Downloads the group without loading it. The hash of each asset is saved as it lands, so
+		/// isSaveAssetBundleManifest and isSaveSpecialAssetHash ask for nothing more.
 		/// </summary>
-		public IEnumerator DownloadAssetGroup(List<string> pathList, Action onFinish = null)
+		public IEnumerator DownloadAssetGroup(List<string> pathList, Action onFinish = null, bool isSaveAssetBundleManifest = false, bool isSaveSpecialAssetHash = false)
 		{
 			downloadMax += pathList.Count;
 			foreach (string path in pathList)

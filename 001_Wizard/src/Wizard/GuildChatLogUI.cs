@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Cute;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Cute;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Cute;
 using Wizard.Scripts.Network.Data.TaskData.ItemPurchase;
 
 namespace Wizard

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using LitJson;
-using Wizard.Scripts.Network.Data.TaskData.Arena;
+using ArenaReward = Wizard.Scripts.Network.Data.TaskData.Arena.Reward;
 
 namespace Wizard
 {
@@ -50,12 +50,12 @@ namespace Wizard
 				packList.Add(card);
 			}
 
-			var rewardList = new List<Reward>();
+			var rewardList = new List<ArenaReward>();
 			if (data.Keys.Contains("reward_list"))
 			{
 				for (int i = 0; i < data["reward_list"].Count; i++)
 				{
-					rewardList.Add(new Reward(data["reward_list"][i]));
+					rewardList.Add(new ArenaReward(data["reward_list"][i]));
 				}
 			}
 
