@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Cute;
 using UnityEngine;
+using Cute;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
