@@ -6,8 +6,6 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
         public Keyframe(float time, float value, float inTangent, float outTangent)
         {
             this.time = time;
@@ -33,8 +31,6 @@ namespace UnityEngine
             Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
         }
 
-        public AnimationCurve() : this(new Keyframe[0]) { }
-
         public Keyframe[] keys
         {
             get { return (Keyframe[])m_Keys.Clone(); }
@@ -46,8 +42,6 @@ namespace UnityEngine
         }
 
         public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
 
         public WrapMode preWrapMode { get; set; } = WrapMode.ClampForever;
         public WrapMode postWrapMode { get; set; } = WrapMode.ClampForever;

@@ -8,20 +8,14 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
         OSXPlayer = 1,
         WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
     }
 
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2,
     }
 
@@ -47,16 +41,9 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
         public static event Func<bool> wantsToQuit;
-        public static event Action quitting;
 
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
-        public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string version => "1.0";
-        public static string productName => "Wizard";
         // The language of this machine's user interface.
         public static SystemLanguage systemLanguage
         {
@@ -85,11 +72,7 @@ namespace UnityEngine
         public static RuntimePlatform platform
             => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
-
-        public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
-
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), productName);
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
         // A folder of this user's on this machine that outlives the program.
         public static string persistentDataPath
@@ -99,23 +82,20 @@ namespace UnityEngine
                 if (persistentPath != null) return persistentPath;
                 string baseFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
                 if (string.IsNullOrEmpty(baseFolder)) baseFolder = Path.GetTempPath();
-                persistentPath = Path.Combine(baseFolder, productName);
+                persistentPath = Path.Combine(baseFolder, "Wizard");
                 Directory.CreateDirectory(persistentPath);
                 return persistentPath;
             }
         }
 
-        // Asks the wantsToQuit listeners, then tells the scripts and the quitting listeners;
-        // the host program sees EngineLoop.QuitRequested and ends.
-        public static void Quit() => Quit(0);
-
-        public static void Quit(int exitCode)
+        // Asks the wantsToQuit listeners, then tells the scripts; the host program sees
+        // EngineLoop.QuitRequested and ends.
+        public static void Quit()
         {
             if (wantsToQuit != null)
                 foreach (Func<bool> ask in wantsToQuit.GetInvocationList())
                     if (!ask()) return;
             EngineLoop.Quit();
-            quitting?.Invoke();
         }
 
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
@@ -125,13 +105,8 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
         LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3,
     }
 
     public static class SleepTimeout
@@ -145,12 +120,9 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
-        public static float dpi => 96f;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -163,32 +135,17 @@ namespace UnityEngine
 
     public enum DeviceOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
         LandscapeLeft = 3,
         LandscapeRight = 4,
-        FaceUp = 5,
-        FaceDown = 6,
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
         Return = 13,
         Escape = 27,
-        Space = 32,
-        A = 97,
         Z = 122,
-        Delete = 127,
-        UpArrow = 273,
-        DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
-        Mouse0 = 323,
-        Mouse1 = 324,
     }
 
     public static class Input
@@ -196,20 +153,12 @@ namespace UnityEngine
         public static Vector3 mousePosition => Vector3.zero;
         public static Vector2 mouseScrollDelta => Vector2.zero;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.LandscapeLeft;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static bool GetKey(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
         public static bool GetKeyDown(KeyCode key) => false;
         public static bool GetKeyDown(string name) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKeyUp(string name) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static float GetAxis(string axisName) => 0f;
     }
 }

@@ -7,9 +7,7 @@ namespace UnityEngine
     public enum CameraClearFlags
     {
         Skybox = 1,
-        Color = 2,
         SolidColor = 2,
-        Depth = 3,
         Nothing = 4,
     }
 
@@ -17,9 +15,7 @@ namespace UnityEngine
     {
         public delegate void CameraCallback(Camera cam);
 
-        public static CameraCallback onPreCull;
         public static CameraCallback onPreRender;
-        public static CameraCallback onPostRender;
 
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
@@ -31,11 +27,10 @@ namespace UnityEngine
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
-        public int pixelWidth => (int)(rect.width * (targetTexture != null ? targetTexture.width : Screen.width));
-        public int pixelHeight => (int)(rect.height * (targetTexture != null ? targetTexture.height : Screen.height));
-        public float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        float aspect => pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight;
 
         // The first enabled camera tagged "MainCamera".
         public static Camera main
@@ -43,7 +38,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera camera in allCameras)
-                    if (camera.CompareTag("MainCamera")) return camera;
+                    if (camera.tag == "MainCamera") return camera;
                 return null;
             }
         }
@@ -58,8 +53,6 @@ namespace UnityEngine
                 return cameras.ToArray();
             }
         }
-
-        public static int allCamerasCount => allCameras.Length;
 
         // Viewport: (0,0) bottom left to (1,1) top right; z is the distance in front of the camera.
         public Vector3 WorldToViewportPoint(Vector3 position)
@@ -83,13 +76,9 @@ namespace UnityEngine
 
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-            => new Vector3(position.x * pixelWidth + rect.x * Screen.width, position.y * pixelHeight + rect.y * Screen.height, position.z);
+        Vector3 ViewportToScreenPoint(Vector3 position) => new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z);
 
         public Vector3 ScreenToViewportPoint(Vector3 position)
-            => new Vector3(pixelWidth == 0 ? 0f : (position.x - rect.x * Screen.width) / pixelWidth,
-                pixelHeight == 0 ? 0f : (position.y - rect.y * Screen.height) / pixelHeight, position.z);
-
-        public void Render() => onPreRender?.Invoke(this);
+            => new Vector3(pixelWidth == 0 ? 0f : position.x / pixelWidth, pixelHeight == 0 ? 0f : position.y / pixelHeight, position.z);
     }
 }

@@ -21,18 +21,11 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color red => new Color(1f, 0f, 0f, 1f);
-        public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
-        public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color grey => gray;
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
 
         public static Color Lerp(Color a, Color b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 
@@ -77,12 +70,6 @@ namespace UnityEngine
 
         static byte ToByte(float value) => (byte)Math.Round(Mathf.Clamp01(value) * 255f);
 
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32((byte)(a.r + (b.r - a.r) * t), (byte)(a.g + (b.g - a.g) * t), (byte)(a.b + (b.b - a.b) * t), (byte)(a.a + (b.a - a.a) * t));
-        }
-
         public bool Equals(Color32 other) => r == other.r && g == other.g && b == other.b && a == other.a;
         public override bool Equals(object other) => other is Color32 c && Equals(c);
         public override int GetHashCode() => HashCode.Combine(r, g, b, a);
@@ -115,31 +102,18 @@ namespace UnityEngine
         {
             switch (name.ToLowerInvariant())
             {
-                case "red": color = Color.red; return true;
-                case "green": color = Color.green; return true;
-                case "blue": color = Color.blue; return true;
-                case "white": color = Color.white; return true;
-                case "black": color = Color.black; return true;
-                case "yellow": color = Color.yellow; return true;
-                case "cyan": color = Color.cyan; return true;
-                case "magenta": color = Color.magenta; return true;
+                case "red": color = new Color(1f, 0f, 0f, 1f); return true;
+                case "green": color = new Color(0f, 1f, 0f, 1f); return true;
+                case "blue": color = new Color(0f, 0f, 1f, 1f); return true;
+                case "white": color = new Color(1f, 1f, 1f, 1f); return true;
+                case "black": color = new Color(0f, 0f, 0f, 1f); return true;
+                case "yellow": color = new Color(1f, 1f, 0f, 1f); return true;
+                case "cyan": color = new Color(0f, 1f, 1f, 1f); return true;
+                case "magenta": color = new Color(1f, 0f, 1f, 1f); return true;
                 case "gray":
-                case "grey": color = Color.gray; return true;
-                case "clear": color = Color.clear; return true;
+                case "grey": color = new Color(0.5f, 0.5f, 0.5f, 1f); return true;
                 default: color = Color.black; return false;
             }
-        }
-
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}";
-        }
-
-        public static string ToHtmlStringRGBA(Color color)
-        {
-            Color32 c = color;
-            return $"{c.r:X2}{c.g:X2}{c.b:X2}{c.a:X2}";
         }
     }
 }

@@ -23,10 +23,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -60,29 +56,6 @@ namespace UnityEngine
         }
 
         public override bool keepWaiting => predicate();
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float waitUntil = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (waitUntil < 0f) waitUntil = Time.realtimeSinceStartup + waitTime;
-                if (Time.realtimeSinceStartup < waitUntil) return true;
-                waitUntil = -1f;
-                return false;
-            }
-        }
     }
 
     // A running coroutine: the engine steps its enumerator and waits on what it yields.

@@ -182,14 +182,10 @@ namespace UnityEngine
 
         internal static int RootIndex(GameObject go) => Roots(go).FindIndex(g => ReferenceEquals(g, go));
 
-        internal static void SetRootIndex(GameObject go, int index)
+        internal static void SetAsLastRoot(GameObject go)
         {
-            List<GameObject> roots = Roots(go);
-            roots.RemoveAll(g => ReferenceEquals(g, go));
             gameObjects.RemoveAll(g => ReferenceEquals(g, go));
-            index = Math.Max(0, Math.Min(index, roots.Count));
-            if (index == roots.Count) gameObjects.Add(go);
-            else gameObjects.Insert(gameObjects.FindIndex(g => ReferenceEquals(g, roots[index])), go);
+            gameObjects.Add(go);
         }
 
         // A behaviour added to an active object: Awake, then OnEnable when it is enabled.
@@ -387,8 +383,5 @@ namespace UnityEngine
 
         internal static void CancelInvokes(MonoBehaviour owner, string methodName)
             => invocations.RemoveAll(i => ReferenceEquals(i.owner, owner) && (methodName == null || i.methodName == methodName));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-            => invocations.Exists(i => ReferenceEquals(i.owner, owner) && (methodName == null || i.methodName == methodName));
     }
 }

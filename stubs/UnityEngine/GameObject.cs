@@ -27,8 +27,7 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            bool rect = Array.IndexOf(components, typeof(RectTransform)) >= 0;
-            Transform t = rect ? new RectTransform() : new Transform();
+            var t = new Transform();
             t.gameObjectField = this;
             this.components.Add(t);
             sceneHandle = SceneManager.GetActiveScene().handle;
@@ -43,15 +42,11 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool isStatic { get; set; }
-
         public string tag
         {
             get { return tagField; }
             set { tagField = value ?? "Untagged"; }
         }
-
-        public bool CompareTag(string tag) => tagField == tag;
 
         public Scene scene => new Scene(transform.root.gameObject.sceneHandle);
 
@@ -94,11 +89,7 @@ namespace UnityEngine
         {
             if (componentType == typeof(Transform)) return transform;
             foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
-                foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-                    if (required != null && GetComponent(required) == null) AddComponent(required);
-
-            if (componentType == typeof(RectTransform))
-                return transform is RectTransform existing ? existing : transform.BecomeRectTransform();
+                if (GetComponent(require.required) == null) AddComponent(require.required);
 
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.gameObjectField = this;
@@ -113,58 +104,27 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
 
-        public Component GetComponent(Type type)
+        internal Component GetComponent(Type type)
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-                if (c.GetType().Name == type && !c.destroyed) return c;
-            return null;
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var found = new List<T>();
-            GetComponents(found);
-            return found.ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
             foreach (Component c in components)
-                if (c is T t && !c.destroyed) results.Add(t);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            var found = new List<Component>();
-            foreach (Component c in components)
-                if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
+                if (c is T t && !c.destroyed) found.Add(t);
             return found.ToArray();
         }
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
-        public Component GetComponentInChildren(Type type, bool includeInactive)
+        public T GetComponentInChildren<T>(bool includeInactive)
         {
-            foreach (Component c in ComponentsInChildren(type, includeInactive)) return c;
-            return null;
+            foreach (Component c in ComponentsInChildren(typeof(T), includeInactive)) return (T)(object)c;
+            return default;
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
@@ -172,23 +132,11 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
             var found = new List<T>();
-            GetComponentsInChildren(includeInactive, found);
+            foreach (Component c in ComponentsInChildren(typeof(T), includeInactive)) found.Add((T)(object)c);
             return found.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            foreach (Component c in ComponentsInChildren(typeof(T), includeInactive)) results.Add((T)(object)c);
-        }
-
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-            => new List<Component>(ComponentsInChildren(type, includeInactive)).ToArray();
-
+        // This object's components, then its children's, depth first; inactive objects only when asked.
         IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) yield break;
@@ -201,31 +149,16 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-
-        public Component GetComponentInParent(Type type)
-        {
-            foreach (Component c in ComponentsInParent(type, false)) return c;
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var found = new List<T>();
-            foreach (Component c in ComponentsInParent(typeof(T), includeInactive)) found.Add((T)(object)c);
-            return found.ToArray();
-        }
-
-        IEnumerable<Component> ComponentsInParent(Type type, bool includeInactive)
+        // The first component of the type on this object or above it, among active objects.
+        public T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parentField)
             {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                foreach (Component c in t.gameObject.components.ToArray())
-                    if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
+                if (!t.gameObject.activeInHierarchy) continue;
+                foreach (Component c in t.gameObject.components)
+                    if (c is T found && !c.destroyed) return found;
             }
+            return default;
         }
 
         // The active object with this name, or this path of names ("Root/Child/Grandchild").
@@ -249,23 +182,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in EngineLoop.LiveGameObjects())
-                if (go.tagField == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var found = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveGameObjects())
-                if (go.tagField == tag && go.activeInHierarchy) found.Add(go);
-            return found.ToArray();
-        }
-
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -277,30 +193,6 @@ namespace UnityEngine
             bool received = EngineLoop.SendMessage(this, methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transform; t != null; t = t.parentField)
-                received |= EngineLoop.SendMessage(t.gameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (GameObject go in Subtree())
-                if (go.activeInHierarchy) received |= EngineLoop.SendMessage(go, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
         }
 
         internal override void DestroyNow()

@@ -6,7 +6,5 @@ namespace UnityEngine
         public bool isPlaying => false;
 
         public bool Play() => false;
-
-        public bool Play(string animation) => false;
     }
 }

@@ -60,27 +60,21 @@ namespace UnityEngine.Networking
         public void Abort() => cancel.Cancel();
     }
 
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal HttpExchange exchange;
 
         public byte[] data => exchange?.data;
         public string text => data == null ? null : Encoding.UTF8.GetString(data);
-        public bool isDone => exchange != null && exchange.isDone;
-
-        public void Dispose() { }
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class UploadHandler : IDisposable
+    public class UploadHandler
     {
         internal byte[] payload;
 
-        public byte[] data => payload;
         public string contentType { get; set; }
-
-        public void Dispose() { }
     }
 
     public sealed class UploadHandlerRaw : UploadHandler
@@ -91,78 +85,51 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
 
+        readonly string url;
+        readonly string method;
+        readonly UploadHandler uploadHandler;
         readonly Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
         HttpExchange exchange;
 
-        public UnityWebRequest() { }
-
-        public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
-
-        public UnityWebRequest(string url, string method)
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
         {
             this.url = url;
             this.method = method;
-        }
-
-        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
-        {
             this.downloadHandler = downloadHandler;
             this.uploadHandler = uploadHandler;
         }
 
-        public string url { get; set; }
-        public string method { get; set; }
         public int timeout { get; set; }
-        public DownloadHandler downloadHandler { get; set; }
-        public UploadHandler uploadHandler { get; set; }
+        public DownloadHandler downloadHandler { get; }
 
-        public bool isDone => exchange != null && exchange.isDone;
-        public string error => isDone ? exchange.error : null;
-        public long responseCode => isDone ? exchange.responseCode : 0;
-        public bool isNetworkError => isDone && exchange.error != null && exchange.responseCode == 0;
-        public bool isHttpError => isDone && exchange.responseCode >= 400;
-        public float downloadProgress => isDone ? 1f : 0f;
+        // null while the request runs and when it succeeded
+        public string error => exchange != null && exchange.isDone ? exchange.error : null;
 
-        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            var upload = new UploadHandlerRaw(Encoding.UTF8.GetBytes(postData ?? "")) { contentType = "application/x-www-form-urlencoded" };
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-        }
+        public static UnityWebRequest Get(string uri) => new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null);
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation { webRequest = this };
+            var operation = new UnityWebRequestAsyncOperation();
             var headers = new Dictionary<string, string>(requestHeaders);
             if (uploadHandler?.contentType != null && !headers.ContainsKey("Content-Type")) headers["Content-Type"] = uploadHandler.contentType;
             exchange = new HttpExchange();
             if (downloadHandler != null) downloadHandler.exchange = exchange;
-            exchange.Start(method, url, uploadHandler?.data, headers, timeout);
+            exchange.Start(method, url, uploadHandler?.payload, headers, timeout);
             EngineLoop.WhenDone(() => exchange.isDone, operation);
             return operation;
         }
 
-        public Dictionary<string, string> GetResponseHeaders() => isDone ? exchange.headers : null;
+        public Dictionary<string, string> GetResponseHeaders() => exchange != null && exchange.isDone ? exchange.headers : null;
 
-        public string GetResponseHeader(string name)
-            => isDone && exchange.headers.TryGetValue(name, out string value) ? value : null;
-
-        public void Abort() => exchange?.Abort();
-
-        public void Dispose() => Abort();
+        public void Dispose() => exchange?.Abort();
     }
 }
 
@@ -172,26 +139,16 @@ namespace UnityEngine
     {
         readonly HttpExchange exchange = new HttpExchange();
 
-        public WWW(string url) : this(url, null, new Dictionary<string, string>()) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string>()) { }
-
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+        public WWW(string url)
         {
-            this.url = url;
-            exchange.Start(postData == null ? "GET" : "POST", url, postData, headers ?? new Dictionary<string, string>(), 0);
+            exchange.Start("GET", url, null, new Dictionary<string, string>(), 0);
         }
 
-        public string url { get; }
         public bool isDone => exchange.isDone;
         public override bool keepWaiting => !isDone;
-        public float progress => isDone ? 1f : 0f;
         public string error => isDone ? exchange.error : null;
-        public byte[] bytes => isDone ? exchange.data : new byte[0];
-        public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => isDone ? exchange.headers : new Dictionary<string, string>();
 
-        // The downloaded image; data that is no PNG gives the engine's small placeholder.
+        // The downloaded image; data that is no PNG gives a small blank placeholder.
         public Texture2D texture
         {
             get
@@ -204,12 +161,11 @@ namespace UnityEngine
 
         public void LoadImageIntoTexture(Texture2D texture)
         {
-            if (!texture.LoadImage(bytes)) texture.LoadImage(new Texture2D(8, 8).EncodeToPNG());
+            byte[] data = isDone ? exchange.data : new byte[0];
+            if (!texture.LoadImage(data)) texture.LoadImage(new Texture2D(8, 8).EncodeToPNG());
         }
 
         public static string EscapeURL(string s) => System.Net.WebUtility.UrlEncode(s);
-
-        public static string UnEscapeURL(string s) => System.Net.WebUtility.UrlDecode(s);
 
         public void Dispose() => exchange.Abort();
     }

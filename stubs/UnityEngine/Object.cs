@@ -9,19 +9,6 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61,
-    }
-
     public class Object
     {
         static int lastInstanceId;
@@ -35,8 +22,6 @@ namespace UnityEngine
             get { return objectName; }
             set { objectName = value ?? ""; }
         }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => instanceId;
 
@@ -96,8 +81,6 @@ namespace UnityEngine
             if (!IsAlive(obj)) return;
             obj.DestroyNow();
         }
-
-        public static void DestroyObject(Object obj) => Destroy(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -55,7 +55,6 @@ namespace UnityEngine
             public MinMaxCurve startDelay = new MinMaxCurve(0f);
             public MinMaxCurve startLifetime = new MinMaxCurve(5f);
             public MinMaxCurve startSize = new MinMaxCurve(1f);
-            public MinMaxCurve startSpeed = new MinMaxCurve(5f);
             public MinMaxCurve startRotation = new MinMaxCurve(0f);
             public bool emissionEnabled = true;
             public float emissionRate = 10f;
@@ -79,7 +78,6 @@ namespace UnityEngine
             public MinMaxCurve startDelay { get => s.startDelay; set => s.startDelay = value; }
             public MinMaxCurve startLifetime { get => s.startLifetime; set => s.startLifetime = value; }
             public MinMaxCurve startSize { get => s.startSize; set => s.startSize = value; }
-            public MinMaxCurve startSpeed { get => s.startSpeed; set => s.startSpeed = value; }
             public MinMaxCurve startRotation { get => s.startRotation; set => s.startRotation = value; }
         }
 
@@ -129,7 +127,7 @@ namespace UnityEngine
         // Playing, and a non-looping system only until its duration has passed.
         public bool isPlaying => playing && (settings.loop || time < settings.duration);
 
-        public int particleCount
+        int particleCount
         {
             get
             {

@@ -15,17 +15,6 @@ namespace UnityEngine
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
         };
 
-        int m_Mask;
-
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
-        public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
@@ -37,29 +26,16 @@ namespace UnityEngine
         }
 
         public static string LayerToName(int layer) => layer >= 0 && layer < names.Count ? names[layer] : "";
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer >= 0) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 
     public enum FogMode
     {
         Linear = 1,
-        Exponential = 2,
         ExponentialSquared = 3,
     }
 
     public static class RenderSettings
     {
-        public static bool fog { get; set; }
         public static FogMode fogMode { get; set; } = FogMode.ExponentialSquared;
         public static Color fogColor { get; set; } = new Color(0.5f, 0.5f, 0.5f, 1f);
         public static float fogStartDistance { get; set; }
@@ -77,8 +53,6 @@ namespace UnityEngine
     public sealed class Display
     {
         public static Display[] displays { get; } = { new Display() };
-
-        public static Display main => displays[0];
 
         public int systemWidth => Screen.width;
         public int systemHeight => Screen.height;
@@ -123,31 +97,18 @@ namespace UnityEngine
 
     public struct LOD
     {
-        public LOD(float screenRelativeTransitionHeight, Renderer[] renderers)
-        {
-            this.screenRelativeTransitionHeight = screenRelativeTransitionHeight;
-            this.renderers = renderers;
-        }
-
-        public float screenRelativeTransitionHeight;
         public Renderer[] renderers;
     }
 
     public sealed class LODGroup : Component
     {
-        LOD[] lods = new LOD[0];
-
         public bool enabled { get; set; } = true;
 
-        public LOD[] GetLODs() => (LOD[])lods.Clone();
-
-        public void SetLODs(LOD[] lods) => this.lods = (LOD[])lods.Clone();
+        // No model ships with its levels of detail, so a group has none.
+        public LOD[] GetLODs() => new LOD[0];
     }
 
     public class AssetBundle : Object
     {
-        public Object LoadAsset(string name) => null;
-        public T LoadAsset<T>(string name) where T : Object => null;
-        public void Unload(bool unloadAllLoadedObjects) => Destroy(this);
     }
 }

@@ -5,34 +5,23 @@ using System;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IUserProfile
-    {
-        string userName { get; }
-        string id { get; }
-    }
-
-    public interface ILocalUser : IUserProfile
+    public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
+        string id { get; }
     }
 
     public interface IAchievement
     {
-        string id { get; set; }
-        double percentCompleted { get; set; }
-        bool completed { get; }
     }
 
     public interface IAchievementDescription
     {
-        string id { get; set; }
-        string title { get; }
     }
 
     sealed class LocalUser : ILocalUser
     {
-        public string userName => "";
         public string id => "";
         public bool authenticated => false;
 

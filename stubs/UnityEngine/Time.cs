@@ -13,9 +13,6 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float fixedTime => time;
-        public static float smoothDeltaTime => deltaTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
 
         internal static void Advance(float delta)

@@ -22,7 +22,7 @@ namespace UnityStandardAssets.ImageEffects
         {
             get
             {
-                if (m_Material == null) m_Material = new Material(shader) { hideFlags = HideFlags.HideAndDontSave };
+                if (m_Material == null) m_Material = new Material(shader);
                 return m_Material;
             }
         }
