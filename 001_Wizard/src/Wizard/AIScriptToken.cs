@@ -44,8 +44,7 @@ namespace Wizard
         public AIScriptToken(AIScriptTokenFuncType funcType, int refNum)
         { 
 			this.Type = AIScriptTokenType.FUNC;
-			// The function's reference number goes into Value, but translateIntoTokenBase reads
-			// Int_Value, which this constructor sets to 0.
+			// The function's reference number (its argument count) goes into Value.
 			this.Value = refNum;
             this.Int_Value = 0;
             this.FuncType = funcType;
@@ -167,7 +166,7 @@ namespace Wizard
                     return new AIScriptArgumentToken((AIScriptTokenArgType)(int)this.Value, this.IsNot);
 
                 case AIScriptTokenType.FUNC:
-                    return new AIScriptFunctionToken(this.FuncType, this.Int_Value);
+                    return new AIScriptFunctionToken(this.FuncType, (int)this.Value);
 
                 case AIScriptTokenType.VARIABLE:
                     return new AIScriptVariableToken(this.VariableType);

@@ -163,13 +163,13 @@ namespace Wizard {
 
 						GuildJoinDialog joinDialog = NGUITools.AddChild( this.gameObject, this._joinGuildDialogPrefab ).GetComponent<GuildJoinDialog>();
 						joinDialog.Create(
-							info: guildInfo,
-							hasRequestedFlag: false,
+							guildInfo: guildInfo,
+							isInvite: false,
 							titleText: systemText.Get( "Guild_Find_List_0017" ),
-							descriptionText: systemText.Get( "Guild_Find_List_0018", new string[] { guildInfo.GuildName } ),
+							bodyText: systemText.Get( "Guild_Find_List_0018", new string[] { guildInfo.GuildName } ),
 							btnText: systemText.Get( "Guild_Find_List_0019" ),
-							onForcedClose: () => {
-								// After the join dialog closes by force, guild info is refreshed;
+							onCloseConfirmationDialog: () => {
+								// After the join result message closes, guild info is refreshed;
 								// joining may change what the guild screens should show.
 								this._guildManager.RefreshGuildInfo();
 							}
@@ -182,12 +182,12 @@ namespace Wizard {
 
 						GuildJoinDialog joinDialog = NGUITools.AddChild( this.gameObject, this._joinGuildDialogPrefab ).GetComponent<GuildJoinDialog>();
 						joinDialog.Create(
-							info: guildInfo,
-							hasRequestedFlag: false,
+							guildInfo: guildInfo,
+							isInvite: false,
 							titleText: systemText.Get( "Guild_Find_List_0020" ),
-							descriptionText: systemText.Get( "Guild_Find_List_0021", new string[] { guildInfo.GuildName } ),
+							bodyText: systemText.Get( "Guild_Find_List_0021", new string[] { guildInfo.GuildName } ),
 							btnText: systemText.Get( "Guild_Find_List_0022" ),
-							onForcedClose: () => {
+							onCloseConfirmationDialog: () => {
 								this._guildManager.RefreshGuildInfo();
 							}
 						);

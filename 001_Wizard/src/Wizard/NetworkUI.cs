@@ -239,12 +239,12 @@ namespace Wizard
 
         public void OpenCloseOnlyErrorPopUp(int resultCode)
         {
-            this._errorDialog = Dialog.Create(resultCode);
+            this._errorDialog = Wizard.ErrorDialog.Dialog.Create(resultCode);
         }
 
         public void OpenAccountBlockErrorPopUp(int resultCode)
         {
-            this._errorDialog = Dialog.Create(resultCode);
+            this._errorDialog = Wizard.ErrorDialog.Dialog.Create(resultCode);
         }
 
         /// <summary>
@@ -257,22 +257,22 @@ namespace Wizard
             SystemText	systext = Data.SystemText;
             
             // エラーデータの取得
-			ErrorDialogData	data = Dialog.FindData(id: resultCode);
+			ErrorDialogData	data = Wizard.ErrorDialog.Dialog.FindData(id: resultCode);
             
             // ダイアログの表示
-            DialogBase	dialog = Dialog.Create(id:resultCode);
+            DialogBase	dialog = Wizard.ErrorDialog.Dialog.Create(id:resultCode);
             dialog.SetText(systext.Get(data.BodyId, new string[] { ConvertTime.ToLocal(endTimeText, ConvertTime.FORMAT.TIME_DATE_LONG) }));
             this._errorDialog = dialog;
         }
 
         public void OpenOtherServerErrorPopUp(int resultCode)
         {
-            this._errorDialog = Dialog.Create(resultCode);
+            this._errorDialog = Wizard.ErrorDialog.Dialog.Create(resultCode);
         }
 
 		public void OpenGotoStoreErrorPopup()
 		{
-			this._errorDialog = Dialog.Create(PC_ERROR_NEW_VERSION_AVAILABLE);
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create(PC_ERROR_NEW_VERSION_AVAILABLE);
 		}
 
 		public void OpenRetryFailErrorPopup()
@@ -305,22 +305,22 @@ namespace Wizard
 
 		public void OpenTimeOutErrorPopUp()
 		{
-			this._errorDialog = Dialog.Create("TIMEOUT");
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create("TIMEOUT");
 		}
 
 		public void OpenHttpStatusErrorPopUp()
 		{
-			this._errorDialog = Dialog.Create("COMMUNICATION");
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create("COMMUNICATION");
 		}
 
 		public void OpenResourceVersionUpPopUp()
 		{
-			this._errorDialog = Dialog.Create("RES_VERSION_UP");
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create("RES_VERSION_UP");
 		}
 
 		public void OpenSessionErrorPopUp()
 		{
-			this._errorDialog = Dialog.Create(201);
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create(201);
 		}
 		 
         public bool IsOpenErrorDialog()
@@ -363,12 +363,12 @@ namespace Wizard
 
         public void OpenStrictServerErrorPopUp(int resultCode)
         {
-            this._errorDialog = Dialog.Create(resultCode);
+            this._errorDialog = Wizard.ErrorDialog.Dialog.Create(resultCode);
         }
 
 		public void OpenEachFunctionMaintenancePopUp(int resultCode)
 		{
-			this._errorDialog = Dialog.Create(resultCode);
+			this._errorDialog = Wizard.ErrorDialog.Dialog.Create(resultCode);
 		}
 
         /// <summary>

@@ -519,7 +519,7 @@ namespace Wizard.RoomMatch {
 			};
 
 			System.Action<int> onError = (int errorId) => {
-				DialogBase dialog = Dialog.Create(errorId);
+				DialogBase dialog = Wizard.ErrorDialog.Dialog.Create(errorId);
 				// For these two error ids the dialog shows only an OK button that just closes it.
 				if (errorId == 4468 || errorId == 4453) {
 					dialog.SetButtonLayout(DialogBase.ButtonLayout.OkBtn);

@@ -49,7 +49,7 @@ namespace Wizard.RoomMatch {
 			if (RoomBase.ConnectController == null) {
 				// Without a connect controller no room can be built, so the player is sent back to
 				// My Page and the rest of setup is skipped.
-				DialogBase dialog = Dialog.Create ("1764");
+				DialogBase dialog = Wizard.ErrorDialog.Dialog.Create ("1764");
 				dialog.SetButtonText (Data.SystemText.Get("System_0010"),null,null);
 				dialog.onPushButton1 = () => {
 					UIManager.GetInstance ().ChangeViewScene (UIManager.ViewScene.MyPage);

@@ -198,7 +198,7 @@ namespace Wizard.Battle.View
                 {
                     BattleCoroutine.GetInstance().StopCoroutine(battleCardView._waitUntilCardIsInQueueCoroutine);
                 }
-                battlePlayerView.PlayQueueView.RemoveCardFromView(battleCardView, doesDestroy: false);
+                battlePlayerView.PlayQueueView.RemoveCardFromView(battleCardView, false);
                 // The object is deactivated while it is re-parented and put on layer 10, then
                 // reactivated, so it comes back under the hand grid already on the hand layer.
                 GameObject gameObject = battleCardView.GameObject;
