@@ -239,19 +239,6 @@ public class iTween : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Stops the tweens of the object, and of its children too when includechildren is set.
-    /// </summary>
-    public static void Stop(GameObject target, bool includechildren)
-    {
-        Stop(target, null);
-        if (target == null || !includechildren) return;
-        foreach (Transform child in target.transform)
-        {
-            Stop(child.gameObject, true);
-        }
-    }
-
     private static void Launch(GameObject target, Hashtable args, string type, string method)
     {
         if (target == null) return;
