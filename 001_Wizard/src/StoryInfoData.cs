@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wizard;
 
 /// <summary>
 /// ストーリーの章1つ分 (story_master_list の1件)
@@ -45,4 +46,13 @@ public class StoryInfoData
 	public Dictionary<int, int> chara_id_override = new Dictionary<int, int>();
 	public Dictionary<int, int> battle3dfield_id_override = new Dictionary<int, int>();
 	public Dictionary<int, int> bgm_id_override = new Dictionary<int, int>();
+
+	/// <summary>
+	/// 章の主人公 (chara_id) のクラス. 0 when the class master does not hold the chara.
+	/// </summary>
+	public int GetClassId()
+	{
+		var chara = Data.Master.ClassCharacterList.Find(x => x.chara_id == chara_id);
+		return chara != null ? chara.class_id : 0;
+	}
 }

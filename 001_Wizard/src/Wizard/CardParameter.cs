@@ -13,6 +13,16 @@ namespace Wizard
 	public class CardParameter
 	{
 		/// <summary>
+		/// 基本セットのカードセットID
+		/// </summary>
+		public const int BASIC_CARD_SET_ID = 10000;
+
+		/// <summary>
+		/// 同じカードをデッキに入れられる枚数
+		/// </summary>
+		public const int SAME_KIND_NUM_MAX = 3;
+
+		/// <summary>
 		/// 攻撃エフェクト設定 (通常時と進化時)
 		/// </summary>
 		public class AttackEffectParameter
@@ -82,11 +92,55 @@ namespace Wizard
 		public bool IsEnableFavorite { get; private set; }
 		public int[] SummonTokenId { get; private set; }
 		public int[] EvoSummonTokenId { get; private set; }
+		public bool IsPrizeCard { get; private set; }
 		public AttackEffectParameter AtkEffectParameter { get; private set; }
 		public string DestroyEffectPath { get; private set; }
+		public string SummonEffectPath { get; private set; }
+		public string SummonSePath { get; private set; }
+		public EffectMgr.EngineType SummonEffectType { get; private set; }
+		public EffectMgr.MoveType SummonMoveType { get; private set; }
+		public float SummonTime { get; private set; }
+		public string[] SkillEffectPath { get; private set; }
+		public string[] SkillSe { get; private set; }
+		public string[] EvoSkillEffectPath { get; private set; }
+		public string[] EvoSkillSe { get; private set; }
+		public string[] EvolEffectPath { get; private set; }
+		public string[] EvolSePath { get; private set; }
+		public EffectMgr.EngineType EvoEffectType { get; private set; }
 		public float EvolTime { get; private set; }
+		public Vector2 NormalTilling { get; private set; }
+		public Vector2 NormalOffset { get; private set; }
 		public Vector2 EvolTilling { get; private set; }
 		public Vector2 EvolOffset { get; private set; }
+
+		// ボイス (プレイ・進化・攻撃・破壊・スキル)
+		public string PlayVoice { get; private set; }
+		public string EvoVoice { get; private set; }
+		public string AtkVoice { get; private set; }
+		public string DestroyVoice { get; private set; }
+		public string SkillVoice { get; private set; }
+
+		/// <summary>
+		/// 基本カード (基本セットのカード)
+		/// </summary>
+		public bool IsBasicCard
+		{
+			get { return CardSetId == BASIC_CARD_SET_ID; }
+		}
+
+		/// <summary>
+		/// アンリミテッドでデッキに入れられる枚数 (制限のないカードは3枚)
+		/// </summary>
+		public int SameKindNumMaxInUnlimited
+		{
+			get
+			{
+				var restricted = Data.Load.data != null && Data.Load.data.UnlimitedRestrictedCardList != null
+					? Data.Load.data.UnlimitedRestrictedCardList.Find(card => card.BaseCardId == BaseCardId)
+					: null;
+				return restricted != null ? restricted.Count : SAME_KIND_NUM_MAX;
+			}
+		}
 
 		/// <summary>
 		/// 表示用に改行タグを改行にしたスキル説明
@@ -117,6 +171,11 @@ namespace Wizard
 			SkillDescription = EvoSkillDescription = Description = EvoDescription = string.Empty;
 			CardVoice = string.Empty;
 			DestroyEffectPath = string.Empty;
+			SummonEffectPath = SummonSePath = string.Empty;
+			SkillEffectPath = SkillSe = EvoSkillEffectPath = EvoSkillSe = EvolEffectPath = EvolSePath = new string[0];
+			PlayVoice = EvoVoice = AtkVoice = DestroyVoice = SkillVoice = string.Empty;
+			NormalTilling = Vector2.one;
+			NormalOffset = Vector2.zero;
 			SummonTokenId = new int[0];
 			EvoSummonTokenId = new int[0];
 			AtkEffectParameter = new AttackEffectParameter(new JsonData());
@@ -166,10 +225,63 @@ namespace Wizard
 			SummonTokenId = GetIntArray(data, "summon_token_id");
 			EvoSummonTokenId = GetIntArray(data, "evo_summon_token_id");
 			AtkEffectParameter = new AttackEffectParameter(data);
+			IsPrizeCard = GetInt(data, "is_prize", 0) == 1;
 			DestroyEffectPath = GetString(data, "destroy_effect_path", string.Empty);
+			SummonEffectPath = GetString(data, "summon_effect_path", string.Empty);
+			SummonSePath = GetString(data, "summon_se_path", string.Empty);
+			SummonEffectType = (EffectMgr.EngineType)GetInt(data, "summon_effect_type", (int)EffectMgr.EngineType.SHURIKEN);
+			SummonMoveType = (EffectMgr.MoveType)GetInt(data, "summon_move_type", (int)EffectMgr.MoveType.DIRECT);
+			SummonTime = (float)GetDouble(data, "summon_time", 0.0);
+			SkillEffectPath = GetStringArray(data, "skill_effect_path");
+			SkillSe = GetStringArray(data, "skill_se");
+			EvoSkillEffectPath = GetStringArray(data, "evo_skill_effect_path");
+			EvoSkillSe = GetStringArray(data, "evo_skill_se");
+			EvolEffectPath = GetStringArray(data, "evol_effect_path");
+			EvolSePath = GetStringArray(data, "evol_se_path");
+			EvoEffectType = (EffectMgr.EngineType)GetInt(data, "evo_effect_type", (int)EffectMgr.EngineType.SHURIKEN);
+			NormalTilling = new Vector2((float)GetDouble(data, "normal_tilling_x", 1.0), (float)GetDouble(data, "normal_tilling_y", 1.0));
+			NormalOffset = new Vector2((float)GetDouble(data, "normal_offset_x", 0.0), (float)GetDouble(data, "normal_offset_y", 0.0));
+			PlayVoice = GetString(data, "play_voice", string.Empty);
+			EvoVoice = GetString(data, "evo_voice", string.Empty);
+			AtkVoice = GetString(data, "atk_voice", string.Empty);
+			DestroyVoice = GetString(data, "destroy_voice", string.Empty);
+			SkillVoice = GetString(data, "skill_voice", string.Empty);
 			EvolTime = (float)GetDouble(data, "evol_time", 0.0);
 			EvolTilling = new Vector2((float)GetDouble(data, "evol_tilling_x", 1.0), (float)GetDouble(data, "evol_tilling_y", 1.0));
 			EvolOffset = new Vector2((float)GetDouble(data, "evol_offset_x", 0.0), (float)GetDouble(data, "evol_offset_y", 0.0));
+		}
+
+		/// <summary>
+		/// フォーマットで使えるか. Rotation takes the cards of the basic set and of the rotation
+		/// card sets of the load answer (every card before that list is loaded); Unlimited every
+		/// card it allows at least one copy of.
+		/// </summary>
+		public bool IsAvailableFormat(Format format)
+		{
+			switch (format)
+			{
+				case Format.Rotation:
+					var rotationSets = Data.Load.data != null ? Data.Load.data.RotationCardSetList : null;
+					return IsBasicCard || rotationSets == null || rotationSets.Count == 0 || rotationSets.Contains(CardSetId);
+				case Format.Unlimited:
+					return SameKindNumMaxInUnlimited > 0;
+				default:
+					return true;
+			}
+		}
+
+		/// <summary>
+		/// フォーマットでデッキに入れられる枚数: the format's limit for one kind, lowered in
+		/// Unlimited for a restricted card.
+		/// </summary>
+		public int GetSameKindNumMaxInFormat(Format format, IFormatBehavior formatBehavior)
+		{
+			if (!IsAvailableFormat(format))
+			{
+				return 0;
+			}
+			int max = formatBehavior.DeckSameKindCardNumMax;
+			return format == Format.Unlimited ? System.Math.Min(max, SameKindNumMaxInUnlimited) : max;
 		}
 
 		private static string ConvertDescription(string description)
@@ -195,6 +307,19 @@ namespace Wizard
 		private static string GetString(JsonData data, string key, string defaultValue)
 		{
 			return Has(data, key) ? data[key].ToString() : defaultValue;
+		}
+
+		private static string[] GetStringArray(JsonData data, string key)
+		{
+			var list = new List<string>();
+			if (Has(data, key))
+			{
+				for (int i = 0; i < data[key].Count; i++)
+				{
+					list.Add(data[key][i].ToString());
+				}
+			}
+			return list.ToArray();
 		}
 
 		private static int[] GetIntArray(JsonData data, string key)

@@ -5,7 +5,7 @@ namespace Wizard
 	/// One row of the class character master: a leader skin of a class. The first skins of each
 	/// class are owned from the start (is_default); others once acquired.
 	/// Columns: chara_id, class_id, skin_id, chara_name, class_name, clan, class_color_id,
-	/// hide_class_name, is_usable, is_default.
+	/// hide_class_name, is_usable, is_default, path.
 	/// </summary>
 	public class ClassCharacterMasterData
 	{
@@ -18,6 +18,8 @@ namespace Wizard
 		public CardBasePrm.ClanType ClassColorId;
 		public bool hide_class_name;
 		public bool is_usable;
+		/// <summary>リーダーのモデルのリソース名</summary>
+		public string path;
 
 		public bool IsAcquired { get; private set; }
 		public bool IsNew { get; private set; }
@@ -34,6 +36,7 @@ namespace Wizard
 			hide_class_name = columns[7] == "1";
 			is_usable = columns[8] == "1";
 			IsAcquired = columns[9] == "1";
+			path = columns[10];
 		}
 
 		public void Acquired()

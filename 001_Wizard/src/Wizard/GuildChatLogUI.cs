@@ -215,7 +215,7 @@ namespace Wizard
 			{
 				LoadedResourceList.AddRange(paths);
 				onLoaded.Call();
-			}, true);
+			});
 		}
 
 		private void ClearPlates()

@@ -265,7 +265,7 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// AIのデッキファイル (ai/ の下、1行がAIカードデータ) を読んでAIデータに入れる
+		/// AIのデッキファイル (ai/ の下、1行がAIカードデータ: ReadAICardData) を読んでAIデータに入れる
 		/// </summary>
 		public void LoadAICsv(AICsvLoadingInfo info, Action onLoaded)
 		{
@@ -276,7 +276,7 @@ namespace Wizard
 				var deckData = new AIDeckData();
 				foreach (var columns in ReadCsv(fileName))
 				{
-					deckData.RegisterCardData(new AICardDataAsset(columns));
+					deckData.RegisterCardData(ReadAICardData(columns));
 				}
 				library.RegisterDeckData(fileName, deckData);
 			}
@@ -284,6 +284,24 @@ namespace Wizard
 			{
 				onLoaded();
 			}
+		}
+
+		/// <summary>
+		/// AIのカードデータ1行 (カードID, 以降 タグ種別・引数・条件 の組の繰り返し)
+		/// </summary>
+		private static AICardDataAsset ReadAICardData(string[] columns)
+		{
+			var asset = new AICardDataAsset();
+			asset.CardID = int.Parse(columns[0]);
+			for (int i = 1; i + 2 < columns.Length; i += 3)
+			{
+				var tag = new AIPlayTagAsset();
+				tag.Type = columns[i];
+				tag.Arg = columns[i + 1];
+				tag.Condition = columns[i + 2];
+				asset.Tags.Add(tag);
+			}
+			return asset;
 		}
 
 		public void LoadAICsvList(List<AICsvLoadingInfo> infoList, Action onLoaded)

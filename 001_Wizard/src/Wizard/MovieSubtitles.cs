@@ -94,7 +94,7 @@ namespace Wizard
 
             // Each row must hold at least three columns: text, start and end. A non-integer time
             // makes int.Parse throw, so no subtitles start.
-            ArrayList csvData = Utility.ConvertCSV(subtitlesCSV, true);
+            ArrayList csvData = Cute.Utility.ConvertCSV(subtitlesCSV, true);
 
             foreach (ArrayList rowData in csvData)
             {

@@ -71,7 +71,7 @@ namespace Wizard
 
 		public static int UserViewerID
 		{
-			get { return Certification.ViewerId; }
+			get { return Cute.Certification.ViewerId; }
 		}
 
 		public static string UserName

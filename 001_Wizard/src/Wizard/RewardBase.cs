@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Wizard.Scripts.Network.Data.TaskData.Arena;
 
 namespace Wizard
 {
+	using Reward = Wizard.Scripts.Network.Data.TaskData.Arena.Reward;
+
 	/// <summary>
 	/// 受け取った報酬の一覧表示
 	/// Rewards are gathered with AddReward and laid out, one item a reward, by EndCreate. An item
@@ -22,6 +23,8 @@ namespace Wizard
 		private UIGrid _grid;
 		[SerializeField]
 		private GameObject _itemTemplate;
+		[SerializeField]
+		private UILabel _rewardLabel;
 
 		private readonly List<RewardEntry> _rewardList = new List<RewardEntry>();
 		private CardDetailUI _cardDetailUI;
@@ -55,6 +58,14 @@ namespace Wizard
 			{
 				AddReward(reward.reward_type, reward.RewardUserGoodsId, reward.reward_number);
 			}
+		}
+
+		/// <summary>
+		/// 「報酬」の見出しを出すか
+		/// </summary>
+		public void SetActiveRewardLabel(bool isActive)
+		{
+			_rewardLabel.gameObject.SetActive(isActive);
 		}
 
 		public void SetCardDetailUI(CardDetailUI cardDetailUI)

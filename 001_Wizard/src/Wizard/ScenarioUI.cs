@@ -364,7 +364,7 @@ namespace Wizard
 				var scenarioFile = resMgr.LoadObject(resMgr.GetAssetTypePath(
 					loadInfo.first, loadInfo.second)) as TextAsset;
 
-				foreach (ArrayList alLine in Utility.ConvertCSV(scenarioFile.ToString(), true))
+				foreach (ArrayList alLine in Cute.Utility.ConvertCSV(scenarioFile.ToString(), true))
 				{
 					var data = (string[])alLine.ToArray(typeof(string));
 					var j = 0;

@@ -1,10 +1,10 @@
 namespace Wizard.Scripts.Network.Data.TableData.Arena.TwoPick
 {
 	/// <summary>
-	/// ロビーのコマンド種別
+	/// ロビーのコマンド種別 (送る番号)
 	/// </summary>
-	public enum LOBBY_COMMAND_TYPE
+	public static class LOBBY_COMMAND_TYPE
 	{
-		Undefined = 0,
+		public const int Undefined = 0;
 	}
 }
