@@ -152,6 +152,10 @@ public abstract class BattleMgrBase
 	public UILabel AlertDialogueLabel;
 	public UITweener SubUIOverLayBG;
 	public ArrowControl ArrowControl;
+	/// <summary>
+	/// The head of the arrow drawn from an attacker to the pointer.
+	/// </summary>
+	public GameObject AttackArrowHead;
 	public BattleStartControl BattleStartControl;
 	public BattleResultNewControl BattleResultControl;
 	public BattleUIContainer BattleUIContainer;
@@ -350,6 +354,78 @@ public abstract class BattleMgrBase
 	/// <summary>
 	/// Starts a battle in the middle: each side's play point maximum is set (when asked).
 	/// </summary>
+	/// <summary>
+	/// A prepared board state (tutorials): both sides' play points, evolve points, leaders' life
+	/// and the opponent's deck size. A value of 0 for a life or the deck size keeps what there is;
+	/// setItem1 marks the tutorial's first item as given.
+	/// </summary>
+	public void SetupInitialGameState(bool checkPlayerPP, bool checkEnemyPP, int playerMaxPP, int playerCurrentPP,
+		int enemyMaxPP, int enemyCurrentPP, int playerCurrentSP, int playerMaxSP, int playerMaxSPCap,
+		int enemyCurrentSP, int enemyMaxSP, int enemyMaxSPCap, int playerCurrentHp, int enemyCurrentHp,
+		int enemyRemainingDeckCount, bool setItem1)
+	{
+		if (checkPlayerPP)
+		{
+			BattlePlayer.SetPpTotal(playerMaxPP);
+			BattlePlayer.Pp = Math.Min(playerCurrentPP, BattlePlayer.PpTotal);
+		}
+		if (checkEnemyPP)
+		{
+			BattleEnemy.SetPpTotal(enemyMaxPP);
+			BattleEnemy.Pp = Math.Min(enemyCurrentPP, BattleEnemy.PpTotal);
+		}
+		BattlePlayer.EvolCount = Math.Min(playerCurrentSP, Math.Max(playerMaxSP, playerMaxSPCap));
+		BattleEnemy.EvolCount = Math.Min(enemyCurrentSP, Math.Max(enemyMaxSP, enemyMaxSPCap));
+		if (playerCurrentHp > 0 && BattlePlayer.Class != null)
+		{
+			BattlePlayer.Class.SetLife(playerCurrentHp, BattlePlayer.Class.MaxLife);
+		}
+		if (enemyCurrentHp > 0 && BattleEnemy.Class != null)
+		{
+			BattleEnemy.Class.SetLife(enemyCurrentHp, BattleEnemy.Class.MaxLife);
+		}
+		if (enemyRemainingDeckCount > 0)
+		{
+			while (BattleEnemy.DeckCardList.Count > enemyRemainingDeckCount)
+			{
+				BattleEnemy.DeckCardList.RemoveAt(BattleEnemy.DeckCardList.Count - 1);
+			}
+		}
+		IsSetTutorialItem1 = setItem1;
+	}
+
+	/// <summary>
+	/// A prepared board state of a story battle: who goes first, whether the player's own leader
+	/// is shown, both leaders' life and maximum, and the extra damage each side's followers and
+	/// spells deal.
+	/// </summary>
+	public void SetupInitialGameState(bool isFirstAttackPlayer, bool useOwnerChara, int playerHp, int playerMaxHp,
+		int enemyHp, int enemyMaxHp, int oilPoint, int powerBonus, int playerExCharaDmg, int playerExSpellDmg,
+		int enemyExCharaDmg, int enemyExSpellDmg)
+	{
+		IsFirst = isFirstAttackPlayer;
+		UseOwnerChara = useOwnerChara;
+		if (BattlePlayer.Class != null)
+		{
+			BattlePlayer.Class.SetLife(playerHp, playerMaxHp);
+		}
+		if (BattleEnemy.Class != null)
+		{
+			BattleEnemy.Class.SetLife(enemyHp, enemyMaxHp);
+		}
+		OilPoint = oilPoint;
+		PowerBonus = powerBonus;
+		BattlePlayer.ExCharaDamage = playerExCharaDmg;
+		BattlePlayer.AddDamage = playerExSpellDmg;
+		BattleEnemy.ExCharaDamage = enemyExCharaDmg;
+		BattleEnemy.AddDamage = enemyExSpellDmg;
+	}
+
+	public bool IsSetTutorialItem1 { get; private set; }
+	public bool UseOwnerChara { get; private set; }
+	public int OilPoint { get; private set; }
+	public int PowerBonus { get; private set; }
+
 	public void SetupInitialGameState(bool checkPlayerPP, bool checkEnemyPP, int playerPP, int enemyPP)
 	{
 		if (checkPlayerPP)
@@ -367,13 +443,92 @@ public abstract class BattleMgrBase
 	//=========================================================
 
 	/// <summary>
-	/// Starts the battle with the first phase of the phase creator.
+	/// The battle scene is loading: the first phase of the phase creator (loading) starts.
+	/// </summary>
+	public VfxBase BeginLoading()
+	{
+		if (PhaseCreator == null || _currentPhase != null)
+		{
+			return NullVfx.GetInstance();
+		}
+		return ChangePhase(PhaseCreator.CreateFirstPhase());
+	}
+
+	/// <summary>
+	/// The battle proper starts (after the opening and the mulligan): the main phase, and the first
+	/// turn of the side that goes first.
 	/// </summary>
 	public virtual VfxBase StartBattle()
 	{
 		SetupBattlePlayersEvent();
 		SetupInstantEndTurnConditions();
-		return PhaseCreator != null ? ChangePhase(PhaseCreator.CreateFirstPhase()) : NullVfx.GetInstance();
+		var result = SequentialVfxPlayer.Create();
+		if (PhaseCreator != null)
+		{
+			result.Register(ChangePhase(PhaseCreator.CreateMainPhase()));
+		}
+		result.Register(StartFirstTurn());
+		return result;
+	}
+
+	/// <summary>
+	/// The first turn, of the side that goes first.
+	/// </summary>
+	protected virtual VfxBase StartFirstTurn()
+	{
+		return IsFirst ? ControlTurnStartPlayer() : ControlTurnStartOpponent();
+	}
+
+	/// <summary>
+	/// Both sides' leaders and decks, from the battle's data (the chosen leaders and the card lists
+	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random, so
+	/// both clients of a network battle get the same order.
+	/// </summary>
+	public virtual void SetupBattlePlayers()
+	{
+		if (BattlePlayer.Class != null)
+		{
+			return;
+		}
+		var gameMgr = GameMgr.GetIns();
+		var dataMgr = gameMgr != null ? gameMgr.GetDataMgr() : null;
+		if (dataMgr == null)
+		{
+			return;
+		}
+		CreateClassCard(true, dataMgr.GetPlayerCharaId());
+		CreateClassCard(false, dataMgr.GetEnemyCharaId(), dataMgr.m_EnemyAIMaxLife > 0 ? dataMgr.m_EnemyAIMaxLife : ClassBattleCardBase.DEFAULT_LIFE);
+		SetupDeck(true, ToCardParameters(dataMgr.GetCurrentDeckData()));
+		SetupDeck(false, ToCardParameters(dataMgr.GetCurrentEnemyDeckData()));
+	}
+
+	List<CardParameter> ToCardParameters(IEnumerable<int> cardIds)
+	{
+		var master = CardMaster.GetInstanceForBattle();
+		var result = new List<CardParameter>();
+		if (cardIds == null || master == null)
+		{
+			return result;
+		}
+		foreach (var cardId in cardIds)
+		{
+			var parameter = master.GetCardParameterFromId(cardId);
+			if (parameter != null)
+			{
+				result.Add(parameter);
+			}
+		}
+		if (IsRandomDraw)
+		{
+			for (int i = result.Count - 1; i > 0; i--)
+			{
+				int j = StableRandom(i + 1);
+				var swap = result[i];
+				result[i] = result[j];
+				result[j] = swap;
+			}
+		}
+		return result;
 	}
 
 	public virtual VfxBase LoadOpponentObjects()
@@ -386,6 +541,7 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public virtual void StartOpening(int FirstAttack)
 	{
+		SetupBattlePlayers();
 		IsFirst = FirstAttack != 0;
 		SetupEvolCount(IsFirst);
 		if (OnStartOpening != null)
@@ -480,14 +636,25 @@ public abstract class BattleMgrBase
 	/// </summary>
 	public virtual VfxBase ControlTurnStartOpponent()
 	{
-		return TurnStart(BattleEnemy);
+		var result = SequentialVfxPlayer.Create();
+		result.Register(TurnStart(BattleEnemy));
+		result.Register(InstantVfx.Create(() =>
+		{
+			// Against the AI, it plays the opponent's turn once the turn start has been shown.
+			if (!IsBattleEnd && EnemyAI != null && BattleEnemy.EnableEnemyAI && BattleEnemy.IsSelfTurn)
+			{
+				EnemyAI.ExecuteEnemyAI(true);
+			}
+		}));
+		return result;
 	}
 
 	VfxBase TurnStart(BattlePlayerBase player)
 	{
+		var judge = JudgeBattleResult();
 		if (IsBattleEnd)
 		{
-			return NullVfx.GetInstance();
+			return judge;
 		}
 		CurrentTurn++;
 		var result = SequentialVfxPlayer.Create();
@@ -497,7 +664,9 @@ public abstract class BattleMgrBase
 	}
 
 	/// <summary>
-	/// The side whose turn it is ends it; the other side's turn starts.
+	/// The side whose turn it is ends it. The other side's turn is started by what follows the end
+	/// of a turn (OnTurnEndFinish of the side) in a battle on this device, and by the server's
+	/// turn start in a network battle.
 	/// </summary>
 	public virtual VfxBase TurnEnd()
 	{
@@ -505,10 +674,6 @@ public abstract class BattleMgrBase
 		var result = SequentialVfxPlayer.Create();
 		result.Register(player.TurnEnd(new SkillProcessor()));
 		result.Register(JudgeBattleResult());
-		if (!IsBattleEnd)
-		{
-			result.Register(player == BattlePlayer ? ControlTurnStartOpponent() : ControlTurnStartPlayer());
-		}
 		return result;
 	}
 

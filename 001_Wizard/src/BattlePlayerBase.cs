@@ -8,6 +8,8 @@ using Wizard.Battle;
 using Wizard.Battle.Card.InnerOptions;
 using Wizard.Battle.Player.Emotion;
 using Wizard.Battle.View;
+using Wizard.Battle.Resource;
+using Wizard.Battle.UI;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -156,6 +158,11 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public int AddDamage { get; set; }
 
 	/// <summary>
+	/// What the side's followers add to the damage they deal in combat.
+	/// </summary>
+	public int ExCharaDamage { get; set; }
+
+	/// <summary>
 	/// How many copies of each token the side puts into its hand.
 	/// </summary>
 	public int TokenDrawMultiply { get; set; } = 1;
@@ -290,13 +297,44 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	//=========================================================
 
 	/// <summary>
-	/// Sets the play point maximum (at most 10) and fills the play points to it.
+	/// Sets the play point maximum (at most 10) and fills the play points to it; with playSe the
+	/// change is heard.
 	/// </summary>
-	public VfxBase SetPpTotal(int ppTotal)
+	public VfxBase SetPpTotal(int ppTotal, bool playSe = false)
 	{
 		_ppTotal = Mathf.Clamp(ppTotal, 0, MAX_PP);
 		Pp = _ppTotal;
-		return CreatePpChangeVfx();
+		var vfx = CreatePpChangeVfx();
+		if (!playSe || BattleMgr.IsVirtualBattle)
+		{
+			return vfx;
+		}
+		return SequentialVfxPlayer.Create(InstantVfx.Create(PlayPpSe), vfx);
+	}
+
+	/// <summary>
+	/// The sound of the play point gems appearing.
+	/// </summary>
+	protected virtual void PlayPpSe()
+	{
+		var gameMgr = GameMgr.GetIns();
+		if (gameMgr != null && gameMgr.GetSoundMgr() != null)
+		{
+			gameMgr.GetSoundMgr().PlaySe(Se.TYPE.SYS_APPEAR_MANA);
+		}
+	}
+
+	/// <summary>
+	/// Loads what every card of the side shows.
+	/// </summary>
+	public VfxBase LoadResources(IBattleResourceMgr resourceMgr = null)
+	{
+		var result = ParallelVfxPlayer.Create();
+		foreach (var card in AllCards)
+		{
+			result.Register(card.LoadResource());
+		}
+		return result;
 	}
 
 	/// <summary>
@@ -537,7 +575,11 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 			return NullVfx.GetInstance();
 		}
 		var result = SequentialVfxPlayer.Create();
-		result.Register(UsePp(card.Cost));
+		int cost = card.Cost;
+		int fixedUseCost = card.CalcFixedUseCost(Pp, false);
+		card.ExecutedFixedUseCostIndex = fixedUseCost > cost ? card.UseCostList.IndexOf(fixedUseCost) : -1;
+		card.PlayedCost = fixedUseCost > cost ? fixedUseCost : cost;
+		result.Register(UsePp(card.PlayedCost));
 		TurnPlayCardCount++;
 		result.Register(card.RaiseOnPlay());
 		var option = new SkillConditionCheckerOption { PlayedCard = card };
@@ -639,8 +681,8 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		if (attacker.IsInplay && (target.IsInplay || target.IsClass))
 		{
 			result.Register(attacker.VfxCreator.CreateAttack(attacker.BattleCardView, target.BattleCardView));
-			int attackerAtk = attacker.Atk;
-			int targetAtk = target.IsUnit ? target.Atk : 0;
+			int attackerAtk = attacker.Atk + (attacker.IsUnit && attacker.Atk > 0 ? ExCharaDamage : 0);
+			int targetAtk = target.IsUnit ? target.Atk + (target.Atk > 0 ? target.SelfBattlePlayer.ExCharaDamage : 0) : 0;
 			var damageToTarget = target.Damage(attackerAtk, false);
 			result.Register(damageToTarget.Vfx);
 			if (target.IsUnit)

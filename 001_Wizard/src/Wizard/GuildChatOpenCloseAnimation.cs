@@ -1,6 +1,7 @@
 using System;
 using Cute;
 using UnityEngine;
+using Cute;
 
 namespace Wizard
 {

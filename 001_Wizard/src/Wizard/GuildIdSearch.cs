@@ -1,9 +1,11 @@
 using System;
 using UnityEngine;
+using Cute;
 using Wizard.Scripts.Network.Data.TaskData.Guild;
 
 namespace Wizard
 {
+	using static Cute.Toolbox;
 	/// <summary>
 	/// ギルドID検索
 	/// </summary>

@@ -48,7 +48,7 @@ namespace Wizard.Title
 
         private void UpdateName()
         {
-            UIManager.GetInstance().createInSceneLoading(true, false, true, loadingType: -1);
+            UIManager.GetInstance().createInSceneLoading(true, false, true, -1);
 
             m_inputName = m_dialog.InputAreaObjs.labels[0].text;
             // An empty name shows an error, and closing it reopens the input through Start.
@@ -65,7 +65,7 @@ namespace Wizard.Title
             }
             else
             {
-                TutorialBattleMgrBase.ReportSuccessfulActionToServer(die_shared.tutorial_tactics_flag.USER_NAME_INPUTED, 1);
+                TutorialBattleMgrBase.ReportSuccessfulActionToServer(UserTutorial.PRE_TUTORIAL_STEP, 1);
 
                 NameUpdateTask nameUpdate = new NameUpdateTask();
                 nameUpdate.SetParameter(m_inputName);

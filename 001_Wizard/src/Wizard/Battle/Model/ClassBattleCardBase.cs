@@ -13,7 +13,7 @@ namespace Wizard.Battle.Model
 	{
 		public const int DEFAULT_LIFE = 20;
 
-		readonly int _maxLife;
+		int _maxLife;
 
 		public ClassBattleCardBase(BuildInfo buildInfo, int charaId, int maxLife = DEFAULT_LIFE) : base(buildInfo)
 		{
@@ -47,17 +47,34 @@ namespace Wizard.Battle.Model
 		public event Action OnDamageDestroy;
 
 		/// <summary>
-		/// Takes damage like any card; at 0 life OnDamageDestroy is raised.
+		/// Takes damage like any card (OnDamaged raises OnDamageDestroy at 0 life).
 		/// </summary>
 		public VfxWith<int> DamageClass(int damage, bool isSkillDamage)
 		{
-			var result = Damage(damage, isSkillDamage);
+			return Damage(damage, isSkillDamage);
+		}
+
+		/// <summary>
+		/// Whatever damaged the leader (an attack or a skill): at 0 life OnDamageDestroy is raised,
+		/// and the vengeance state is checked again.
+		/// </summary>
+		protected override void OnDamaged(int damage)
+		{
 			if (Life <= 0 && OnDamageDestroy != null)
 			{
 				OnDamageDestroy();
 			}
 			CheckBerserk();
-			return result;
+		}
+
+		/// <summary>
+		/// A prepared board state: the leader's life and its maximum (at least the life).
+		/// </summary>
+		public void SetLife(int life, int maxLife)
+		{
+			_maxLife = Math.Max(Math.Max(life, maxLife), 1);
+			SetDamage(_maxLife - Math.Max(life, 0));
+			CheckBerserk();
 		}
 
 		/// <summary>

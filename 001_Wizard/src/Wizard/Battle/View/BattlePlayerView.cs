@@ -249,7 +249,7 @@ public class BattlePlayerView : BattlePlayerViewBase
 
         bool noNeedTouchableCondition =
             showRequest == DetailPanelControl.ShowRequest.BATTLELOG ||
-            showRequest.IsDestroyOrDeckCardList() ||
+            DetailPanelControl.IsDestroyOrDeckCardList(showRequest) ||
             showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL;
 
         // Watch mode skips all of these checks. Otherwise a selection in progress always blocks
@@ -394,7 +394,7 @@ public class BattlePlayerView : BattlePlayerViewBase
         }
 
         // These requests show no selection effect on the card itself.
-        if (showRequest == DetailPanelControl.ShowRequest.EVOLUTION_SELECT || showRequest == DetailPanelControl.ShowRequest.BATTLELOG || showRequest.IsDestroyOrDeckCardList() || showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL)
+        if (showRequest == DetailPanelControl.ShowRequest.EVOLUTION_SELECT || showRequest == DetailPanelControl.ShowRequest.BATTLELOG || DetailPanelControl.IsDestroyOrDeckCardList(showRequest) || showRequest == DetailPanelControl.ShowRequest.BUFF_DETAIL)
         {
             return;
         }
@@ -464,7 +464,7 @@ public class BattlePlayerView : BattlePlayerViewBase
     {
         if (!IsTouchable()) return;
         ParallelVfxPlayer player = ParallelVfxPlayer.Create();
-        player.Register(new StartCardMoveVfx(moveCard, _battlePlayer, isEffectAndSoundOn));
+        player.Register(new StartCardMoveVfx(moveCard, (BattlePlayer)_battlePlayer, isEffectAndSoundOn));
         BattleMgr.VfxMgr.RegisterImmediateVfx(player);
         OnStartMoveCard.Call();
     }
