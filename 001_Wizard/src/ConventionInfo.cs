@@ -20,7 +20,7 @@ public class ConventionInfo
 		Finished = 3,
 	}
 
-	public int Id { get; private set; }
+	public string Id { get; private set; }
 	public string Name { get; private set; }
 	public ConventionStatus Status { get; private set; }
 	public Format Format { get; private set; }
@@ -35,7 +35,7 @@ public class ConventionInfo
 	public ConventionInfo(JsonData data)
 	{
 		var keys = data.Keys;
-		Id = data["tournament_id"].ToInt();
+		Id = data["tournament_id"].ToString();
 		Name = keys.Contains("tournament_name") ? data["tournament_name"].ToString() : string.Empty;
 		Status = keys.Contains("status") ? (ConventionStatus)data["status"].ToInt() : ConventionStatus.None;
 		Format = keys.Contains("deck_format") ? Data.ParseApiFormat(data["deck_format"].ToInt()) : Format.Rotation;

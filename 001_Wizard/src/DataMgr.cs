@@ -191,7 +191,7 @@ public class DataMgr
 
 	#region 所持カード
 
-	public void SetUserOwnCardData(Dictionary<int, int> userOwnCardData)
+	public void SetUserOwnCardData(IDictionary<int, int> userOwnCardData)
 	{
 		_userOwnCardData = new Dictionary<int, int>(userOwnCardData);
 	}
@@ -568,9 +568,9 @@ public class DataMgr
 		}
 	}
 
-	public void SetPlayerCharaIdByClassId(int classId)
+	public void SetPlayerCharaIdByClassId(int classId, bool isLocalPlayerData = true)
 	{
-		var chara = GetCharaPrmByClassId(classId, true);
+		var chara = GetCharaPrmByClassId(classId, isLocalPlayerData);
 		if (chara != null)
 		{
 			SetPlayerCharaId(chara.chara_id);
@@ -649,11 +649,11 @@ public class DataMgr
 	}
 
 	/// <summary>
-	/// 敵がリーダースキルを反転して使うか (プレイヤーと同じスキンのとき)
+	/// 敵のリーダーを反転して出すか (CharaSkillReverse: プレイヤーと同じスキンのときON)
 	/// </summary>
-	public bool GetEnemyBattleSkillReverse()
+	public int GetEnemyBattleSkillReverse()
 	{
-		return GetEnemySkinId() == GetPlayerSkinId();
+		return GetEnemySkinId() == GetPlayerSkinId() ? CharaSkillReverse.ON : CharaSkillReverse.OFF;
 	}
 
 	/// <summary>

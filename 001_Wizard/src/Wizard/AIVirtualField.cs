@@ -538,7 +538,7 @@ namespace Wizard
                 case AIScriptTokenArgType.ATK_SUP: return card.Attack >= bound;
                 case AIScriptTokenArgType.COST_SUP: return card.Cost >= bound;
                 case AIScriptTokenArgType.COUNTDOWN_EQL: return card.IsAmulet && card.Cost == (int)bound;
-                case AIScriptTokenArgType.CHILDREN_TOKEN: return owner != null && card.IsAlly == owner.IsAlly && card.BaseCard.BaseParameter.CardSetId == 0;
+                case AIScriptTokenArgType.CHILDREN_TOKEN: return owner != null && card.IsAlly == owner.IsAlly && card.BaseCard.BaseParameter.CardSetId == "0";
             }
             return true;
         }

@@ -15,7 +15,7 @@ namespace Wizard
 		/// <summary>
 		/// 基本セットのカードセットID
 		/// </summary>
-		public const int BASIC_CARD_SET_ID = 10000;
+		public const string BASIC_CARD_SET_ID = "10000";
 
 		/// <summary>
 		/// 同じカードをデッキに入れられる枚数
@@ -60,7 +60,7 @@ namespace Wizard
 		public int NormalCardId { get; private set; }
 		public int FoilCardId { get; private set; }
 		public int ResourceCardId { get; private set; }
-		public int CardSetId { get; private set; }
+		public string CardSetId { get; private set; }
 		public bool IsFoil { get; private set; }
 		public string CardName { get; private set; }
 		public CardBasePrm.CharaType CharType { get; private set; }
@@ -165,6 +165,7 @@ namespace Wizard
 			NormalCardId = cardId;
 			FoilCardId = cardId;
 			ResourceCardId = cardId;
+			CardSetId = "0";
 			CardName = string.Empty;
 			TribeName = string.Empty;
 			Skill = SkillTiming = SkillCondition = SkillTarget = SkillOption = SkillPreprocess = string.Empty;
@@ -193,7 +194,7 @@ namespace Wizard
 			FoilCardId = NormalCardId + 1;
 			BaseCardId = GetInt(data, "base_card_id", NormalCardId);
 			ResourceCardId = GetInt(data, "resource_card_id", NormalCardId);
-			CardSetId = GetInt(data, "card_set_id", 0);
+			CardSetId = GetString(data, "card_set_id", "0");
 			CardName = GetString(data, "card_name", string.Empty);
 			CharType = (CardBasePrm.CharaType)GetInt(data, "char_type", (int)CardBasePrm.CharaType.NORMAL);
 			Clan = (CardBasePrm.ClanType)GetInt(data, "clan", (int)CardBasePrm.ClanType.NEUTRAL);
@@ -262,7 +263,9 @@ namespace Wizard
 			{
 				case Format.Rotation:
 					var rotationSets = Data.Load.data != null ? Data.Load.data.RotationCardSetList : null;
-					return IsBasicCard || rotationSets == null || rotationSets.Count == 0 || rotationSets.Contains(CardSetId);
+					int cardSetId;
+					return IsBasicCard || rotationSets == null || rotationSets.Count == 0
+						|| (int.TryParse(CardSetId, out cardSetId) && rotationSets.Contains(cardSetId));
 				case Format.Unlimited:
 					return SameKindNumMaxInUnlimited > 0;
 				default:

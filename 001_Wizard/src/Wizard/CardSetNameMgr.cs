@@ -28,11 +28,6 @@ namespace Wizard
 			return cardSetName ?? new CardSetName(id, id, id);
 		}
 
-		public CardSetName Get(int id)
-		{
-			return Get(id.ToString());
-		}
-
 		/// <summary>
 		/// 基本セットとカードパックの一覧 (新しいリスト)
 		/// </summary>

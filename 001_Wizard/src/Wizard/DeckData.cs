@@ -43,8 +43,8 @@ namespace Wizard
 		public bool IsMaintenanceDeck { get; set; }
 
 		/// <summary>
-		/// デッキのフォーマットで使えないカードを含むか. In Rotation, every card's set must be in the
-		/// rotation card set list of the load answer (no check before that list is loaded).
+		/// デッキのフォーマットで使えないカードを含むか. In Rotation, every card must be of the basic set
+		/// or of the rotation card sets of the load answer (no check before that list is loaded).
 		/// </summary>
 		public bool IsFormatRestrictError
 		{
@@ -60,7 +60,7 @@ namespace Wizard
 				{
 					return false;
 				}
-				return _cardIdList.Exists(id => !Data.Load.data.RotationCardSetList.Contains(master.GetCardParameterFromId(id).CardSetId));
+				return _cardIdList.Exists(id => !master.GetCardParameterFromId(id).IsAvailableFormat(Format.Rotation));
 			}
 		}
 

@@ -25,7 +25,7 @@ namespace Wizard
 			CardPackTicket = 2,
 		}
 
-		public long UserGoodsId;
+		public int UserGoodsId;
 		public string name;
 		public string thumbnail;
 		public string unitFormat;
@@ -33,7 +33,7 @@ namespace Wizard
 
 		public Item(string[] columns)
 		{
-			UserGoodsId = long.Parse(columns[0]);
+			UserGoodsId = int.Parse(columns[0]);
 			name = columns[1];
 			thumbnail = columns[2];
 			unitFormat = columns[3];

@@ -22,19 +22,17 @@ namespace Wizard
 		/// </summary>
 		public static Prerelease Instance { get; private set; }
 
-		public static eStatus Status
-		{
-			get { return Instance != null ? Instance._status : eStatus.NONE; }
-		}
-
-		private readonly eStatus _status;
+		/// <summary>
+		/// 今の状態 (ロード時の情報のもの、マイページで更新される)
+		/// </summary>
+		public static eStatus Status { get; set; }
 
 		public DateTime EndTime { get; private set; }
 		public List<int> RotationCardSetList { get; private set; }
 
 		private Prerelease(JsonData data)
 		{
-			_status = (eStatus)data["status"].ToInt();
+			Status = (eStatus)data["status"].ToInt();
 			EndTime = DateTime.Parse(data["end_time"].ToString());
 			RotationCardSetList = new List<int>();
 			if (data.Keys.Contains("rotation_card_set_id_list"))

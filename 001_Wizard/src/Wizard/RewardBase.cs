@@ -29,19 +29,19 @@ namespace Wizard
 		private readonly List<RewardEntry> _rewardList = new List<RewardEntry>();
 		private CardDetailUI _cardDetailUI;
 
-		public void AddReward(int type, long id, int num)
+		public void AddReward(UserGoods.Type type, long id, int num)
 		{
-			_rewardList.Add(new RewardEntry { Type = (UserGoods.Type)type, Id = id, Num = num });
+			_rewardList.Add(new RewardEntry { Type = type, Id = id, Num = num });
 		}
 
 		public void AddReward(ReceivedReward reward)
 		{
-			AddReward(reward.Type, reward.UserGoodsId, reward.Num);
+			AddReward((UserGoods.Type)reward.Type, reward.UserGoodsId, reward.Num);
 		}
 
 		public void AddReward(Reward reward)
 		{
-			AddReward((int)reward.UserGoodsData.GoodsType, reward.UserGoodsData.Id, reward.num);
+			AddReward(reward.UserGoodsData.GoodsType, reward.UserGoodsData.Id, reward.num);
 		}
 
 		/// <summary>
@@ -56,7 +56,7 @@ namespace Wizard
 			}
 			foreach (var reward in story.reward)
 			{
-				AddReward(reward.reward_type, reward.RewardUserGoodsId, reward.reward_number);
+				AddReward((UserGoods.Type)reward.reward_type, reward.RewardUserGoodsId, reward.reward_number);
 			}
 		}
 

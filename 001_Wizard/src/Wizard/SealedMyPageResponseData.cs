@@ -22,12 +22,12 @@ namespace Wizard
 
 		public bool IsReleased { get; private set; }
 		public int ScheduleId { get; private set; }
-		public List<int> CardPackIdList { get; private set; }
+		public string[] CardPackIdList { get; private set; }
 		public SealedEntryData EntryData { get; private set; }
 
 		public SealedMyPageResponseData()
 		{
-			CardPackIdList = new List<int>();
+			CardPackIdList = new string[0];
 			EntryData = new SealedEntryData();
 		}
 
@@ -39,9 +39,10 @@ namespace Wizard
 			if (keys.Contains("card_pack_id_list"))
 			{
 				var packs = sealedInfo["card_pack_id_list"];
+				CardPackIdList = new string[packs.Count];
 				for (int i = 0; i < packs.Count; i++)
 				{
-					CardPackIdList.Add(packs[i].ToInt());
+					CardPackIdList[i] = packs[i].ToString();
 				}
 			}
 			EntryData.SetEntryData(sealedInfo);

@@ -8,12 +8,12 @@ namespace Wizard.Scripts.Network.Data.TableData.Arena
 		/// <summary>
 		/// 観戦するルームのサーバーが使うリソースのバージョン
 		/// </summary>
-		public static int ResourceVersion { get; private set; }
+		public static string ResourceVersion { get; private set; }
 
 		/// <summary>
 		/// 観戦先のリソースのバージョンに合わせる
 		/// </summary>
-		public static void ResourceUtilityInit(int resourceVersion)
+		public static void ResourceUtilityInit(string resourceVersion)
 		{
 			ResourceVersion = resourceVersion;
 		}

@@ -5,7 +5,7 @@ using Wizard.Scripts.Network.Data.TableData.Arena.TwoPick;
 namespace Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick
 {
 	/// <summary>
-	/// 2Pickのカード候補 (candidate_card_list: [[id1, id2], ...])
+	/// 2Pickのカード候補 (candidate_card_list: { id, card_id_1, card_id_2 } の配列)
 	/// </summary>
 	public class CandidateCardInfo
 	{
@@ -20,8 +20,9 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena.TwoPick
 			for (int i = 0; candidateCardList != null && i < candidateCardList.Count; i++)
 			{
 				var pair = new CandidateCard();
-				pair.cardId1 = candidateCardList[i][0].ToInt();
-				pair.cardId2 = candidateCardList[i][1].ToInt();
+				pair.id = candidateCardList[i]["id"].ToInt();
+				pair.cardId1 = candidateCardList[i]["card_id_1"].ToInt();
+				pair.cardId2 = candidateCardList[i]["card_id_2"].ToInt();
 				candidateCards.Add(pair);
 			}
 		}
