@@ -216,7 +216,7 @@ namespace Wizard
 			{
 				LoadedResourceList.AddRange(paths);
 				onLoaded.Call();
-			}, true);
+			});
 		}
 
 		private void ClearPlates()
