@@ -96,14 +96,14 @@ public class BackGroundBase
 		IsLoadDone = true;
 	}
 
-	/// <summary>pathの名前のオブジェクトがシーンに現れるまでinterval秒ごとに探し、見つかったらonFoundを呼ぶ</summary>
-	public static IEnumerator ObjectChecker(float interval, string path, Action onFound)
+	/// <summary>objNameの名前のオブジェクトがシーンに現れるまでcheckInterval秒ごとに探し、見つかったらprocessを呼ぶ</summary>
+	public static IEnumerator ObjectChecker(float checkInterval, string objName, Action process)
 	{
-		while (GameObject.Find(path) == null)
+		while (GameObject.Find(objName) == null)
 		{
-			yield return new WaitForSeconds(interval);
+			yield return new WaitForSeconds(checkInterval);
 		}
-		onFound();
+		process();
 	}
 
 	/// <summary>このバトルのBGMを流す</summary>

@@ -118,9 +118,9 @@ public class BattlePlayer : BattlePlayerBase
 		return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);
 	}
 
-	public void Recovery()
+	public VfxBase Recovery()
 	{
-		UpdateHandCardsPlayability(true);
+		return InstantVfx.Create(() => UpdateHandCardsPlayability(true));
 	}
 
 	public override BattlePlayerBase CreateVirtualPlayer()

@@ -249,7 +249,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
 	public event Action<BattleCardBase, SkillProcessor> OnNecromance;
 	public event Func<VfxBase> OnTurnEndFinish;
-	public event Action OnTurnEnd;
+	public event Func<SkillProcessor, VfxBase> OnTurnEnd;
 
 	//=========================================================
 	// Read-only information for skills
@@ -424,7 +424,10 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		IsSelfTurn = false;
 		if (OnTurnEnd != null)
 		{
-			OnTurnEnd();
+			foreach (Func<SkillProcessor, VfxBase> handler in OnTurnEnd.GetInvocationList())
+			{
+				result.Register(handler(skillProcessor));
+			}
 		}
 		if (OnTurnEndFinish != null)
 		{

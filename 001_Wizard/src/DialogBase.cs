@@ -295,12 +295,13 @@ public class DialogBase : MonoBehaviour
 		}
 	}
 
-	/// <summary>本文を設定する。isScrollならスクロールビューの中に出す</summary>
-	public void SetText(string text, bool isScroll = true)
+	/// <summary>本文を設定する。isschrinkなら枠に収まるよう縮め、そうでなければスクロールビューの中に出す</summary>
+	public void SetText(string text, bool isschrink = true)
 	{
 		_textLabel.text = text;
-		_textLabel.transform.parent = isScroll ? _scrollView.transform : _windowSprite.transform;
-		_scrollView.gameObject.SetActive(isScroll);
+		_textLabel.overflowMethod = isschrink ? UILabel.Overflow.ShrinkContent : UILabel.Overflow.ResizeHeight;
+		_textLabel.transform.parent = isschrink ? _windowSprite.transform : _scrollView.transform;
+		_scrollView.gameObject.SetActive(!isschrink);
 	}
 
 	/// <summary>三段の本文(上、中、下)を改行でつないで設定する</summary>

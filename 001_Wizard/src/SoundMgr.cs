@@ -262,9 +262,9 @@ public class SoundMgr
 		_se.Play(type);
 	}
 
-	public void PlaySeByStr(string cueName, string cueSheet)
+	public void PlaySeByStr(string cueName, string cueSheet, float fadeInTime = 0f, long startTime = 0L)
 	{
-		_se.PlayByStr(cueName, cueSheet, 0f, 0);
+		_se.PlayByStr(cueName, cueSheet, fadeInTime, startTime);
 	}
 
 	/// <summary>キュー名と同じ名前のキューシートから鳴らす</summary>

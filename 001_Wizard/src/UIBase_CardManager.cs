@@ -328,7 +328,7 @@ public class UIBase_CardManager : MonoBehaviour
 	//--------------------------------------------------------------------
 
 	/// <summary>コストの小さい順、同じコストはフォロワー、アミュレット、スペルの順、その中はIDの順</summary>
-	public List<int> SortIDList(List<int> cardIds, CardMaster.UseType useType = CardMaster.UseType.Default)
+	public List<int> SortIDList(IList<int> cardIds, CardMaster.UseType useType = CardMaster.UseType.Default)
 	{
 		CardMaster cardMaster = CardMaster.GetInstance(useType);
 		return cardIds
@@ -388,7 +388,7 @@ public class UIBase_CardManager : MonoBehaviour
 	// スリーブ・ラベル
 	//--------------------------------------------------------------------
 
-	private static string GetSleevePath(int sleeveId, bool isFetch)
+	private static string GetSleevePath(long sleeveId, bool isFetch)
 	{
 		return Toolbox.ResourcesManager.GetAssetTypePath(sleeveId.ToString(), ResourcesManager.AssetLoadPathType.SleeveTexture, isFetch);
 	}
@@ -404,7 +404,7 @@ public class UIBase_CardManager : MonoBehaviour
 	}
 
 	/// <summary>読み込み済みのスリーブの絵を貼る</summary>
-	public void SetSleeveTexture(UITexture texture, int sleeveId)
+	public void SetSleeveTexture(UITexture texture, long sleeveId)
 	{
 		texture.mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(GetSleevePath(sleeveId, true));
 	}
@@ -412,7 +412,7 @@ public class UIBase_CardManager : MonoBehaviour
 	/// <summary>スリーブの絵だけを貼る(プレミアムスリーブの光る絵は重ねない)</summary>
 	public void SetSleeveTextureWithoutPremium(UITexture texture, long sleeveId)
 	{
-		SetSleeveTexture(texture, (int)sleeveId);
+		SetSleeveTexture(texture, sleeveId);
 	}
 
 	/// <summary>カード名の文字。プレミアムカードは金色</summary>

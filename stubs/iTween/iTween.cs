@@ -239,6 +239,20 @@ public class iTween : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Stops the tweens of the object and, with includechildren, those of its children too.
+    /// </summary>
+    public static void Stop(GameObject target, bool includechildren)
+    {
+        if (target == null) return;
+        if (!includechildren)
+        {
+            Stop(target);
+            return;
+        }
+        foreach (iTween tween in target.GetComponentsInChildren<iTween>(true)) tween.Dispose();
+    }
+
     private static void Launch(GameObject target, Hashtable args, string type, string method)
     {
         if (target == null) return;

@@ -397,7 +397,7 @@ namespace Wizard
 					UIManager.GetInstance().OpenWebView(UIManager.WebViewType.PRIVACY_POLICY);
 				}));
 				passwordSettingObject._acceptToggle.SetValue(false);
-				passwordSettingObject._acceptToggle.AddChangeCallback(onChor);
+				passwordSettingObject._acceptToggle.AddChangeCallback(() => onChor.Execute());
 
 				passwordSettingDialog.SetSize(DialogBase.Size.M);
 				passwordSettingDialog.SetTitleLabel(systemText.Get("Account_0101"));

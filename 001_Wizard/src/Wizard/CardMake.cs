@@ -70,6 +70,14 @@ namespace Wizard
 			}));
 		}
 
+		/// <summary>
+		/// Liquefies the cards of a request's parameters: card id to number, both as text.
+		/// </summary>
+		public void StartDestructAll(IDictionary<string, string> cardIdNumDict, Action onFinish = null)
+		{
+			StartDestructAll(cardIdNumDict.ToDictionary(pair => int.Parse(pair.Key), pair => int.Parse(pair.Value)), onFinish);
+		}
+
 		private static IDictionary<string, string> ToParameter(Dictionary<int, int> cardIdNumDict)
 		{
 			return cardIdNumDict.ToDictionary(pair => pair.Key.ToString(), pair => pair.Value.ToString());

@@ -23,22 +23,25 @@ namespace Wizard
 		[SerializeField]
 		private GameObject _itemTemplate;
 
+		[SerializeField]
+		private UILabel _rewardLabel;
+
 		private readonly List<RewardEntry> _rewardList = new List<RewardEntry>();
 		private CardDetailUI _cardDetailUI;
 
-		public void AddReward(int type, long id, int num)
+		public void AddReward(UserGoods.Type type, long id, int num)
 		{
-			_rewardList.Add(new RewardEntry { Type = (UserGoods.Type)type, Id = id, Num = num });
+			_rewardList.Add(new RewardEntry { Type = type, Id = id, Num = num });
 		}
 
 		public void AddReward(ReceivedReward reward)
 		{
-			AddReward(reward.Type, reward.UserGoodsId, reward.Num);
+			AddReward((UserGoods.Type)reward.Type, reward.UserGoodsId, reward.Num);
 		}
 
-		public void AddReward(Reward reward)
+		public void AddReward(Wizard.Scripts.Network.Data.TaskData.Arena.Reward reward)
 		{
-			AddReward((int)reward.UserGoodsData.GoodsType, reward.UserGoodsData.Id, reward.num);
+			AddReward(reward.UserGoodsData.GoodsType, reward.UserGoodsData.Id, reward.num);
 		}
 
 		/// <summary>
@@ -53,8 +56,16 @@ namespace Wizard
 			}
 			foreach (var reward in story.reward)
 			{
-				AddReward(reward.reward_type, reward.RewardUserGoodsId, reward.reward_number);
+				AddReward((UserGoods.Type)reward.reward_type, reward.RewardUserGoodsId, reward.reward_number);
 			}
+		}
+
+		/// <summary>
+		/// 「報酬」の見出しを出すか
+		/// </summary>
+		public void SetActiveRewardLabel(bool isActive)
+		{
+			_rewardLabel.gameObject.SetActive(isActive);
 		}
 
 		public void SetCardDetailUI(CardDetailUI cardDetailUI)

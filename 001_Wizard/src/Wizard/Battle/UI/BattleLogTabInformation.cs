@@ -266,7 +266,7 @@ namespace Wizard.Battle.UI
 
 					// The texture is forced to the normal art and greyed, marking cards still in
 					// the deck.
-					cardItem.Setup(cardList[0], infoPair, battleMgr, logManager, false, cardTextureOption:BattleLogItem.CardTextureOption.ForceNormal);
+					cardItem.Setup(cardList[0], battleMgr.BattlePlayer, battleMgr, logManager, false, textureOption:BattleLogItem.CardTextureOption.ForceNormal);
 					cardItem.ReplaceDeckSummonLogCard(cardList);
 					cardItem.gameObject.name = index.ToString();
 					cardItem.SetDeckSummonCardList(count);

@@ -103,14 +103,14 @@ namespace Wizard.Battle.View
 			return WaitEventVfx.Create(() => playedCardView._isCardQueuedToBePlayed);
 		}
 
-		/// <summary>処理されたカードを列から外す。keepLayerでなければ手札のレイヤーに戻す</summary>
-		public virtual void RemoveCardFromView(BattleCardView cardViewToRemove, bool keepLayer = false)
+		/// <summary>処理されたカードを列から外す。破棄するカード(doesDestroy)でなければ手札のレイヤーに戻す</summary>
+		public virtual void RemoveCardFromView(BattleCardView cardViewToRemove, bool doesDestroy = false)
 		{
 			if (!_queue.Remove(cardViewToRemove))
 			{
 				return;
 			}
-			if (!keepLayer)
+			if (!doesDestroy)
 			{
 				MotionUtils.SetLayerAll(cardViewToRemove.GameObject, (int)Layer.HandCard);
 			}

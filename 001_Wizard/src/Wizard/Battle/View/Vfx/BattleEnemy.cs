@@ -44,8 +44,9 @@ namespace Wizard.Battle.View.Vfx
 			return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);
 		}
 
-		public void Recovery()
+		public VfxBase Recovery()
 		{
+			return NullVfx.GetInstance();
 		}
 
 		public override BattlePlayerBase CreateVirtualPlayer()

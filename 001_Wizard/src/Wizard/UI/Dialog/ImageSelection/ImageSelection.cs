@@ -117,7 +117,7 @@ namespace Wizard.UI.Dialog.ImageSelection
 			IsDuringReset = false;
 		}
 
-		public void AddItem(string key, string category, bool isSelectable, IsNewItemDelegate isNewItemMethod, string loadTexPath, string fetchTexPath, bool isDisplaySprite, string name, string[] texts, System.Action onDisplay)
+		public void AddItem(string key, string category, bool isSelectable, IsNewItemDelegate isNewItemMethod, string loadTexPath, string fetchTexPath, bool isDisplaySprite, string name, string[] texts = null, System.Action onDisplay = null)
 		{
 			// The empty page exists only so the list is never empty before items are added; it is
 			// removed once the first real item arrives.
