@@ -26,6 +26,9 @@ namespace Wizard
 		[SerializeField]
 		private UILabel _rewardLabel;
 
+		[SerializeField]
+		private UILabel _rewardLabel;
+
 		private readonly List<RewardEntry> _rewardList = new List<RewardEntry>();
 		private CardDetailUI _cardDetailUI;
 
@@ -39,7 +42,7 @@ namespace Wizard
 			AddReward((UserGoods.Type)reward.Type, reward.UserGoodsId, reward.Num);
 		}
 
-		public void AddReward(Reward reward)
+		public void AddReward(Wizard.Scripts.Network.Data.TaskData.Arena.Reward reward)
 		{
 			AddReward(reward.UserGoodsData.GoodsType, reward.UserGoodsData.Id, reward.num);
 		}
