@@ -119,10 +119,10 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 		BANISH,
 	}
 
-	protected readonly BuildInfo _buildInfo;
+	protected BuildInfo _buildInfo;
 
-	readonly List<BuffInfo> _buffInfoList = new List<BuffInfo>();
-	readonly List<int> _robbedCardIdList = new List<int>();
+	List<BuffInfo> _buffInfoList = new List<BuffInfo>();
+	List<int> _robbedCardIdList = new List<int>();
 	int _atkModifier;
 	int _lifeModifier;
 	int _damage;
@@ -209,6 +209,54 @@ public abstract class BattleCardBase : IReadOnlyBattleCardInfo
 	public bool EquelsID(IBattleCardUniqueID other)
 	{
 		return other != null && other.IsPlayer == IsPlayer && other.Index == Index;
+	}
+
+	/// <summary>
+	/// A copy of the card on the virtual sides self and opponent (the AI tries its moves on them):
+	/// the same card in the same zone with its damage, values, abilities and attacks, and skills of
+	/// its own. It shows nothing and raises none of the card's handlers, so what happens to the copy
+	/// leaves the card as it is.
+	/// </summary>
+	public BattleCardBase VirtualClone(BattlePlayerBase self, BattlePlayerBase opponent)
+	{
+		var clone = (BattleCardBase)MemberwiseClone();
+		clone._buildInfo = new BuildInfo(BaseParameter, IsPlayer, Index, self, opponent, ResourceMgr);
+		clone._buffInfoList = new List<BuffInfo>(_buffInfoList);
+		clone._robbedCardIdList = new List<int>(_robbedCardIdList);
+		clone.SkillApplyInformation = new SkillApplyInformation(clone, SkillApplyInformation);
+		clone.DeathTypeInfo = new DeathTypeInformation
+		{
+			WhenDestroy = DeathTypeInfo.WhenDestroy,
+			BanishDestroy = DeathTypeInfo.BanishDestroy,
+			BurialRite = DeathTypeInfo.BurialRite,
+			ChantDestroy = DeathTypeInfo.ChantDestroy,
+			DestroyedByKiller = DeathTypeInfo.DestroyedByKiller,
+			MysteriesDestroy = DeathTypeInfo.MysteriesDestroy,
+		};
+		clone.DamagedCounter = DamagedCounter.Clone();
+		clone.CantPlayFilters = new List<CantPlayCardFilterInfo>(CantPlayFilters);
+		clone.UseCostList = new List<int>(UseCostList);
+		clone.BattleCardView = new NullBattleCardView(clone.CreateViewBuildInfo(new BattlePlayerReadOnlyInfoPair(self, opponent)));
+		clone.VfxCreator = NullCardVfxCreator.GetInstance();
+		clone.ClearHandlers();
+		var creator = clone.CreateSkillCreator(self, opponent, ResourceMgr);
+		clone.Skills = clone.CreateSkillCollection(Skills.Select(s => creator.Create(s.SkillPrm.buildInfo, clone)).ToList());
+		clone.EvolutionSkills = clone.CreateSkillCollection(EvolutionSkills.Select(s => creator.Create(s.SkillPrm.buildInfo, clone)).ToList());
+		return clone;
+	}
+
+	/// <summary>
+	/// Drops the handlers that act when the card is played, leaves play or loses its skills.
+	/// </summary>
+	protected virtual void ClearHandlers()
+	{
+		OnPlay = null;
+		OnDestroy = null;
+		OnBanish = null;
+		OnReturnCard = null;
+		OnMetamorphose = null;
+		OnLoseSkillOneTime = null;
+		OnRemoveFromInPlayAfterOneTime = null;
 	}
 
 	//=========================================================

@@ -180,7 +180,7 @@ public abstract class BattleMgrBase
 	//=========================================================
 
 	public event Action<bool> OnStartOpening;
-	public event Action OnSubmitMulligan;
+	public event Func<VfxBase> OnSubmitMulligan;
 	public event Action OnWin;
 
 	//=========================================================
@@ -611,11 +611,18 @@ public abstract class BattleMgrBase
 		IsPause = false;
 	}
 
+	/// <summary>
+	/// The user submits the mulligan (its button): the chosen cards are exchanged.
+	/// </summary>
 	public void MulliganSubmit()
 	{
+		VfxMgr.RegisterSequentialVfx(MulliganMgr.Submit(this));
 		if (OnSubmitMulligan != null)
 		{
-			OnSubmitMulligan();
+			foreach (Func<VfxBase> handler in OnSubmitMulligan.GetInvocationList())
+			{
+				VfxMgr.RegisterSequentialVfx(handler());
+			}
 		}
 	}
 

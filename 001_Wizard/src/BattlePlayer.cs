@@ -15,11 +15,12 @@ public class BattlePlayer : BattlePlayerBase
 {
 	public BattlePlayer(BattleMgrBase battleMgr) : base(battleMgr, true)
 	{
+		PlayerBattleView = new NullPlayerBattleView();
 	}
 
 	/// <summary>
 	/// The view of the side (hand, status panel, turn end button), made when the battle scene
-	/// loads; null in a battle without a scene.
+	/// loads; a view that shows nothing in a battle without a scene.
 	/// </summary>
 	public BattlePlayerView PlayerBattleView { get; set; }
 	public override BattlePlayerViewBase BattleView { get { return PlayerBattleView; } }
@@ -118,9 +119,9 @@ public class BattlePlayer : BattlePlayerBase
 		return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);
 	}
 
-	public void Recovery()
+	public VfxBase Recovery()
 	{
-		UpdateHandCardsPlayability(true);
+		return InstantVfx.Create(() => UpdateHandCardsPlayability(true));
 	}
 
 	public override BattlePlayerBase CreateVirtualPlayer()

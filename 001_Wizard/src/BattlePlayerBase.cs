@@ -249,7 +249,7 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public event Action<int, SkillProcessor, List<BattleCardBase>> OnChangeDeckAfterEvent;
 	public event Action<BattleCardBase, SkillProcessor> OnNecromance;
 	public event Func<VfxBase> OnTurnEndFinish;
-	public event Action OnTurnEnd;
+	public event Func<SkillProcessor, VfxBase> OnTurnEnd;
 
 	//=========================================================
 	// Read-only information for skills
@@ -424,7 +424,10 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		IsSelfTurn = false;
 		if (OnTurnEnd != null)
 		{
-			OnTurnEnd();
+			foreach (Func<SkillProcessor, VfxBase> handler in OnTurnEnd.GetInvocationList())
+			{
+				result.Register(handler(skillProcessor));
+			}
 		}
 		if (OnTurnEndFinish != null)
 		{
@@ -1079,12 +1082,16 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 	public abstract BattlePlayerBase CreateVirtualPlayer();
 
 	/// <summary>
-	/// Copies the zones of source into this virtual side (the cards themselves are shared).
+	/// Copies the zones of source into this virtual side: the cards of the zones that cloneFlags
+	/// names (in play, with the leader, or all) are copies of their own, the others are shared.
 	/// </summary>
 	public virtual void SetupClone(BattlePlayerBase source, BattlePlayerBase opponent, CloneActualFlags cloneFlags)
 	{
 		Opponent = opponent;
-		Class = source.Class;
+		bool isInPlayActual = (cloneFlags & CloneActualFlags.InPlayCards) != 0;
+		bool isAllActual = cloneFlags == CloneActualFlags.All;
+		Func<BattleCardBase, bool, BattleCardBase> copy = (card, isActual) => isActual ? card.VirtualClone(this, opponent) : card;
+		Class = source.Class != null ? (ClassBattleCardBase)copy(source.Class, isInPlayActual) : null;
 		IsSelfTurn = source.IsSelfTurn;
 		_pp = source._pp;
 		_ppTotal = source._ppTotal;
@@ -1093,10 +1100,10 @@ public abstract class BattlePlayerBase : IBattlePlayerReadOnlyInfo
 		Turn = source.Turn;
 		TurnPlayCardCount = source.TurnPlayCardCount;
 		TurnNecromanceCount = source.TurnNecromanceCount;
-		DeckCardList.AddRange(source.DeckCardList);
-		HandCardList.AddRange(source.HandCardList);
-		_inPlayCards.AddRange(source._inPlayCards);
-		CemeteryList.AddRange(source.CemeteryList);
-		_banishList.AddRange(source._banishList);
+		DeckCardList.AddRange(source.DeckCardList.Select(c => copy(c, isAllActual)));
+		HandCardList.AddRange(source.HandCardList.Select(c => copy(c, isAllActual)));
+		_inPlayCards.AddRange(source._inPlayCards.Select(c => copy(c, isInPlayActual)));
+		CemeteryList.AddRange(source.CemeteryList.Select(c => copy(c, isAllActual)));
+		_banishList.AddRange(source._banishList.Select(c => copy(c, isAllActual)));
 	}
 }

@@ -215,6 +215,16 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	/// <summary>
+	/// Whether the notice that the opponent is cut off shows.
+	/// </summary>
+	public bool IsDispOpponentDisconnect { get; private set; }
+
+	protected virtual void DispOpponentDisconnect(bool isDisp)
+	{
+		IsDispOpponentDisconnect = isDisp;
+	}
+
+	/// <summary>
 	/// While this client is cut off, touches stop and the notice shows.
 	/// </summary>
 	protected virtual void ControlDisconnectOffTouchAndView(bool flag)

@@ -20,6 +20,11 @@ namespace Wizard.Battle
 			}
 		}
 
+		public DamagedCounter Clone()
+		{
+			return (DamagedCounter)MemberwiseClone();
+		}
+
 		public int GetDamageCount(bool isSelfTurn)
 		{
 			return isSelfTurn ? _selfTurnCount : _opponentTurnCount;

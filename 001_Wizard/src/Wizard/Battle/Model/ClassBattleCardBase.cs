@@ -38,13 +38,21 @@ namespace Wizard.Battle.Model
 		/// <summary>
 		/// Raised with the berserk (vengeance) state when the leader's life or effects change it.
 		/// </summary>
-		public event Action<bool> OnBerserkCheck;
+		public event Func<bool, VfxBase> OnBerserkCheck;
 		public event Func<BattleCardBase, SkillProcessor, VfxBase> OnRetire;
 
 		/// <summary>
 		/// Raised when damage brings the leader's life to 0.
 		/// </summary>
 		public event Action OnDamageDestroy;
+
+		protected override void ClearHandlers()
+		{
+			base.ClearHandlers();
+			OnBerserkCheck = null;
+			OnRetire = null;
+			OnDamageDestroy = null;
+		}
 
 		/// <summary>
 		/// Takes damage like any card (OnDamaged raises OnDamageDestroy at 0 life).
@@ -85,12 +93,17 @@ namespace Wizard.Battle.Model
 			ReloadParameter();
 		}
 
-		public void CheckBerserk()
+		public VfxBase CheckBerserk()
 		{
+			var result = SequentialVfxPlayer.Create();
 			if (OnBerserkCheck != null)
 			{
-				OnBerserkCheck(SkillApplyInformation.IsForceBerserk);
+				foreach (Func<bool, VfxBase> handler in OnBerserkCheck.GetInvocationList())
+				{
+					result.Register(handler(SkillApplyInformation.IsForceBerserk));
+				}
 			}
+			return result;
 		}
 
 		/// <summary>

@@ -121,9 +121,9 @@ namespace Wizard.Battle.UI
 
 		#region Entries of the skills
 
-		public void AddLogSkillGain(List<BattleCardBase> targetCards, SkillBase skill, SkillGainType gainType)
+		public void AddLogSkillGain(List<BattleCardBase> targetCards, SkillBase skill, SkillGainType gainType, int value = 0)
 		{
-			AddLogs(targetCards, item => item.SetGain(gainType, OwnerCard(skill), 0, skill));
+			AddLogs(targetCards, item => item.SetGain(gainType, OwnerCard(skill), value, skill));
 		}
 
 		public void AddLogSkillBanishHand(List<BattleCardBase> targetCards, bool isPlayer, SkillBase skill)

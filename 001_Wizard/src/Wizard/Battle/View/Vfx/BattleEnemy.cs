@@ -13,6 +13,7 @@ namespace Wizard.Battle.View.Vfx
 	{
 		public BattleEnemy(BattleMgrBase battleMgr) : base(battleMgr, false)
 		{
+			BattleEnemyView = new NullEnemyBattleView();
 		}
 
 		public BattleEnemyView BattleEnemyView { get; set; }
@@ -44,8 +45,9 @@ namespace Wizard.Battle.View.Vfx
 			return AllCards.FirstOrDefault(c => c.BattleCardView != null && c.BattleCardView.GameObject == gameObject);
 		}
 
-		public void Recovery()
+		public VfxBase Recovery()
 		{
+			return NullVfx.GetInstance();
 		}
 
 		public override BattlePlayerBase CreateVirtualPlayer()

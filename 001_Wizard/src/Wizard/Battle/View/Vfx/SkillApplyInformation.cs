@@ -43,9 +43,41 @@ namespace Wizard.Battle.View.Vfx
 		}
 
 		/// <summary>
+		/// The abilities and values of source, for the copy of its card.
+		/// </summary>
+		public SkillApplyInformation(BattleCardBase card, SkillApplyInformation source) : this(card)
+		{
+			foreach (var count in source._counts)
+			{
+				_counts.Add(count.Key, count.Value);
+			}
+			foreach (var attackCount in source._attackCounts)
+			{
+				_attackCounts.Add(attackCount.Key, attackCount.Value);
+			}
+			_untouchableTypes.AddRange(source._untouchableTypes);
+			_reflectionTargets.AddRange(source._reflectionTargets);
+			_cantActivateFanfareTypes.AddRange(source._cantActivateFanfareTypes);
+			_damageLog.AddRange(source._damageLog);
+			_turnDamages.AddRange(source._turnDamages);
+			_turnHeals.AddRange(source._turnHeals);
+			SkillRandomArray = source.SkillRandomArray;
+			SkillRandomCount = source.SkillRandomCount;
+			SkillGenericValueArray = source.SkillGenericValueArray;
+			IsTrigger = source.IsTrigger;
+			IsDontConsumeNecromance = source.IsDontConsumeNecromance;
+			IsShortageDeckWin = source.IsShortageDeckWin;
+			IsShieldAttack = source.IsShieldAttack;
+			IsIndependent = source.IsIndependent;
+			IsForceAttackUnit = source.IsForceAttackUnit;
+			IsSkillCantAtkUnit = source.IsSkillCantAtkUnit;
+			IsSkillCantAtkUnitNotHasGuard = source.IsSkillCantAtkUnitNotHasGuard;
+		}
+
+		/// <summary>
 		/// Raised with the new berserk state when a skill changes a leader's combat values.
 		/// </summary>
-		public event Action<bool> OnGiveCombatValueModifire;
+		public event Func<bool, VfxBase> OnGiveCombatValueModifire;
 
 		public int[] SkillRandomArray { get; private set; }
 		public int SkillRandomCount { get; private set; }
@@ -171,22 +203,25 @@ namespace Wizard.Battle.View.Vfx
 
 		public VfxBase GiveForceBerserk()
 		{
-			var vfx = Give(FORCE_BERSERK);
-			if (OnGiveCombatValueModifire != null)
-			{
-				OnGiveCombatValueModifire(IsForceBerserk);
-			}
-			return vfx;
+			return SequentialVfxPlayer.Create(Give(FORCE_BERSERK), CombatValueModified());
 		}
 
 		public VfxBase DepriveForceBerserk()
 		{
-			var vfx = Deprive(FORCE_BERSERK);
+			return SequentialVfxPlayer.Create(Deprive(FORCE_BERSERK), CombatValueModified());
+		}
+
+		VfxBase CombatValueModified()
+		{
+			var result = SequentialVfxPlayer.Create();
 			if (OnGiveCombatValueModifire != null)
 			{
-				OnGiveCombatValueModifire(IsForceBerserk);
+				foreach (Func<bool, VfxBase> handler in OnGiveCombatValueModifire.GetInvocationList())
+				{
+					result.Register(handler(IsForceBerserk));
+				}
 			}
-			return vfx;
+			return result;
 		}
 
 		/// <summary>
