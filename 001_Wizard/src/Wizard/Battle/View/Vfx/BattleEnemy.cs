@@ -13,6 +13,7 @@ namespace Wizard.Battle.View.Vfx
 	{
 		public BattleEnemy(BattleMgrBase battleMgr) : base(battleMgr, false)
 		{
+			BattleEnemyView = new NullEnemyBattleView();
 		}
 
 		public BattleEnemyView BattleEnemyView { get; set; }
