@@ -66,7 +66,7 @@ public class ChateauField : BackGroundBase
                         // ロード完了つーちー
                         IsLoadDone = true;
 
-                    }, _arg_is_shader_on: true, _arg_is_remove_uv: true);
+                    }, true, true);
 
                 })
             );

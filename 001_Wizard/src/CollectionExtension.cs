@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Emptiness and minimum checks on strings and collections.
+/// Emptiness and minimum checks on strings and collections, and shuffling a list in place.
 /// </summary>
 public static class CollectionExtension
 {
@@ -42,5 +42,19 @@ public static class CollectionExtension
 			}
 		}
 		return min;
+	}
+
+	/// <summary>
+	/// Shuffles the list in place (Fisher-Yates), each order equally likely.
+	/// </summary>
+	public static void FisherYatesShuffle<T>(this IList<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--)
+		{
+			int j = UnityEngine.Random.Range(0, i + 1);
+			T tmp = list[i];
+			list[i] = list[j];
+			list[j] = tmp;
+		}
 	}
 }

@@ -69,7 +69,7 @@ public class ForestField : BackGroundBase
                         // ロード完了つーちー
                         IsLoadDone = true;
 
-                    }, _arg_is_shader_on: true, _arg_is_remove_uv: true);
+                    }, true, true);
 
                 })
             );

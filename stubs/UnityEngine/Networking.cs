@@ -129,6 +129,8 @@ namespace UnityEngine.Networking
 
         public Dictionary<string, string> GetResponseHeaders() => exchange != null && exchange.isDone ? exchange.headers : null;
 
+        public void Abort() => exchange?.Abort();
+
         public void Dispose() => exchange?.Abort();
     }
 }

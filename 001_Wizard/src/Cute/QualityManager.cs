@@ -48,9 +48,9 @@ namespace Cute
 			Application.targetFrameRate = rate;
 		}
 
-		public void ChangeResolution(int width, int height, bool isFullscreen)
+		public void ChangeResolution(float width, float height, bool isFullscreen)
 		{
-			Screen.SetResolution(width, height, isFullscreen);
+			Screen.SetResolution((int)width, (int)height, isFullscreen);
 		}
 
 		/// <summary>

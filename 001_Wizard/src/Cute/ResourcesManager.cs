@@ -363,6 +363,11 @@ namespace Cute
 			return StartCoroutine(LoadAssetGroupAsync(pathList, onFinish, isKeep));
 		}
 
+		public Coroutine StartCoroutine_LoadAssetGroupAsync(string path, Action onFinish = null, bool isKeep = false)
+		{
+			return StartCoroutine_LoadAssetGroupAsync(new List<string> { path }, onFinish, isKeep);
+		}
+
 		/// <summary>
 		/// With loadErase the group is unloaded again once onFinish has used it.
 		/// </summary>

@@ -21,9 +21,9 @@ namespace Cute
 		/// <summary>
 		/// Seconds from from to to.
 		/// </summary>
-		public static double GetElapsedTime(DateTime from, DateTime to)
+		public static float GetElapsedTime(DateTime from, DateTime to)
 		{
-			return (to - from).TotalSeconds;
+			return (float)(to - from).TotalSeconds;
 		}
 
 		/// <summary>

@@ -84,7 +84,7 @@ namespace Wizard
 		private static readonly Regex BBCODE = new Regex(@"\[(?:[0-9a-fA-F]{6}|[0-9a-fA-F]{8}|-|/?[bisu]|/?sub|/?sup|/?url(?:=[^\]]*)?|/?c)\]");
 
 		// フォント
-		public static Font GAME_FONT;
+		public static UnityEngine.Font GAME_FONT;
 		public static string GAME_FONT_NAME = "A-OTF-KaiminTuStd-Bold";
 		public static readonly string jpn_font = "A-OTF-KaiminTuStd-Bold";
 

@@ -131,7 +131,7 @@ namespace Wizard
                         // レガシー
                         defaultFormat = Format.Unlimited;
                     }
-                    else if (Prerelease.Status != Prerelease.StatusEnum.Normal && task.DeckLogListPreRotation.Count > 0)
+                    else if (Prerelease.Status != Prerelease.eStatus.NONE && task.DeckLogListPreRotation.Count > 0)
                     {
                         // プレローテーション
                         defaultFormat = Format.PreRotation;

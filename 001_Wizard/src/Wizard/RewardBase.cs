@@ -26,9 +26,6 @@ namespace Wizard
 		[SerializeField]
 		private UILabel _rewardLabel;
 
-		[SerializeField]
-		private UILabel _rewardLabel;
-
 		private readonly List<RewardEntry> _rewardList = new List<RewardEntry>();
 		private CardDetailUI _cardDetailUI;
 

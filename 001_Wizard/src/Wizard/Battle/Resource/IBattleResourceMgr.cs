@@ -13,7 +13,7 @@ namespace Wizard.Battle.Resource
 	public interface IBattleResourceMgr
 	{
 		VfxBase LoadAsset(string path, AssetLoadPathType pathType, Action action);
-		VfxBase LoadAsset(string fullPath, Action action);
+		VfxBase LoadAsset(string fullPath, Action action = null);
 		VfxBase LoadEffectBattle(string objectFullPath, string objectPath, string sePath);
 		VfxBase LoadAndCreateEffectBattleInstance(string objectPath, EffectMgr.EngineType engineType, string sePath, Action<EffectBattle> loadEndCallback);
 		VfxBase DecrementEffectBattleRefCount(string path);
