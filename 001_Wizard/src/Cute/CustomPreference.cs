@@ -5,9 +5,9 @@ namespace Cute
 	/// <summary>
 	/// Settings of the framework: server addresses, schemes, folders and languages.
 	/// The servers the client calls are a setting of the machine: the environment variable
-	/// WIZARD_SERVER gives their host (and port, and scheme if wanted), by default this machine
-	/// (127.0.0.1). Each address set by the code keeps only its path, so no host of the code's is
-	/// ever called.
+	/// WIZARD_SERVER gives their host (and port, and scheme if wanted); without it there is no
+	/// server and the requests fail. Each address set by the code keeps only its path, so no host
+	/// of the code's is ever called.
 	/// </summary>
 	public static class CustomPreference
 	{
@@ -19,7 +19,6 @@ namespace Cute
 
 		//サーバ設定の環境変数
 		public const string SERVER_SETTING = "WIZARD_SERVER";
-		private const string DEFAULT_SERVER = "127.0.0.1";
 
 		private const string NODE_SCHEME = "ws://";
 		private const string NODE_WSS_SCHEME = "wss://";
@@ -110,20 +109,16 @@ namespace Cute
 
 		/// <summary>
 		/// Puts the machine's server (the setting) in place of the host of url, keeping its path.
-		/// "app-server.example/app/" gives "https://127.0.0.1/app/" by default.
+		/// With the setting "127.0.0.1:8080", "app-server.example/app/" gives
+		/// "https://127.0.0.1:8080/app/"; without it the address has no host.
 		/// </summary>
 		private static string ToMachineURL(string url, string scheme)
 		{
-			string server = Environment.GetEnvironmentVariable(SERVER_SETTING);
-			if (string.IsNullOrEmpty(server))
-			{
-				server = DEFAULT_SERVER;
-			}
+			string server = (Environment.GetEnvironmentVariable(SERVER_SETTING) ?? string.Empty).TrimEnd('/');
 			if (server.IndexOf("://", StringComparison.Ordinal) < 0)
 			{
 				server = scheme + server;
 			}
-			server = server.TrimEnd('/');
 
 			string path = url ?? string.Empty;
 			int schemeEnd = path.IndexOf("://", StringComparison.Ordinal);
