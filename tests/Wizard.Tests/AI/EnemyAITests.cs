@@ -9,7 +9,6 @@ namespace Wizard.Tests.AI
 {
 	/// <summary>
 	/// The enemy AI on a small battle of the battle core's test manager: the AI's side is the enemy.
-	/// Pending until the battle core compiles (it uses Battle/BattleCoreTests' TestBattleMgr).
 	/// </summary>
 	[Collection("Engine")]
 	public class EnemyAITests
@@ -20,8 +19,11 @@ namespace Wizard.Tests.AI
 			mine = battle.InPlay(false, battle.Card(false, 2, 2, 2));
 			hand = battle.InHand(false, battle.Card(false, 2, 3, 3));
 			theirs = battle.InPlay(true, battle.Card(true, 1, 1, 1));
-			battle.BattleEnemy.TurnStart(new SkillProcessor(), false);
-			battle.BattleEnemy.TurnStart(new SkillProcessor(), false);
+			// Two turns of the enemy as the battle starts them (a new battle turn: a follower summoned
+			// before may attack), each drawing a card it can't afford.
+			battle.BattleEnemy.DeckCardList.AddRange(new[] { battle.Card(false, 9, 1, 1), battle.Card(false, 9, 1, 1) });
+			battle.ControlTurnStartOpponent();
+			battle.ControlTurnStartOpponent();
 			var ai = new EnemyAI();
 			ai.InitOnGame(battle.BattleEnemy, battle.BattlePlayer);
 			return ai;
@@ -71,7 +73,8 @@ namespace Wizard.Tests.AI
 			var battle = new TestBattleMgr();
 			BattleCardBase mine, hand, theirs;
 			var ai = Setup(battle, out mine, out hand, out theirs);
-			var guard = battle.InPlay(true, battle.Card(true, 2, 1, 3, "guard", "when_play", "character=me&target=self"));
+			var guard = battle.InHand(true, battle.Card(true, 2, 1, 3, "guard", "when_play", "character=me&target=self"));
+			battle.Play(guard);
 			battle.BattleEnemy.UsePp(battle.BattleEnemy.Pp);
 			ai.RefreshField(EnemyAI.EmptyPlayPtn);
 
@@ -96,7 +99,7 @@ namespace Wizard.Tests.AI
 			Assert.Equal(2, mine.Life);
 			Assert.Contains(theirs, battle.BattlePlayer.InPlayCards);
 			Assert.Empty(after.Opponent.InPlayCards);
-			Assert.Empty(sim.CurrentField.EnemyInplayCards.Where(c => !c.IsDead));
+			Assert.DoesNotContain(sim.CurrentField.EnemyInplayCards, c => !c.IsDead);
 		}
 
 		[Fact]
