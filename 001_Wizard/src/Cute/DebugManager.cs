@@ -18,6 +18,11 @@ namespace Cute
             VERY_HIGH4,
         }
 
+		void Start()
+		{
+			Toolbox.DebugManager = this;
+		}
+
         /// <summary>
         /// Calls to Conditional methods, argument expressions included, are removed unless
         /// USE_DBGSYS is defined where the call is compiled. Such methods must keep a void return.

@@ -11,7 +11,7 @@ namespace Cute
 
 		public static void Log(string message)
 		{
-			Debug.Log(PREFIX + message);
+			UnityEngine.Debug.Log(PREFIX + message);
 		}
 	}
 }

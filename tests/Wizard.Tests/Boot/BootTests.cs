@@ -1,0 +1,41 @@
+using System.Globalization;
+using Cute;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Boot
+{
+	[Collection("Engine")]
+	public class BootTests
+	{
+		[Fact]
+		public void TheStartRegistersEveryManagerAndReachesTheGameTitle()
+		{
+			CultureInfo culture = CultureInfo.DefaultThreadCurrentCulture;
+			EngineLoop.Reset();
+			Toolbox.Clear();
+			Toolbox.MovieManager = null;
+			Toolbox.DebugManager = null;
+			ToolboxGame.UIManager = null;
+			try
+			{
+				WizardBoot.Program.Start();
+
+				Assert.True(EngineLoop.RunUntil(() => ToolboxGame.UIManager != null && ToolboxGame.UIManager.GetCurrentScene() == UIManager.ViewScene.Splash, 120));
+				Assert.Equal("GameTitle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+				Assert.True(Toolbox.isFrameWorkLoaded());
+				Assert.NotNull(Toolbox.MovieManager);
+				Assert.NotNull(Toolbox.DebugManager);
+				Assert.Equal(SceneType.GameTitle, Toolbox.SceneManager.ActiveSceneType);
+				Assert.Equal("ja-JP", CultureInfo.DefaultThreadCurrentCulture.Name);
+			}
+			finally
+			{
+				WizardBoot.Program.Stop();
+				EngineLoop.Reset();
+				CultureInfo.DefaultThreadCurrentCulture = culture;
+				CultureInfo.DefaultThreadCurrentUICulture = culture;
+			}
+		}
+	}
+}
