@@ -35,6 +35,7 @@ namespace WizardBoot
             ["_Blank"] = new[] { ("BlankScene", new[] { typeof(BlankScene) }) },
             ["_Splash"] = new[] { ("SplashController", new[] { typeof(SplashController) }) },
             ["GameTitle"] = new[] { ("GameTitleController", new[] { typeof(GameTitleController) }) },
+            ["Title"] = new[] { ("TitleController", new[] { typeof(TitleController) }) },
             ["SoftwareReset"] = new[] { ("SoftwareResetScene", new[] { typeof(SoftwareResetScene) }) },
         };
 
@@ -111,6 +112,7 @@ namespace WizardBoot
                 Step();
                 Thread.Sleep(1000 / 60);
             }
+            UnityEngine.Debug.Log("[boot] frame " + Time.frameCount + ": stopped in scene '" + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name + "'");
         }
     }
 }
