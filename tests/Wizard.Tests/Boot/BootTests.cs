@@ -12,11 +12,7 @@ namespace Wizard.Tests.Boot
 		public void TheStartRegistersEveryManagerAndReachesTheGameTitle()
 		{
 			CultureInfo culture = CultureInfo.DefaultThreadCurrentCulture;
-			EngineLoop.Reset();
-			Toolbox.Clear();
-			Toolbox.MovieManager = null;
-			Toolbox.DebugManager = null;
-			ToolboxGame.UIManager = null;
+			Forget();
 			try
 			{
 				WizardBoot.Program.Start();
@@ -32,10 +28,21 @@ namespace Wizard.Tests.Boot
 			finally
 			{
 				WizardBoot.Program.Stop();
-				EngineLoop.Reset();
+				Forget();
 				CultureInfo.DefaultThreadCurrentCulture = culture;
 				CultureInfo.DefaultThreadCurrentUICulture = culture;
 			}
+		}
+
+		// No object of the engine's and no registration left from before.
+		static void Forget()
+		{
+			EngineLoop.Reset();
+			Toolbox.Clear();
+			Toolbox.MovieManager = null;
+			Toolbox.DebugManager = null;
+			ToolboxGame.UIManager = null;
+			ToolboxGame.SetUp = null;
 		}
 	}
 }
