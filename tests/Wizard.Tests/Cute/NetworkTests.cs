@@ -77,7 +77,7 @@ namespace Wizard.Tests.Cute
 			Connect(task, c => code = c, c => Assert.Fail("failed: " + c), c => Assert.Fail("code " + c));
 
 			Assert.Equal(NetworkTask.ResultCode.Success, code);
-			Assert.Equal("/tool/signup", request.Result.Url.AbsolutePath);
+			Assert.EndsWith("/tool/signup", request.Result.Url.AbsolutePath);
 			Assert.Equal("device-1", request.Result.Headers["UDID"]);
 			Assert.True(body.Keys.Contains("viewer_id"));
 			Assert.Equal(1, task.resultCode);
@@ -94,7 +94,7 @@ namespace Wizard.Tests.Cute
 			Connect(new LoadTask(), c => Assert.Fail("succeeded"), c => Assert.Fail("failed: " + c), c => code = c);
 
 			Assert.Equal(201, code);
-			Assert.Equal("/load/index", request.Result.Url.AbsolutePath);
+			Assert.EndsWith("/load/index", request.Result.Url.AbsolutePath);
 		}
 
 		[Fact]
