@@ -11,4 +11,9 @@ public class ClassSelectionPage : UIBase
 	}
 
 	public static eMode Mode { get; set; }
+
+	protected override void onOpen()
+	{
+		UIManager.GetInstance().OnReadyViewScene(true);
+	}
 }

@@ -26,6 +26,10 @@ public class DeckListUI : UIBase
 			UIManager.GetInstance().OnReadyViewScene();
 			return;
 		}
-		menu.Load(_selectFormat, () => UIManager.GetInstance().OnReadyViewScene());
+		menu.Load(_selectFormat, () =>
+		{
+			menu.SetupDeckList(true, false, _selectFormat);
+			UIManager.GetInstance().OnReadyViewScene();
+		});
 	}
 }

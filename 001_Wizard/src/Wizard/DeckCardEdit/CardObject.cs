@@ -26,7 +26,7 @@ namespace Wizard.DeckCardEdit
 		/// <summary>フォーマットでデッキに入れられる同じカードの枚数</summary>
 		public static int SameKindNumMaxFormat(int cardId, Format format, IFormatBehavior formatBehavior)
 		{
-			return formatBehavior.DeckSameKindCardNumMax;
+			return CardMaster.GetInstance(formatBehavior.CardMasterUseType).GetCardParameterFromId(cardId).GetSameKindNumMaxInFormat(format, formatBehavior);
 		}
 
 		private CardListTemplate Template
