@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UnityEngine;
 using Wizard;
 
 /// <summary>
@@ -5,6 +7,11 @@ using Wizard;
 /// </summary>
 public class Mail : UIBase
 {
+	[SerializeField] private UIScrollView _scrollView;
+	[SerializeField] private NguiObjs _mailItem;
+
+	private readonly List<NguiObjs> _items = new List<NguiObjs>();
+
 	/// <summary>受け取り期限(unix時刻)の表示。端末の時刻で出す</summary>
 	public static string GetTimeLeft(long limitTime)
 	{
@@ -18,6 +25,31 @@ public class Mail : UIBase
 
 	protected override void onOpen()
 	{
+		UpdateList();
 		UIManager.GetInstance().OnReadyViewScene(true);
+	}
+
+	/// <summary>受け取ったプレゼント(Data.MailTop)を、行(_mailItem)を写して並べ、受け取り期限を出す</summary>
+	private void UpdateList()
+	{
+		List<MailData> mails = Data.MailTop.data != null ? Data.MailTop.data.mail_data_list : new List<MailData>();
+		_mailItem.gameObject.SetActive(false);
+		for (int i = _items.Count; i < mails.Count; i++)
+		{
+			_items.Add(NGUITools.AddChild(_scrollView.gameObject, _mailItem.gameObject).GetComponent<NguiObjs>());
+		}
+		for (int i = 0; i < _items.Count; i++)
+		{
+			bool isUsed = i < mails.Count;
+			_items[i].gameObject.SetActive(isUsed);
+			if (isUsed)
+			{
+				_items[i].labels[0].text = mails[i].message;
+				TimeLeftUpdate timeLeft = _items[i].GetComponent<TimeLeftUpdate>();
+				timeLeft.mailData = mails[i];
+				timeLeft.UpdateTime();
+			}
+		}
+		_scrollView.ResetPosition();
 	}
 }

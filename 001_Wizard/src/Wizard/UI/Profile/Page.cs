@@ -14,7 +14,7 @@ namespace Wizard.UI.Profile
 		private DelegatePage _onShown;
 		private DelegatePage _onHidden;
 		private DelegatePage _onChange;
-		private bool _isShown;
+		private bool? _isShown;
 
 		protected void SetCallback(DelegatePage onShown, DelegatePage onHidden, DelegatePage onChange = null)
 		{
