@@ -55,6 +55,8 @@ namespace Wizard.Title {
 			List<ITitleProc> procList = new List<ITitleProc>();
 			procList.Add(new TraceLogSender());
             procList.Add(_temporaryAssetDeleter);
+			procList.Add(new TOSAgreement(m_coroutineObj));
+			procList.Add(new PrivacyPolicyAgreement(m_coroutineObj));
 			procList.Add(m_userInfoRequest);
 			procList.Add(new VideoHostingTitleProc());
 			procList.Add(new UserNameInput(m_coroutineObj));
