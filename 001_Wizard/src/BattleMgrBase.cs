@@ -543,6 +543,7 @@ public abstract class BattleMgrBase
 	{
 		SetupBattlePlayers();
 		IsFirst = FirstAttack != 0;
+		DataMgr.SpecialBattleSetting.ApplyOnOpening(this);
 		SetupEvolCount(IsFirst);
 		if (OnStartOpening != null)
 		{

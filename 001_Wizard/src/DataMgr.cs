@@ -60,6 +60,33 @@ public class DataMgr
 			EnemyStartLife = enemyStartLife;
 			IdOverrideInBattleLog = idOverrideInBattleLog;
 		}
+
+		/// <summary>
+		/// ストーリーのバトルの始まり(オープニング)に設定を当てる: 先攻、両者の開始PPと開始体力 (0は既定のまま)
+		/// </summary>
+		public static void ApplyOnOpening(BattleMgrBase battle)
+		{
+			var gameMgr = GameMgr.GetIns();
+			var dataMgr = gameMgr != null ? gameMgr.GetDataMgr() : null;
+			var setting = dataMgr != null && dataMgr.m_BattleType == BattleType.STORY ? dataMgr.SpecialBattleSettingInfo : null;
+			if (setting == null)
+			{
+				return;
+			}
+			if (setting.PlayerFirstTurn.HasValue)
+			{
+				battle.IsFirst = setting.PlayerFirstTurn.Value;
+			}
+			battle.SetupInitialGameState(setting.PlayerStartPp > 0, setting.EnemyStartPp > 0, setting.PlayerStartPp, setting.EnemyStartPp);
+			if (setting.PlayerStartLife > 0 && battle.BattlePlayer.Class != null)
+			{
+				battle.BattlePlayer.Class.SetLife(setting.PlayerStartLife, battle.BattlePlayer.Class.MaxLife);
+			}
+			if (setting.EnemyStartLife > 0 && battle.BattleEnemy.Class != null)
+			{
+				battle.BattleEnemy.Class.SetLife(setting.EnemyStartLife, battle.BattleEnemy.Class.MaxLife);
+			}
+		}
 	}
 
 	// リーダーの初期体力

@@ -67,6 +67,7 @@ namespace Wizard
 		private readonly List<GameObject> _frameList = new List<GameObject>();
 		private int _currentPage;
 		private string _customDeckHeader;
+		private ConventionDeckList _conventionDeckList;
 
 		public int PageCount
 		{
@@ -85,7 +86,10 @@ namespace Wizard
 			}
 		}
 
-		/// <summary>デッキを読み込み、終わったらonLoadedを呼ぶ。needRequestDeckListAPIならサーバーから取り直す</summary>
+		/// <summary>
+		/// デッキを読み込み、終わったらonLoadedを呼ぶ。needRequestDeckListAPIならサーバーから取り直す。
+		/// 大会(ConventionInfo)なら大会に登録したデッキを取り、OnGetConventionDeckListに渡す
+		/// </summary>
 		public void Load(Format format, Action onLoaded, List<DeckData> deckList = null, bool needRequestDeckListAPI = true)
 		{
 			if (!needRequestDeckListAPI)
@@ -93,16 +97,28 @@ namespace Wizard
 				onLoaded.Call();
 				return;
 			}
+			if (ConventionInfo != null)
+			{
+				var conventionTask = new DeckConventionInfoTask();
+				conventionTask.SetParameter(0, ConventionInfo);
+				StartCoroutine(Toolbox.NetworkManager.Connect(conventionTask, result =>
+				{
+					_conventionDeckList = conventionTask.DeckList;
+					OnGetConventionDeckList.Call(_conventionDeckList);
+					onLoaded.Call();
+				}));
+				return;
+			}
 			DeckInfoTask task = GameMgr.GetIns().GetDeckInfoTask();
 			task.SetParameter(0, format);
 			StartCoroutine(Toolbox.NetworkManager.Connect(task, result => onLoaded.Call()));
 		}
 
-		/// <summary>formatのデッキ(と構築済みデッキ)を並べる</summary>
+		/// <summary>formatのデッキ(大会なら登録したデッキ)と構築済みデッキを並べる</summary>
 		public void SetupDeckList(bool isVisibleCreateNew, bool isVisibleDefaultDeck, Format format)
 		{
 			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
-			var decks = new List<DeckData>(dataMgr.GetDeckList(format));
+			var decks = new List<DeckData>(_conventionDeckList != null ? _conventionDeckList.DeckList : dataMgr.GetDeckList(format));
 			if (isVisibleDefaultDeck)
 			{
 				decks.AddRange(dataMgr.GetDefaultDeckList().Values);

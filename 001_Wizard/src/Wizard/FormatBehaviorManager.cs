@@ -3,17 +3,19 @@ using Wizard.RoomMatch;
 namespace Wizard
 {
 	/// <summary>
-	/// フォーマットの決まり(IFormatBehavior)を返す。ローテーションはローテーションの決まり、
+	/// フォーマットの決まり(IFormatBehavior)を返す。ローテーションはローテーションの決まり、事前リリースは
+	/// 事前リリースのカードマスターを使うローテーションの決まり、
 	/// それ以外(アンリミテッド、全カード、封印戦など)はアンリミテッドの決まりを使う。
 	/// </summary>
 	public static class FormatBehaviorManager
 	{
 		private static readonly IFormatBehavior _rotation = new RotationFormatBehavior();
 		private static readonly IFormatBehavior _unlimited = new UnlimitedFormatBehavior();
+		private static readonly IFormatBehavior _preRotation = new PreRotationFormatBehavior();
 
 		public static IFormatBehavior GetDefaultBehaviour(Format format)
 		{
-			return format == Format.Rotation ? _rotation : _unlimited;
+			return format == Format.Rotation ? _rotation : format == Format.PreRotation ? _preRotation : _unlimited;
 		}
 
 		/// <summary>デッキのフォーマットの決まり。大会のデッキもそのフォーマットの決まりに従う</summary>

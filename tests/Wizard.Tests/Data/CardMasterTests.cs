@@ -67,6 +67,8 @@ namespace Wizard.Tests.Data
 				+ ",\"pre_rotation\":[{\"card_id\":100011010,\"card_set_id\":10000,\"card_name\":\"Squire\"}]}}");
 			Assert.True(CardMaster.GetInstance(CardMaster.UseType.PreRotation).CardExists(100011010));
 			Assert.False(CardMaster.GetInstance(CardMaster.UseType.Default).CardExists(100011010));
+			// Deck building in the PreRotation format draws on the PreRotation master.
+			Assert.Equal(new[] { 100011010 }, FormatBehaviorManager.GetDefaultBehaviour(Format.PreRotation).SortedDeckUsableCardList);
 			Assert.Same(CardMaster.GetInstance(CardMaster.UseType.Default), CardMaster.GetInstanceForBattle());
 
 			CardMaster.SetBattleCardMasterUseType(CardMaster.UseType.PreRotation);
