@@ -292,14 +292,15 @@ namespace Cute
 
 		/// <summary>
 		/// Downloads the asset when its file is missing or out of date, then calls onFinish. An
-		/// asset the manifest does not list is left as it is.
+		/// asset the manifest does not list is left as it is. Without isSaveHash the hash is not
+		/// kept in the index, so the next run downloads the asset again.
 		/// </summary>
 		public void CacheAsset(string name, Action onFinish)
 		{
 			StartCoroutine(CacheAssetCoroutine(name, onFinish));
 		}
 
-		public IEnumerator CacheAssetCoroutine(string name, Action onFinish)
+		public IEnumerator CacheAssetCoroutine(string name, Action onFinish, bool isSaveHash = true)
 		{
 			AssetHandle handle;
 			if (manifest.TryGetValue(name, out handle) && handle.isReDownloadAsset)
@@ -312,8 +313,11 @@ namespace Cute
 					{
 						Directory.CreateDirectory(Path.GetDirectoryName(handle.cachePath));
 						File.WriteAllBytes(handle.cachePath, data);
-						savedHashes[name] = handle.hash;
-						SaveHashIndex();
+						if (isSaveHash)
+						{
+							savedHashes[name] = handle.hash;
+							SaveHashIndex();
+						}
 						handle.isReDownloadAsset = false;
 					}
 					else

@@ -195,16 +195,33 @@ namespace Cute
 		/// <summary>
 		/// The bundle of the asset name of that type, or with isFetch (or isNormalizePath, or
 		/// isScriptableObject for a data object) the path of the object inside it, for LoadObject.
-		/// Every asset is found by the one search here, so isOverAllSearch changes nothing.
+		/// With isOverAllSearch a name that the manifest lacks in its type's folder is looked for in
+		/// the other folders too.
 		/// </summary>
 		public string GetAssetTypePath(string name, AssetLoadPathType type, bool isFetch = false, bool isOverAllSearch = true, bool isNormalizePath = false, bool isScriptableObject = false)
 		{
 			string path = assetTypeFolder[type] + name;
+			if (isOverAllSearch && !IsInManifest(path))
+			{
+				foreach (string folder in assetTypeFolder.Values)
+				{
+					if (IsInManifest(folder + name))
+					{
+						path = folder + name;
+						break;
+					}
+				}
+			}
 			if (isNormalizePath)
 			{
 				path = path.ToLowerInvariant();
 			}
 			return (isFetch || isNormalizePath || isScriptableObject) ? path : BundleName(path);
+		}
+
+		private static bool IsInManifest(string path)
+		{
+			return Toolbox.AssetManager != null && Toolbox.AssetManager.GetAssetHandle(BundleName(path)) != null;
 		}
 
 		private static string BundleName(string path)
@@ -393,15 +410,18 @@ namespace Cute
 		}
 
 		/// <summary>
-		/// Downloads the group without loading it. The hash of each asset is saved as it lands, so
-		/// isSaveAssetBundleManifest and isSaveSpecialAssetHash ask for nothing more.
+		/// Downloads the group without loading it. A path that the manifest lists as it is is a
+		/// file of its own (a voice's .acb), the others are bundles. The hash of a bundle is saved
+		/// with isSaveAssetBundleManifest, that of such a file with isSaveSpecialAssetHash; an asset
+		/// whose hash is not saved is downloaded again in the next run.
 		/// </summary>
 		public IEnumerator DownloadAssetGroup(List<string> pathList, Action onFinish = null, bool isSaveAssetBundleManifest = false, bool isSaveSpecialAssetHash = false)
 		{
 			downloadMax += pathList.Count;
 			foreach (string path in pathList)
 			{
-				yield return Toolbox.AssetManager.CacheAssetCoroutine(BundleName(path), null);
+				bool isSpecial = !path.EndsWith(BUNDLE_EXTENSION, StringComparison.Ordinal) && Toolbox.AssetManager.GetAssetHandle(path) != null;
+				yield return Toolbox.AssetManager.CacheAssetCoroutine(isSpecial ? path : BundleName(path), null, isSpecial ? isSaveSpecialAssetHash : isSaveAssetBundleManifest);
 				downloadCompleted++;
 			}
 			onFinish.Call();
