@@ -56,6 +56,7 @@ public abstract class BattleMgrBase
 
 	public const int DEFAULT_DECK_COUNT = 40;
 	public const int FIRST_HAND_COUNT = 3;
+	public const int SIMPLE_STAGE_FIELD_ID = 9;
 
 	static BattleMgrBase _instance;
 
@@ -328,9 +329,52 @@ public abstract class BattleMgrBase
 		return new TouchControl(this, _battleCamera, _backGround);
 	}
 
+	/// <summary>
+	/// The field of the battle: the simple stage when the player chose it in the settings, else a
+	/// story battle's is the one its area set.
+	/// </summary>
 	protected virtual int CreateBackgroundId()
 	{
-		return 0;
+		if (PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SIMPLE_STAGE))
+		{
+			return SIMPLE_STAGE_FIELD_ID;
+		}
+		var dataMgr = GameMgr.GetIns().GetDataMgr();
+		return dataMgr.m_BattleType == DataMgr.BattleType.STORY ? dataMgr.GetStory3DFieldID() : 0;
+	}
+
+	/// <summary>
+	/// The 3D field of the given id; an unknown id (0: none set) gets the simple stage.
+	/// </summary>
+	protected virtual BackGroundBase CreateBackGround(int fieldId, int bgmId)
+	{
+		switch (fieldId)
+		{
+			case 1: return new ForestField(bgmId);
+			case 2: return new CastleField(bgmId);
+			case 3: return new VolcanoField(bgmId);
+			case 4: return new RoyalPalaceField(bgmId);
+			case 5: return new TempleField(bgmId);
+			case 6: return new ChateauField(bgmId);
+			case 7: return new LaboratoryField(bgmId);
+			case 8: return new GateField(bgmId);
+			case 10: return new PlazField(bgmId);
+			case 11: return new ForestNightField(bgmId);
+			case 14: return new RoyalPalaceNightField(bgmId);
+			case 15: return new TempleNightField(bgmId);
+			case 17: return new LaboratoryNightField(bgmId);
+			case 18: return new YuwanField(bgmId);
+			case 20: return new PlazRiotingField(bgmId);
+			case 21: return new HillField(bgmId);
+			case 22: return new AlleyField(bgmId);
+			case 23: return new HillRiotingField(bgmId);
+			case 30: return new IronField(bgmId);
+			case 31: return new NateField(bgmId);
+			case 32: return new Nat2Field(bgmId);
+			case 1001: return new SpecialArenaField(bgmId);
+			case 1002: return new llField();
+			default: return new ArenaField(bgmId); // SIMPLE_STAGE_FIELD_ID
+		}
 	}
 
 	public virtual void SetBattleMenuBtnVisibility()
@@ -451,6 +495,9 @@ public abstract class BattleMgrBase
 		{
 			return NullVfx.GetInstance();
 		}
+		var dataMgr = GameMgr.GetIns().GetDataMgr();
+		_backGround = CreateBackGround(CreateBackgroundId(), dataMgr.m_BattleType == DataMgr.BattleType.STORY ? dataMgr.GetStoryBgmID() : 0);
+		SetBattleMenuBtnVisibility();
 		return ChangePhase(PhaseCreator.CreateFirstPhase());
 	}
 
@@ -585,6 +632,10 @@ public abstract class BattleMgrBase
 		if (IsPause || _currentPhase == null)
 		{
 			return;
+		}
+		if (_backGround != null)
+		{
+			_backGround.UpdateFieldRandom();
 		}
 		var next = _currentPhase.Update(dt);
 		if (next != null)

@@ -59,6 +59,7 @@ public static class NetworkBattleDefine
 		public const string targetIndexes = "targetIndexes";
 		public const string mutationAfterCardId = "mutationAfterCardId";
 		public const string isWin = "isWin";
+		public const string isNotRetry = "isNotRetry";
 		public const string dealIndexes = "dealIndexes";
 		public const string isTimeOut = "isTimeOut";
 	}

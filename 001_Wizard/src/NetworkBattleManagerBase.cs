@@ -106,6 +106,14 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		return NullVfx.GetInstance();
 	}
 
+	/// <summary>
+	/// The field the match was given (unless the player chose the simple stage).
+	/// </summary>
+	protected override int CreateBackgroundId()
+	{
+		return PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SIMPLE_STAGE) ? SIMPLE_STAGE_FIELD_ID : GameMgr.GetIns().GetNetworkUserInfoData().GetFieldId();
+	}
+
 	public NetworkBattleReceiver GetNetworkBattleReceiver()
 	{
 		return networkReceiver;
@@ -339,7 +347,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		}
 		if (log != NetworkBattleSender.JUDGE_RESULT_STATUS.Normal)
 		{
-			NetworkSender.SendJudgeResult(log);
+			NetworkSender.SendJudgeResult(log, isWin, isNotRetry);
 		}
 		switch (JudgeResultReceiveCode)
 		{

@@ -151,10 +151,17 @@ public class NetworkBattleReceiver
 	}
 
 	/// <summary>
-	/// A touch of the watched user (which card is lifted), for the spectators.
+	/// A touch of the watched user (the owner's or the guest's): the spectators see the hand card
+	/// of that index lifted, or the lifted one lowered when no card of the hand has it.
 	/// </summary>
 	public virtual void ReceivedTouchData(NetworkBattleDefine.NetworkBattleURI uri, bool hasSequenceNumber, Dictionary<string, object> data, bool isOwner, WatchDataHandler dataHandler)
 	{
-		_battleMgr.networkBattleData.SetReceiveData(new ReceiveData(data));
+		var receiveData = new ReceiveData(data);
+		_battleMgr.networkBattleData.SetReceiveData(receiveData);
+		var watchMgr = _battleMgr as NetworkWatchBattleMgr;
+		if (watchMgr != null)
+		{
+			watchMgr.ToggleSelectHandCardMove(_battleMgr.GetBattlePlayer(isOwner).HandCardList.FirstOrDefault(c => c.Index == receiveData.playCardIndex), isOwner);
+		}
 	}
 }

@@ -71,7 +71,23 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		ClearSelect();
-		return player.PlayCard(card, new SkillProcessor(), selectedCards);
+		return player.PlayCard(card, new SkillProcessor(), WithChoiceCards(card, isPlayer, isEvolve, selectedCards, choiceId));
+	}
+
+	/// <summary>
+	/// The cards chosen by id (choiceId) among those the card's choice skill (of its evolution if
+	/// isEvolve) offers, before the picked targets.
+	/// </summary>
+	List<BattleCardBase> WithChoiceCards(BattleCardBase card, bool isPlayer, bool isEvolve, List<BattleCardBase> selectedCards, List<int> choiceId)
+	{
+		var choiceSkill = choiceId == null ? null : card.GetSelectTypeSkill(isEvolve).FirstOrDefault(s => s.IsChoiceType);
+		if (choiceSkill == null)
+		{
+			return selectedCards;
+		}
+		var offered = choiceSkill.GetSelectableCards(_battleMgr.GetBattlePlayerInfoPair(isPlayer), new SkillConditionCheckerOption()).ToList();
+		var chosen = choiceId.Select(id => offered.FirstOrDefault(c => c.CardId == id)).Where(c => c != null);
+		return chosen.Concat(selectedCards ?? new List<BattleCardBase>()).ToList();
 	}
 
 	/// <summary>
@@ -158,7 +174,7 @@ public class OperateMgr
 			result.Register(Raise(OnPlayerEvolve));
 		}
 		ClearSelect();
-		result.Register(player.Evolve(card, new SkillProcessor(), false, selectedCards));
+		result.Register(player.Evolve(card, new SkillProcessor(), false, WithChoiceCards(card, isPlayer, true, selectedCards, choiceId)));
 		return result;
 	}
 

@@ -155,12 +155,18 @@ namespace Wizard
 			Send(NetworkBattleDefine.NetworkBattleURI.Judge);
 		}
 
-		public void SendJudgeResult(JUDGE_RESULT_STATUS status)
+		/// <summary>
+		/// The client's result of the battle; isWin says which side it counts as the winner, and
+		/// isNotRetry that the server is not to offer a retry.
+		/// </summary>
+		public void SendJudgeResult(JUDGE_RESULT_STATUS status, bool isWin = false, bool isNotRetry = false)
 		{
 			Send(NetworkBattleDefine.NetworkBattleURI.JudgeResult, new Dictionary<string, object>
 			{
 				{ NetworkBattleDefine.NetworkParameter.result, (int)_battleMgr.JudgeCurrentFinishStatus() },
 				{ NetworkBattleDefine.NetworkParameter.errorType, (int)status },
+				{ NetworkBattleDefine.NetworkParameter.isWin, isWin ? 1 : 0 },
+				{ NetworkBattleDefine.NetworkParameter.isNotRetry, isNotRetry ? 1 : 0 },
 			});
 		}
 

@@ -63,9 +63,12 @@ namespace Wizard.Battle.Touch
 			return new VfxWith<ITouchProcessor>(NullVfx.GetInstance(), _nextProcessor);
 		}
 
+		/// <summary>
+		/// An evolution from the details goes on at once; one by dragging once the touch is let go.
+		/// </summary>
 		public bool CheckIsEnd()
 		{
-			return true;
+			return _isDetailPanelEvolution || !_inputMgr.IsPress();
 		}
 	}
 }
