@@ -117,11 +117,12 @@ public class GameMgr
     }
     
 	/// <summary>
-	/// Only drops the reference, which lets CreateBattleMgr build a fresh manager next time.
+	/// Drops the reference and the battle's kind, so CreateBattleMgr builds a fresh manager of the next battle's kind.
 	/// </summary>
 	public void DestroyBattleManagements()
 	{
 		_battleMgr = null;
+		IsNetworkBattle = IsWatchBattle = IsReplayBattle = false;
 	}
 
 	public void InitTouchEffect()

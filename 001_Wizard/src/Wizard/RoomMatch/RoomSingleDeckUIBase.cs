@@ -416,7 +416,7 @@ namespace Wizard.RoomMatch
         #region ロジック
 
         /// <summary>
-        /// Lookup order: HoF list if present, then convention list indexed by id, then the player's
+        /// Lookup order: HoF list if present, then convention list by deck id, then the player's
         /// own decks in the current format. HoF lookup returns null when no id matches.
         /// </summary>
         private DeckData GetCustomDeck(int deckId)
@@ -428,7 +428,7 @@ namespace Wizard.RoomMatch
             }
             else if (IsConvention)
             {
-                return ConventionDeckList.DeckList[deckId];
+                return ConventionDeckList.DeckList.Find(deck => deck.GetDeckID() == deckId);
             }
 
             return GameMgr.GetIns().GetDataMgr().GetCustomDeck_UsingDeckId(deckId, Data.CurrentFormat);
