@@ -17,6 +17,7 @@ namespace Wizard
 		public const int PHANTOM_CARD_ID_OFFSET = 100000000;
 
 		private readonly Dictionary<int, SealedCardInfo> _sealedCardInfoDict = new Dictionary<int, SealedCardInfo>();
+		private readonly Dictionary<int, int> _sealedCardNumDict = new Dictionary<int, int>();
 
 		public int EntryId { get; private set; }
 		public int SelectedClassId { get; private set; }
@@ -32,11 +33,11 @@ namespace Wizard
 		public List<int> RewardCardCandidateList { get; private set; }
 
 		/// <summary>
-		/// 持っているシールドカード (シールドカードIDの昇順)
+		/// 持っているシールドカード (シールドカードIDの昇順、持っている枚数だけ)
 		/// </summary>
 		public List<int> SortedOwnSealedCardList
 		{
-			get { return _sealedCardInfoDict.Keys.OrderBy(id => id).ToList(); }
+			get { return _sealedCardInfoDict.Keys.OrderBy(id => id).SelectMany(id => Enumerable.Repeat(id, _sealedCardNumDict[id])).ToList(); }
 		}
 
 		public SealedData()
@@ -105,11 +106,13 @@ namespace Wizard
 			if (isReset && keys.Contains("sealed_card_list"))
 			{
 				_sealedCardInfoDict.Clear();
+				_sealedCardNumDict.Clear();
 				var cards = data["sealed_card_list"];
 				for (int i = 0; i < cards.Count; i++)
 				{
 					var info = new SealedCardInfo(cards[i]["card_id"].ToInt(), cards[i]["is_phantom"].ToBoolean());
 					_sealedCardInfoDict[ConvertToSealedCardId(info.OriginalCardId, info.IsPhantom)] = info;
+					_sealedCardNumDict[ConvertToSealedCardId(info.OriginalCardId, info.IsPhantom)] = cards[i]["number"].ToInt();
 				}
 			}
 			if (keys.Contains("deck_card_list"))
