@@ -53,11 +53,18 @@ public class OperateMgr
 	}
 
 	/// <summary>
-	/// The card is lifted from the hand to be played (it is not played yet).
+	/// The card is lifted from the hand to be played (it is not played yet); one whose skill
+	/// targets are picked first (isTargetSelectSkill) is set as the side's acting card, as the
+	/// player's target selection does.
 	/// </summary>
 	public VfxBase InitSetCard(BattleCardBase card, bool isPlayer, bool isTargetSelectSkill = false, bool isChoice = false, bool isFixedUse = false, bool isAccelerateCard = false, bool isRecovery = false)
 	{
-		return isPlayer ? Raise(OnPlayerSetCard) : NullVfx.GetInstance();
+		var result = SequentialVfxPlayer.Create(isPlayer ? Raise(OnPlayerSetCard) : NullVfx.GetInstance());
+		if (isTargetSelectSkill)
+		{
+			result.Register(InstantVfx.Create(() => card.SelfBattlePlayer.BattleView.RegisterPlayCard(card)));
+		}
+		return result;
 	}
 
 	/// <summary>
@@ -229,9 +236,19 @@ public class OperateMgr
 		return result;
 	}
 
-	public VfxBase SelectCancel(BattleCardBase actCard, bool isPlayer, bool isReturnHand, bool isComplete)
+	/// <summary>
+	/// The picking of actCard's skill targets is given up (isAct: its skill acted): the targets'
+	/// highlight and the selection's side log end. The card goes back to the hand through the
+	/// callers (ForceStopShowSelect, TouchControl.SelectCancelActCard). With isComplete the round
+	/// had nothing to pick, so no selection was shown.
+	/// </summary>
+	public VfxBase SelectCancel(BattleCardBase actCard, bool isAct, bool isReturnHand, bool isComplete)
 	{
 		ClearSelect();
+		if (actCard != null && !isComplete)
+		{
+			actCard.SelfBattlePlayer.BattleView.StopShowSelect(actCard, isAct, false);
+		}
 		return NullVfx.GetInstance();
 	}
 

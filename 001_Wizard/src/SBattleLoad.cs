@@ -46,6 +46,7 @@ public class SBattleLoad : MonoBehaviour
 	public GameObject Battle3DContainer;
 	public GameObject CardHolder;
 	public GameObject ECardHolder;
+	public GameObject MenuButtonObject;
 
 	public bool isLoadEnd { get; private set; }
 	public bool isOpponentLoadEnd { get; private set; }
@@ -66,6 +67,7 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr.Battle3DContainer = Battle3DContainer;
 			battleMgr.CardHolder = CardHolder;
 			battleMgr.ECardHolder = ECardHolder;
+			battleMgr.MenuButtonObject = MenuButtonObject;
 			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.BeginLoading());
 		}
 		isLoadEnd = true;

@@ -69,6 +69,7 @@ namespace Wizard.Battle.Recovery
 			}
 			_recorder.RecordBattleType(battleType);
 			_recorder.RecordRandomSeed(randomSeed);
+			_recorder.RecordStartTurnIsPlayer(battleMgr.IsFirst);
 			_recorder.RecordBackGroundId(backGroundId);
 			_recorder.RecordBgmId(bgmId);
 		}

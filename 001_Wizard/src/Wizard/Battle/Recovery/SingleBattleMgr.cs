@@ -25,6 +25,16 @@ namespace Wizard.Battle.Recovery
 			BattleEnemy.OnTurnEndFinish += ControlTurnStartPlayer;
 		}
 
+		/// <summary>
+		/// The battle's control gives no first player outside network battles: it is drawn from the
+		/// battle's seed, apart from the draws of the battle's random (a story's special setting may
+		/// still fix it).
+		/// </summary>
+		public override void StartOpening(int FirstAttack)
+		{
+			base.StartOpening(new System.Random(ContentsCreator != null ? ContentsCreator.RandomSeed : 0).Next(2));
+		}
+
 		public override VfxBase StartBattle()
 		{
 			var recorder = ContentsCreator != null ? ContentsCreator.RecoveryRecordManager : null;

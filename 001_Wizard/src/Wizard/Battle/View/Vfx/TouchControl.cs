@@ -19,6 +19,8 @@ namespace Wizard.Battle.View.Vfx
 		protected readonly InputMgr _inputMgr;
 		protected readonly Prediction _prediction;
 		private readonly BattleCamera _battleCamera;
+		private readonly BackGroundBase _backGround;
+		private const string FIELD_GIMIC_TAG = "FieldGimic";
 
 		private ITouchProcessor _touchProcessor;
 
@@ -58,6 +60,7 @@ namespace Wizard.Battle.View.Vfx
 		{
 			_battleMgr = battleMgr;
 			_battleCamera = battleCamera;
+			_backGround = backGround;
 			_inputMgr = GameMgr.GetIns().GetInputMgr();
 			_prediction = new Prediction(battleMgr);
 		}
@@ -112,6 +115,7 @@ namespace Wizard.Battle.View.Vfx
 				{
 					HideAlert();
 				}
+				TapField(camera);
 				return NullVfx.GetInstance();
 			}
 			var parallelVfx = ParallelVfxPlayer.Create();
@@ -382,6 +386,24 @@ namespace Wizard.Battle.View.Vfx
 		}
 
 		#endregion
+
+		/// <summary>
+		/// A press on no card taps the field: the field's gimmick of the area hit (its tag
+		/// FieldGimic + area id, else the first area) plays its tap effect. The field is the one
+		/// handed in, or the battle's once it is built (managers make their touch control first).
+		/// </summary>
+		private void TapField(Camera camera)
+		{
+			var backGround = _backGround ?? _battleMgr.BackGround;
+			RaycastHit hit;
+			if (backGround == null || camera == null || !Physics.Raycast(PointerRay(camera), out hit) || hit.collider == null)
+			{
+				return;
+			}
+			int areaId;
+			string tag = hit.collider.tag ?? string.Empty;
+			backGround.StartFieldTapEffect(tag.StartsWith(FIELD_GIMIC_TAG) && int.TryParse(tag.Substring(FIELD_GIMIC_TAG.Length), out areaId) ? areaId : 1, hit.point);
+		}
 
 		private BattleCardBase FindHitCard(Camera camera)
 		{
