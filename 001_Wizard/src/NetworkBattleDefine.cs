@@ -49,6 +49,7 @@ public static class NetworkBattleDefine
 	public static class NetworkParameter
 	{
 		public const string uri = "uri";
+		public const string value = "value";
 		public const string battleStartDate = "battleStartDate";
 		public const string errorType = "errorType";
 		public const string isOwner = "isOwner";

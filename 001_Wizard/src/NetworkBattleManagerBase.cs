@@ -92,6 +92,8 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	public TurnEndTimeController turnEndTimeController;
 	public SendIntervalTrigger SendIntervalTriggerMain { get; private set; }
 	public SlideObjectReceiver SlideObjectReceiveCtrl { get; private set; }
+	public PlayHandCardReflection NetworkPlayCardAction { get; set; }
+	public InPlayCardReflection NetworkInPlayAction { get; set; }
 	public GameObject ESelectSkillSideLog;
 	public NetworkBattleReceiver.RESULT_CODE JudgeResultReceiveCode { get; set; }
 	public bool IsStopIntervalCheck { get; set; }

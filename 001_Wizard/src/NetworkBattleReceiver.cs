@@ -64,11 +64,41 @@ public class NetworkBattleReceiver
 			{
 				dealIndexes = ((System.Collections.IEnumerable)list).Cast<object>().Select(o => Convert.ToInt32(o)).ToList();
 			}
+			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.value, out list) && list is List<object>)
+			{
+				SetValue((List<object>)list, NetworkBattleGenericTool.FindDictionaryURI(data));
+			}
+		}
+
+		/// <summary>
+		/// The operation as the server passes it on: value[0] the operation (its number or its
+		/// name), value[1] the acting card ("p" or "e" and its index, seen from the sender), then
+		/// for a slide the target, for a skill selection the evolve flag and the targets.
+		/// </summary>
+		void SetValue(List<object> value, string uri)
+		{
+			var isSelectSkill = uri == NetworkBattleDefine.NetworkBattleURI.SelectSkill.ToString();
+			if (value.Count > 0 && value[0] != null)
+			{
+				NetworkBattleSender.SELECT_SKILL_OPERATION operation;
+				NetworkBattleSender.SLIDE_OBJECT_TYPE slideType;
+				actionType = isSelectSkill && Enum.TryParse(value[0].ToString(), out operation) ? (int)operation
+					: Enum.TryParse(value[0].ToString(), out slideType) ? (int)slideType : actionType;
+			}
+			var acting = value.Count > 1 && value[1] != null ? value[1].ToString() : string.Empty;
+			int index;
+			playCardIndex = acting.Length > 1 && int.TryParse(acting.Substring(1), out index) ? index : -1;
+			isSelfCard = !acting.StartsWith("e");
+			isEvolve = isSelectSkill && GetInt(value, 2, 0) != 0;
+			var targets = isSelectSkill ? (value.Count > 3 ? value[3] as System.Collections.IEnumerable : null) : value.Skip(2).Take(1);
+			targetIndexes = (targets ?? new object[0]).Cast<object>().Where(o => o != null && o.ToString() != string.Empty).Select(o => o.ToString()).ToList();
 		}
 
 		public int playCardIndex;
 		public int actionType;
 		public int mutationAfterCardId;
+		public bool isSelfCard = true;
+		public bool isEvolve;
 		public bool isWin;
 		public RESULT_CODE resultCode;
 		public List<string> targetIndexes;
@@ -77,7 +107,17 @@ public class NetworkBattleReceiver
 		static int GetInt(Dictionary<string, object> data, string key, int defaultValue)
 		{
 			object value;
-			if (data == null || !data.TryGetValue(key, out value) || value == null)
+			return data != null && data.TryGetValue(key, out value) ? ToInt(value, defaultValue) : defaultValue;
+		}
+
+		static int GetInt(List<object> data, int index, int defaultValue)
+		{
+			return index < data.Count ? ToInt(data[index], defaultValue) : defaultValue;
+		}
+
+		static int ToInt(object value, int defaultValue)
+		{
+			if (value == null)
 			{
 				return defaultValue;
 			}
@@ -117,8 +157,10 @@ public class NetworkBattleReceiver
 				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SlideObject();
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.SelectObject:
-			case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
 				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SelectObjectOperation();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SelectSkillOperation();
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.TurnEndReady:
 				_battleMgr.CreateOperationCollection(receiveData, isPlayer).TurnEndReady();

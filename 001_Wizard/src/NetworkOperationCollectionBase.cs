@@ -32,7 +32,47 @@ public class NetworkOperationCollectionBase
 
 	protected List<BattleCardBase> TargetCards
 	{
-		get { return _receivedData.targetIndexes.Select(t => NetworkBattleGenericTool.IndexTextToCard(_battleMgr, t)).Where(c => c != null).ToList(); }
+		get { return _receivedData.targetIndexes.Select(ToCard).Where(c => c != null).ToList(); }
+	}
+
+	/// <summary>
+	/// The card of an index text, whose "p" stands for the sender's side.
+	/// </summary>
+	BattleCardBase ToCard(string indexText)
+	{
+		int index;
+		return indexText.Length > 1 && int.TryParse(indexText.Substring(1), out index)
+			? NetworkBattleGenericTool.GetIndexToCardBase(_battleMgr, _battleMgr.GetBattlePlayer(indexText[0] == 'p' ? _isPlayer : !_isPlayer), index) : null;
+	}
+
+	/// <summary>
+	/// Plays the skill selections and choices of the side's hand cards (the play) and of its
+	/// cards in play (the evolution); one of each a battle, as a selection goes on over several
+	/// messages.
+	/// </summary>
+	protected PlayHandCardReflection PlayCardAction
+	{
+		get
+		{
+			return _battleMgr.NetworkPlayCardAction ??= _battleMgr is NetworkReplayBattleMgr ? new ReplayPlayCardAction(_battleMgr, _operateMgr, _networkBattleData)
+				: _battleMgr is NetworkWatchBattleMgr ? new WatchPlayCardAction(_battleMgr, _operateMgr, _networkBattleData) : new PlayHandCardReflection(_battleMgr, _operateMgr, _networkBattleData);
+		}
+	}
+
+	protected InPlayCardReflection InPlayAction
+	{
+		get
+		{
+			return _battleMgr.NetworkInPlayAction ??= _battleMgr is NetworkReplayBattleMgr ? new ReplayInPlayAction(_battleMgr, _operateMgr)
+				: _battleMgr is NetworkWatchBattleMgr ? new WatchInPlayAction(_battleMgr, _operateMgr) : new InPlayCardReflection(_battleMgr, _operateMgr);
+		}
+	}
+
+	/// <summary>
+	/// Before a side's operation is played, its pending selections may have to be cancelled.
+	/// </summary>
+	protected virtual void CheckStateAndCancel(PlayHandCardReflection networkPlayCardAction, InPlayCardReflection networkInPlayAction, bool isPlayer)
+	{
 	}
 
 	/// <summary>
@@ -40,6 +80,7 @@ public class NetworkOperationCollectionBase
 	/// </summary>
 	public virtual void SlideObject()
 	{
+		CheckStateAndCancel(PlayCardAction, InPlayAction, _isPlayer);
 		var card = ActingCard;
 		if (card == null)
 		{
@@ -76,6 +117,44 @@ public class NetworkOperationCollectionBase
 		foreach (var target in TargetCards)
 		{
 			_operateMgr.SelectCard(target, false);
+		}
+	}
+
+	/// <summary>
+	/// A step of a skill's target selection or choice, on the play (hand card) or the evolution.
+	/// </summary>
+	public virtual void SelectSkillOperation()
+	{
+		CheckStateAndCancel(PlayCardAction, InPlayAction, _isPlayer);
+		ReceivePlayActionsReflectionBase action = _receivedData.isEvolve ? InPlayAction : PlayCardAction;
+		var index = _receivedData.playCardIndex;
+		var choiceIds = TargetCards.Select(c => c.CardId).ToList();
+		switch ((NetworkBattleSender.SELECT_SKILL_OPERATION)_receivedData.actionType)
+		{
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.StartSelect:
+				action.StartSelect(index, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.SelectCard:
+				action.SelectCard(index, _receivedData.isSelfCard, _receivedData.isEvolve, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteSelect:
+				action.CompleteSelectCard(index, _receivedData.isSelfCard, _receivedData.isEvolve, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelSelect:
+				action.CancelSelect(_isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.StartChoiceSelect:
+				action.StartChoiceSelect(index, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.SelectChoiceCard:
+				action.SelectChoiceCard(index, _receivedData.isEvolve, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
+				action.CompleteChoiceCard(choiceIds, false, _isPlayer);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect:
+				action.CancelChoiceSelect(_isPlayer);
+				break;
 		}
 	}
 

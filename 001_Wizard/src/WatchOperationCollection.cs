@@ -14,7 +14,7 @@ public class WatchOperationCollection : NetworkOperationCollectionBase
 	/// <summary>
 	/// Cancels the pending actions of the side when it is not its turn any more.
 	/// </summary>
-	protected virtual void CheckStateAndCancel(PlayHandCardReflection networkPlayCardAction, InPlayCardReflection networkInPlayAction, bool isPlayer)
+	protected override void CheckStateAndCancel(PlayHandCardReflection networkPlayCardAction, InPlayCardReflection networkInPlayAction, bool isPlayer)
 	{
 		if (_battleMgr.GetBattlePlayer(isPlayer).IsSelfTurn)
 		{

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using LitJson;
+using Wizard.Battle.Phase;
+using Wizard.Battle.Recovery;
+using Wizard.Battle.Resource;
+using Wizard.Battle.View.Vfx;
+using Wizard.BattleMgr;
+using Xunit;
+
+namespace Wizard.Tests.Battle
+{
+	[Collection("Engine")]
+	public class NetworkBattleTests
+	{
+		/// <summary>
+		/// A network battle without views or server: its own receiver, operation collection and
+		/// operate manager play the messages fed to it.
+		/// </summary>
+		sealed class TestNetworkBattleMgr : NetworkBattleManagerBase
+		{
+			sealed class Contents : IBattleMgrContentsCreator
+			{
+				public int RandomSeed { get { return 7; } }
+				public IRecoveryManager RecoveryManager { get { return new NullRecoveryManager(); } }
+				public IRecoveryRecordManager RecoveryRecordManager { get { return new NullRecoveryRecordManager(); } }
+				public IBattleResourceMgr CreateResourceMgr() { return null; }
+				public VfxMgr CreateVfxMgr() { return new VfxMgr(); }
+				public IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr) { return null; }
+			}
+
+			static Contents NewContents()
+			{
+				GameMgr.CreateIns();
+				return new Contents();
+			}
+
+			public TestNetworkBattleMgr() : base(NewContents())
+			{
+				IsVirtualBattle = true;
+				CreateClassCard(true, 1);
+				CreateClassCard(false, 2);
+				BattlePlayer.TurnStart(new SkillProcessor(), false);
+			}
+
+			public BattleCardBase Card(bool isPlayer, int id, int atk, int life, string skill = "")
+			{
+				var data = new JsonData();
+				data["card_id"] = id;
+				data["char_type"] = (int)CardBasePrm.CharaType.NORMAL;
+				data["cost"] = 1;
+				data["atk"] = atk;
+				data["life"] = life;
+				data["skill"] = skill;
+				data["timing"] = skill == string.Empty ? string.Empty : "when_play";
+				data["skill_target"] = skill == string.Empty ? string.Empty : "character=me&target=self";
+				data["skill_option"] = string.Empty;
+				var card = CreateBattleCard(new CardParameter(data), isPlayer);
+				GetBattlePlayer(isPlayer).MoveToHand(new List<BattleCardBase> { card });
+				return card;
+			}
+		}
+
+		[Fact]
+		public void ARecordedAttackInTheHandlersFormatIsPlayedOnItsCards()
+		{
+			var battle = new TestNetworkBattleMgr();
+			battle.BattlePlayer.SetPpTotal(5);
+			var attacker = battle.Card(true, 100000001, 3, 4, "quick");
+			var defender = battle.Card(false, 100000002, 1, 3);
+			battle.BattlePlayer.PlayCard(attacker, new SkillProcessor());
+			battle.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+
+			// As the replay and watch handlers hand it on: the sender's cards are "p", the others "e".
+			var message = new Dictionary<string, object>
+			{
+				{ "seq", 12 },
+				{ "vid", "1001" },
+				{ "uri", "SlideObject" },
+				{ "value", new List<object> { (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Attack, "p" + attacker.Index, "e" + defender.Index } },
+			};
+			battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.SlideObject, true, message, true);
+
+			Assert.Equal(3, attacker.Life);
+			Assert.False(defender.IsInplay);
+			Assert.Contains(defender, battle.BattleEnemy.CemeteryList);
+		}
+	}
+}
