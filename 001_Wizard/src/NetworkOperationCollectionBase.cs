@@ -128,7 +128,6 @@ public class NetworkOperationCollectionBase
 		CheckStateAndCancel(PlayCardAction, InPlayAction, _isPlayer);
 		ReceivePlayActionsReflectionBase action = _receivedData.isEvolve ? InPlayAction : PlayCardAction;
 		var index = _receivedData.playCardIndex;
-		var choiceIds = TargetCards.Select(c => c.CardId).ToList();
 		switch ((NetworkBattleSender.SELECT_SKILL_OPERATION)_receivedData.actionType)
 		{
 			case NetworkBattleSender.SELECT_SKILL_OPERATION.StartSelect:
@@ -150,7 +149,7 @@ public class NetworkOperationCollectionBase
 				action.SelectChoiceCard(index, _receivedData.isEvolve, _isPlayer);
 				break;
 			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
-				action.CompleteChoiceCard(choiceIds, false, _isPlayer);
+				action.CompleteChoiceCard(TargetCards.Select(c => c.CardId).ToList(), false, _isPlayer);
 				break;
 			case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect:
 				action.CancelChoiceSelect(_isPlayer);
