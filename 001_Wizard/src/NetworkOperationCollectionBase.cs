@@ -64,7 +64,8 @@ public class NetworkOperationCollectionBase
 		get
 		{
 			return _battleMgr.NetworkInPlayAction ??= _battleMgr is NetworkReplayBattleMgr ? new ReplayInPlayAction(_battleMgr, _operateMgr)
-				: _battleMgr is NetworkWatchBattleMgr ? new WatchInPlayAction(_battleMgr, _operateMgr) : new InPlayCardReflection(_battleMgr, _operateMgr);
+				: _battleMgr is NetworkWatchBattleMgr ? new WatchInPlayAction(_battleMgr, _operateMgr)
+				: _battleMgr.IsRecovery ? new RecoveryNetworkInPlayAction(_battleMgr, _operateMgr) : new InPlayCardReflection(_battleMgr, _operateMgr);
 		}
 	}
 
@@ -146,7 +147,11 @@ public class NetworkOperationCollectionBase
 				action.StartChoiceSelect(index, _isPlayer);
 				break;
 			case NetworkBattleSender.SELECT_SKILL_OPERATION.SelectChoiceCard:
-				action.SelectChoiceCard(index, _receivedData.isEvolve, _isPlayer);
+				var choiceCard = NetworkBattleGenericTool.GetIndexToCardBase(_battleMgr, _battleMgr.GetBattlePlayer(_receivedData.isSelfCard ? _isPlayer : !_isPlayer), index);
+				if (choiceCard != null)
+				{
+					action.SelectChoiceCard(choiceCard.CardId, _receivedData.isEvolve, _isPlayer);
+				}
 				break;
 			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
 				action.CompleteChoiceCard(TargetCards.Select(c => c.CardId).ToList(), false, _isPlayer);

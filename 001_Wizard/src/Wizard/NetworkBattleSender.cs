@@ -113,32 +113,6 @@ namespace Wizard
 			Send(NetworkBattleDefine.NetworkBattleURI.Deal, new Dictionary<string, object> { { NetworkBattleDefine.NetworkParameter.dealIndexes, abandonIndexes.ToList() } });
 		}
 
-		public void SendPlay(BattleCardBase card, IEnumerable<BattleCardBase> targets)
-		{
-			SendAction(SLIDE_OBJECT_TYPE.Play, card, targets);
-		}
-
-		public void SendAttack(BattleCardBase attacker, BattleCardBase target)
-		{
-			SendAction(SLIDE_OBJECT_TYPE.Attack, attacker, new[] { target });
-		}
-
-		public void SendEvolve(BattleCardBase card, IEnumerable<BattleCardBase> targets)
-		{
-			SendAction(SLIDE_OBJECT_TYPE.Evolve, card, targets);
-		}
-
-		void SendAction(SLIDE_OBJECT_TYPE type, BattleCardBase card, IEnumerable<BattleCardBase> targets)
-		{
-			PlayActionLogMsg += type + " " + card.Index + "\n";
-			Send(NetworkBattleDefine.NetworkBattleURI.SlideObject, new Dictionary<string, object>
-			{
-				{ NetworkBattleDefine.NetworkParameter.actionType, (int)type },
-				{ NetworkBattleDefine.NetworkParameter.playCardIndex, card.Index },
-				{ NetworkBattleDefine.NetworkParameter.targetIndexes, (targets ?? Enumerable.Empty<BattleCardBase>()).Select(c => NetworkBattleGenericTool.CardToIndexText(c)).ToList() },
-			});
-		}
-
 		public void SendTurnEnd(bool isTimeOut, bool isFinal)
 		{
 			Send(isFinal ? NetworkBattleDefine.NetworkBattleURI.TurnEndFinal : NetworkBattleDefine.NetworkBattleURI.TurnEnd,

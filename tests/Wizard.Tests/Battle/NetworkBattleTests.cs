@@ -84,5 +84,22 @@ namespace Wizard.Tests.Battle
 			Assert.False(defender.IsInplay);
 			Assert.Contains(defender, battle.BattleEnemy.CemeteryList);
 		}
+
+		[Fact]
+		public void AChosenChoiceCardIsKeptByItsCardIdNotItsIndex()
+		{
+			var battle = new TestNetworkBattleMgr();
+			var choice = battle.Card(true, 100000003, 1, 1);
+			var message = new Dictionary<string, object>
+			{
+				{ "seq", 13 },
+				{ "vid", "1001" },
+				{ "uri", "SelectSkill" },
+				{ "value", new List<object> { (int)NetworkBattleSender.SELECT_SKILL_OPERATION.SelectChoiceCard, "p" + choice.Index, 0, new List<object>() } },
+			};
+			battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.SelectSkill, true, message, true);
+
+			Assert.Equal(new List<int> { 100000003 }, battle.NetworkPlayCardAction.CompleteChoiceDataIns.ChoiceIds);
+		}
 	}
 }

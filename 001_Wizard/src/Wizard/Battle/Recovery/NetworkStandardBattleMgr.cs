@@ -32,9 +32,13 @@ namespace Wizard.Battle.Recovery
 		/// </summary>
 		public Dictionary<string, object> _lastReceivedData;
 
+		/// <summary>
+		/// The record of the battle, from which a recovery replays the operations, starts with it.
+		/// </summary>
 		public override VfxBase StartBattle()
 		{
 			IsRecovery = false;
+			ContentsCreator.RecoveryRecordManager.SetupRecording(this, GameMgr.GetIns().GetDataMgr().m_BattleType, ContentsCreator.RandomSeed, CreateBackgroundId(), -1);
 			return base.StartBattle();
 		}
 
@@ -123,12 +127,13 @@ namespace Wizard.Battle.Recovery
 		}
 
 		/// <summary>
-		/// The recovery is over: the server is told and the battle goes on.
+		/// The replay of the log is over and the battle goes on; the data handler tells the server
+		/// once the last answers are acknowledged.
 		/// </summary>
 		public void RecoveryEnd()
 		{
 			IsRecovery = false;
-			NetworkSender.SendRecoveryEnd();
+			NetworkInPlayAction = null;
 		}
 	}
 }
