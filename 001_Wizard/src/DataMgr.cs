@@ -62,7 +62,8 @@ public class DataMgr
 		}
 
 		/// <summary>
-		/// ストーリーのバトルの始まり(オープニング)に設定を当てる: 先攻、両者の開始PPと開始体力 (0は既定のまま)
+		/// ストーリーのバトルの始まり(オープニング)に設定を当てる: 先攻、両者の開始PPと開始体力 (0は既定のまま)、
+		/// 両者のリーダーに付けるスキル (Skill_attach_skillのskillオプションと同じ書式、空は無し)
 		/// </summary>
 		public static void ApplyOnOpening(BattleMgrBase battle)
 		{
@@ -86,6 +87,18 @@ public class DataMgr
 			{
 				battle.BattleEnemy.Class.SetLife(setting.EnemyStartLife, battle.BattleEnemy.Class.MaxLife);
 			}
+			AttachSkill(battle.BattlePlayer.Class, setting.PlayerAttachSkill);
+			AttachSkill(battle.BattleEnemy.Class, setting.EnemyAttachSkill);
+		}
+
+		static void AttachSkill(Wizard.Battle.Model.ClassBattleCardBase leader, string skillText)
+		{
+			if (leader == null || string.IsNullOrEmpty(skillText))
+			{
+				return;
+			}
+			var creator = leader.CreateSkillCreator(leader.SelfBattlePlayer, leader.OpponentBattlePlayer, leader.ResourceMgr);
+			leader.Skills.Add(creator.Create(Skill_attach_skill.CreateAttachSkillBuildInfo(skillText, null), leader, true));
 		}
 	}
 
