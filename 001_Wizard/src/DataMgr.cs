@@ -259,7 +259,7 @@ public class DataMgr
 		return dict;
 	}
 
-	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = true)
+	public int GetPossessionCardNum(int cardId, bool isIncludingSpotCard = false)
 	{
 		int num;
 		_userOwnCardData.TryGetValue(cardId, out num);

@@ -307,7 +307,7 @@ namespace Wizard
 			DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
 			foreach (IGrouping<int, int> group in _cardIdList.GroupBy(id => id))
 			{
-				int lack = group.Count() - dataMgr.GetPossessionCardNum(group.Key);
+				int lack = group.Count() - dataMgr.GetPossessionCardNum(group.Key, true);
 				for (int i = 0; i < lack; i++)
 				{
 					shortage.Add(group.Key);
