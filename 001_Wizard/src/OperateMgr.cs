@@ -215,8 +215,10 @@ public class OperateMgr
 	}
 
 	/// <summary>
-	/// A target was picked for actCard's skill; with isComplete the picking ends and the card is
-	/// played (or evolved) with the picked targets.
+	/// A target was picked for actCard's skill; with isComplete the pick is done. The user's pick
+	/// ends its round's selection view, and the user's card is played (or evolved) with all its
+	/// picks by the touch flow once the last is made (PlayCardProcessor, EvolutionCardProcessor);
+	/// the opponent's completed pick plays it here.
 	/// </summary>
 	public VfxBase BattleCardSelect(BattleCardBase actCard, BattleCardBase selectedCard, bool isPlayer, bool isComplete)
 	{
@@ -226,7 +228,11 @@ public class OperateMgr
 			result.Register(Raise(OnPlayerBattleCardSelect));
 		}
 		SelectCard(selectedCard, IsSelectingForEvolve);
-		if (!isComplete)
+		if (isPlayer && isComplete)
+		{
+			result.Register(InstantVfx.Create(() => actCard.SelfBattlePlayer.BattleView.StopShowSelect(actCard, true, false)));
+		}
+		if (!isComplete || isPlayer)
 		{
 			return result;
 		}

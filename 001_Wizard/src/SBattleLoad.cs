@@ -68,6 +68,7 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr.CardHolder = CardHolder;
 			battleMgr.ECardHolder = ECardHolder;
 			battleMgr.MenuButtonObject = MenuButtonObject;
+			battleMgr._battleCamera = FindObjectOfType<BattleCamera>();
 			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.BeginLoading());
 		}
 		isLoadEnd = true;

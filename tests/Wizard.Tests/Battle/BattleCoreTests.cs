@@ -154,6 +154,28 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void ACardWithTwoTargetSkillsIsPlayedOnceWithBothPicks()
+		{
+			var battle = new TestBattleMgr();
+			battle.BattlePlayer.SetPpTotal(10);
+			var first = battle.InPlay(false, battle.Card(false, 2, 2, 5));
+			var second = battle.InPlay(false, battle.Card(false, 2, 2, 5));
+			var card = battle.InHand(true, battle.Card(true, 2, 0, 0, "damage,damage", "when_play,when_play",
+				OPPONENT_UNIT + "&index=0," + OPPONENT_UNIT + "&index=1", "damage=1,damage=3", CardBasePrm.CharaType.SPELL));
+			var operate = battle.OperateMgr;
+
+			operate.StartSelectCard(card, false);
+			operate.BattleCardSelect(card, first, true, true);
+			Assert.Contains(card, battle.BattlePlayer.HandCardList);
+			operate.BattleCardSelect(card, second, true, true);
+			operate.PlayCard(card, true, operate.SelectedCards.ToList());
+
+			Assert.Equal(8, battle.BattlePlayer.Pp);
+			Assert.Equal(4, first.Life);
+			Assert.Equal(2, second.Life);
+		}
+
+		[Fact]
 		public void RushAndQuickLetAFollowerAttackOnTheTurnItIsPlayed()
 		{
 			var battle = new TestBattleMgr();

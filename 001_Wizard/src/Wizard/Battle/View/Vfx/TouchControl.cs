@@ -93,7 +93,9 @@ namespace Wizard.Battle.View.Vfx
 		/// </summary>
 		public VfxBase Update(float dt)
 		{
-			var camera = _battleCamera == null ? null : _battleCamera.Camera;
+			// Managers make their touch control before the scene hands them the battle camera.
+			var battleCamera = _battleCamera ?? _battleMgr.Camera;
+			var camera = battleCamera == null ? null : battleCamera.Camera;
 			if (_touchProcessor != null)
 			{
 				var vfx = SequentialVfxPlayer.Create(_touchProcessor.Update(dt, camera));
