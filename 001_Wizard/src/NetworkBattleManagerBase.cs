@@ -77,6 +77,13 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		OperateReceive = new OperateReceive(this, RegisterActionManager, OperateMgr, networkBattleData);
 		JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.Default;
 		PhaseCreator = contentsCreator != null ? contentsCreator.CreatePhaseCreator(this) : null;
+		// The matching hands the agent's opponent events over to the battle.
+		var agent = ToolboxGame.RealTimeNetworkBattle;
+		if (agent != null)
+		{
+			agent.OnOpponentAlive += OpponentAliveCallback;
+			agent.OnOpponentDisconnect += OpponentDisconnectCallback;
+		}
 	}
 
 	public NetworkBattleSender NetworkSender { get; protected set; }

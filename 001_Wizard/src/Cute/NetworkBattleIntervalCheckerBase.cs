@@ -3,7 +3,8 @@ namespace Cute
 {
 	/// <summary>
 	/// A check of a network battle that runs every INTERVAL_MS on a timer thread, apart from the
-	/// main thread, from StartChecker until StopChecker. startTick holds when it was started, so
+	/// main thread, from StartChecker until StopChecker, and skipped while the network battle's
+	/// IsStopIntervalCheck is set. startTick holds when it was started, so
 	/// that a subclass can measure how long its condition has lasted. FinishChecker also forgets
 	/// the start.
 	/// </summary>
@@ -75,7 +76,9 @@ namespace Cute
 		{
 			lock (checkLock)
 			{
-				if (timer != null)
+				// No check runs while the network battle has its interval checks stopped (before
+				// the battle starts and after it ends).
+				if (timer != null && !(BattleMgrBase.GetIns() is NetworkBattleManagerBase manager && manager.IsStopIntervalCheck))
 				{
 					IntervalCheck();
 				}

@@ -27,8 +27,8 @@ namespace Wizard
 		/// </summary>
 		public enum HAND_URI_TYPE
 		{
-			SELECT_SKILL_URI = 1,
-			SLIDE_OBJECT_URI = 2,
+			SELECT_SKILL_URI = 2,
+			SLIDE_OBJECT_URI = 5,
 		}
 
 		public enum SLIDE_OBJECT_TYPE
@@ -99,7 +99,7 @@ namespace Wizard
 			var agent = ToolboxGame.RealTimeNetworkBattle;
 			if (agent != null && agent.isOpen())
 			{
-				agent.EmitMsgPack(emit.Uri, RealTimeNetworkAgent.EmitCategory.battle, new Dictionary<string, object>(emit.Data));
+				agent.EmitMsgPack(uri, new Dictionary<string, object>(emit.Data));
 			}
 		}
 

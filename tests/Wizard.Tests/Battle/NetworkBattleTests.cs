@@ -101,5 +101,24 @@ namespace Wizard.Tests.Battle
 
 			Assert.Equal(new List<int> { 100000003 }, battle.NetworkPlayCardAction.CompleteChoiceDataIns.ChoiceIds);
 		}
+
+		[Fact]
+		public void AnOpponentsDisconnectShowsOnlyOnceTheIntervalChecksGoOn()
+		{
+			var battle = new TestNetworkBattleMgr();
+			var checker = battle.opponentDisconnectToDispChecker;
+			int shown = 0;
+			checker.OnDisp += () => System.Threading.Interlocked.Increment(ref shown);
+			battle.IsStopIntervalCheck = true;
+			checker.Reset();
+			checker.SetIsDisconnect(true);
+			System.Threading.Thread.Sleep(1500);
+			Assert.Equal(0, System.Threading.Volatile.Read(ref shown));
+
+			// As the matching does when the battle starts.
+			battle.IsStopIntervalCheck = false;
+			Assert.True(System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref shown) == 1, 3000));
+			checker.FinishChecker();
+		}
 	}
 }

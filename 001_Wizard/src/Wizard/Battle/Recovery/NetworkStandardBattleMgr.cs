@@ -15,6 +15,11 @@ namespace Wizard.Battle.Recovery
 		{
 			TouchControl = CreateTouchControl();
 			OperateMgr.SetTouchControl(TouchControl);
+			// The agent hands the battle messages to this manager from the battle's start on.
+			if (ToolboxGame.RealTimeNetworkBattle != null)
+			{
+				ToolboxGame.RealTimeNetworkBattle.SetNetworkBattleMgr(this);
+			}
 		}
 
 		/// <summary>
