@@ -73,7 +73,7 @@ public class OperateMgr
 	public VfxBase PlayCard(BattleCardBase card, bool isPlayer, List<BattleCardBase> selectedCards = null, bool isEvolve = false, List<int> choiceId = null)
 	{
 		var player = GetPlayer(isPlayer);
-		if (!CanOperate(player) || !card.Movable(true))
+		if (!CanOperate(player) || !card.Movable(true) || EnemyAIUtil.SelectSkillTargetFirst(_battleMgr, card, isPlayer, selectedCards, false))
 		{
 			return NullVfx.GetInstance();
 		}

@@ -161,6 +161,19 @@ namespace Wizard
             }
         }
 
+        /// <summary>
+        /// The targets the AI picks for a play (ChooseAction) or an evolution, one a select skill.
+        /// </summary>
+        public void SelectSkillTarget(BattleCardBase actCard, bool isEvol, List<int> playPtn = null)
+        {
+            var mgr = SelfBattlePlayer.BattleMgr;
+            var targets = ParamQuery.GetSkillTargetsForEstimator(actCard, actCard.GetSelectTypeSkill(isEvol).ToList(), Pair);
+            for (int i = 0; i < targets.Count; i++)
+            {
+                mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.BattleCardSelect(actCard, targets[i], SelfBattlePlayer.IsPlayer, i == targets.Count - 1));
+            }
+        }
+
         public VfxBase GetEmote(AIEmoteCmdType cmdType, BattleCardBase card = null, BattleCardBase attacker = null, List<BattleCardBase> targets = null,
             ClassCharaPrm.EmotionType receivedEmoteType = ClassCharaPrm.EmotionType.NULL, int emoteInput = -1)
         {

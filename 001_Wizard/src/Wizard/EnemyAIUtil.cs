@@ -50,6 +50,28 @@ namespace Wizard
             return moves;
         }
 
+        /// <summary>
+        /// The AI opponent's card played (or evolved) with no targets while a select skill of it has
+        /// one: the AI picks them first (IEnemyAI.SelectSkillTarget), and its completed pick plays
+        /// the card (OperateMgr.BattleCardSelect). True when the pick was handed to the AI.
+        /// </summary>
+        public static bool SelectSkillTargetFirst(BattleMgrBase mgr, BattleCardBase card, bool isPlayer, List<BattleCardBase> selectedCards, bool isEvolve)
+        {
+            if (isPlayer || mgr.EnemyAI == null || (selectedCards != null && selectedCards.Count > 0))
+            {
+                return false;
+            }
+            var pair = mgr.GetBattlePlayerPair(false);
+            var query = new AIParamQuery(null);
+            if (!card.GetSelectTypeSkill(isEvolve).Any(s => s.IsUserSelectType && query.GetSelectableCards(s, pair).Any()))
+            {
+                return false;
+            }
+            mgr.OperateMgr.StartSelectCard(card, isEvolve);
+            mgr.EnemyAI.SelectSkillTarget(card, isEvolve);
+            return true;
+        }
+
         public static void TurnEnd(BattleMgrBase mgr, bool isPlayer)
         {
             mgr.VfxMgr.RegisterSequentialVfx(mgr.OperateMgr.TurnEndOperation(isPlayer));

@@ -14,6 +14,12 @@ namespace Wizard.Battle.View.Vfx
 
         void StopEnemyAI();
 
+        /// <summary>
+        /// Picks the targets of actCard's select skills (of its evolution with isEvol), each through
+        /// OperateMgr.BattleCardSelect, the last one completing the pick.
+        /// </summary>
+        void SelectSkillTarget(BattleCardBase actCard, bool isEvol, List<int> playPtn = null);
+
         VfxBase GetEmote(AIEmoteCmdType cmdType, BattleCardBase card = null, BattleCardBase attacker = null, List<BattleCardBase> targets = null,
             ClassCharaPrm.EmotionType receivedEmoteType = ClassCharaPrm.EmotionType.NULL, int emoteInput = -1);
     }
