@@ -82,9 +82,10 @@ namespace Wizard
         }
 
         /// <summary>
-        /// Takes the enemy AI set-up that the data manager holds for this battle (logic level and
-        /// AI deck, set with the enemy deck): the deck's AI card data become the AI's. False when
-        /// that deck is not loaded; the AI then plays on the cards' own worth.
+        /// Takes the enemy AI set-up that the data manager holds for this battle (logic level, AI
+        /// deck and play style, set with the enemy deck): the deck's AI card data and the style's
+        /// policies become the AI's. False when that deck is not loaded; the AI then plays on the
+        /// cards' own worth.
         /// </summary>
         public bool LoadBufferedBattleState()
         {
@@ -104,6 +105,13 @@ namespace Wizard
                 }
             }
             _deckData = deck ?? new AIDeckData();
+            // The play style file of the style id, in the AI folder as the deck's.
+            string styleName = Data.Master != null ? Data.Master.AIStyleFileNameList.GetFileName(dataMgr.m_EnemyAIStyleId) : string.Empty;
+            _policies.Clear();
+            if (styleName.Length > 0)
+            {
+                _policies.AddRange(dataMgr.m_AIDataLibrary.LoadStyleData("ai/" + styleName));
+            }
             StyleQuery = new AIStyleQuery(this, _policies, _category);
             return deck != null;
         }
