@@ -5,6 +5,7 @@ using Cute;
 using UnityEngine;
 using Wizard;
 using Wizard.Battle;
+using Wizard.Battle.Recovery;
 using Wizard.Battle.View.Vfx;
 using Wizard.BattleMgr;
 
@@ -77,6 +78,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		OperateReceive = new OperateReceive(this, RegisterActionManager, OperateMgr, networkBattleData);
 		JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.Default;
 		PhaseCreator = contentsCreator != null ? contentsCreator.CreatePhaseCreator(this) : null;
+		BattlePlayer.OnRecordingMulligan += (abandonCards, newCardIndexes) => RecoveryRecorder?.RecordPlayerMulliganReplaceCards(abandonCards, newCardIndexes);
 	}
 
 	public NetworkBattleSender NetworkSender { get; protected set; }
@@ -201,6 +203,55 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	public bool IsRecoveryRecording { get; private set; }
+
+	/// <summary>
+	/// The recorder of the user's operations for a recovery; null while they are not recorded.
+	/// </summary>
+	public OperationRecorderBase RecoveryRecorder
+	{
+		get
+		{
+			var recordManager = IsRecoveryRecording && ContentsCreator != null ? ContentsCreator.RecoveryRecordManager as RecoveryRecordManagerBase : null;
+			return recordManager != null ? recordManager.Recorder : null;
+		}
+	}
+
+	/// <summary>
+	/// The user's step in picking skill targets or a choice is recorded as the recovery sends it
+	/// again (RecoveryDataHandler); a choice card picked alone is not recorded.
+	/// </summary>
+	public void RecordSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION operation, BattleCardBase card, bool isEvolve, List<BattleCardBase> skillTargets)
+	{
+		var recorder = RecoveryRecorder;
+		if (recorder == null)
+		{
+			return;
+		}
+		switch (operation)
+		{
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.StartSelect:
+				recorder.RecordStartSelect(card, isEvolve);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.SelectCard:
+				recorder.RecordSelect(card, isEvolve);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteSelect:
+				recorder.RecordCompleteSelect(card, isEvolve);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelSelect:
+				recorder.RecordCancelSelect(isEvolve);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.StartChoiceSelect:
+				recorder.RecordStartChoice(card, isEvolve);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CompleteChoiceSelect:
+				recorder.RecordCompleteChoice(card, isEvolve, skillTargets);
+				break;
+			case NetworkBattleSender.SELECT_SKILL_OPERATION.CancelChoiceSelect:
+				recorder.RecordCancelChoice(isEvolve);
+				break;
+		}
+	}
 
 	protected virtual void FirstRecoverySetting()
 	{

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard;
+using Wizard.Battle.Recovery;
 using Wizard.Battle.View.Vfx;
 
 /// <summary>
@@ -38,6 +39,11 @@ public class OperateMgr
 	{
 		_touchControl = touchControl;
 	}
+
+	/// <summary>
+	/// The recorder of a network battle's operations for a recovery, null when they are not recorded.
+	/// </summary>
+	OperationRecorderBase Recorder => (_battleMgr as NetworkBattleManagerBase)?.RecoveryRecorder;
 
 	BattlePlayerBase GetPlayer(bool isPlayer)
 	{
@@ -77,6 +83,7 @@ public class OperateMgr
 		{
 			return NullVfx.GetInstance();
 		}
+		Recorder?.RecordPlay(card, card, selectedCards);
 		ClearSelect();
 		return player.PlayCard(card, new SkillProcessor(), WithChoiceCards(card, isPlayer, isEvolve, selectedCards, choiceId));
 	}
@@ -107,6 +114,7 @@ public class OperateMgr
 		{
 			return NullVfx.GetInstance();
 		}
+		Recorder?.RecordAttack(attacker, target);
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer && OnPlayerAttack != null)
 		{
@@ -175,6 +183,7 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		EvolvingCard = null;
+		Recorder?.RecordEvolve(card, card, selectedCards);
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer)
 		{
@@ -296,6 +305,7 @@ public class OperateMgr
 		{
 			OnBeforePlayerTurnEnd();
 		}
+		Recorder?.RecordTurnEnd();
 		return TurnEndOperation(isTimeOut);
 	}
 

@@ -22,19 +22,19 @@ namespace Wizard.Tests.Battle
 			{
 				public int RandomSeed { get { return 7; } }
 				public IRecoveryManager RecoveryManager { get { return new NullRecoveryManager(); } }
-				public IRecoveryRecordManager RecoveryRecordManager { get { return new NullRecoveryRecordManager(); } }
+				public IRecoveryRecordManager RecoveryRecordManager { get; set; }
 				public IBattleResourceMgr CreateResourceMgr() { return null; }
 				public VfxMgr CreateVfxMgr() { return new VfxMgr(); }
 				public IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr) { return null; }
 			}
 
-			static Contents NewContents()
+			static Contents NewContents(IRecoveryRecordManager recoveryRecordManager)
 			{
 				GameMgr.CreateIns();
-				return new Contents();
+				return new Contents { RecoveryRecordManager = recoveryRecordManager ?? new NullRecoveryRecordManager() };
 			}
 
-			public TestNetworkBattleMgr() : base(NewContents())
+			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null) : base(NewContents(recoveryRecordManager))
 			{
 				IsVirtualBattle = true;
 				CreateClassCard(true, 1);
@@ -100,6 +100,33 @@ namespace Wizard.Tests.Battle
 			battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.SelectSkill, true, message, true);
 
 			Assert.Equal(new List<int> { 100000003 }, battle.NetworkPlayCardAction.CompleteChoiceDataIns.ChoiceIds);
+		}
+
+		[Fact]
+		public void TheUsersPlayAttackAndTurnEndAreRecordedForARecoveryOnceRecordingStarts()
+		{
+			RecoveryRecordManagerBase.DeleteRecoveryFile();
+			var battle = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager());
+			battle.BattlePlayer.SetPpTotal(5);
+			var ignored = battle.Card(true, 100000004, 1, 1);
+			battle.OperateMgr.PlayCard(ignored, true);
+			battle.StartRecoveryRecording();
+			var attacker = battle.Card(true, 100000001, 3, 4, "quick");
+			var defender = battle.Card(false, 100000002, 1, 3);
+			battle.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+
+			battle.OperateMgr.PlayCard(attacker, true);
+			battle.OperateMgr.Attack(attacker, defender, true);
+			battle.OperateMgr.PlayerTurnEnd(false);
+
+			var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
+			RecoveryRecordManagerBase.DeleteRecoveryFile();
+			Assert.Equal(3, operations.Count);
+			Assert.Equal("play", operations[0]["operation"].ToString());
+			Assert.Equal("p" + attacker.Index, operations[0]["index"].ToString());
+			Assert.Equal("attack", operations[1]["operation"].ToString());
+			Assert.Equal("e" + defender.Index, operations[1]["target"].ToString());
+			Assert.Equal("turn_end", operations[2]["operation"].ToString());
 		}
 	}
 }

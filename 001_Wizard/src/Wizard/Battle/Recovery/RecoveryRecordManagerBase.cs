@@ -58,6 +58,12 @@ namespace Wizard.Battle.Recovery
 
 		protected abstract OperationRecorderBase CreateRecorder();
 
+		/// <summary>
+		/// The recorder of the operations; made on first use where the recording starts without a
+		/// setup (a recovered battle records on into the file it was recovered from).
+		/// </summary>
+		public OperationRecorderBase Recorder => _recorder ??= CreateRecorder();
+
 		public virtual void SetupRecording(BattleMgrBase battleMgr, DataMgr.BattleType battleType, int randomSeed, int backGroundId, int bgmId)
 		{
 			Directory.CreateDirectory(OperationRecorderBase.RecordDirectoryPath);

@@ -45,6 +45,7 @@ namespace Wizard.Battle.View.Vfx
 
 		public static void SendSelectSkill(NetworkBattleSender.SELECT_SKILL_OPERATION operation, BattleMgrBase battleMgr, BattleCardBase card, bool isEvolve = false, List<BattleCardBase> skillTargets = null)
 		{
+			(battleMgr as NetworkBattleManagerBase)?.RecordSelectSkill(operation, card, isEvolve, skillTargets);
 			Emit(battleMgr, NetworkBattleSender.HAND_URI_TYPE.SELECT_SKILL_URI, new List<object>
 			{
 				(int)operation,
