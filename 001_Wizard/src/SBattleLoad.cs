@@ -69,6 +69,8 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr.ECardHolder = ECardHolder;
 			battleMgr.MenuButtonObject = MenuButtonObject;
 			battleMgr._battleCamera = FindObjectOfType<BattleCamera>();
+			battleMgr.BattleStartControl = FindObjectOfType<BattleStartControl>();
+			battleMgr.BattleStartControl?.SetUp(this);
 			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.BeginLoading());
 		}
 		isLoadEnd = true;
