@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Wizard;
+using Wizard.Battle.View;
 
 /// <summary>
 /// The loading of the battle scene (a component of the battle UI): it hands the scene's objects to
@@ -47,6 +48,18 @@ public class SBattleLoad : MonoBehaviour
 	public GameObject CardHolder;
 	public GameObject ECardHolder;
 	public GameObject MenuButtonObject;
+	public GameObject CutInContainer;
+	public GameObject ChoiceCardHolder;
+	public GameObject PCardPlace;
+	public GameObject AlertDialogue;
+	public UILabel AlertDialogueLabel;
+	public GameObject AttackArrowHead;
+	public UITweener SubUIOverLayBG;
+	public ArrowControl ArrowControl;
+	public BattleResultNewControl BattleResultControl;
+	public SideLogControl PSideLogControl;
+	public SideLogControl ESideLogControl;
+	public SideLogControl ESelectSkillSideLogControl;
 
 	public bool isLoadEnd { get; private set; }
 	public bool isOpponentLoadEnd { get; private set; }
@@ -68,6 +81,21 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr.CardHolder = CardHolder;
 			battleMgr.ECardHolder = ECardHolder;
 			battleMgr.MenuButtonObject = MenuButtonObject;
+			battleMgr.CutInContainer = CutInContainer;
+			battleMgr.ChoiceCardHolder = ChoiceCardHolder;
+			battleMgr.PCardPlace = PCardPlace;
+			battleMgr.AlertDialogue = AlertDialogue;
+			battleMgr.AlertDialogueLabel = AlertDialogueLabel;
+			battleMgr.AttackArrowHead = AttackArrowHead;
+			battleMgr.SubUIOverLayBG = SubUIOverLayBG;
+			battleMgr.ArrowControl = ArrowControl;
+			battleMgr.BattleResultControl = BattleResultControl;
+			battleMgr.PSideLogControl = PSideLogControl;
+			battleMgr.ESideLogControl = ESideLogControl;
+			battleMgr.ESelectSkillSideLogControl = ESelectSkillSideLogControl;
+			battleMgr.PanelMgr = FindObjectOfType<PanelMgr>();
+			battleMgr.DetailMgr = FindObjectOfType<DetailMgr>();
+			battleMgr.BattleUIContainer = FindObjectOfType<Wizard.Battle.View.Vfx.BattleUIContainer>();
 			battleMgr._battleCamera = FindObjectOfType<BattleCamera>();
 			battleMgr.BattleStartControl = FindObjectOfType<BattleStartControl>();
 			battleMgr.BattleStartControl?.SetUp(this);

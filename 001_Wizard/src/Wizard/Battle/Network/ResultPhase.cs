@@ -28,6 +28,7 @@ namespace Wizard.Battle.Network
 			return InstantVfx.Create(() =>
 			{
 				_battleMgr.FinishBattle();
+				_battleMgr.BattleResultControl?.StartUI(_winnerIsPlayer, _battleMgr.Camera);
 				if (OnSetupEnd != null)
 				{
 					OnSetupEnd();
