@@ -108,6 +108,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	public bool IsStopIntervalCheck { get; set; }
 	bool _isEchoWait;
 	bool _isNetworkBattleEnd;
+	bool _isFinishBattleEffect;
 
 	/// <summary>
 	/// The turns of a network battle start when the server says so (its turn start message).
@@ -325,6 +326,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	{
 		JudgeResultReceiveCode = NetworkBattleReceiver.RESULT_CODE.NoContest;
 		SettingNetworkBattleEnd();
+		FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
 	}
 
 	//=========================================================
@@ -383,7 +385,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	/// <summary>
-	/// The server's result arrived: the battle ends as it says.
+	/// The server's result arrived: the checks stop; the finish effect (FinishBattleEffect) follows.
 	/// </summary>
 	public void SettingNetworkBattleEnd()
 	{
@@ -393,7 +395,6 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		}
 		_isNetworkBattleEnd = true;
 		BattleFinishToStopIntervalChecker();
-		FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
 	}
 
 	/// <summary>
@@ -419,18 +420,25 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 			case NetworkBattleReceiver.RESULT_CODE.Default:
 				break;
 			default:
-				FinishBattleEffect(JudgeResultReceiveCode.ToString().EndsWith("Win"));
+				FinishBattleEffect(GetFinishTypeByStatus() == FINISH_TYPE.RETIRE || GetFinishTypeByStatus() == FINISH_TYPE.DISCONNECT);
 				break;
 		}
 	}
 
 	/// <summary>
-	/// The result screen follows; isWin tells which side won.
+	/// The result of the code shows, once; with isDestroyClass the losing leader is destroyed first
+	/// (a retire or a disconnect, where no damage killed it).
 	/// </summary>
-	public void FinishBattleEffect(bool isWin)
+	public void FinishBattleEffect(bool isDestroyClass)
 	{
+		if (_isFinishBattleEffect)
+		{
+			return;
+		}
+		_isFinishBattleEffect = true;
+		bool isWin = JudgeResultReceiveCode.ToString().EndsWith("Win");
 		var result = SequentialVfxPlayer.Create();
-		result.Register(DeadClass(!isWin, GetFinishTypeByStatus()));
+		result.Register(isDestroyClass ? DeadClass(!isWin, GetFinishTypeByStatus()) : NullVfx.GetInstance());
 		result.Register(InstantVfx.Create(() => InitiateGameEndSequence(isWin)));
 		VfxMgr.RegisterSequentialVfx(result);
 	}
@@ -448,13 +456,13 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	public virtual void ReceiveRetire(bool isWin)
 	{
 		JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.RetireWin : NetworkBattleReceiver.RESULT_CODE.RetireLose;
-		FinishBattleEffect(isWin);
+		FinishBattleEffect(true);
 	}
 
 	public virtual void ReceiveSpecialWin(bool isWin)
 	{
 		JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.SpecialWin : NetworkBattleReceiver.RESULT_CODE.SpecialLose;
-		FinishBattleEffect(isWin);
+		FinishBattleEffect(false);
 	}
 
 	/// <summary>

@@ -180,8 +180,20 @@ public class NetworkBattleReceiver
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.JudgeResult:
 			case NetworkBattleDefine.NetworkBattleURI.BattleFinish:
-				_battleMgr.JudgeResultReceiveCode = receiveData.resultCode;
+				// A judge result of 0 decides nothing; a battle finish keeps the code judged before it.
+				if (receiveData.resultCode == RESULT_CODE.Default && uri == NetworkBattleDefine.NetworkBattleURI.JudgeResult)
+				{
+					break;
+				}
+				_battleMgr.JudgeResultReceiveCode = receiveData.resultCode != RESULT_CODE.Default ? receiveData.resultCode : _battleMgr.JudgeResultReceiveCode;
+				if (ToolboxGame.RealTimeNetworkBattle != null && _battleMgr is Wizard.Battle.Recovery.NetworkStandardBattleMgr)
+				{
+					// The result goes to the game server; its answer ends the battle (FinishResultSuccses).
+					ToolboxGame.RealTimeNetworkBattle.FinishBattleTask();
+					break;
+				}
 				_battleMgr.SettingNetworkBattleEnd();
+				_battleMgr.FinishBattleEffect(false);
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
 				_battleMgr.opponentDisconnectToDispChecker.SetIsDisconnect(true);

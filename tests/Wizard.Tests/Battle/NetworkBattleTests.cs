@@ -147,5 +147,19 @@ namespace Wizard.Tests.Battle
 			Assert.Equal("e" + defender.Index, operations[1]["target"].ToString());
 			Assert.Equal("turn_end", operations[2]["operation"].ToString());
 		}
+
+		[Fact]
+		public void AJudgeResultOfZeroGoesOnAndABattleFinishKeepsTheJudgedResult()
+		{
+			var battle = new TestNetworkBattleMgr();
+			var receiver = battle.GetNetworkBattleReceiver();
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", 0 } });
+			Assert.False(battle.IsStopIntervalCheck);
+
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", (int)NetworkBattleReceiver.RESULT_CODE.LifeWin } });
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.BattleFinish, true, new Dictionary<string, object>());
+			Assert.True(battle.IsStopIntervalCheck);
+			Assert.Equal(NetworkBattleReceiver.RESULT_CODE.LifeWin, battle.JudgeResultReceiveCode);
+		}
 	}
 }

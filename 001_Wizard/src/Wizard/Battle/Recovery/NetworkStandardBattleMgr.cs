@@ -52,7 +52,7 @@ namespace Wizard.Battle.Recovery
 			if (IsRecovery)
 			{
 				JudgeResultReceiveCode = isWin ? NetworkBattleReceiver.RESULT_CODE.SpecialWin : NetworkBattleReceiver.RESULT_CODE.SpecialLose;
-				_specialWinVfx = InstantVfx.Create(() => FinishBattleEffect(isWin));
+				_specialWinVfx = InstantVfx.Create(() => FinishBattleEffect(false));
 				return;
 			}
 			base.ReceiveSpecialWin(isWin);
