@@ -77,37 +77,14 @@ public class NetworkOperationCollectionBase
 	}
 
 	/// <summary>
-	/// A card was played, attacked or evolved.
+	/// The side is aiming a card (the touch processors send it while the user drags, before an
+	/// operation is decided; replay and recovery skip it): only the display follows the card, a
+	/// cancel or a card only picked lets it go. No operation is carried out by a slide.
 	/// </summary>
 	public virtual void SlideObject()
 	{
-		CheckStateAndCancel(PlayCardAction, InPlayAction, _isPlayer);
-		var card = ActingCard;
-		if (card == null)
-		{
-			return;
-		}
-		var targets = TargetCards;
-		VfxBase vfx;
-		switch ((NetworkBattleSender.SLIDE_OBJECT_TYPE)_receivedData.actionType)
-		{
-			case NetworkBattleSender.SLIDE_OBJECT_TYPE.Attack:
-				vfx = targets.Count > 0 ? _operateMgr.Attack(card, targets[0], _isPlayer) : null;
-				break;
-			case NetworkBattleSender.SLIDE_OBJECT_TYPE.Evolve:
-				vfx = _operateMgr.EvolutionCard(card, _isPlayer, targets);
-				break;
-			case NetworkBattleSender.SLIDE_OBJECT_TYPE.Play:
-				vfx = _operateMgr.PlayCard(card, _isPlayer, targets);
-				break;
-			default:
-				vfx = null;
-				break;
-		}
-		if (vfx != null)
-		{
-			_battleMgr.VfxMgr.RegisterSequentialVfx(vfx);
-		}
+		var type = (NetworkBattleSender.SLIDE_OBJECT_TYPE)_receivedData.actionType;
+		_battleMgr.SlideObjectReceiveCtrl.SlidingCard = type >= NetworkBattleSender.SLIDE_OBJECT_TYPE.Play && type < NetworkBattleSender.SLIDE_OBJECT_TYPE.Cancel ? ActingCard : null;
 	}
 
 	/// <summary>

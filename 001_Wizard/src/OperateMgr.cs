@@ -45,18 +45,6 @@ public class OperateMgr
 	/// </summary>
 	OperationRecorderBase Recorder => (_battleMgr as NetworkBattleManagerBase)?.RecoveryRecorder;
 
-	/// <summary>
-	/// The user's play, attack or evolve goes to the battle server, as the opponent's receiver reads
-	/// it (SlideObject); none is sent again while a recovery replays the server's log.
-	/// </summary>
-	void SendToServer(bool isPlayer, NetworkBattleSender.SLIDE_OBJECT_TYPE type, BattleCardBase card, BattleCardBase target)
-	{
-		if (isPlayer && !_battleMgr.IsRecovery)
-		{
-			EmitHandUtility.SendSlideObject(_battleMgr, type, target, card);
-		}
-	}
-
 	BattlePlayerBase GetPlayer(bool isPlayer)
 	{
 		return _battleMgr.GetBattlePlayer(isPlayer);
@@ -96,7 +84,6 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		Recorder?.RecordPlay(card, card, selectedCards);
-		SendToServer(isPlayer, NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, card, selectedCards?.FirstOrDefault());
 		ClearSelect();
 		return player.PlayCard(card, new SkillProcessor(), WithChoiceCards(card, isPlayer, isEvolve, selectedCards, choiceId));
 	}
@@ -128,7 +115,6 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		Recorder?.RecordAttack(attacker, target);
-		SendToServer(isPlayer, NetworkBattleSender.SLIDE_OBJECT_TYPE.Attack, attacker, target);
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer && OnPlayerAttack != null)
 		{
@@ -198,7 +184,6 @@ public class OperateMgr
 		}
 		EvolvingCard = null;
 		Recorder?.RecordEvolve(card, card, selectedCards);
-		SendToServer(isPlayer, NetworkBattleSender.SLIDE_OBJECT_TYPE.Evolve, card, selectedCards?.FirstOrDefault());
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer)
 		{

@@ -61,7 +61,7 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void ARecordedAttackInTheHandlersFormatIsPlayedOnItsCards()
+		public void AnAttackSlideInTheHandlersFormatOnlyShowsTheAimingCard()
 		{
 			var battle = new TestNetworkBattleMgr();
 			battle.BattlePlayer.SetPpTotal(5);
@@ -80,9 +80,10 @@ namespace Wizard.Tests.Battle
 			};
 			battle.GetNetworkBattleReceiver().ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.SlideObject, true, message, true);
 
-			Assert.Equal(3, attacker.Life);
-			Assert.False(defender.IsInplay);
-			Assert.Contains(defender, battle.BattleEnemy.CemeteryList);
+			// A slide is the aim the touch processors send while dragging: nothing is attacked yet.
+			Assert.Same(attacker, battle.SlideObjectReceiveCtrl.SlidingCard);
+			Assert.Equal(4, attacker.Life);
+			Assert.True(defender.IsInplay);
 		}
 
 		[Fact]
