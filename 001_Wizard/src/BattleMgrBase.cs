@@ -742,7 +742,8 @@ public abstract class BattleMgrBase
 
 	/// <summary>
 	/// Decides whether the battle is over: a leader at 0 life or a side that had to draw from an
-	/// empty deck loses; both at once is a draw. Returns the end effect when it is over.
+	/// empty deck loses; when both fall at once, the side whose turn it is loses (as a recovered
+	/// battle shows it). Returns the end effect when it is over.
 	/// </summary>
 	public virtual VfxBase JudgeBattleResult()
 	{
@@ -759,8 +760,7 @@ public abstract class BattleMgrBase
 		FinishType = (BattlePlayer.IsShortageDeck || BattleEnemy.IsShortageDeck) ? FINISH_TYPE.DECK_OUT : FINISH_TYPE.NORMAL;
 		if (playerLost && enemyLost)
 		{
-			BattleResult = BATTLE_RESULT_TYPE.DRAW;
-			return DeadClass(true, FinishType);
+			playerLost = BattlePlayer.IsSelfTurn;
 		}
 		BattleResult = playerLost ? BATTLE_RESULT_TYPE.LOSE : BATTLE_RESULT_TYPE.WIN;
 		var result = SequentialVfxPlayer.Create();

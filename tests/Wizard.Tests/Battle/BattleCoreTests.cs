@@ -122,6 +122,12 @@ namespace Wizard.Tests.Battle
 			Assert.True(battle.BattleEnemy.Class.Life <= 0);
 			Assert.True(battle.IsBattleEnd);
 			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.WIN, battle.BattleResult);
+
+			// Both leaders fall at once on the player's turn: the player loses.
+			var both = new TestBattleMgr();
+			both.BattlePlayer.Class.Damage(25, true);
+			both.BattlePlayer.Attack(both.InPlay(true, both.Card(true, 5, 25, 5)), both.BattleEnemy.Class, new SkillProcessor());
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, both.BattleResult);
 		}
 
 		[Fact]
