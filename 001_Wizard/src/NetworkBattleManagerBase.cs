@@ -342,7 +342,7 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 		bool enemyLost = BattleEnemy.Class != null && BattleEnemy.Class.Life <= 0;
 		if (playerLost && enemyLost)
 		{
-			return BattlePlayer.IsSelfTurn ? NetworkBattleReceiver.RESULT_CODE.LifeWin : NetworkBattleReceiver.RESULT_CODE.LifeLose;
+			return BattlePlayer.IsSelfTurn ? NetworkBattleReceiver.RESULT_CODE.LifeLose : NetworkBattleReceiver.RESULT_CODE.LifeWin;
 		}
 		if (playerLost)
 		{
