@@ -765,9 +765,14 @@ public abstract class BattleMgrBase
 		BattleResult = playerLost ? BATTLE_RESULT_TYPE.LOSE : BATTLE_RESULT_TYPE.WIN;
 		var result = SequentialVfxPlayer.Create();
 		result.Register(DeadClass(playerLost, FinishType));
-		result.Register(InstantVfx.Create(() => InitiateGameEndSequence(!playerLost)));
+		result.Register(IsJudgeEndingBattle ? (VfxBase)InstantVfx.Create(() => InitiateGameEndSequence(!playerLost)) : NullVfx.GetInstance());
 		return result;
 	}
+
+	/// <summary>
+	/// Whether the judge itself starts the result phase; a network battle waits for the server's result.
+	/// </summary>
+	protected virtual bool IsJudgeEndingBattle { get { return true; } }
 
 	/// <summary>
 	/// The leader of a side falls.

@@ -426,7 +426,8 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	/// <summary>
-	/// The result of the code shows, once; with isDestroyClass the losing leader is destroyed first
+	/// The result of the code (the locally judged one when none came, as a replay's finish) shows,
+	/// once; with isDestroyClass the losing leader is destroyed first
 	/// (a retire or a disconnect, where no damage killed it).
 	/// </summary>
 	public void FinishBattleEffect(bool isDestroyClass)
@@ -436,6 +437,10 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 			return;
 		}
 		_isFinishBattleEffect = true;
+		if (JudgeResultReceiveCode == NetworkBattleReceiver.RESULT_CODE.Default)
+		{
+			JudgeResultReceiveCode = JudgeCurrentFinishStatus();
+		}
 		bool isWin = JudgeResultReceiveCode.ToString().EndsWith("Win");
 		var result = SequentialVfxPlayer.Create();
 		result.Register(isDestroyClass ? DeadClass(!isWin, GetFinishTypeByStatus()) : NullVfx.GetInstance());
@@ -475,7 +480,13 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	/// <summary>
-	/// In a network battle the server judges the end; this client only asks it to.
+	/// The result phase follows the server's result (FinishBattleEffect), not the local judge.
+	/// </summary>
+	protected override bool IsJudgeEndingBattle { get { return false; } }
+
+	/// <summary>
+	/// In a network battle the server judges the end; this client only asks it to. A fallen
+	/// leader's death plays here.
 	/// </summary>
 	public override VfxBase JudgeBattleResult()
 	{

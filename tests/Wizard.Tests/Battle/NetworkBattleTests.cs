@@ -162,5 +162,24 @@ namespace Wizard.Tests.Battle
 			Assert.True(battle.IsStopIntervalCheck);
 			Assert.Equal(NetworkBattleReceiver.RESULT_CODE.LifeWin, battle.JudgeResultReceiveCode);
 		}
+
+		[Fact]
+		public void TheLocalJudgeOnlyJudgesAndTheServersResultEndsTheBattleOnce()
+		{
+			var battle = new TestNetworkBattleMgr();
+			int ended = 0;
+			battle.OnWin += () => ended++;
+			battle.BattleEnemy.Class.Damage(25, true);
+			battle.VfxMgr.RegisterSequentialVfx(battle.JudgeBattleResult());
+			for (int i = 0; i < 5; i++) battle.VfxMgr.Update(1f / 60f);
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.WIN, battle.BattleResult);
+			Assert.Equal(0, ended);
+
+			var receiver = battle.GetNetworkBattleReceiver();
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", (int)NetworkBattleReceiver.RESULT_CODE.LifeWin } });
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.BattleFinish, true, new Dictionary<string, object>());
+			for (int i = 0; i < 5; i++) battle.VfxMgr.Update(1f / 60f);
+			Assert.Equal(1, ended);
+		}
 	}
 }
