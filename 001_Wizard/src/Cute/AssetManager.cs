@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using UnityEngine;
 using UnityEngine.Networking;
 using Utility;
@@ -120,7 +118,7 @@ namespace Cute
 
 		private void ReadManifest(string text)
 		{
-			manifestHash = Md5(Encoding.UTF8.GetBytes(text));
+			manifestHash = Cryptographer.MakeMd5(text);
 			foreach (string line in text.Split('\n'))
 			{
 				string[] columns = line.Trim().Split(',');
@@ -184,7 +182,7 @@ namespace Cute
 			{
 				string hash;
 				string path = savePath + name;
-				if (savedHashes.TryGetValue(name, out hash) && File.Exists(path) && Md5(File.ReadAllBytes(path)) != hash)
+				if (savedHashes.TryGetValue(name, out hash) && File.Exists(path) && Cryptographer.MakeMd5(File.ReadAllBytes(path)) != hash)
 				{
 					return false;
 				}
@@ -309,7 +307,7 @@ namespace Cute
 				{
 					yield return www.SendWebRequest();
 					byte[] data = www.error == null ? www.downloadHandler.data : null;
-					if (data != null && Md5(data) == handle.hash)
+					if (data != null && Cryptographer.MakeMd5(data) == handle.hash)
 					{
 						Directory.CreateDirectory(Path.GetDirectoryName(handle.cachePath));
 						File.WriteAllBytes(handle.cachePath, data);
@@ -499,11 +497,6 @@ namespace Cute
 		{
 			int end = name.IndexOf('_');
 			return end < 0 ? name : name.Substring(0, end);
-		}
-
-		private static string Md5(byte[] data)
-		{
-			return BitConverter.ToString(MD5.HashData(data)).Replace("-", string.Empty).ToLowerInvariant();
 		}
 	}
 }

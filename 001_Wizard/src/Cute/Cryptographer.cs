@@ -1,10 +1,12 @@
+using System;
 using System.Security.Cryptography;
 using System.Text;
 
 namespace Cute
 {
 	/// <summary>
-	/// Hashes that the server compares instead of the plain text (the transition code's password).
+	/// Hashes that the server compares instead of the plain text (the transition code's password)
+	/// and that the asset cache checks its files by.
 	/// </summary>
 	public static class Cryptographer
 	{
@@ -13,16 +15,15 @@ namespace Cute
 		/// </summary>
 		public static string MakeMd5(string text)
 		{
-			using (MD5 md5 = MD5.Create())
-			{
-				byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(text));
-				StringBuilder builder = new StringBuilder(hash.Length * 2);
-				foreach (byte b in hash)
-				{
-					builder.Append(b.ToString("x2"));
-				}
-				return builder.ToString();
-			}
+			return MakeMd5(Encoding.UTF8.GetBytes(text));
+		}
+
+		/// <summary>
+		/// MD5 of the bytes, as 32 lower-case hex digits.
+		/// </summary>
+		public static string MakeMd5(byte[] data)
+		{
+			return Convert.ToHexStringLower(MD5.HashData(data));
 		}
 	}
 }
