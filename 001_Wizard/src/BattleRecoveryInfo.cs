@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LitJson;
-using MiniJSON;
 using Wizard;
 
 /// <summary>
@@ -65,82 +64,58 @@ public class BattleRecoveryInfo
 		{
 			return;
 		}
-		battle_id = Get(data, "battle_id").ToLong();
-		roomId = GetString(data, "room_id");
-		is_owner = Get(data, "is_owner").ToBoolean();
-		play_seq = Get(data, "play_seq").ToInt();
-		pub_seq = Get(data, "pub_seq").ToInt();
-		seed = Get(data, "seed").ToInt();
-		field_id = Get(data, "field_id").ToInt();
-		first_turn = Get(data, "first_turn").ToInt();
-		IdxChangeSeed = Get(data, "idx_change_seed").ToInt();
-		node_server_url = GetString(data, "node_server_url");
-		deck_format = Data.ParseApiFormat(Get(data, "deck_format").ToInt());
-		_format = Has(data, "format") ? Data.ParseApiFormat(Get(data, "format").ToInt()) : deck_format;
+		battle_id = data.GetOrNull("battle_id").ToLong();
+		roomId = data.GetStringOrEmpty("room_id");
+		is_owner = data.GetOrNull("is_owner").ToBoolean();
+		play_seq = data.GetOrNull("play_seq").ToInt();
+		pub_seq = data.GetOrNull("pub_seq").ToInt();
+		seed = data.GetOrNull("seed").ToInt();
+		field_id = data.GetOrNull("field_id").ToInt();
+		first_turn = data.GetOrNull("first_turn").ToInt();
+		IdxChangeSeed = data.GetOrNull("idx_change_seed").ToInt();
+		node_server_url = data.GetStringOrEmpty("node_server_url");
+		deck_format = Data.ParseApiFormat(data.GetOrNull("deck_format").ToInt());
+		_format = Has(data, "format") ? Data.ParseApiFormat(data.GetOrNull("format").ToInt()) : deck_format;
 		if (Has(data, "tournament"))
 		{
 			_isConventionRoom = true;
 			ConventionInfo = new ConventionInfo(data["tournament"]);
 		}
-		IsEnableGuildInviteButton = Get(data, "is_invitation_user").ToBoolean();
-		IsMulliganEnd = Get(data, "is_mulligan_end").ToBoolean();
-		IsReceivedDeal = Get(data, "is_received_deal").ToBoolean();
-		deck = ToObject(Get(data, "deck")) as List<object>;
-		play_list = ToObject(Get(data, "play_list")) as Dictionary<string, object>;
+		IsEnableGuildInviteButton = data.GetOrNull("is_invitation_user").ToBoolean();
+		IsMulliganEnd = data.GetOrNull("is_mulligan_end").ToBoolean();
+		IsReceivedDeal = data.GetOrNull("is_received_deal").ToBoolean();
+		deck = data.GetOrNull("deck").ToPlainObject() as List<object>;
+		play_list = data.GetOrNull("play_list").ToPlainObject() as Dictionary<string, object>;
 
-		viewer_id = Get(data, "viewer_id").ToInt();
-		name = GetString(data, "name");
-		chara_id = Get(data, "chara_id").ToInt();
-		class_id = Get(data, "class_id").ToInt();
-		sleeve_id = Get(data, "sleeve_id").ToLong();
-		rank = Get(data, "rank").ToInt();
-		degree_id = Get(data, "degree_id").ToInt();
-		emblem_id = Get(data, "emblem_id").ToLong();
-		country_code = GetString(data, "country_code");
-		IsOfficialUser = Get(data, "is_official_user").ToBoolean();
+		viewer_id = data.GetOrNull("viewer_id").ToInt();
+		name = data.GetStringOrEmpty("name");
+		chara_id = data.GetOrNull("chara_id").ToInt();
+		class_id = data.GetOrNull("class_id").ToInt();
+		sleeve_id = data.GetOrNull("sleeve_id").ToLong();
+		rank = data.GetOrNull("rank").ToInt();
+		degree_id = data.GetOrNull("degree_id").ToInt();
+		emblem_id = data.GetOrNull("emblem_id").ToLong();
+		country_code = data.GetStringOrEmpty("country_code");
+		IsOfficialUser = data.GetOrNull("is_official_user").ToBoolean();
 
-		opponent_viewer_id = Get(data, "opponent_viewer_id").ToInt();
-		opponent_name = GetString(data, "opponent_name");
-		opponent_chara_id = Get(data, "opponent_chara_id").ToInt();
-		opponent_class_id = Get(data, "opponent_class_id").ToInt();
-		opponent_sleeve_id = Get(data, "opponent_sleeve_id").ToLong();
-		opponent_rank = Get(data, "opponent_rank").ToInt();
-		opponent_degree_id = Get(data, "opponent_degree_id").ToInt();
-		opponent_emblem_id = Get(data, "opponent_emblem_id").ToLong();
-		opponent_country_code = GetString(data, "opponent_country_code");
-		opponent_battle_point = Get(data, "opponent_battle_point").ToInt();
-		is_opponent_master_rank = Get(data, "is_opponent_master_rank").ToBoolean();
-		opponent_master_point = Get(data, "opponent_master_point").ToInt();
-		IsOpponentOfficialUser = Get(data, "is_opponent_official_user").ToBoolean();
-		OpponentHighFormatRank = Get(data, "opponent_high_format_rank").ToInt();
+		opponent_viewer_id = data.GetOrNull("opponent_viewer_id").ToInt();
+		opponent_name = data.GetStringOrEmpty("opponent_name");
+		opponent_chara_id = data.GetOrNull("opponent_chara_id").ToInt();
+		opponent_class_id = data.GetOrNull("opponent_class_id").ToInt();
+		opponent_sleeve_id = data.GetOrNull("opponent_sleeve_id").ToLong();
+		opponent_rank = data.GetOrNull("opponent_rank").ToInt();
+		opponent_degree_id = data.GetOrNull("opponent_degree_id").ToInt();
+		opponent_emblem_id = data.GetOrNull("opponent_emblem_id").ToLong();
+		opponent_country_code = data.GetStringOrEmpty("opponent_country_code");
+		opponent_battle_point = data.GetOrNull("opponent_battle_point").ToInt();
+		is_opponent_master_rank = data.GetOrNull("is_opponent_master_rank").ToBoolean();
+		opponent_master_point = data.GetOrNull("opponent_master_point").ToInt();
+		IsOpponentOfficialUser = data.GetOrNull("is_opponent_official_user").ToBoolean();
+		OpponentHighFormatRank = data.GetOrNull("opponent_high_format_rank").ToInt();
 	}
 
 	static bool Has(JsonData data, string key)
 	{
 		return data.Keys.Contains(key) && data[key] != null;
-	}
-
-	static JsonData Get(JsonData data, string key)
-	{
-		return Has(data, key) ? data[key] : null;
-	}
-
-	static string GetString(JsonData data, string key)
-	{
-		var value = Get(data, key);
-		return value == null ? string.Empty : value.ToString();
-	}
-
-	/// <summary>
-	/// A JSON value as the plain objects the battle log readers take (dictionaries, lists, numbers
-	/// and strings). A value sent as a JSON text is read as that text's content.
-	/// </summary>
-	static object ToObject(JsonData value)
-	{
-		if (value == null)
-		{
-			return null;
-		}
-		return Json.Deserialize(value.IsString ? value.ToString() : value.ToJson());
 	}
 }

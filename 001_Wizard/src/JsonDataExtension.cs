@@ -1,9 +1,11 @@
 using System.Globalization;
 using LitJson;
+using MiniJSON;
 
 /// <summary>
 /// Reads a JSON value as a number or a flag whatever JSON type the server sent it as: a number,
-/// a numeric string or a boolean. A missing value (null) reads as 0 or false.
+/// a numeric string or a boolean. A missing value (null) reads as 0 or false. Also reads an
+/// object's value that may be missing, and a value as plain objects.
 /// </summary>
 public static class JsonDataExtension
 {
@@ -80,5 +82,35 @@ public static class JsonDataExtension
 			}
 		}
 		return data.ToDouble() != 0;
+	}
+
+	/// <summary>
+	/// The value under the key; null when the object lacks it.
+	/// </summary>
+	public static JsonData GetOrNull(this JsonData data, string key)
+	{
+		return data.Keys.Contains(key) ? data[key] : null;
+	}
+
+	/// <summary>
+	/// The value under the key as text; empty when the object lacks it or it is null.
+	/// </summary>
+	public static string GetStringOrEmpty(this JsonData data, string key)
+	{
+		var value = data.GetOrNull(key);
+		return value == null ? string.Empty : value.ToString();
+	}
+
+	/// <summary>
+	/// A JSON value as the plain objects the battle log readers take (dictionaries, lists, numbers
+	/// and strings). A value sent as a JSON text is read as that text's content; null stays null.
+	/// </summary>
+	public static object ToPlainObject(this JsonData value)
+	{
+		if (value == null)
+		{
+			return null;
+		}
+		return Json.Deserialize(value.IsString ? value.ToString() : value.ToJson());
 	}
 }

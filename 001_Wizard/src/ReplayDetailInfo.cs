@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using LitJson;
-using MiniJSON;
 
 /// <summary>
 /// A recorded battle as the server returns it for a replay (the "replay detail" API): both
@@ -57,38 +56,38 @@ public class ReplayDetailInfo
 		{
 			return;
 		}
-		seed = Get(data, "seed").ToInt();
-		field_id = Get(data, "field_id").ToInt();
-		first_turn = Get(data, "first_turn").ToInt();
-		play_list = ToObject(Get(data, "play_list")) as Dictionary<string, object>;
-		is_win = Get(data, "is_win").ToBoolean();
-		_battleType = Get(data, "battle_type").ToInt();
+		seed = data.GetOrNull("seed").ToInt();
+		field_id = data.GetOrNull("field_id").ToInt();
+		first_turn = data.GetOrNull("first_turn").ToInt();
+		play_list = data.GetOrNull("play_list").ToPlainObject() as Dictionary<string, object>;
+		is_win = data.GetOrNull("is_win").ToBoolean();
+		_battleType = data.GetOrNull("battle_type").ToInt();
 
-		viewer_id = Get(data, "viewer_id").ToInt();
-		name = GetString(data, "name");
-		chara_id = Get(data, "chara_id").ToInt();
-		class_id = Get(data, "class_id").ToInt();
-		sleeve_id = Get(data, "sleeve_id").ToLong();
-		rank = Get(data, "rank").ToInt();
-		battle_point = Get(data, "battle_point").ToInt();
-		degree_id = Get(data, "degree_id").ToInt();
-		emblem_id = Get(data, "emblem_id").ToLong();
-		country_code = GetString(data, "country_code");
-		IsOfficialUser = Get(data, "is_official_user").ToBoolean();
-		deck = ToObject(Get(data, "deck")) as List<object>;
+		viewer_id = data.GetOrNull("viewer_id").ToInt();
+		name = data.GetStringOrEmpty("name");
+		chara_id = data.GetOrNull("chara_id").ToInt();
+		class_id = data.GetOrNull("class_id").ToInt();
+		sleeve_id = data.GetOrNull("sleeve_id").ToLong();
+		rank = data.GetOrNull("rank").ToInt();
+		battle_point = data.GetOrNull("battle_point").ToInt();
+		degree_id = data.GetOrNull("degree_id").ToInt();
+		emblem_id = data.GetOrNull("emblem_id").ToLong();
+		country_code = data.GetStringOrEmpty("country_code");
+		IsOfficialUser = data.GetOrNull("is_official_user").ToBoolean();
+		deck = data.GetOrNull("deck").ToPlainObject() as List<object>;
 
-		opponent_viewer_id = Get(data, "opponent_viewer_id").ToInt();
-		opponent_name = GetString(data, "opponent_name");
-		opponent_chara_id = Get(data, "opponent_chara_id").ToInt();
-		opponent_class_id = Get(data, "opponent_class_id").ToInt();
-		opponent_sleeve_id = Get(data, "opponent_sleeve_id").ToLong();
-		opponent_rank = Get(data, "opponent_rank").ToInt();
-		opponent_battle_point = Get(data, "opponent_battle_point").ToInt();
-		opponent_degree_id = Get(data, "opponent_degree_id").ToInt();
-		opponent_emblem_id = Get(data, "opponent_emblem_id").ToLong();
-		opponent_country_code = GetString(data, "opponent_country_code");
-		IsOpponentOfficialUser = Get(data, "is_opponent_official_user").ToBoolean();
-		opponent_deck = ToObject(Get(data, "opponent_deck")) as List<object>;
+		opponent_viewer_id = data.GetOrNull("opponent_viewer_id").ToInt();
+		opponent_name = data.GetStringOrEmpty("opponent_name");
+		opponent_chara_id = data.GetOrNull("opponent_chara_id").ToInt();
+		opponent_class_id = data.GetOrNull("opponent_class_id").ToInt();
+		opponent_sleeve_id = data.GetOrNull("opponent_sleeve_id").ToLong();
+		opponent_rank = data.GetOrNull("opponent_rank").ToInt();
+		opponent_battle_point = data.GetOrNull("opponent_battle_point").ToInt();
+		opponent_degree_id = data.GetOrNull("opponent_degree_id").ToInt();
+		opponent_emblem_id = data.GetOrNull("opponent_emblem_id").ToLong();
+		opponent_country_code = data.GetStringOrEmpty("opponent_country_code");
+		IsOpponentOfficialUser = data.GetOrNull("is_opponent_official_user").ToBoolean();
+		opponent_deck = data.GetOrNull("opponent_deck").ToPlainObject() as List<object>;
 	}
 
 	/// <summary>
@@ -98,25 +97,5 @@ public class ReplayDetailInfo
 	{
 		ReplayEndBackScene = backScene;
 		ReplayEndBackSceneParam = backSceneParam;
-	}
-
-	static JsonData Get(JsonData data, string key)
-	{
-		return data.Keys.Contains(key) ? data[key] : null;
-	}
-
-	static string GetString(JsonData data, string key)
-	{
-		var value = Get(data, key);
-		return value == null ? string.Empty : value.ToString();
-	}
-
-	static object ToObject(JsonData value)
-	{
-		if (value == null)
-		{
-			return null;
-		}
-		return Json.Deserialize(value.IsString ? value.ToString() : value.ToJson());
 	}
 }
