@@ -40,14 +40,22 @@ public class OperateReceive
 			return;
 		}
 		RaiseMulligan(receiveData, isPlayer);
+		if (NoteMulligan(isPlayer))
+		{
+			RaiseEndMulligan();
+		}
+	}
+
+	/// <summary>
+	/// Notes that one side's mulligan came back; true once the mulligan is over.
+	/// </summary>
+	protected virtual bool NoteMulligan(bool isPlayer)
+	{
 		if (isPlayer)
 		{
 			_networkBattleData.isPlayerMulliganEnd = true;
 		}
-		if (_networkBattleData.isPlayerMulliganEnd)
-		{
-			RaiseEndMulligan();
-		}
+		return _networkBattleData.isPlayerMulliganEnd;
 	}
 
 	protected bool IsFirstDeal(NetworkBattleReceiver.ReceiveData receiveData)

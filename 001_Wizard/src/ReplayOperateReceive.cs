@@ -13,25 +13,12 @@ public class ReplayOperateReceive : OperateReceive
 	{
 	}
 
-	public override void ReceiveDeal(NetworkBattleReceiver.ReceiveData receiveData, bool isPlayer)
+	protected override bool NoteMulligan(bool isPlayer)
 	{
-		if (IsFirstDeal(receiveData))
-		{
-			RaiseDeal(receiveData, isPlayer);
-			return;
-		}
-		RaiseMulligan(receiveData, isPlayer);
-		if (isPlayer)
-		{
-			_networkBattleData.isPlayerMulliganEnd = true;
-		}
-		else
+		if (!isPlayer)
 		{
 			_isOpponentMulliganEnd = true;
 		}
-		if (_networkBattleData.isPlayerMulliganEnd && _isOpponentMulliganEnd)
-		{
-			RaiseEndMulligan();
-		}
+		return base.NoteMulligan(isPlayer) && _isOpponentMulliganEnd;
 	}
 }
