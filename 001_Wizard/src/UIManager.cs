@@ -3543,6 +3543,13 @@ public class UIManager : MonoBehaviour, IManager {
 			{
 				OpenBrowserInsteadOfWebView(webviewtype, new string[] { Data.ArenaData.SealedMyPageResponseData.ScheduleId.ToString() });
 			}
+			else if(cbWebviewOpen != null)
+			{
+				// The caller puts its own buttons on the web view's dialog.
+				DialogBase dialog = OpenWebView_Inner(webviewtype);
+				dialog.OnClose += cbWebviewClose;
+				cbWebviewOpen(dialog);
+			}
 			else
 			{
 				var ratePackIdStr = ratePackId.ToString();

@@ -51,9 +51,10 @@ namespace WizardServer
             return JsonMapper.ToObject("{}");
         }
 
+        // The terms of service and the privacy policy are not agreed yet (state 0), as for a new player.
         const string GameStartCheck = @"{
             ""transition_account_data"": [], ""now_tutorial_step"": 100, ""is_set_transition_password"": false,
-            ""tos_state"": 1, ""policy_state"": 1, ""tos_id"": 1, ""policy_id"": 1
+            ""tos_state"": 0, ""policy_state"": 0, ""tos_id"": 1, ""policy_id"": 1
         }";
 
         static JsonData Load(JsonData request, JsonData headers)

@@ -67,10 +67,10 @@ namespace Wizard
         }
 
         /// <summary>
-        /// This is not an override of Parse, so callers must invoke it themselves. The title switch
-        /// and the BGM switch are independent, and either, both or neither may apply.
+        /// The title switch and the BGM switch are independent, and either, both or neither may
+        /// apply.
         /// </summary>
-        public int ParseTitleCheckData()
+        protected override int Parse()
         {
             var ret = base.Parse();
 
