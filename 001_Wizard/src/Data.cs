@@ -65,6 +65,7 @@ namespace Wizard
 		public static PlayedTogetherInfo PlayedTogetherInfo;
 		public static MissionInfo MissionInfo;
 		public static MailTop MailTop;
+		public static ReadMail ReadMail;
 		public static PackInfo PackInfo;
 		public static PackOpen PackOpen;
 		public static ItemPurchaseInfo ItemPurchaseInfo;
@@ -128,6 +129,7 @@ namespace Wizard
 			PlayedTogetherInfo = new PlayedTogetherInfo();
 			MissionInfo = new MissionInfo();
 			MailTop = new MailTop();
+			ReadMail = new ReadMail();
 			PackInfo = new PackInfo();
 			PackOpen = new PackOpen();
 			ItemPurchaseInfo = new ItemPurchaseInfo();

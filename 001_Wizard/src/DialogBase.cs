@@ -347,7 +347,7 @@ public class DialogBase : MonoBehaviour
 
 	public void SetObj(GameObject obj, Vector3 localPosition)
 	{
-		obj.transform.parent = _objRoot.transform;
+		obj.transform.parent = transform;
 		obj.transform.localPosition = localPosition;
 		obj.transform.localScale = Vector3.one;
 		obj.SetActive(true);

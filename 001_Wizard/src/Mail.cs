@@ -29,7 +29,7 @@ public class Mail : UIBase
 		UIManager.GetInstance().OnReadyViewScene(true);
 	}
 
-	/// <summary>受け取ったプレゼント(Data.MailTop)を、行(_mailItem)を写して並べ、受け取り期限を出す</summary>
+	/// <summary>受け取ったプレゼント(Data.MailTop)を、行(_mailItem)を写して並べ、受け取り期限を出す。行のボタンでそのプレゼントを受け取る</summary>
 	private void UpdateList()
 	{
 		List<MailData> mails = Data.MailTop.data != null ? Data.MailTop.data.mail_data_list : new List<MailData>();
@@ -48,8 +48,28 @@ public class Mail : UIBase
 				TimeLeftUpdate timeLeft = _items[i].GetComponent<TimeLeftUpdate>();
 				timeLeft.mailData = mails[i];
 				timeLeft.UpdateTime();
+				long presentId = mails[i].present_id;
+				UIEventListener.Get(_items[i].buttons[0].gameObject).onClick = g => Receive(presentId);
 			}
 		}
 		_scrollView.ResetPosition();
+	}
+
+	private static bool IsTutorial
+	{
+		get { return Data.Load.data.user_tutorial.TutorialStep != 100; }
+	}
+
+	private void Receive(long presentId)
+	{
+		TaskManager.GetInstance().StartReadMail(gameObject, "OnReadMail", new List<long> { presentId }, IsTutorial);
+	}
+
+	/// <summary>受け取った後は一覧を取り直して並べ直す</summary>
+	private void OnReadMail()
+	{
+		MailTopTask task = GameMgr.GetIns().GetMailTopTask();
+		task.SetParameter(IsTutorial);
+		StartCoroutine(Cute.Toolbox.NetworkManager.Connect(task, result => UpdateList(), null, null, true, false, true));
 	}
 }

@@ -78,6 +78,18 @@ public class TaskManager : MonoBehaviour
         returnSendObj.SendMessage(returnMsg);
     }
 
+    public void StartReadMail(GameObject sendObj, string msg, System.Collections.Generic.List<long> presentIdList, bool isTutorial)
+    {
+        returnMsg = msg;
+        returnSendObj = sendObj;
+
+        MailReadTask task = new MailReadTask();
+        task.SetParameter(presentIdList, isTutorial);
+        StartCoroutine(
+                getNetworkManager().Connect(task, ReadMail, Wizard.BaseTask.OnRequestFailed, Wizard.BaseTask.OnFailedErrorCode)
+            );
+    }
+
     void ReadMail(Cute.NetworkTask.ResultCode error)
     {
         returnSendObj.SendMessage(returnMsg);
