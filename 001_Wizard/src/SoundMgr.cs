@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Cute;
 using Wizard;
@@ -17,6 +18,7 @@ public class SoundMgr
 	private const string SUBFOLDER_VOICE = "v/";
 	private const string SUBFOLDER_STORY = "c/";
 	private const string ACB_EXTENSION = ".acb";
+	private const string AWB_EXTENSION = ".awb";
 	private const float DEFAULT_BGM_FADE_TIME = 0.5f;
 
 	private Se _se;
@@ -76,18 +78,20 @@ public class SoundMgr
 		get { return Toolbox.AudioManager; }
 	}
 
-	/// <summary>キューシートを読み込み、読み込み後にcallbackを呼ぶ。解放用のパスを返す</summary>
+	/// <summary>キューシートのファイル(.acbと.awb)を落としてAudioManagerに登録し、登録後にcallbackを呼ぶ。解放用のパスを返す</summary>
 	private static string LoadCueSheet(string subFolder, string cueSheet, Action callback)
 	{
-		string path = subFolder + cueSheet.Replace(ACB_EXTENSION, string.Empty) + ACB_EXTENSION;
-		Audio.StartCoroutine(Toolbox.ResourcesManager.LoadAssetAsync(path, () =>
-		{
-			if (callback != null)
-			{
-				callback();
-			}
-		}));
-		return path;
+		string name = cueSheet.Replace(ACB_EXTENSION, string.Empty);
+		Audio.StartCoroutine(AddCueSheet(subFolder, name, callback));
+		return subFolder + name + ACB_EXTENSION;
+	}
+
+	private static IEnumerator AddCueSheet(string subFolder, string name, Action callback)
+	{
+		yield return Toolbox.AssetManager.CacheAssetCoroutine(subFolder + name + ACB_EXTENSION, null);
+		yield return Toolbox.AssetManager.CacheAssetCoroutine(subFolder + name + AWB_EXTENSION, null);
+		Audio.AddCueSheet(name, name + ACB_EXTENSION, subFolder, name + AWB_EXTENSION);
+		callback.Call();
 	}
 
 	private static void UnloadCueSheet(string subFolder, string cueSheet)

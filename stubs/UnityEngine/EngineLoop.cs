@@ -1,7 +1,7 @@
 // Stand-in for the game engine: the frame loop that a host program or a test drives. It calls the
 // scripts' life methods (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, at any
 // access level, as the engine does), runs coroutines and Invoke calls, ends destroyed objects and
-// finishes scene loads.
+// finishes scene loads; the host tells it when the application gains or loses the focus.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,14 @@ namespace UnityEngine
             QuitRequested = true;
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed) Call(b, "OnApplicationQuit");
+        }
+
+        // The application gained or lost the focus, as the host program says: the running scripts
+        // are told (OnApplicationFocus).
+        public static void SetFocus(bool focus)
+        {
+            foreach (MonoBehaviour b in behaviours.ToArray())
+                if (b.awoken && b.isActiveAndEnabled) CallByName(b, "OnApplicationFocus", focus);
         }
 
         // One frame: scene loads and other finished operations, Start, FixedUpdate (once for each

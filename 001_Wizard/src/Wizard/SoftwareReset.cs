@@ -27,10 +27,14 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// The game's objects that outlive scene loads go, so that the boot makes them anew.
+		/// Video hosting, room and offline battle state is reset, and the game's objects that
+		/// outlive scene loads go, so that the boot makes them anew.
 		/// </summary>
 		private static void CleanUp()
 		{
+			VideoHostingUtil.OnSoftwareReset();
+			RoomMatch.RoomBase.OnSoftwareReset();
+			Convention.Offline.OnSoftwareReset();
 			ToolboxGame.DestroyNetworkAgent();
 			if (ToolboxGame.UIManager != null)
 			{

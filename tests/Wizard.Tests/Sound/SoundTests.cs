@@ -1,0 +1,61 @@
+using System;
+using System.Reflection;
+using Cute;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Sound
+{
+	[Collection("Engine")]
+	public class SoundTests
+	{
+		[Fact]
+		public void AnSePlaysOnceItsSheetIsLoaded()
+		{
+			EngineLoop.Reset();
+			try
+			{
+				new GameObject("AssetManager").AddComponent<AssetManager>();
+				// The audio manager with its pools, as the scene holds it: one source in each.
+				var audioObject = new GameObject("AudioManager");
+				audioObject.SetActive(false);
+				var audio = audioObject.AddComponent<AudioManager>();
+				CriAtomSource se = null;
+				foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+				{
+					var parent = new GameObject(pool);
+					parent.transform.SetParent(audioObject.transform);
+					var source = new GameObject("Source").AddComponent<CriAtomSource>();
+					source.transform.SetParent(parent.transform);
+					typeof(AudioManager).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(audio, parent);
+					se = pool == "_seParent" ? source : se;
+				}
+				audioObject.SetActive(true);
+				EngineLoop.Step();
+				GameMgr.CreateIns();
+				// The game managers stop at the UI containers, whose prefabs don't ship; the sound
+				// manager is made before them.
+				Assert.ThrowsAny<Exception>(() => GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")));
+				SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
+
+				sound.PlaySe(Se.TYPE.DRAW);
+				Assert.Equal(CriAtomSource.Status.Stop, se.status);
+
+				bool isLoaded = false;
+				sound.LoadSe("se_battle", () => isLoaded = true);
+				Assert.True(EngineLoop.RunUntil(() => isLoaded, 10));
+				sound.PlaySe(Se.TYPE.DRAW);
+
+				Assert.Equal(CriAtomSource.Status.Prep, se.status);
+				Assert.Equal("se_battle", se.cueSheet);
+				Assert.Equal("draw", se.cueName);
+			}
+			finally
+			{
+				CriAtom.RemoveCueSheet("se_battle");
+				GameMgr.Destroy();
+				EngineLoop.Reset();
+			}
+		}
+	}
+}
