@@ -11,8 +11,10 @@ namespace Wizard
 	/// The game's master tables, read from the CSV files under data/master/ beside the program
 	/// (first line a header, one row a line; Cute.Utility.ConvertCSV splits them). A table whose
 	/// file is not there stays empty. Refresh reads them all and then the AI files of the battle
-	/// to resume; isMasterDataLoaded tells when it is done. The texts of the master rows are read
-	/// from data/master/text_*.csv (id, text); an id with no text is given back as it is.
+	/// to resume; isMasterDataLoaded tells when it is done. EmblemMgr and DegreeMgr stay null until
+	/// the first Refresh, which marks the ids that the load kept for them (acquired_emblem_list,
+	/// acquired_degree_list) as owned. The texts of the master rows are read from
+	/// data/master/text_*.csv (id, text); an id with no text is given back as it is.
 	/// </summary>
 	public class Master
 	{
@@ -89,9 +91,7 @@ namespace Wizard
 			BattleInfo = new List<BattleInformation>();
 			SleeveMgr = new SleeveMgr();
 			SleeveSeriesIdDic = new Dictionary<int, SleeveSeries>();
-			EmblemMgr = new EmblemMgr();
 			EmblemCategoryIdDic = new Dictionary<int, EmblemCategory>();
-			DegreeMgr = new DegreeMgr();
 			DegreeCategoryIdDic = new Dictionary<int, DegreeCategory>();
 			CountryList = new List<Country>();
 			BuildDeckSeriesIdDic = new Dictionary<int, BuildDeckSeries>();
@@ -193,6 +193,7 @@ namespace Wizard
 				var series = new SleeveSeries(columns);
 				SleeveSeriesIdDic[series.Id] = series;
 			}
+			EmblemMgr = new EmblemMgr();
 			foreach (var columns in ReadCsv("emblem"))
 			{
 				EmblemMgr.Add(new Emblem(columns));
@@ -202,6 +203,7 @@ namespace Wizard
 				var category = new EmblemCategory(columns);
 				EmblemCategoryIdDic[category.Id] = category;
 			}
+			DegreeMgr = new DegreeMgr();
 			foreach (var columns in ReadCsv("degree"))
 			{
 				DegreeMgr.Add(new Degree(columns));
@@ -210,6 +212,13 @@ namespace Wizard
 			{
 				var category = new DegreeCategory(columns);
 				DegreeCategoryIdDic[category.Id] = category;
+			}
+			// ロード時に取っておいた獲得エンブレム・称号 (マスターを読む前のロードの分)
+			var loadData = Data.Load.data;
+			if (loadData != null)
+			{
+				loadData.acquired_emblem_list.ForEach(id => { EmblemMgr.Acquired(id); EmblemMgr.UnsetNew(id); });
+				loadData.acquired_degree_list.ForEach(id => { DegreeMgr.Acquired(id); DegreeMgr.UnsetNew(id); });
 			}
 			var countryText = GetTextTable("country");
 			foreach (var columns in ReadCsv("country"))
