@@ -103,6 +103,7 @@ namespace Wizard
 			else if (!isUpdateUI)
 			{
 				IsEnableUpdateUI = false;
+				ChatLogList.AddRange(chatList);
 				_pendingNewLogList.AddRange(chatList);
 				callbackOnSuccess.Call();
 				return;
@@ -130,7 +131,7 @@ namespace Wizard
 			}
 			var pending = new List<ChatMessageInfo>(_pendingNewLogList);
 			_pendingNewLogList.Clear();
-			AddChatLogView(pending, GuildChat.eRequestDirection.NEW);
+			LoadResources(pending, LayoutPlates);
 		}
 
 		/// <summary>
@@ -235,7 +236,9 @@ namespace Wizard
 		/// </summary>
 		private void LayoutPlates()
 		{
-			while (_plateList.Count < ChatLogList.Count)
+			// The new messages still waiting (the last ones) are not laid out yet.
+			int shownCount = ChatLogList.Count - _pendingNewLogList.Count;
+			while (_plateList.Count < shownCount)
 			{
 				var plate = NGUITools.AddChild(_plateRoot.gameObject, _platePrefab.gameObject).GetComponent<GuildChatLogPlate>();
 				plate.Init(this);
@@ -246,7 +249,7 @@ namespace Wizard
 			for (int i = 0; i < _plateList.Count; i++)
 			{
 				var plate = _plateList[i];
-				bool isShown = i < ChatLogList.Count;
+				bool isShown = i < shownCount;
 				plate.gameObject.SetActive(isShown);
 				if (!isShown)
 				{

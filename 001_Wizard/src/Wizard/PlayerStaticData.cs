@@ -332,11 +332,26 @@ namespace Wizard
 		#region テクスチャ
 
 		private static readonly Dictionary<Cute.ResourcesManager.AssetLoadPathType, Texture> _textures = new Dictionary<Cute.ResourcesManager.AssetLoadPathType, Texture>();
+		private static readonly Dictionary<Cute.ResourcesManager.AssetLoadPathType, string> _textureKeys = new Dictionary<Cute.ResourcesManager.AssetLoadPathType, string>();
 
 		private static void LoadTexture(string key, Cute.ResourcesManager.AssetLoadPathType type)
 		{
 			var resourcesManager = Cute.Toolbox.ResourcesManager;
 			_textures[type] = resourcesManager.LoadObject(resourcesManager.GetAssetTypePath(key, type, true), true) as Texture;
+			_textureKeys[type] = key;
+		}
+
+		/// <summary>
+		/// 今のIDのテクスチャを付ける (読んだときからIDが変わっていれば読み直す)
+		/// </summary>
+		private static void AttachTexture(UITexture texture, string key, Cute.ResourcesManager.AssetLoadPathType type)
+		{
+			string loadedKey;
+			if (!_textureKeys.TryGetValue(type, out loadedKey) || loadedKey != key)
+			{
+				LoadTexture(key, type);
+			}
+			AttachTexture(texture, type);
 		}
 
 		private static void AttachTexture(UITexture texture, Cute.ResourcesManager.AssetLoadPathType type)
@@ -397,17 +412,17 @@ namespace Wizard
 
 		public static void AttachUserEmblemTexture(UITexture texture, EmblemTexSize size)
 		{
-			AttachTexture(texture, size == EmblemTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Emblem_M : Cute.ResourcesManager.AssetLoadPathType.Emblem_S);
+			AttachTexture(texture, Data.Master.EmblemMgr.GetResourcePath(UserEmblemID), size == EmblemTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Emblem_M : Cute.ResourcesManager.AssetLoadPathType.Emblem_S);
 		}
 
 		public static void AttachUserDegreeTexture(UITexture texture, DegreeTexSize size)
 		{
-			AttachTexture(texture, size == DegreeTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Degree_M : Cute.ResourcesManager.AssetLoadPathType.Degree_S);
+			AttachTexture(texture, Data.Master.DegreeMgr.GetResourcePath(UserDegreeID), size == DegreeTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Degree_M : Cute.ResourcesManager.AssetLoadPathType.Degree_S);
 		}
 
 		public static void AttachUserCountryTexture(UITexture texture, CountryTexSize size)
 		{
-			AttachTexture(texture, size == CountryTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Country_M : Cute.ResourcesManager.AssetLoadPathType.Country_S);
+			AttachTexture(texture, UserCountryCode, size == CountryTexSize.M ? Cute.ResourcesManager.AssetLoadPathType.Country_M : Cute.ResourcesManager.AssetLoadPathType.Country_S);
 		}
 
 		#endregion
