@@ -24,6 +24,10 @@ namespace Wizard.Tests.Boot
 				Assert.NotNull(Toolbox.DebugManager);
 				Assert.Equal(SceneType.GameTitle, Toolbox.SceneManager.ActiveSceneType);
 				Assert.Equal("ja-JP", CultureInfo.DefaultThreadCurrentCulture.Name);
+
+				// A web view asks the video hosting (a scene object) first, then opens.
+				ToolboxGame.UIManager.OpenWebView(UIManager.WebViewType.HELP);
+				Assert.NotNull(ToolboxGame.UIManager.NowOpenDialog);
 			}
 			finally
 			{
