@@ -17,6 +17,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 		/// </summary>
 		public enum PREPARE_STATE
 		{
+			NOT_ENTRY,
 			CLASS_SELECT,
 			CARD_SELECT,
 			SETTING_COMPLETED,
@@ -46,6 +47,10 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 		public CandidateCardInfo candidateCardInfo = new CandidateCardInfo();
 		public BattleResult battleResult = new BattleResult();
 		public List<ReceivedReward> entryRewardList = new List<ReceivedReward>();
+		/// <summary>
+		/// エントリー済みか (答えに entry_info があるか)
+		/// </summary>
+		public bool isEntry;
 
 		public TwoPickInfo(JsonData data)
 		{
@@ -56,6 +61,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 			var keys = data.Keys;
 			if (keys.Contains("entry_info"))
 			{
+				isEntry = true;
 				var entry = data["entry_info"];
 				entryInfo.maxBattleCount = entry["max_battle_count"].ToInt();
 				entryInfo.isRetire = entry.Keys.Contains("is_retire") && entry["is_retire"].ToBoolean();
@@ -101,10 +107,14 @@ namespace Wizard.Scripts.Network.Data.TaskData.Arena
 		}
 
 		/// <summary>
-		/// クラス未選択ならクラス選択、デッキが揃うまではカード選択、あとは完了
+		/// エントリー前ならエントリー、クラス未選択ならクラス選択、デッキが揃うまではカード選択、あとは完了
 		/// </summary>
 		public PREPARE_STATE GetPrepareState()
 		{
+			if (!isEntry)
+			{
+				return PREPARE_STATE.NOT_ENTRY;
+			}
 			if (classInfo.selectedClassId == 0)
 			{
 				return PREPARE_STATE.CLASS_SELECT;
