@@ -43,6 +43,9 @@ namespace Wizard
             Data.ColosseumBattleFinish.data = colosseumDetail;
 
             new BattleFinishResponsProcessing().Processing(ResponseData, colosseumDetail);
+            // 結果画面の演出 (無ければ出さない)
+            JsonData data = ResponseData["data"];
+            Data.ArenaData.ColosseumData.ResultEffect = data.Keys.Contains("result_effect") ? (ArenaColosseum.eResultEffect)data["result_effect"].ToInt() : ArenaColosseum.eResultEffect.None;
 
             return result;
 		}

@@ -19,6 +19,7 @@ namespace Wizard
 
 			ArenaColosseum colosseumData = Data.ArenaData.ColosseumData;
 			JsonData json = ResponseData["data"];
+			colosseumData.IsRetire = true;
 
 			// ラウンド4以上は、実際は報酬の報酬報酬受取がないので、ここでは反映しない
 			if( (int)Data.ArenaData.ColosseumData.Round < 4 )

@@ -27,6 +27,7 @@ namespace Wizard
 			//エントリーID格納
 			JsonData entryInfo = ResponseData["data"]["entry_info"];
 			tourData.DeckEntryId = entryInfo["id"].ToInt();
+			tourData.IsRetire = entryInfo.Keys.Contains("is_retire") && entryInfo["is_retire"].ToBoolean();
 
 			//コロシアム情報格納
 			ColosseumEntryInfoTask.SetColosseumInfo(ResponseData);
