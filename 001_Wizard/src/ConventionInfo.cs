@@ -32,6 +32,16 @@ public class ConventionInfo
 	/// </summary>
 	public string DeckEntryLimitText { get; private set; }
 
+	/// <summary>
+	/// 番号だけの大会 (観戦で大会の番号を入れた時)
+	/// </summary>
+	public ConventionInfo(string id)
+	{
+		Id = id;
+		Name = string.Empty;
+		DeckEntryLimitText = string.Empty;
+	}
+
 	public ConventionInfo(JsonData data)
 	{
 		var keys = data.Keys;
