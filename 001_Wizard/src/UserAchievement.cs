@@ -6,6 +6,8 @@ using LitJson;
 public class UserAchievement
 {
 	public int achievement_id;
+	public int achievement_type;
+	public int level;
 	public string achievement_name;
 	public int require_number;
 	public int total_count;
@@ -25,6 +27,8 @@ public class UserAchievement
 	{
 		var keys = data.Keys;
 		if (keys.Contains("achievement_id")) { achievement_id = data["achievement_id"].ToInt(); }
+		if (keys.Contains("achievement_type")) { achievement_type = data["achievement_type"].ToInt(); }
+		if (keys.Contains("level")) { level = data["level"].ToInt(); }
 		if (keys.Contains("achievement_name")) { achievement_name = data["achievement_name"].ToString(); }
 		if (keys.Contains("require_number")) { require_number = data["require_number"].ToInt(); }
 		if (keys.Contains("total_count")) { total_count = data["total_count"].ToInt(); }

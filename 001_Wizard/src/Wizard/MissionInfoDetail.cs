@@ -4,7 +4,7 @@ using LitJson;
 namespace Wizard
 {
 	/// <summary>
-	/// ミッション一覧の応答 (user_mission_list, mission_receive_type)
+	/// ミッション一覧の応答 (user_mission_list, user_achievement_list, mission_receive_type)
 	/// </summary>
 	public class MissionInfoDetail
 	{
@@ -18,6 +18,7 @@ namespace Wizard
 		}
 
 		public List<UserMission> user_mission_list = new List<UserMission>();
+		public List<UserAchievement> user_achievement_list = new List<UserAchievement>();
 		public eMissionReceiveType mission_receive_type;
 
 		public MissionInfoDetail(JsonData data)
@@ -26,6 +27,10 @@ namespace Wizard
 			for (int i = 0; keys.Contains("user_mission_list") && i < data["user_mission_list"].Count; i++)
 			{
 				user_mission_list.Add(new UserMission(data["user_mission_list"][i]));
+			}
+			for (int i = 0; keys.Contains("user_achievement_list") && i < data["user_achievement_list"].Count; i++)
+			{
+				user_achievement_list.Add(new UserAchievement(data["user_achievement_list"][i]));
 			}
 			if (keys.Contains("mission_receive_type"))
 			{
