@@ -4,18 +4,19 @@ namespace Wizard
 {
 	/// <summary>
 	/// フォーマットの決まり(IFormatBehavior)を返す。ローテーションはローテーションの決まり、事前リリースは
-	/// 事前リリースのカードマスターを使うローテーションの決まり、
-	/// それ以外(アンリミテッド、全カード、封印戦など)はアンリミテッドの決まりを使う。
+	/// 事前リリースのカードマスターを使うローテーションの決まり、封印戦はシールドプールの決まり、
+	/// それ以外(アンリミテッド、全カードなど)はアンリミテッドの決まりを使う。
 	/// </summary>
 	public static class FormatBehaviorManager
 	{
 		private static readonly IFormatBehavior _rotation = new RotationFormatBehavior();
 		private static readonly IFormatBehavior _unlimited = new UnlimitedFormatBehavior();
 		private static readonly IFormatBehavior _preRotation = new PreRotationFormatBehavior();
+		private static readonly IFormatBehavior _sealed = new SealedFormatBehavior();
 
 		public static IFormatBehavior GetDefaultBehaviour(Format format)
 		{
-			return format == Format.Rotation ? _rotation : format == Format.PreRotation ? _preRotation : _unlimited;
+			return format == Format.Rotation ? _rotation : format == Format.PreRotation ? _preRotation : format == Format.Sealed ? _sealed : _unlimited;
 		}
 
 		/// <summary>デッキのフォーマットの決まり。大会のデッキもそのフォーマットの決まりに従う</summary>
