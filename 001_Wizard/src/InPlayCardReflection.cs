@@ -27,12 +27,34 @@ public class InPlayCardReflection : ReceivePlayActionsReflectionBase
 	}
 
 	/// <summary>
-	/// The attacker and its target stand as a pair in the user's attack selection until the
-	/// attack is played.
+	/// A decided evolve received: it ends the card's selection if one is open, else the card
+	/// evolves with the targets it names.
+	/// </summary>
+	public void ReceiveEvolve(BattleCardBase evolvedCard, List<BattleCardBase> targetCards, bool isPlayer)
+	{
+		if (!CompleteBySelection(evolvedCard, isPlayer))
+		{
+			_battleMgr.VfxMgr.RegisterSequentialVfx(CreateEvolveVfx(evolvedCard, targetCards, isPlayer, null, false));
+		}
+	}
+
+	/// <summary>
+	/// A decided attack received: the attacker and its target stand as a pair while it is played.
+	/// </summary>
+	public void AttackMove(BattleCardBase attackCard, BattleCardBase targetCard, bool isPlayer)
+	{
+		_battleMgr.VfxMgr.RegisterSequentialVfx(SequentialVfxPlayer.Create(
+			InstantVfx.Create(() => RegisterPairToAttackSelectControl(attackCard, targetCard)),
+			_operateMgr.Attack(attackCard, targetCard, isPlayer)));
+	}
+
+	/// <summary>
+	/// The attacker and its target stand as a pair in the attacking side's attack selection until
+	/// the attack is played.
 	/// </summary>
 	protected virtual void RegisterPairToAttackSelectControl(BattleCardBase attackCard, BattleCardBase targetCard)
 	{
-		var control = _battleMgr.BattlePlayer.BattleView.AttackSelectControl;
+		var control = attackCard.SelfBattlePlayer.BattleView.AttackSelectControl;
 		var pair = new AttackSelectControl.AttackPair(attackCard.BattleCardView, targetCard.BattleCardView);
 		pair._attackTarget._isReady = !control.IsCardTranslatable(targetCard.BattleCardView);
 		control.RegisterAttackPair(pair);

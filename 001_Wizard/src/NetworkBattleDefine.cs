@@ -20,6 +20,12 @@ public static class NetworkBattleDefine
 		SelectSkill,
 		SelectObject,
 		SlideObject,
+		// The user's decided play (with or without targets), attack and evolve, and the echo that
+		// a received one was played: the given code names no message for them; these are ours.
+		PlayCard,
+		Attack,
+		Evolve,
+		Echo,
 		TurnEndReady,
 		TurnEndActions,
 		TurnEnd,

@@ -48,6 +48,10 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 			{
 				manager.IsStopIntervalCheck = false;
 			}
+			if (uri == NetworkBattleDefine.NetworkBattleURI.Echo)
+			{
+				manager._isEchoWait = false;
+			}
 		}
 	}
 
@@ -148,6 +152,15 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	public bool IsEchoWait()
 	{
 		return _isEchoWait;
+	}
+
+	/// <summary>
+	/// An echo goes to the server: the messages received after it wait until it is acknowledged
+	/// (SendIntervalTrigger), when an agent sends it.
+	/// </summary>
+	public void StartEchoWait()
+	{
+		_isEchoWait = ToolboxGame.RealTimeNetworkBattle != null;
 	}
 
 	protected virtual NetworkOperationCollectionBase CreateNetworkOperationCollection(NetworkBattleReceiver.ReceiveData receivedData, bool isPlayer)

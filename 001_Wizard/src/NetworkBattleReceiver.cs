@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Wizard;
+using Wizard.Battle.Recovery;
+using Wizard.Battle.View.Vfx;
 using Wizard.RoomMatch;
 
 /// <summary>
@@ -144,6 +146,11 @@ public class NetworkBattleReceiver
 	{
 		var receiveData = new ReceiveData(data);
 		_battleMgr.networkBattleData.SetReceiveData(receiveData);
+		var standardBattleMgr = _battleMgr as NetworkStandardBattleMgr;
+		if (standardBattleMgr != null && !isPlayer)
+		{
+			standardBattleMgr._lastReceivedData = data;
+		}
 		var vfxMgr = _battleMgr.VfxMgr;
 		switch (uri)
 		{
@@ -161,6 +168,15 @@ public class NetworkBattleReceiver
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.SelectSkill:
 				_battleMgr.CreateOperationCollection(receiveData, isPlayer).SelectSkillOperation();
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.PlayCard:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).PlayActionOperation(PlayActionType.Play);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.Attack:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).PlayActionOperation(PlayActionType.Attack);
+				break;
+			case NetworkBattleDefine.NetworkBattleURI.Evolve:
+				_battleMgr.CreateOperationCollection(receiveData, isPlayer).PlayActionOperation(PlayActionType.Evolve);
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.TurnEndReady:
 				_battleMgr.CreateOperationCollection(receiveData, isPlayer).TurnEndReady();

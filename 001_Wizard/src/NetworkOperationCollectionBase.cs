@@ -88,6 +88,35 @@ public class NetworkOperationCollectionBase
 	}
 
 	/// <summary>
+	/// The side's decided play (on the targets picked, if any), attack or evolve.
+	/// </summary>
+	public virtual void PlayActionOperation(PlayActionType actionType)
+	{
+		CheckStateAndCancel(PlayCardAction, InPlayAction, _isPlayer);
+		var card = ActingCard;
+		var targets = TargetCards;
+		if (card == null)
+		{
+			return;
+		}
+		switch (actionType)
+		{
+			case PlayActionType.Play:
+				PlayCardAction.ReceivePlay(card, targets, _isPlayer);
+				break;
+			case PlayActionType.Attack:
+				if (targets.Count > 0)
+				{
+					InPlayAction.AttackMove(card, targets[0], _isPlayer);
+				}
+				break;
+			case PlayActionType.Evolve:
+				InPlayAction.ReceiveEvolve(card, targets, _isPlayer);
+				break;
+		}
+	}
+
+	/// <summary>
 	/// Targets were picked for a skill.
 	/// </summary>
 	public virtual void SelectObjectOperation()

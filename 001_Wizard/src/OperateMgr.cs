@@ -45,6 +45,18 @@ public class OperateMgr
 	/// </summary>
 	OperationRecorderBase Recorder => (_battleMgr as NetworkBattleManagerBase)?.RecoveryRecorder;
 
+	/// <summary>
+	/// The sender of the user's operations in a network battle this client plays, each right after
+	/// it is recorded (the record is stamped with the number of the next message); null for the
+	/// other side's, in a watched or replayed battle, and while a recovery plays back the server's
+	/// log (the server has those).
+	/// </summary>
+	NetworkBattleSender Sender(bool isPlayer)
+	{
+		var networkBattleMgr = _battleMgr as NetworkBattleManagerBase;
+		return isPlayer && networkBattleMgr != null && !(networkBattleMgr is NetworkWatchBattleMgr) && !_battleMgr.IsRecovery ? networkBattleMgr.NetworkSender : null;
+	}
+
 	BattlePlayerBase GetPlayer(bool isPlayer)
 	{
 		return _battleMgr.GetBattlePlayer(isPlayer);
@@ -84,6 +96,7 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		Recorder?.RecordPlay(card, card, selectedCards);
+		Sender(isPlayer)?.SendPlayAction(PlayActionType.Play, card, selectedCards);
 		ClearSelect();
 		return player.PlayCard(card, new SkillProcessor(), WithChoiceCards(card, isPlayer, isEvolve, selectedCards, choiceId));
 	}
@@ -115,6 +128,7 @@ public class OperateMgr
 			return NullVfx.GetInstance();
 		}
 		Recorder?.RecordAttack(attacker, target);
+		Sender(isPlayer)?.SendPlayAction(PlayActionType.Attack, attacker, new[] { target });
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer && OnPlayerAttack != null)
 		{
@@ -184,6 +198,7 @@ public class OperateMgr
 		}
 		EvolvingCard = null;
 		Recorder?.RecordEvolve(card, card, selectedCards);
+		Sender(isPlayer)?.SendPlayAction(PlayActionType.Evolve, card, selectedCards);
 		var result = SequentialVfxPlayer.Create();
 		if (isPlayer)
 		{
@@ -306,6 +321,7 @@ public class OperateMgr
 			OnBeforePlayerTurnEnd();
 		}
 		Recorder?.RecordTurnEnd();
+		Sender(true)?.SendTurnEnd(isTimeOut, false);
 		return TurnEndOperation(isTimeOut);
 	}
 

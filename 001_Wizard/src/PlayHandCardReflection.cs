@@ -17,6 +17,26 @@ public class PlayHandCardReflection : ReceivePlayActionsReflectionBase
 	protected override bool IsEvolve => false;
 
 	/// <summary>
+	/// A decided play received: it ends the card's selection if one is open, else the card is
+	/// played on the targets it names (PlayActionMove) or without any (PlayMove).
+	/// </summary>
+	public void ReceivePlay(BattleCardBase card, List<BattleCardBase> targetCards, bool isPlayer)
+	{
+		if (CompleteBySelection(card, isPlayer))
+		{
+			return;
+		}
+		if (targetCards.Count > 0)
+		{
+			PlayActionMove(card, targetCards, isPlayer);
+		}
+		else
+		{
+			PlayMove(card, isPlayer);
+		}
+	}
+
+	/// <summary>
 	/// The card is set out of the hand and played with the choice made.
 	/// </summary>
 	protected virtual void PlayMove(BattleCardBase playedCard, bool isPlayer = false, List<int> choiceId = null, bool isChoice = false)
@@ -37,12 +57,13 @@ public class PlayHandCardReflection : ReceivePlayActionsReflectionBase
 	}
 
 	/// <summary>
-	/// Tells the server the received action has been played.
+	/// Tells the server the opponent's received action has been played (a recovery echoes only the
+	/// last, once it has played the log back).
 	/// </summary>
 	protected virtual void SendEcho(BattleCardBase receivedCard, PlayActionType actionType)
 	{
 		var networkBattleMgr = _battleMgr as NetworkBattleManagerBase;
-		if (networkBattleMgr != null && networkBattleMgr.NetworkSender != null)
+		if (networkBattleMgr != null && networkBattleMgr.NetworkSender != null && !receivedCard.IsPlayer && !networkBattleMgr.IsRecovery)
 		{
 			networkBattleMgr.NetworkSender.SendEcho(receivedCard.Index, (int)actionType);
 		}

@@ -85,13 +85,23 @@ public abstract class ReceivePlayActionsReflectionBase
 	public virtual void CompleteSelectCard(int selectedCardIndex, bool isSelfCard, bool isEvolve, bool isPlayer = true)
 	{
 		SelectCard(selectedCardIndex, isSelfCard, isEvolve, isPlayer);
-		if (_actingCard == null)
+		CompleteBySelection(_actingCard, isPlayer);
+	}
+
+	/// <summary>
+	/// The card acts on the targets picked in its selection, if it is the one selecting (a decided
+	/// action also ends a selection left open, as a replay leaves it); false when it is not.
+	/// </summary>
+	protected bool CompleteBySelection(BattleCardBase card, bool isPlayer)
+	{
+		if (_actingCard == null || _actingCard != card)
 		{
-			return;
+			return false;
 		}
 		var choiceIds = CompleteChoiceDataIns.ChoiceIds.Count > 0 ? CompleteChoiceDataIns.ChoiceIds.ToList() : null;
 		_battleMgr.VfxMgr.RegisterSequentialVfx(CreateAfterSelectVfx(_actingCard, choiceIds, isPlayer));
 		ClearSelection();
+		return true;
 	}
 
 	public virtual void CancelSelect(bool isPlayer = true)

@@ -3,6 +3,7 @@ namespace Wizard
 	using System.Collections.Generic;
 	using System.Linq;
 	using Wizard.Battle;
+	using Wizard.Battle.View.Vfx;
 
 	/// <summary>
 	/// Sends the operations of this client's side of a network battle to the battle server, one
@@ -96,8 +97,9 @@ namespace Wizard
 		{
 			var emit = new EmitData(uri.ToString(), data ?? new Dictionary<string, object>());
 			_sentData.Add(emit);
+			// The agent numbers it and keeps it until acknowledged, sending it once connected.
 			var agent = ToolboxGame.RealTimeNetworkBattle;
-			if (agent != null && agent.isOpen())
+			if (agent != null)
 			{
 				agent.EmitMsgPack(uri, new Dictionary<string, object>(emit.Data));
 			}
@@ -149,9 +151,29 @@ namespace Wizard
 			Send(NetworkBattleDefine.NetworkBattleURI.RecoveryEnd);
 		}
 
+		/// <summary>
+		/// The user's decided play (on the cards picked for it), attack (on its target) or evolve:
+		/// one message each, under the next sequence number, as the recorder stamps them.
+		/// </summary>
+		public void SendPlayAction(PlayActionType actionType, BattleCardBase card, IEnumerable<BattleCardBase> targetCards)
+		{
+			var uri = actionType == PlayActionType.Attack ? NetworkBattleDefine.NetworkBattleURI.Attack
+				: actionType == PlayActionType.Evolve ? NetworkBattleDefine.NetworkBattleURI.Evolve : NetworkBattleDefine.NetworkBattleURI.PlayCard;
+			Send(uri, new Dictionary<string, object>
+			{
+				{ NetworkBattleDefine.NetworkParameter.playCardIndex, card.Index },
+				{ NetworkBattleDefine.NetworkParameter.actionType, (int)actionType },
+				{ NetworkBattleDefine.NetworkParameter.targetIndexes, (targetCards ?? Enumerable.Empty<BattleCardBase>()).Select(c => (object)NetworkBattleGenericTool.CardToIndexText(c)).ToList() },
+			});
+		}
+
+		/// <summary>
+		/// Tells the server a received action was played; the next messages wait for its ack.
+		/// </summary>
 		public void SendEcho(int playCardIndex, int actionType)
 		{
-			Send(NetworkBattleDefine.NetworkBattleURI.TurnEndActions, new Dictionary<string, object>
+			_battleMgr.StartEchoWait();
+			Send(NetworkBattleDefine.NetworkBattleURI.Echo, new Dictionary<string, object>
 			{
 				{ NetworkBattleDefine.NetworkParameter.playCardIndex, playCardIndex },
 				{ NetworkBattleDefine.NetworkParameter.actionType, actionType },

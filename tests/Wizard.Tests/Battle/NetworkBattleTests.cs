@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using LitJson;
+using UnityEngine;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Recovery;
 using Wizard.Battle.Resource;
@@ -34,15 +36,15 @@ namespace Wizard.Tests.Battle
 				return new Contents { RecoveryRecordManager = recoveryRecordManager ?? new NullRecoveryRecordManager() };
 			}
 
-			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null) : base(NewContents(recoveryRecordManager))
+			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null, bool isPlayerTurn = true) : base(NewContents(recoveryRecordManager))
 			{
 				IsVirtualBattle = true;
 				CreateClassCard(true, 1);
 				CreateClassCard(false, 2);
-				BattlePlayer.TurnStart(new SkillProcessor(), false);
+				GetBattlePlayer(isPlayerTurn).TurnStart(new SkillProcessor(), false);
 			}
 
-			public BattleCardBase Card(bool isPlayer, int id, int atk, int life, string skill = "")
+			public BattleCardBase Card(bool isPlayer, int id, int atk, int life, string skill = "", int index = -1)
 			{
 				var data = new JsonData();
 				data["card_id"] = id;
@@ -54,7 +56,7 @@ namespace Wizard.Tests.Battle
 				data["timing"] = skill == string.Empty ? string.Empty : "when_play";
 				data["skill_target"] = skill == string.Empty ? string.Empty : "character=me&target=self";
 				data["skill_option"] = string.Empty;
-				var card = CreateBattleCard(new CardParameter(data), isPlayer);
+				var card = CreateBattleCard(new CardParameter(data), isPlayer, index);
 				GetBattlePlayer(isPlayer).MoveToHand(new List<BattleCardBase> { card });
 				return card;
 			}
@@ -180,6 +182,94 @@ namespace Wizard.Tests.Battle
 			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.BattleFinish, true, new Dictionary<string, object>());
 			for (int i = 0; i < 5; i++) battle.VfxMgr.Update(1f / 60f);
 			Assert.Equal(1, ended);
+		}
+
+		/// <summary>
+		/// The battle server's agent, without a connection: it numbers and keeps what is sent.
+		/// </summary>
+		static RealTimeNetworkBattleAgent StartAgent()
+		{
+			EngineLoop.Reset();
+			new GameObject("TaskManager").AddComponent<TaskManager>();
+			return new GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
+		}
+
+		static void StopAgent()
+		{
+			ToolboxGame.SetRealTimeNetworkBattle(null);
+			EngineLoop.Reset();
+		}
+
+		[Fact]
+		public void TheUsersPlayAndAttackGoOutWithTheNextNumbersAndAreReplayedOnTheOpponentsSide()
+		{
+			RecoveryRecordManagerBase.DeleteRecoveryFile();
+			var user = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager());
+			var agent = StartAgent();
+			try
+			{
+				user.StartRecoveryRecording();
+				user.BattlePlayer.SetPpTotal(5);
+				var attacker = user.Card(true, 100000001, 3, 4, "quick", 40);
+				var defender = user.Card(false, 100000002, 1, 3, "", 41);
+				user.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+				int next = agent.GetCurrentSequenceNumber() + 1;
+
+				user.OperateMgr.PlayCard(attacker, true);
+				user.OperateMgr.Attack(attacker, defender, true);
+
+				// One message each, under the number the recovery record was stamped with.
+				var sent = user.NetworkSender.SentData.ToList();
+				Assert.Equal(new[] { "PlayCard", "Attack" }, sent.Select(e => e.Uri));
+				Assert.Equal(next + 1, agent.LastEmitSeqNumber);
+				var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
+				Assert.Equal(next, (int)operations[0]["seq"]);
+				Assert.Equal(next + 1, (int)operations[1]["seq"]);
+
+				// The opponent's client has the same cards, the user's being its opponent's.
+				var opponent = new TestNetworkBattleMgr(null, false);
+				opponent.BattleEnemy.SetPpTotal(5);
+				var played = opponent.Card(false, 100000001, 3, 4, "quick", 40);
+				var target = opponent.Card(true, 100000002, 1, 3, "", 41);
+				opponent.BattlePlayer.CardManagement(target, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+				foreach (var message in sent)
+				{
+					opponent.GetNetworkBattleReceiver().ReceivedMessage((NetworkBattleDefine.NetworkBattleURI)System.Enum.Parse(typeof(NetworkBattleDefine.NetworkBattleURI), message.Uri), true, message.Data);
+				}
+
+				Assert.True(played.IsInplay);
+				Assert.Equal(4, opponent.BattleEnemy.Pp);
+				Assert.Equal(3, played.Life);
+				Assert.Contains(target, opponent.BattlePlayer.CemeteryList);
+				Assert.Equal("Echo", opponent.NetworkSender.SentData.Single().Uri);
+			}
+			finally
+			{
+				StopAgent();
+				RecoveryRecordManagerBase.DeleteRecoveryFile();
+			}
+		}
+
+		[Fact]
+		public void TheUsersTurnEndIsSent()
+		{
+			var user = new TestNetworkBattleMgr();
+			var agent = StartAgent();
+			try
+			{
+				int next = agent.GetCurrentSequenceNumber() + 1;
+				user.VfxMgr.RegisterSequentialVfx(user.OperateMgr.PlayerTurnEnd(true));
+
+				var sent = user.NetworkSender.SentData.Single();
+				Assert.Equal("TurnEnd", sent.Uri);
+				Assert.Equal(true, sent.Data[NetworkBattleDefine.NetworkParameter.isTimeOut]);
+				Assert.Equal(next, agent.LastEmitSeqNumber);
+				Assert.False(user.BattlePlayer.IsSelfTurn);
+			}
+			finally
+			{
+				StopAgent();
+			}
 		}
 	}
 }
