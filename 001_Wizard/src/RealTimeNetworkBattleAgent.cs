@@ -384,9 +384,19 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
 		{
 			if ( Enum.IsDefined( typeof( NetworkBattleDefine.NetworkBattleURI ), receiveUri ) && _networkBattleManager != null )
 			{
-				_networkBattleManager.GetNetworkBattleReceiver().ReceivedMessage( receiveUri, IsDataHaveSequenceNumber( synchronizeData ), synchronizeData );
+				_networkBattleManager.GetNetworkBattleReceiver().ReceivedMessage( receiveUri, IsDataHaveSequenceNumber( synchronizeData ), synchronizeData, IsSelfData( synchronizeData ) );
 			}
 		}
+	}
+
+	/// <summary>
+	/// Whether the message is the user's own (its "vid" is the user's viewer id), as the recovery,
+	/// watch and replay handlers tell the sides apart.
+	/// </summary>
+	bool IsSelfData(Dictionary<string, object> synchronizeData)
+	{
+		object vid;
+		return synchronizeData.TryGetValue("vid", out vid) && Convert.ToInt32(vid) == GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
 	}
 
 	protected override void OnDestroy()

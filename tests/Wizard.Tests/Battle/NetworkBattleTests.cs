@@ -271,5 +271,37 @@ namespace Wizard.Tests.Battle
 				StopAgent();
 			}
 		}
+
+		[Fact]
+		public void TheOpponentsMulliganReachesItsSide()
+		{
+			var battle = new TestNetworkBattleMgr();
+			var deck = Enumerable.Range(50, 5).Select(i => battle.Card(false, 100000010 + i, 1, 1, "", i)).ToList();
+			battle.BattleEnemy.MoveToDeck(deck);
+			var agent = StartAgent();
+			try
+			{
+				agent.SetNetworkBattleMgr(battle);
+				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
+				// The phase joins the mulligan messages; its manager draws the first cards as its setup does.
+				new NetworkMulliganPhase(battle, battle.NetworkSender);
+				var mulligan = (MulliganMgrBase)battle.MulliganMgr;
+				mulligan.InitMulligan(null, null);
+				mulligan.MulliganStartDraw(battle.IsFirst, new SkillProcessor());
+				int self = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
+
+				// The deal, the opponent's hand after its exchange and the user's, as the agent receives them.
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 61, 62 } } });
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self + 1 }, { "dealIndexes", new List<object> { 50, 52, 53 } } });
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 61, 63 } } });
+
+				Assert.Equal(new[] { 50, 52, 53 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
+				Assert.Contains(deck[1], battle.BattleEnemy.DeckCardList);
+			}
+			finally
+			{
+				StopAgent();
+			}
+		}
 	}
 }

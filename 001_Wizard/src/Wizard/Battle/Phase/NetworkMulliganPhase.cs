@@ -1,24 +1,30 @@
 using System.Collections.Generic;
+using System.Linq;
 using Wizard.Battle.Mulligan;
 using Wizard.Battle.View.Vfx;
 
 namespace Wizard.Battle.Phase
 {
 	/// <summary>
-	/// The mulligan of a network battle: the server deals, this side's exchange is sent to it, and
-	/// the opponent's comes from it.
+	/// The mulligan of a network battle: the server deals, this side's exchange is sent to it when
+	/// submitted, the opponent's comes from it, and the battle starts once the server has ended the
+	/// mulligan.
 	/// </summary>
 	public class NetworkMulliganPhase : MulliganPhaseBase
 	{
 		protected readonly NetworkBattleManagerBase _networkBattleMgr;
 		protected readonly NetworkBattleSender _networkBattleSender;
+		bool _isEndMulligan;
 
 		public NetworkMulliganPhase(NetworkBattleManagerBase networkBattleMgr, NetworkBattleSender networkBattleSender) : base(networkBattleMgr)
 		{
 			_networkBattleMgr = networkBattleMgr;
 			_networkBattleSender = networkBattleSender;
 			Initialize(new SingleMulliganMgr());
+			_mulliganMgr.OnSubmit += SendMulligan;
 			_networkBattleMgr.OperateReceive.OnReceiveDeal += StartDeal;
+			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan += ReceiveOpponentMulligan;
+			_networkBattleMgr.OperateReceive.OnEndMulligan += EndMulligan;
 		}
 
 		public override VfxBase Setup()
@@ -27,12 +33,47 @@ namespace Wizard.Battle.Phase
 			return base.Setup();
 		}
 
+		public override VfxWith<IPhase> Update(float dt)
+		{
+			if (_isEndMulligan)
+			{
+				return base.Update(dt);
+			}
+			_battleMgr.VfxMgr.Update(dt);
+			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
+		}
+
 		public override VfxBase Teardown()
 		{
 			_networkBattleMgr.OperateReceive.OnReceiveDeal -= StartDeal;
-			var abandoned = _mulliganMgr.PlayerMlgCtrl != null ? _mulliganMgr.PlayerMlgCtrl.AbandonList : new List<BattleCardBase>();
-			_networkBattleSender.SendMulligan(System.Linq.Enumerable.Select(abandoned, c => c.Index));
+			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan -= ReceiveOpponentMulligan;
+			_networkBattleMgr.OperateReceive.OnEndMulligan -= EndMulligan;
 			return base.Teardown();
+		}
+
+		void SendMulligan()
+		{
+			_networkBattleSender.SendMulligan(_mulliganMgr.PlayerMlgCtrl.AbandonList.Select(c => c.Index));
+		}
+
+		/// <summary>
+		/// The opponent's hand after its exchange: its first cards not in it go back into the deck
+		/// and the cards of it are drawn in their places.
+		/// </summary>
+		VfxBase ReceiveOpponentMulligan(List<int> mulliganAfterCardIndexes)
+		{
+			var opponent = _mulliganMgr.OpponentMlgCtrl;
+			opponent.SetMulliganAfterCardIndexList(mulliganAfterCardIndexes);
+			List<BattleCardBase> abandonList = null;
+			List<int> abandonListIndex = null;
+			opponent.GetAbandonCardList(_battleMgr, ref abandonList, ref abandonListIndex);
+			return SequentialVfxPlayer.Create(opponent.DrawFirstMulliganCard(), opponent.SubmitMulliganVfx(abandonList));
+		}
+
+		VfxBase EndMulligan()
+		{
+			_isEndMulligan = true;
+			return NullVfx.GetInstance();
 		}
 	}
 }
