@@ -439,6 +439,16 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	}
 
 	/// <summary>
+	/// The server's result (its judge result or battle finish) ends the battle through the
+	/// manager's own finish (FinishBattleSend), which a watched or replayed battle makes its own.
+	/// </summary>
+	public void ReceiveBattleFinish()
+	{
+		SettingNetworkBattleEnd();
+		FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
+	}
+
+	/// <summary>
 	/// The result of the code (the locally judged one when none came, as a replay's finish) shows,
 	/// once; with isDestroyClass the losing leader is destroyed first
 	/// (a retire or a disconnect, where no damage killed it).

@@ -208,8 +208,7 @@ public class NetworkBattleReceiver
 					ToolboxGame.RealTimeNetworkBattle.FinishBattleTask();
 					break;
 				}
-				_battleMgr.SettingNetworkBattleEnd();
-				_battleMgr.FinishBattleEffect(false);
+				_battleMgr.ReceiveBattleFinish();
 				break;
 			case NetworkBattleDefine.NetworkBattleURI.OppoDisconnect:
 				_battleMgr.opponentDisconnectToDispChecker.SetIsDisconnect(true);
