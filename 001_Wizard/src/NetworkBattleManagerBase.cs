@@ -48,6 +48,10 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 			{
 				manager.IsStopIntervalCheck = false;
 			}
+			if (uri == NetworkBattleDefine.NetworkBattleURI.Echo)
+			{
+				manager._isEchoWait = false;
+			}
 		}
 	}
 
@@ -148,6 +152,15 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	public bool IsEchoWait()
 	{
 		return _isEchoWait;
+	}
+
+	/// <summary>
+	/// An echo goes to the server: the messages received after it wait until it is acknowledged
+	/// (SendIntervalTrigger), when an agent sends it.
+	/// </summary>
+	public void StartEchoWait()
+	{
+		_isEchoWait = ToolboxGame.RealTimeNetworkBattle != null;
 	}
 
 	protected virtual NetworkOperationCollectionBase CreateNetworkOperationCollection(NetworkBattleReceiver.ReceiveData receivedData, bool isPlayer)
@@ -423,6 +436,16 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 				FinishBattleEffect(GetFinishTypeByStatus() == FINISH_TYPE.RETIRE || GetFinishTypeByStatus() == FINISH_TYPE.DISCONNECT);
 				break;
 		}
+	}
+
+	/// <summary>
+	/// The server's result (its judge result or battle finish) ends the battle through the
+	/// manager's own finish (FinishBattleSend), which a watched or replayed battle makes its own.
+	/// </summary>
+	public void ReceiveBattleFinish()
+	{
+		SettingNetworkBattleEnd();
+		FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.Normal);
 	}
 
 	/// <summary>
