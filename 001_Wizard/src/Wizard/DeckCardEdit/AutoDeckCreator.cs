@@ -252,7 +252,7 @@ namespace Wizard.DeckCardEdit
         /// <param name="cardId">ベースIDを判定するカードID</param>
         /// <param name="inFormat">フォーマット</param>
         /// <returns>一定枚数に到達していたらtrue</returns>
-        static bool IsMaxSameKindCardNum( List<int> deck, int cardId, Format inFormat, IFormatBehavior behavior )
+        public static bool IsMaxSameKindCardNum( List<int> deck, int cardId, Format inFormat, IFormatBehavior behavior )
         {
             var baseCardId = GetBaseID( cardId, behavior );
 

@@ -34,6 +34,10 @@ namespace Wizard.DeckCardEdit
 		public int MaxPage { get; set; }
 		/// <summary>進化後の姿で見せるか</summary>
 		public bool IsEvolveMode { get; set; }
+		/// <summary>編集しているデッキ(デッキ編集の時)。カードはその決まりで入れる</summary>
+		public DeckData Deck { get; set; }
+		/// <summary>同じカードの上限(とデッキの決まり)を守るか。守らなければ所持枚数まで選べる</summary>
+		public bool IsSameKindCardNumLimited { get; set; } = true;
 
 		/// <summary>一覧のページのカードを並べ終えた時</summary>
 		public event Action OnCreatePagingCard;
@@ -105,8 +109,9 @@ namespace Wizard.DeckCardEdit
 		}
 
 		/// <summary>
-		/// カードを選択枠に1枚入れる。同じカードの上限か所持枚数に達していれば入れずに-1。
-		/// 入れたら選択枠での並び位置を返す。
+		/// カードを選択枠に1枚入れる。所持枚数に達したか、同じカードの上限を守る時はデッキの決まり
+		/// (AutoDeckCreatorと同じ、フォーマットの同じベースカードの上限、デッキのクラスと中立のみ、
+		/// 保存できる枚数)に外れれば入れずに-1。入れたら選択枠での並び位置を返す。
 		/// </summary>
 		public virtual int InsertToSelectionArea(CardObject card)
 		{
@@ -116,14 +121,28 @@ namespace Wizard.DeckCardEdit
 			}
 			int inSelection = CountCardNumInSelectionArea(card.ids, _isIncludingSpotCard);
 			int owned = _formatBehavior.GetPossessionCardNum(card.ids, _isSelectableSpotCard);
-			int max = CardObject.SameKindNumMaxFormat(card.ids, Format.Max, _formatBehavior);
-			if (inSelection >= owned || inSelection >= max)
+			if (inSelection >= owned || (IsSameKindCardNumLimited && !IsInsertableToDeck(card.ids)))
 			{
 				return -1;
 			}
 			int index = SelectionAreaList.Add(card.ids);
 			UpdateCardInfo(card);
 			return index;
+		}
+
+		private bool IsInsertableToDeck(int cardId)
+		{
+			List<int> deckCards = SelectionAreaList.CardList.SelectMany(c => Enumerable.Repeat(c.ids, c.TotalCardNum)).ToList();
+			if (AutoDeckCreator.IsMaxSameKindCardNum(deckCards, cardId, Deck != null ? Deck.Format : Format.Max, _formatBehavior))
+			{
+				return false;
+			}
+			if (Deck == null)
+			{
+				return true;
+			}
+			CardBasePrm.ClanType clan = CardMaster.GetInstance(_formatBehavior.CardMasterUseType).GetCardParameterFromId(cardId).Clan;
+			return (clan == CardBasePrm.ClanType.E_CLAN_NEUTRAL || (int)clan == Deck.GetDeckClassID()) && deckCards.Count < _formatBehavior.DeckSavableCardNumMax;
 		}
 
 		/// <summary>カードを選択枠から1枚外す。外した種類の並び位置を返す(無ければ-1)</summary>

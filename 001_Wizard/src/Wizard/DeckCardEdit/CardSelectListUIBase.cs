@@ -89,6 +89,13 @@ namespace Wizard.DeckCardEdit
 			_isSlideEnd = false;
 		}
 
+		/// <summary>画面ごとの設定(同じカードの上限を守るか)を、作ったカードの束に渡す</summary>
+		public override void onFirstStart()
+		{
+			_cardBundle.IsSameKindCardNumLimited = _enableSelectSameKindCardNum;
+			base.onFirstStart();
+		}
+
 		/// <summary>選ぶ時の演出に使うアセット</summary>
 		protected List<string> GetEffectAssetPathList()
 		{

@@ -96,6 +96,7 @@ namespace Wizard.DeckCardEdit
 			SetupSimpleDetail();
 			HideDetail();
 			FetchPagingCard();
+			_cardBundle.Deck = s_deck;
 			if (s_deck != null)
 			{
 				SetAllDeckCards(s_deck.GetCardIdList(), null, 0f);
@@ -192,7 +193,7 @@ namespace Wizard.DeckCardEdit
 			{
 				_isSaving = false;
 				backupExec.Call();
-			}, result => _isSaving = false));
+			}, result => _isSaving = false, code => _isSaving = false));
 			return false;
 		}
 	}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Cute;
+using LitJson;
+using UnityEngine;
+using Xunit;
+using Wizard.Scripts.UI.Maintenance;
+
+namespace Wizard.Tests.Deck
+{
+	/// <summary>
+	/// The managers a screen of the game runs on, as the program's scenes hold them, a player who
+	/// has finished the tutorial, and a game server on loopback that the test answers.
+	/// </summary>
+	public abstract class GameScreens : IDisposable
+	{
+		readonly HttpListener _listener = new HttpListener();
+		readonly string _server = Environment.GetEnvironmentVariable(CustomPreference.SERVER_SETTING);
+		readonly LoadDetail _loaded = Wizard.Data.Load.data;
+		protected readonly NetworkManager Network;
+
+		protected GameScreens()
+		{
+			EngineLoop.Reset();
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			string address = "http://" + probe.LocalEndpoint;
+			probe.Stop();
+			_listener.Prefixes.Add(address + "/");
+			_listener.Start();
+			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, address);
+			Wizard.Data.Load.data = new LoadDetail
+			{
+				RotationCardSetList = new List<int> { 10001 },
+				UnlimitedRestrictedCardList = new List<UnlimitedRestrictedCard>(),
+				user_crystal_count = new UserCrystalCount(),
+				user_tutorial = new UserTutorial { tutorial_step = 100 },
+			};
+			Toolbox.AudioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
+			GameMgr.CreateIns();
+			try
+			{
+				GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
+			}
+			catch (NullReferenceException)
+			{
+				// The managers are made; the UI container's prefab does not ship.
+			}
+			Network = new GameObject("_Network").AddComponent<NetworkManager>();
+			Toolbox.AssetManager = new GameObject("AssetManager").AddComponent<AssetManager>();
+			Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
+			var ui = new GameObject("UIManager");
+			ui.AddComponent<UIBase_CardManager>();
+			ui.AddComponent<UIManager>();
+			EngineLoop.Step();
+		}
+
+		public void Dispose()
+		{
+			_listener.Close();
+			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, _server);
+			Wizard.Data.Load.data = _loaded;
+			EngineLoop.Reset();
+		}
+
+		/// <summary>Answers the next request with the data (result code 1, or the one given); gives its path.</summary>
+		protected Task<string> Answer(string data, int resultCode = 1)
+		{
+			string json = "{\"data_headers\":{\"result_code\":" + resultCode + "},\"data\":" + data + "}";
+			return Task.Run(() =>
+			{
+				HttpListenerContext context = _listener.GetContext();
+				byte[] answer = Encoding.UTF8.GetBytes(NetworkCodec.Encode(JsonMapper.ToObject(json)));
+				context.Response.OutputStream.Write(answer, 0, answer.Length);
+				context.Response.Close();
+				return context.Request.Url.AbsolutePath;
+			});
+		}
+
+		/// <summary>Runs the frames until the answer has come and is handled.</summary>
+		protected void RunUntilAnswered(Task<string> answer)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted && !Network.isConnect; }, 3000));
+		}
+
+		/// <summary>The server's card master from (card id, base card id, clan, card set) rows; copies owned of each.</summary>
+		protected static void Cards(int owned, params int[][] cards)
+		{
+			var rows = new List<string>();
+			var ownCards = new Dictionary<int, int>();
+			foreach (int[] c in cards)
+			{
+				rows.Add("{\"card_id\":" + c[0] + ",\"base_card_id\":" + c[1] + ",\"clan\":" + c[2] + ",\"card_set_id\":" + c[3] + "}");
+				ownCards[c[0]] = owned;
+			}
+			CardMaster.ParseCardMaster(new LoadTask.ResponceCardMasterData(JsonMapper.ToObject("{\"card_master_hash\":\"screens\",\"card_master\":[" + string.Join(",", rows) + "]}")), null);
+			CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
+			GameMgr.GetIns().GetDataMgr().SetUserOwnCardData(ownCards);
+		}
+	}
+}
