@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Wizard
 {
 	/// <summary>
-	/// Crafts and liquefies cards through the server. The cards owned are updated once the server
-	/// has answered, before the callbacks run, so they can read the new counts.
+	/// Crafts and liquefies cards through the server. The server's answer sets the cards and red
+	/// ether held (the task's reward_list) before the callbacks run, so they can read the new counts.
 	/// </summary>
 	public class CardMake : MonoBehaviour
 	{
@@ -32,7 +32,6 @@ namespace Wizard
 			task.SetParameter(ToParameter(new Dictionary<int, int> { { cardId, 1 } }));
 			StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
 			{
-				AddOwnCard(cardId, 1);
 				OnCardBuy.Call();
 			}));
 		}
@@ -43,7 +42,6 @@ namespace Wizard
 			task.SetParameter(ToParameter(new Dictionary<int, int> { { cardId, 1 } }));
 			StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
 			{
-				AddOwnCard(cardId, -1);
 				OnCardSellId.Call(cardId);
 				OnCardSell.Call();
 			}));
@@ -61,7 +59,6 @@ namespace Wizard
 			{
 				foreach (var pair in cards)
 				{
-					AddOwnCard(pair.Key, -pair.Value);
 					OnCardSellId.Call(pair.Key);
 				}
 				OnCardSell.Call();
@@ -81,16 +78,6 @@ namespace Wizard
 		private static IDictionary<string, string> ToParameter(Dictionary<int, int> cardIdNumDict)
 		{
 			return cardIdNumDict.ToDictionary(pair => pair.Key.ToString(), pair => pair.Value.ToString());
-		}
-
-		private static void AddOwnCard(int cardId, int num)
-		{
-			var dataMgr = GameMgr.GetIns().GetDataMgr();
-			var ownCards = dataMgr.ClonePossessionCardDictionary(false);
-			int owned;
-			ownCards.TryGetValue(cardId, out owned);
-			ownCards[cardId] = Mathf.Max(0, owned + num);
-			dataMgr.SetUserOwnCardData(ownCards);
 		}
 	}
 }

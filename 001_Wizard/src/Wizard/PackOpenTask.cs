@@ -6,7 +6,8 @@ namespace Wizard
 {
 	/// <summary>
 	/// Opens packs of a gacha. The cards drawn, each with the sleeve of its pack (the special
-	/// sleeve for a special card), and the rewards become the pack open result.
+	/// sleeve for a special card), and the rewards become the pack open result; the cards drawn
+	/// are added to the cards owned.
 	/// </summary>
 	public class PackOpenTask : BaseTask
 	{
@@ -39,6 +40,8 @@ namespace Wizard
 			JsonData data = ResponseData["data"];
 			var packList = new List<CardPack>();
 			JsonData cards = data["pack_list"];
+			var dataMgr = GameMgr.GetIns().GetDataMgr();
+			var ownCards = dataMgr.ClonePossessionCardDictionary(false);
 			for (int i = 0; i < cards.Count; i++)
 			{
 				var card = new CardPack();
@@ -48,7 +51,11 @@ namespace Wizard
 				card.IsSpecialCard = cards[i].Keys.Contains("is_special_card") && cards[i]["is_special_card"].ToBoolean();
 				card.SleeveId = card.IsSpecialCard ? _packConfig._special_sleeve_id : _packConfig._sleeve_id;
 				packList.Add(card);
+				int owned;
+				ownCards.TryGetValue(card.card_id, out owned);
+				ownCards[card.card_id] = owned + 1;
 			}
+			dataMgr.SetUserOwnCardData(ownCards);
 
 			var rewardList = new List<ArenaReward>();
 			if (data.Keys.Contains("reward_list"))

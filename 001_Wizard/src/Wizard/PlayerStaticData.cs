@@ -170,8 +170,8 @@ namespace Wizard
 		}
 
 		/// <summary>
-		/// 報酬リスト (reward_type, reward_detail_id, reward_number の配列、または1件) の分だけ
-		/// 所持数を増やす
+		/// 報酬リスト (reward_type, reward_detail_id, reward_number の配列、または1件) の所持数に
+		/// する (reward_number は得た後に持っている数、スリーブは獲得済みにする)
 		/// </summary>
 		public static void UpdateHaveUserGoodsNumByJsonData(JsonData jsonDataList)
 		{
@@ -181,16 +181,16 @@ namespace Wizard
 			}
 			if (jsonDataList.IsObject)
 			{
-				AddUserGoods(jsonDataList);
+				SetUserGoods(jsonDataList);
 				return;
 			}
 			for (int i = 0; i < jsonDataList.Count; i++)
 			{
-				AddUserGoods(jsonDataList[i]);
+				SetUserGoods(jsonDataList[i]);
 			}
 		}
 
-		private static void AddUserGoods(JsonData reward)
+		private static void SetUserGoods(JsonData reward)
 		{
 			var type = (UserGoods.Type)reward["reward_type"].ToInt();
 			long id = reward.Keys.Contains("reward_detail_id") ? reward["reward_detail_id"].ToLong() : 0;
@@ -199,16 +199,25 @@ namespace Wizard
 			switch (type)
 			{
 				case UserGoods.Type.Item:
-					UpdateItemNum(id, GetItemNum(id) + number);
+					UpdateItemNum(id, number);
 					break;
 				case UserGoods.Type.RedEther:
-					crystal.red_ether += number;
+					crystal.red_ether = number;
 					break;
 				case UserGoods.Type.Rupy:
-					crystal.rupy += number;
+					crystal.rupy = number;
 					break;
 				case UserGoods.Type.SpotCardPoint:
-					UserSpotCardPointCount += number;
+					UserSpotCardPointCount = number;
+					break;
+				case UserGoods.Type.Card:
+					var dataMgr = GameMgr.GetIns().GetDataMgr();
+					var cards = dataMgr.ClonePossessionCardDictionary(false);
+					cards[(int)id] = number;
+					dataMgr.SetUserOwnCardData(cards);
+					break;
+				case UserGoods.Type.Sleeve:
+					Data.Master.SleeveMgr.Acquired(id);
 					break;
 			}
 		}
