@@ -1,13 +1,14 @@
 using System;
+using System.Linq;
 using Cute;
 using UnityEngine;
 
 namespace Wizard
 {
 	/// <summary>
-	/// Opens the card packs just bought: the pack of the gacha is shown, a tap opens it, and the
-	/// screen goes back to the scene it came from, where the drawn cards are listed. With opening
-	/// skipped, or with no pack to show, the cards are listed at once.
+	/// Opens the card packs just bought: the pack of the gacha is shown, a tap opens it and shows
+	/// the drawn cards, and a further tap goes back to the scene it came from. With opening
+	/// skipped, or with no pack to show, the scene lists the cards at once.
 	/// </summary>
 	public class CardPackManager : MonoBehaviour
 	{
@@ -43,6 +44,13 @@ namespace Wizard
 				return;
 			}
 			_pack = Instantiate(prefab, _packParent != null ? _packParent : transform);
+			UIEventListener.Get(_pack).onClick = go => OpenPack();
+		}
+
+		private void OpenPack()
+		{
+			var cards = Data.PackOpen.data.pack_list;
+			UIManager.GetInstance().CardLoadGachaPack(_pack, cards.Select(card => card.card_id).ToList(), _pack.layer, true, cards.Count > 0 ? cards[0].SleeveId : 3000011);
 			UIEventListener.Get(_pack).onClick = go => Finish();
 		}
 
