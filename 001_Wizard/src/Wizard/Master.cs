@@ -11,9 +11,9 @@ namespace Wizard
 	/// The game's master tables, read from the CSV files under data/master/ beside the program
 	/// (first line a header, one row a line; Cute.Utility.ConvertCSV splits them). A table whose
 	/// file is not there stays empty. Refresh reads them all and then the AI files of the battle
-	/// to resume; isMasterDataLoaded tells when it is done. EmblemMgr and DegreeMgr stay null until
-	/// the first Refresh, which marks the ids that the load kept for them (acquired_emblem_list,
-	/// acquired_degree_list) as owned. The texts of the master rows are read from
+	/// to resume; isMasterDataLoaded tells when it is done. SleeveMgr, EmblemMgr and DegreeMgr stay
+	/// null until the first Refresh, which marks the ids that the load kept for them
+	/// (acquired_sleeve_list, acquired_emblem_list, acquired_degree_list) as owned. The texts of the master rows are read from
 	/// data/master/text_*.csv (id, text); an id with no text is given back as it is.
 	/// </summary>
 	public class Master
@@ -89,7 +89,6 @@ namespace Wizard
 			CardFilterKeyWord = new CardFilterKeyWordMaster();
 			CardDetailVoiceIgnoreList = new List<string>();
 			BattleInfo = new List<BattleInformation>();
-			SleeveMgr = new SleeveMgr();
 			SleeveSeriesIdDic = new Dictionary<int, SleeveSeries>();
 			EmblemCategoryIdDic = new Dictionary<int, EmblemCategory>();
 			DegreeCategoryIdDic = new Dictionary<int, DegreeCategory>();
@@ -184,6 +183,7 @@ namespace Wizard
 				information.ReadCsvColumns(columns);
 				BattleInfo.Add(information);
 			}
+			SleeveMgr = new SleeveMgr();
 			foreach (var columns in ReadCsv("sleeve"))
 			{
 				SleeveMgr.Add(new Sleeve(columns));
@@ -213,12 +213,13 @@ namespace Wizard
 				var category = new DegreeCategory(columns);
 				DegreeCategoryIdDic[category.Id] = category;
 			}
-			// ロード時に取っておいた獲得エンブレム・称号 (マスターを読む前のロードの分)
+			// ロード時に取っておいた獲得エンブレム・称号・スリーブ (マスターを読む前のロードの分)
 			var loadData = Data.Load.data;
 			if (loadData != null)
 			{
 				loadData.acquired_emblem_list.ForEach(id => { EmblemMgr.Acquired(id); EmblemMgr.UnsetNew(id); });
 				loadData.acquired_degree_list.ForEach(id => { DegreeMgr.Acquired(id); DegreeMgr.UnsetNew(id); });
+				loadData.acquired_sleeve_list.ForEach(id => { SleeveMgr.Acquired(id); SleeveMgr.UnsetNew(id); });
 			}
 			var countryText = GetTextTable("country");
 			foreach (var columns in ReadCsv("country"))
