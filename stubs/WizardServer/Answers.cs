@@ -1,6 +1,6 @@
 // Stand-in for the game's server (not rebuilt): its answers, a table of API path -> answer builder,
 // each giving the "data" that the client's own parsing reads (SignUpTask, GameStartCheckTask,
-// LoadTask). Every answer carries data_headers with result_code 1 (success), the server time, the
+// LoadTask, CheckSpecialTitleTask: no special title). Every answer carries data_headers with result_code 1 (success), the server time, the
 // caller's udid and viewer id and a session id; a path the table doesn't hold gets that success
 // with empty data. The player is one who has finished the tutorial, with no cards, decks or items.
 using System;
@@ -20,6 +20,7 @@ namespace WizardServer
             ["tool/signup"] = SignUp,
             ["check/game_start"] = (request, headers) => JsonMapper.ToObject(GameStartCheck),
             ["load/index"] = Load,
+            ["check/special_title"] = (request, headers) => JsonMapper.ToObject(@"{ ""is_display_special_title"": false, ""is_special_bgm"": false }"),
         };
 
         // The card master the program ships with, served to a client that holds another one.
