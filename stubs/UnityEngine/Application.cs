@@ -74,7 +74,8 @@ namespace UnityEngine
 
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
-        // A folder of this user's on this machine that outlives the program.
+        // A folder of this user's on this machine that outlives the program; the setting
+        // WIZARD_SAVE_PATH puts it elsewhere (the tests keep theirs apart so).
         public static string persistentDataPath
         {
             get
@@ -82,7 +83,8 @@ namespace UnityEngine
                 if (persistentPath != null) return persistentPath;
                 string baseFolder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify);
                 if (string.IsNullOrEmpty(baseFolder)) baseFolder = Path.GetTempPath();
-                persistentPath = Path.Combine(baseFolder, "Wizard");
+                string setting = Environment.GetEnvironmentVariable("WIZARD_SAVE_PATH");
+                persistentPath = string.IsNullOrEmpty(setting) ? Path.Combine(baseFolder, "Wizard") : setting;
                 Directory.CreateDirectory(persistentPath);
                 return persistentPath;
             }
