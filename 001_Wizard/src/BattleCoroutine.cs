@@ -29,8 +29,9 @@ public class BattleCoroutine
         {
             // If the host is missing or destroyed, each call loads and creates a new prefab
             // instance.
-            GameObject obj = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
-            // If loading fails, the host stays null and the next call tries again.
+            // Without its prefab a bare host with the prefab's component is made.
+            Object prefab = Resources.Load("Prefab/Game/_BattleCoroutine");
+            GameObject obj = prefab != null ? Object.Instantiate(prefab) as GameObject : new GameObject("_BattleCoroutine", typeof(BattleCoroutineObject));
             if (null != obj)
             {
                 // This takes the first MonoBehaviour on the prefab root as the host.

@@ -84,6 +84,13 @@ public class BattleUI : UIBase
         };
 
         m_SBattleLoad.WaitCallBack();
+
+        // Once the scene has handed its parts to the manager, the battle control loads the opponent and starts the opening.
+        while (!m_SBattleLoad.isLoadEnd)
+        {
+            yield return null;
+        }
+        m_BattleControl.Init();
     }
 
 

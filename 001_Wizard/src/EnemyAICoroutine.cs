@@ -21,7 +21,9 @@ public class EnemyAICoroutine
 		}
 		if (_coroutineObject == null)
 		{
-			GameObject gameObject = Object.Instantiate(Resources.Load("Prefab/Game/_BattleCoroutine")) as GameObject;
+			// Without its prefab a bare host with the prefab's component is made.
+			Object prefab = Resources.Load("Prefab/Game/_BattleCoroutine");
+			GameObject gameObject = prefab != null ? Object.Instantiate(prefab) as GameObject : new GameObject("_BattleCoroutine", typeof(BattleCoroutineObject));
 			if (gameObject != null)
 			{
 				// Every coroutine started or stopped here runs on the first MonoBehaviour found on

@@ -99,6 +99,8 @@ public class SBattleLoad : MonoBehaviour
 			battleMgr._battleCamera = FindObjectOfType<BattleCamera>();
 			battleMgr.BattleStartControl = FindObjectOfType<BattleStartControl>();
 			battleMgr.BattleStartControl?.SetUp(this);
+			// The scene's event agent updates the manager each frame.
+			(GetComponent<UnityEventAgent>() ?? gameObject.AddComponent<UnityEventAgent>()).SetBattleMgr(battleMgr);
 			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.BeginLoading());
 		}
 		isLoadEnd = true;

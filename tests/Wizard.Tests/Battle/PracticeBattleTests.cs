@@ -1,0 +1,100 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Wizard.Battle.Mulligan;
+using Wizard.Battle.Phase;
+using Xunit;
+
+namespace Wizard.Tests.Battle
+{
+	/// <summary>
+	/// A practice battle as the program opens it: the start up to its game managers (SetUp makes
+	/// them; the start stops at the UI container, whose prefab does not ship), the battle's data as
+	/// the deck and class selections leave it, and the battle screen BattleUI with blank scene parts
+	/// (its prefab does not ship), on the engine's frames. Each test begins at the mulligan.
+	/// </summary>
+	[Collection("Engine")]
+	public class PracticeBattleTests : IDisposable
+	{
+		readonly CultureInfo _culture = CultureInfo.DefaultThreadCurrentCulture;
+		readonly BattleMgrBase _battle;
+
+		public PracticeBattleTests()
+		{
+			Forget();
+			WizardBoot.Program.Start();
+			Assert.True(EngineLoop.RunUntil(() => GameMgr.GetIns() != null && GameMgr.GetIns().GetInputMgr() != null, 300));
+			Wizard.Data.Master.Refresh(null);
+			// The shipped cards, not a master kept by another test.
+			Wizard.Scripts.UI.Maintenance.CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
+			CardMaster.ParseCardMaster(null, () => { });
+			Global.IS_LOAD_ALLDONE = true;
+			var dataMgr = GameMgr.GetIns().GetDataMgr();
+			dataMgr.m_BattleType = DataMgr.BattleType.PRACTICE;
+			dataMgr.SetPlayerCharaId(1);
+			dataMgr.SetCurrentDeckData(Enumerable.Repeat(100011010, 10));
+			dataMgr.SetEnemyCharaId(2);
+			dataMgr.SetCurrentEnemyDeckData(Enumerable.Repeat(101011010, 10));
+
+			// The screen stays while the start goes on changing scenes; its scene parts (SBattleLoad,
+			// BattleControl) are blank, as its prefab would hold them.
+			var ui = new GameObject("Battle").AddComponent<BattleUI>();
+			UnityEngine.Object.DontDestroyOnLoad(ui.gameObject);
+			foreach (var field in typeof(BattleUI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
+			{
+				var part = new GameObject(field.Name);
+				part.transform.SetParent(ui.transform, false);
+				field.SetValue(ui, part.AddComponent(field.FieldType));
+			}
+			Assert.True(EngineLoop.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().GetCurrentPhase() is MulliganPhaseBase, 600));
+			_battle = BattleMgrBase.GetIns();
+		}
+
+		public void Dispose()
+		{
+			Global.IS_LOAD_ALLDONE = false;
+			WizardBoot.Program.Stop();
+			Forget();
+			CultureInfo.DefaultThreadCurrentCulture = _culture;
+			CultureInfo.DefaultThreadCurrentUICulture = _culture;
+		}
+
+		static void Forget()
+		{
+			EngineLoop.Reset();
+			GameMgr.Destroy();
+			global::Cute.Toolbox.Clear();
+			ToolboxGame.UIManager = null;
+			ToolboxGame.SetUp = null;
+		}
+
+		[Fact]
+		public void KeepingTheFirstHandTheBattleReachesItsFirstTurn()
+		{
+			Assert.Equal(3, _battle.BattlePlayer.HandCardList.Count);
+
+			_battle.MulliganSubmit();
+
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase && _battle.CurrentTurn == 1, 600));
+			Assert.NotEqual(_battle.BattlePlayer.IsSelfTurn, _battle.BattleEnemy.IsSelfTurn);
+		}
+
+		[Fact]
+		public void AMulliganExchangeReplacesTheChosenCard()
+		{
+			var firstCards = _battle.MulliganMgr.PlayerMlgCtrl.FirstDrawList.ToList();
+
+			_battle.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(firstCards[1]);
+			_battle.MulliganSubmit();
+
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase, 600));
+			// The hand after the exchange, before the first turn's draw (which may draw the card back).
+			var hand = _battle.BattlePlayer.HandCardList.Take(3).ToList();
+			Assert.Equal(new[] { firstCards[0], firstCards[2] }, hand.Take(2));
+			Assert.DoesNotContain(firstCards[1], hand);
+			Assert.Equal(_battle.BattlePlayer.IsSelfTurn ? 4 : 3, _battle.BattlePlayer.HandCardList.Count);
+		}
+	}
+}
