@@ -202,7 +202,7 @@ namespace Wizard
                 return false;
             }
             var player = card.SelfBattlePlayer;
-            return player.IsEvolve && player.EpTotal > 0 && card.AreCanEvolveConditionsFulfilled;
+            return player.IsEvolve && !player.NowTurnEvol && player.EpTotal > 0 && card.AreCanEvolveConditionsFulfilled;
         }
 
         /// <summary>
