@@ -69,6 +69,10 @@ namespace Wizard.Battle.Mulligan
 		public virtual VfxWith<IPhase> Update(float dt)
 		{
 			_battleMgr.VfxMgr.Update(dt);
+			if (_operateControl != null)
+			{
+				_battleMgr.VfxMgr.RegisterImmediateVfx(UpdateOperate());
+			}
 			if (_isSubmitted && !_isCompleted)
 			{
 				_isCompleted = true;
@@ -77,6 +81,34 @@ namespace Wizard.Battle.Mulligan
 				return new VfxWith<IPhase>(vfx, null);
 			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
+		}
+
+		/// <summary>
+		/// The user's touch on the first cards: a press picks up the card under the pointer, a drag
+		/// moves it and the release puts it on the zone of the cards to return or back.
+		/// </summary>
+		VfxBase UpdateOperate()
+		{
+			var inputMgr = GameMgr.GetIns().GetInputMgr();
+			var camera = _battleMgr.Camera != null ? _battleMgr.Camera.Camera : null;
+			if (camera == null || _battleMgr.TouchControl == null)
+			{
+				return NullVfx.GetInstance();
+			}
+			var position = camera.ScreenToWorldPoint(inputMgr.GetPos());
+			if (inputMgr.IsDown())
+			{
+				_operateControl.TouchCard(_battleMgr.TouchControl.FindHitCard(camera));
+			}
+			else if (inputMgr.IsPress())
+			{
+				_operateControl.Drag(position);
+			}
+			else if (inputMgr.IsUp())
+			{
+				return _operateControl.Release(position);
+			}
+			return NullVfx.GetInstance();
 		}
 
 		public virtual VfxBase Teardown()

@@ -407,7 +407,7 @@ namespace Wizard.Battle.View.Vfx
 			backGround.StartFieldTapEffect(tag.StartsWith(FIELD_GIMIC_TAG) && int.TryParse(tag.Substring(FIELD_GIMIC_TAG.Length), out areaId) ? areaId : 1, hit.point);
 		}
 
-		private BattleCardBase FindHitCard(Camera camera)
+		public BattleCardBase FindHitCard(Camera camera)
 		{
 			if (camera == null)
 			{
