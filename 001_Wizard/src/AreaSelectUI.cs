@@ -652,7 +652,7 @@ public class AreaSelectUI : UIBase
             NetworkManager = Cute.Toolbox.NetworkManager;
         }
 
-        Wizard.ToolboxGame.UIManager.createInSceneLoading(true);
+        Wizard.ToolboxGame.UIManager.createInSceneLoading(pIsNoAutoOff: true);
 
         Wizard.StoryStartTask task = new Wizard.StoryStartTask();
         task.SetParameter(_selectStoryId);

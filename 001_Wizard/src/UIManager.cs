@@ -47,6 +47,8 @@ public class UIManager : MonoBehaviour, IManager {
 	private LoadingInScene lodingInSceneObj;
 	//解除するまでは強制
 	private bool loadingInSceneForce;
+	// The end of a change of screen leaves it open (closed only when asked).
+	private bool loadingInSceneNoAutoOff;
 
 	private bool loadingInSceneCenterForce;
 	[SerializeField]
@@ -939,7 +941,10 @@ public class UIManager : MonoBehaviour, IManager {
 			m_OnFinishChangeView = null;
 		}
 		
-		closeInSceneLoading();
+		if (!loadingInSceneNoAutoOff)
+		{
+			closeInSceneLoading();
+		}
 		var battleMgrIns = BattleMgrBase.GetIns();
 		// While a battle is being recovered, the battle loading overlay is left open.
 		if (null != battleMgrIns && !battleMgrIns.IsRecovery)
@@ -1629,13 +1634,14 @@ public class UIManager : MonoBehaviour, IManager {
 		}
 	}
 
-	public void createInSceneLoading(bool notBlack = false, bool notCollider = false, bool force = true, int playIndex = -1)
+	public void createInSceneLoading(bool notBlack = false, bool notCollider = false, bool force = true, int playIndex = -1, bool pIsNoAutoOff = false)
 	{
 		if(isNoAvailMemory)
 		{
 			return;
 		}
 		
+		loadingInSceneNoAutoOff |= pIsNoAutoOff;
 		//再生中はfalseのみ受け付ける
 		loadingInSceneForce = loadingInSceneForce ? true : force;
 
@@ -1666,6 +1672,7 @@ public class UIManager : MonoBehaviour, IManager {
 			{
 				lodingInSceneObj.FadeOut(false);
 				loadingInSceneForce = false;
+				loadingInSceneNoAutoOff = false;
 			}
 		}
 	}
