@@ -52,7 +52,7 @@ namespace Wizard
 				foreach (JsonData rewardData in data["rewards"]) {
 					// 付与された報酬データをモデルに格納
 					int reward_type = rewardData["reward_type"].ToInt();
-					long reward_id = rewardData["reward_type"].ToLong();
+					long reward_id = rewardData["reward_detail_id"].ToLong();
 					int reward_num = rewardData["reward_number"].ToInt();
 					RewardList.Add(new ReceivedReward(reward_type, reward_id, reward_num));
 				}
