@@ -30,7 +30,7 @@ namespace Wizard.Tests.Arena
 				var bundle = new CardBundleController(parent, parent, null, null, behavior, true, false, false);
 				sealedData.SortedOwnSealedCardList.ForEach(id => bundle.SelectionAreaList.Add(id));
 				behavior.DeckSaveFunc(bundle);
-				server.RunUntil(() => sealedData.IsDeckCompleted);
+				LoopbackServer.RunUntil(() => sealedData.IsDeckCompleted);
 
 				Assert.EndsWith("/arena_sealed/update_deck", server.Requests.Last().Key);
 				Assert.Equal("[[100011010,100011010],[100011020]]", server.Requests.Last().Value["card_id_array"].ToJson());

@@ -70,7 +70,7 @@ namespace Wizard.Tests.Deck
 			Assert.False(editor.IsEditState);
 			RunUntilAnswered(save);
 
-			Assert.EndsWith("/deck/update", save.Result);
+			Assert.EndsWith("/deck/update", save.Result.Key);
 			Assert.False(isLeft);
 			Assert.True(editor.IsEditState);
 			Assert.True(Add(editor, 100) >= 0);
@@ -89,7 +89,7 @@ namespace Wizard.Tests.Deck
 			RunUntilAnswered(deckInfo);
 			UICamera.Notify(menu.GetComponentsInChildren<UIButton>()[1].gameObject, "OnClick", null);
 
-			Assert.EndsWith("/offline_event/deck_info", deckInfo.Result);
+			Assert.EndsWith("/offline_event/deck_info", deckInfo.Result.Key);
 			Assert.Equal(new[] { 7, 8 }, menu.GetPageData(0).DeckList.Select(deck => deck.GetDeckID()));
 			Assert.Equal(8, DeckCardEditUI.CurrentDeckId);
 			Assert.NotNull(Object.FindObjectOfType<DialogBase>());

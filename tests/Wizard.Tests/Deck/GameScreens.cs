@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Cute;
@@ -19,21 +16,12 @@ namespace Wizard.Tests.Deck
 	/// </summary>
 	public abstract class GameScreens : IDisposable
 	{
-		readonly HttpListener _listener = new HttpListener();
-		readonly string _server = Environment.GetEnvironmentVariable(CustomPreference.SERVER_SETTING);
+		readonly LoopbackServer _server = new LoopbackServer();
 		readonly LoadDetail _loaded = Wizard.Data.Load.data;
-		protected readonly NetworkManager Network;
+		protected NetworkManager Network { get { return _server.Network; } }
 
 		protected GameScreens()
 		{
-			EngineLoop.Reset();
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string address = "http://" + probe.LocalEndpoint;
-			probe.Stop();
-			_listener.Prefixes.Add(address + "/");
-			_listener.Start();
-			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, address);
 			Wizard.Data.Load.data = new LoadDetail
 			{
 				RotationCardSetList = new List<int> { 10001 },
@@ -51,7 +39,6 @@ namespace Wizard.Tests.Deck
 			{
 				// The managers are made; the UI container's prefab does not ship.
 			}
-			Network = new GameObject("_Network").AddComponent<NetworkManager>();
 			Toolbox.AssetManager = new GameObject("AssetManager").AddComponent<AssetManager>();
 			Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
 			var ui = new GameObject("UIManager");
@@ -62,28 +49,18 @@ namespace Wizard.Tests.Deck
 
 		public void Dispose()
 		{
-			_listener.Close();
-			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, _server);
 			Wizard.Data.Load.data = _loaded;
-			EngineLoop.Reset();
+			_server.Dispose();
 		}
 
-		/// <summary>Answers the next request with the data (result code 1, or the one given); gives its path.</summary>
-		protected Task<string> Answer(string data, int resultCode = 1)
+		/// <summary>Answers the next request with the data (result code 1, or the one given); gives its path and body.</summary>
+		protected Task<KeyValuePair<string, JsonData>> Answer(string data, int resultCode = 1)
 		{
-			string json = "{\"data_headers\":{\"result_code\":" + resultCode + "},\"data\":" + data + "}";
-			return Task.Run(() =>
-			{
-				HttpListenerContext context = _listener.GetContext();
-				byte[] answer = Encoding.UTF8.GetBytes(NetworkCodec.Encode(JsonMapper.ToObject(json)));
-				context.Response.OutputStream.Write(answer, 0, answer.Length);
-				context.Response.Close();
-				return context.Request.Url.AbsolutePath;
-			});
+			return _server.Answer(data, resultCode);
 		}
 
 		/// <summary>Runs the frames until the answer has come and is handled.</summary>
-		protected void RunUntilAnswered(Task<string> answer)
+		protected void RunUntilAnswered(Task<KeyValuePair<string, JsonData>> answer)
 		{
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted && !Network.isConnect; }, 3000));
 		}

@@ -1,4 +1,3 @@
-using Wizard.Tests.Arena;
 using Xunit;
 
 namespace Wizard.Tests.Mission

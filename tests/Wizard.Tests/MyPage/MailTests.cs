@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using System.Threading.Tasks;
-using LitJson;
 using UnityEngine;
-using Wizard.Tests.Title;
 using Xunit;
 
 namespace Wizard.Tests.MyPage
@@ -25,21 +22,21 @@ namespace Wizard.Tests.MyPage
 		public void AReceivedPresentIsAddedToWhatThePlayerHolds()
 		{
 			const long itemId = 900;
-			using (var server = new Loopback())
+			using (var server = new LoopbackServer())
 			{
 				new GameObject("TaskManager").AddComponent<TaskManager>();
 				var receiver = new GameObject("Mail").AddComponent<Receiver>();
 				EngineLoop.Step();
 				PlayerStaticData.UpdateItemNum(itemId, 0);
 				string reward = "{\"reward_type\":4,\"reward_detail_id\":900,\"reward_number\":3}";
-				Task<(string path, JsonData body)> request = server.Answer("{\"mail_result_list\":[{\"mail_id\":5}],\"total_recieve_count_list\":[" + reward
+				var request = server.Answer("{\"mail_result_list\":[{\"mail_id\":5}],\"total_recieve_count_list\":[" + reward
 					+ "],\"is_unreceived_present\":true,\"reward_list\":[" + reward + "]}");
 
 				TaskManager.GetInstance().StartReadMail(receiver.gameObject, "OnReadMail", new List<long> { 5 }, false);
 
-				Assert.True(Loopback.RunUntil(() => receiver.isRead));
-				Assert.EndsWith(ApiType.ApiList[ApiType.Type.MailRead], request.Result.path);
-				Assert.Equal(5, request.Result.body["present_id_list"][0].ToInt());
+				LoopbackServer.RunUntil(() => receiver.isRead);
+				Assert.EndsWith(ApiType.ApiList[ApiType.Type.MailRead], request.Result.Key);
+				Assert.Equal(5, request.Result.Value["present_id_list"][0].ToInt());
 				Assert.Equal(3, PlayerStaticData.GetItemNum(itemId));
 				Assert.Equal(5, Wizard.Data.ReadMail.data.mail_result_list[0].mail_id);
 				Assert.Equal(3, Wizard.Data.ReadMail.data.total_recieve_count_list[0].Num);

@@ -1,12 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
-using Cute;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -18,45 +10,31 @@ namespace Wizard.Tests.Profile
 		const long StandardEmblem = 100000000;
 		const int StandardDegree = 1;
 
-		readonly HttpListener listener = new HttpListener();
-		readonly string server = Environment.GetEnvironmentVariable(CustomPreference.SERVER_SETTING);
+		readonly LoopbackServer server = new LoopbackServer();
 		readonly Master master = Wizard.Data.Master;
 		readonly Load load = Wizard.Data.Load;
-		readonly NetworkManager manager;
 
 		public ProfileTests()
 		{
-			EngineLoop.Reset();
 			// The game managers as SetUp makes them; no UI container prefab ships, so CreateMgrIns
 			// stops after the data manager is made.
 			GameMgr.CreateIns();
 			try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (NullReferenceException) { }
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			string address = "http://" + probe.LocalEndpoint;
-			probe.Stop();
-			listener.Prefixes.Add(address + "/");
-			listener.Start();
-			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, address);
-			manager = new GameObject("_Network").AddComponent<NetworkManager>();
-			EngineLoop.Step();
 			Wizard.Data.Master = new Master();
 			Wizard.Data.Load = new Load();
 		}
 
 		public void Dispose()
 		{
-			listener.Close();
-			Environment.SetEnvironmentVariable(CustomPreference.SERVER_SETTING, server);
 			Wizard.Data.Master = master;
 			Wizard.Data.Load = load;
-			EngineLoop.Reset();
+			server.Dispose();
 		}
 
 		// The load, answered with a player who owns the emblem and the degree given.
 		void Load(long emblemId, int degreeId)
 		{
-			string answer = @"{""data_headers"":{""result_code"":1,""servertime"":0},""data"":{
+			string answer = @"{
 				""maintenance_card_list"":[],""unlimited_restricted_base_card_id_list"":[],""rotation_card_set_id_list"":[],""red_ether_overwrite_list"":[],
 				""user_info"":{""name"":""Player"",""birth"":"""",""selected_emblem_id"":" + emblemId + @",""selected_degree_id"":" + degreeId + @",""country_code"":null,""is_official"":0,""is_official_mark_displayed"":0},
 				""loot_box_regulation"":{},""user_crystal_count"":{""total_crystal"":0,""free_crystal"":0,""crystal"":0,""red_ether"":0,""rupy"":0},
@@ -67,17 +45,9 @@ namespace Wizard.Tests.Profile
 				""user_leader_skin_list"":[],""user_sleeve_list"":[],""user_card_list"":[],""user_class_list"":[],""user_rank_match_list"":[],
 				""default_deck_list"":[],""user_rank_match_total_win"":0,""user_rank"":{""1"":{},""2"":{}},""rank_info"":[],""class_exp"":[],
 				""loading_exclusion_card_list"":[],""battle_recovery_status"":0,""room_recovery_status"":0,""reprinted_base_card_ids"":[],
-				""card_master_hash"":""""}}";
-			Task.Run(() =>
-			{
-				HttpListenerContext context = listener.GetContext();
-				byte[] body = Encoding.UTF8.GetBytes(NetworkCodec.Encode(JsonMapper.ToObject(answer)));
-				context.Response.OutputStream.Write(body, 0, body.Length);
-				context.Response.Close();
-			});
-			bool ended = false;
-			manager.StartCoroutine(manager.Connect(new LoadTask(), c => ended = true, c => Assert.Fail("failed: " + c), c => Assert.Fail("code " + c)));
-			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return ended; }, 3000));
+				""card_master_hash"":""""}";
+			server.Answer(answer);
+			server.Connect(new LoadTask());
 		}
 
 		[Fact]

@@ -22,7 +22,7 @@ namespace Wizard.Tests.Shop
 			cardMake.StartCardCraft(100);
 			RunUntilAnswered(craft);
 
-			Assert.EndsWith("/card/create", craft.Result);
+			Assert.EndsWith("/card/create", craft.Result.Key);
 			Assert.True(isBought);
 			Assert.Equal(450, PlayerStaticData.UserRedEtherCount);
 			Assert.Equal(2, GameMgr.GetIns().GetDataMgr().GetPossessionCardNum(100));
@@ -40,7 +40,7 @@ namespace Wizard.Tests.Shop
 			Network.StartCoroutine(Network.Connect(task));
 			RunUntilAnswered(open);
 
-			Assert.EndsWith("/pack/open", open.Result);
+			Assert.EndsWith("/pack/open", open.Result.Key);
 			var dataMgr = GameMgr.GetIns().GetDataMgr();
 			Assert.Equal(3, dataMgr.GetPossessionCardNum(100));
 			Assert.Equal(1, dataMgr.GetPossessionCardNum(200));
