@@ -273,6 +273,31 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void TheOpponentsAimArrivingAsHandDataShowsInItsSequence()
+		{
+			var battle = new TestNetworkBattleMgr(null, false);
+			var aiming = battle.Card(false, 100000001, 3, 4, "", 40);
+			var agent = StartAgent();
+			try
+			{
+				agent.SetNetworkBattleMgr(battle);
+				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
+				int opponent = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId() + 1;
+
+				// As the opponent's client sends it: hand uri, vid, udid, sequence number, slide type, its card, the target.
+				agent.PlayHandData(new List<object> { 5, opponent, "udid", 1, (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, "p40", "" });
+				EngineLoop.Step();
+
+				Assert.Same(aiming, battle.SlideObjectReceiveCtrl.SlidingCard);
+				Assert.Equal(1, agent.MaxMessageSequenceNumber);
+			}
+			finally
+			{
+				StopAgent();
+			}
+		}
+
+		[Fact]
 		public void TheOpponentsMulliganReachesItsSide()
 		{
 			var battle = new TestNetworkBattleMgr();
