@@ -298,30 +298,33 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void TheOpponentsMulliganReachesItsSide()
+		public void TheUsersFirstCardsAreTheDealtOnesAndTheOpponentsMulliganReachesItsSide()
 		{
 			var battle = new TestNetworkBattleMgr();
 			var deck = Enumerable.Range(50, 5).Select(i => battle.Card(false, 100000010 + i, 1, 1, "", i)).ToList();
 			battle.BattleEnemy.MoveToDeck(deck);
+			battle.BattlePlayer.MoveToDeck(Enumerable.Range(59, 5).Select(i => battle.Card(true, 100000010 + i, 1, 1, "", i)).ToList());
 			var agent = StartAgent();
 			try
 			{
 				agent.SetNetworkBattleMgr(battle);
 				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
-				// The phase joins the mulligan messages; its manager draws the first cards as its setup does.
+				// The game managers as SetUp makes them (no UI container prefab ships); the phase joins
+				// the mulligan messages, and the first cards are drawn once dealt.
+				try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (System.NullReferenceException) { }
 				new NetworkMulliganPhase(battle, battle.NetworkSender);
-				var mulligan = (MulliganMgrBase)battle.MulliganMgr;
-				mulligan.InitMulligan(null, null);
-				mulligan.MulliganStartDraw(battle.IsFirst, new SkillProcessor());
 				int self = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
 
 				// The deal, the opponent's hand after its exchange and the user's, as the agent receives them.
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 61, 62 } } });
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 62, 63 } } });
+				Assert.Equal(new[] { 60, 62, 63 }, battle.BattlePlayer.HandCardList.Select(c => c.Index).OrderBy(i => i));
 				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self + 1 }, { "dealIndexes", new List<object> { 50, 52, 53 } } });
 				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 61, 63 } } });
 
 				Assert.Equal(new[] { 50, 52, 53 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
 				Assert.Contains(deck[1], battle.BattleEnemy.DeckCardList);
+				// The mulligan over, the battle is in play (a server's error is then a battle's, not the matching's).
+				Assert.Equal(RealTimeNetworkBattleAgent.MatchingStatus.Play, agent.CurrentMatchingStatus);
 			}
 			finally
 			{

@@ -6,9 +6,10 @@ using Wizard.Battle.View.Vfx;
 namespace Wizard.Battle.Phase
 {
 	/// <summary>
-	/// The mulligan of a network battle: the server deals, this side's exchange is sent to it when
-	/// submitted, the opponent's comes from it, and the battle starts once the server has ended the
-	/// mulligan.
+	/// The mulligan of a network battle: the server deals (asked for here outside a recovery, whose
+	/// data handler asks when the server has not dealt) and the first cards are the ones dealt;
+	/// this side's exchange is sent to it when submitted, the opponent's comes from it, and the
+	/// battle is in play once the server has ended the mulligan.
 	/// </summary>
 	public class NetworkMulliganPhase : MulliganPhaseBase
 	{
@@ -22,14 +23,31 @@ namespace Wizard.Battle.Phase
 			_networkBattleSender = networkBattleSender;
 			Initialize(new SingleMulliganMgr());
 			_mulliganMgr.OnSubmit += SendMulligan;
-			_networkBattleMgr.OperateReceive.OnReceiveDeal += StartDeal;
+			_networkBattleMgr.OperateReceive.OnReceiveDeal += Deal;
 			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan += ReceiveOpponentMulligan;
 			_networkBattleMgr.OperateReceive.OnEndMulligan += EndMulligan;
 		}
 
 		public override VfxBase Setup()
 		{
-			_networkBattleSender.SendDeal();
+			if (!_networkBattleMgr.IsRecovery)
+			{
+				_networkBattleSender.SendDeal();
+			}
+			return NullVfx.GetInstance();
+		}
+
+		/// <summary>
+		/// The user's dealt cards go on top of the deck, and the first cards are drawn.
+		/// </summary>
+		VfxBase Deal(List<int> playerDealIdxList, List<int> oppoDealIdxList)
+		{
+			var deck = _battleMgr.BattlePlayer.DeckCardList;
+			foreach (var card in deck.Where(c => playerDealIdxList.Contains(c.Index)).Reverse().ToList())
+			{
+				deck.Remove(card);
+				deck.Insert(0, card);
+			}
 			return base.Setup();
 		}
 
@@ -45,7 +63,7 @@ namespace Wizard.Battle.Phase
 
 		public override VfxBase Teardown()
 		{
-			_networkBattleMgr.OperateReceive.OnReceiveDeal -= StartDeal;
+			_networkBattleMgr.OperateReceive.OnReceiveDeal -= Deal;
 			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan -= ReceiveOpponentMulligan;
 			_networkBattleMgr.OperateReceive.OnEndMulligan -= EndMulligan;
 			return base.Teardown();
@@ -73,6 +91,7 @@ namespace Wizard.Battle.Phase
 		VfxBase EndMulligan()
 		{
 			_isEndMulligan = true;
+			ToolboxGame.RealTimeNetworkBattle?.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Play);
 			return NullVfx.GetInstance();
 		}
 	}
