@@ -638,11 +638,13 @@ public abstract class BattleMgrBase
 		{
 			_backGround.UpdateFieldRandom();
 		}
-		var next = _currentPhase.Update(dt);
+		// A phase that stays hands itself back; the effects it played may have changed the phase meanwhile (the battle's end).
+		var phase = _currentPhase;
+		var next = phase.Update(dt);
 		if (next != null)
 		{
 			VfxMgr.RegisterSequentialVfx(next.Vfx);
-			if (next.Value != null && next.Value != _currentPhase)
+			if (next.Value != null && next.Value != phase)
 			{
 				VfxMgr.RegisterSequentialVfx(ChangePhase(next.Value));
 			}

@@ -48,6 +48,10 @@ namespace Wizard.Tests.Battle
 				part.transform.SetParent(ui.transform, false);
 				field.SetValue(ui, part.AddComponent(field.FieldType));
 			}
+			// The scene's alert dialogue, hidden until an alert shows.
+			var alert = new GameObject("AlertDialogue");
+			alert.SetActive(false);
+			ui.GetComponentInChildren<SBattleLoad>().AlertDialogue = alert;
 			Assert.True(EngineLoop.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().GetCurrentPhase() is MulliganPhaseBase, 600));
 			_battle = BattleMgrBase.GetIns();
 		}
@@ -95,6 +99,21 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(new[] { firstCards[0], firstCards[2] }, hand.Take(2));
 			Assert.DoesNotContain(firstCards[1], hand);
 			Assert.Equal(_battle.BattlePlayer.IsSelfTurn ? 4 : 3, _battle.BattlePlayer.HandCardList.Count);
+		}
+
+		[Fact]
+		public void WhenTheUsersLeaderFallsTheBattleGoesOnToItsResult()
+		{
+			_battle.MulliganSubmit();
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase, 600));
+
+			// The user gives up (the battle menu's retire): the leader's life falls to 0.
+			_battle.PlayRetire();
+
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is IResultPhase, 600));
+			EngineLoop.Run(10);
+			Assert.IsAssignableFrom<IResultPhase>(_battle.GetCurrentPhase());
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, _battle.BattleResult);
 		}
 	}
 }
