@@ -112,7 +112,7 @@ public abstract class BattleMgrBase
 	public IMulliganMgr MulliganMgr { get; set; }
 	public IEnemyAI EnemyAI { get; protected set; }
 	public Prediction Prediction { get; set; }
-	public PracticeAISettingList PracticeAISettingList { get; set; }
+	public PracticeAISettingDataSet PracticeAISettingList { get { return Data.Master.PracticeAISettingList; } }
 
 	public bool IsRecovery { get; set; }
 	public bool IsVirtualBattle { get; set; }

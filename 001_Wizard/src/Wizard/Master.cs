@@ -52,7 +52,7 @@ namespace Wizard
 		public List<TutorialAreaSelect> TutorialAreaSelectList { get; private set; }
 		public List<GiftTransition> GiftTransitionList { get; private set; }
 		public StoryAISettingList StoryAISettingList { get; private set; }
-		public PracticeAISettingList PracticeAISettingList { get; private set; }
+		public PracticeAISettingDataSet PracticeAISettingList { get; private set; }
 		public AIDeckFileNameList AIDeckFileNameList { get; private set; }
 		public AIStyleFileNameList AIStyleFileNameList { get; private set; }
 		public AIEmoteFileNameList AIEmoteFileNameList { get; private set; }
@@ -99,7 +99,7 @@ namespace Wizard
 			TutorialAreaSelectList = new List<TutorialAreaSelect>();
 			GiftTransitionList = new List<GiftTransition>();
 			StoryAISettingList = new StoryAISettingList(new ArrayList());
-			PracticeAISettingList = new PracticeAISettingList(new ArrayList());
+			PracticeAISettingList = new PracticeAISettingDataSet();
 			AIDeckFileNameList = new AIDeckFileNameList(new ArrayList());
 			AIStyleFileNameList = new AIStyleFileNameList(new ArrayList());
 			AIEmoteFileNameList = new AIEmoteFileNameList(new ArrayList());
@@ -262,7 +262,10 @@ namespace Wizard
 				GiftTransitionList.Add(new GiftTransition(columns));
 			}
 			StoryAISettingList = new StoryAISettingList(ReadCsvData("story_ai_setting"));
-			PracticeAISettingList = new PracticeAISettingList(ReadCsvData("practice_ai_setting"));
+			foreach (var columns in ReadCsv("practice_ai_setting"))
+			{
+				PracticeAISettingList.AddData(new PracticeAISettingData(columns));
+			}
 			AIDeckFileNameList = new AIDeckFileNameList(ReadCsvData("ai_deck_file_name"));
 			AIStyleFileNameList = new AIStyleFileNameList(ReadCsvData("ai_style_file_name"));
 			AIEmoteFileNameList = new AIEmoteFileNameList(ReadCsvData("ai_emote_file_name"));
