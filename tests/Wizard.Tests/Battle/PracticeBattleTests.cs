@@ -35,8 +35,8 @@ namespace Wizard.Tests.Battle
 			dataMgr.m_BattleType = DataMgr.BattleType.PRACTICE;
 			dataMgr.SetPlayerCharaId(1);
 			dataMgr.SetCurrentDeckData(Enumerable.Repeat(100011010, 10));
-			dataMgr.SetEnemyCharaId(2);
-			dataMgr.SetCurrentEnemyDeckData(Enumerable.Repeat(101011010, 10));
+			// The opponent as the class selection takes it from the shipped practice setting and AI deck.
+			new GameObject("ClassSelectionPage").AddComponent<ClassSelectionPage>().OnSelectClass(2, 1);
 
 			// The screen stays while the start goes on changing scenes; its scene parts (SBattleLoad,
 			// BattleControl) are blank, as its prefab would hold them.
@@ -78,6 +78,8 @@ namespace Wizard.Tests.Battle
 		public void KeepingTheFirstHandTheBattleReachesItsFirstTurn()
 		{
 			Assert.Equal(3, _battle.BattlePlayer.HandCardList.Count);
+			// The opponent plays the shipped AI deck, a copy of each of its cards.
+			Assert.Equal(new[] { 100011010, 100012010, 100014010, 101011010, 102011010, 103014010 }, _battle.BattleEnemy.HandCardList.Concat(_battle.BattleEnemy.DeckCardList).Select(c => c.CardId).OrderBy(id => id));
 
 			_battle.MulliganSubmit();
 
