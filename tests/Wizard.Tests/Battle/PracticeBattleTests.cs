@@ -35,8 +35,8 @@ namespace Wizard.Tests.Battle
 			dataMgr.m_BattleType = DataMgr.BattleType.PRACTICE;
 			dataMgr.SetPlayerCharaId(1);
 			dataMgr.SetCurrentDeckData(Enumerable.Repeat(100011010, 10));
-			dataMgr.SetEnemyCharaId(2);
-			dataMgr.SetCurrentEnemyDeckData(Enumerable.Repeat(101011010, 10));
+			// The opponent as the class selection takes it from the shipped practice setting and AI deck.
+			new GameObject("ClassSelectionPage").AddComponent<ClassSelectionPage>().OnSelectClass(2, 1);
 
 			// The screen stays while the start goes on changing scenes; its scene parts (SBattleLoad,
 			// BattleControl) are blank, as its prefab would hold them.
@@ -48,6 +48,10 @@ namespace Wizard.Tests.Battle
 				part.transform.SetParent(ui.transform, false);
 				field.SetValue(ui, part.AddComponent(field.FieldType));
 			}
+			// The scene's alert dialogue, hidden until an alert shows.
+			var alert = new GameObject("AlertDialogue");
+			alert.SetActive(false);
+			ui.GetComponentInChildren<SBattleLoad>().AlertDialogue = alert;
 			Assert.True(EngineLoop.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().GetCurrentPhase() is MulliganPhaseBase, 600));
 			_battle = BattleMgrBase.GetIns();
 		}
@@ -74,6 +78,8 @@ namespace Wizard.Tests.Battle
 		public void KeepingTheFirstHandTheBattleReachesItsFirstTurn()
 		{
 			Assert.Equal(3, _battle.BattlePlayer.HandCardList.Count);
+			// The opponent plays the shipped AI deck, a copy of each of its cards.
+			Assert.Equal(new[] { 100011010, 100012010, 100014010, 101011010, 102011010, 103014010 }, _battle.BattleEnemy.HandCardList.Concat(_battle.BattleEnemy.DeckCardList).Select(c => c.CardId).OrderBy(id => id));
 
 			_battle.MulliganSubmit();
 
@@ -95,6 +101,21 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(new[] { firstCards[0], firstCards[2] }, hand.Take(2));
 			Assert.DoesNotContain(firstCards[1], hand);
 			Assert.Equal(_battle.BattlePlayer.IsSelfTurn ? 4 : 3, _battle.BattlePlayer.HandCardList.Count);
+		}
+
+		[Fact]
+		public void WhenTheUsersLeaderFallsTheBattleGoesOnToItsResult()
+		{
+			_battle.MulliganSubmit();
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase, 600));
+
+			// The user gives up (the battle menu's retire): the leader's life falls to 0.
+			_battle.PlayRetire();
+
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is IResultPhase, 600));
+			EngineLoop.Run(10);
+			Assert.IsAssignableFrom<IResultPhase>(_battle.GetCurrentPhase());
+			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, _battle.BattleResult);
 		}
 	}
 }
