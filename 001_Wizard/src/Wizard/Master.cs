@@ -51,7 +51,7 @@ namespace Wizard
 		public Dictionary<int, List<TutorialData>> TutorialDictionary { get; private set; }
 		public List<TutorialAreaSelect> TutorialAreaSelectList { get; private set; }
 		public List<GiftTransition> GiftTransitionList { get; private set; }
-		public StoryAISettingList StoryAISettingList { get; private set; }
+		public StoryAISettingDataSet StoryAISettingList { get; private set; }
 		public PracticeAISettingDataSet PracticeAISettingList { get; private set; }
 		public AIDeckFileNameList AIDeckFileNameList { get; private set; }
 		public AIStyleFileNameList AIStyleFileNameList { get; private set; }
@@ -98,7 +98,7 @@ namespace Wizard
 			TutorialDictionary = new Dictionary<int, List<TutorialData>>();
 			TutorialAreaSelectList = new List<TutorialAreaSelect>();
 			GiftTransitionList = new List<GiftTransition>();
-			StoryAISettingList = new StoryAISettingList(new ArrayList());
+			StoryAISettingList = new StoryAISettingDataSet();
 			PracticeAISettingList = new PracticeAISettingDataSet();
 			AIDeckFileNameList = new AIDeckFileNameList(new ArrayList());
 			AIStyleFileNameList = new AIStyleFileNameList(new ArrayList());
@@ -261,7 +261,10 @@ namespace Wizard
 			{
 				GiftTransitionList.Add(new GiftTransition(columns));
 			}
-			StoryAISettingList = new StoryAISettingList(ReadCsvData("story_ai_setting"));
+			foreach (var columns in ReadCsv("story_ai_setting"))
+			{
+				StoryAISettingList.AddData(new StoryAISettingData(columns));
+			}
 			foreach (var columns in ReadCsv("practice_ai_setting"))
 			{
 				PracticeAISettingList.AddData(new PracticeAISettingData(columns));
