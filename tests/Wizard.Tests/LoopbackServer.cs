@@ -17,7 +17,7 @@ namespace Wizard.Tests
 	/// A game server on loopback that the client's setting points at, with the network manager on
 	/// the engine loop. Each request is kept (path and decoded body). It is answered with the data
 	/// that the answer given at the start makes for its path (result code 1), or, without one, with
-	/// what the test hands to Answer for the next request.
+	/// what the test hands to Answer or AnswerWhole for the next request.
 	/// </summary>
 	sealed class LoopbackServer : IDisposable
 	{
@@ -45,7 +45,7 @@ namespace Wizard.Tests
 					HttpListenerContext context;
 					while ((context = Next()) != null)
 					{
-						Reply(context, answer(context.Request.Url.AbsolutePath), 1);
+						Reply(context, Whole(answer(context.Request.Url.AbsolutePath), 1));
 					}
 				});
 			}
@@ -56,21 +56,40 @@ namespace Wizard.Tests
 			try { return _listener.GetContext(); } catch (HttpListenerException) { return null; } catch (ObjectDisposedException) { return null; }
 		}
 
-		KeyValuePair<string, JsonData> Reply(HttpListenerContext context, string data, int resultCode)
+		static string Whole(string data, int resultCode)
+		{
+			return "{\"data_headers\":{\"result_code\":" + resultCode + ",\"servertime\":0},\"data\":" + (data ?? "{}") + "}";
+		}
+
+		// Keeps the request and answers it with the whole answer (none if it is null).
+		KeyValuePair<string, JsonData> Reply(HttpListenerContext context, string json)
 		{
 			var request = new KeyValuePair<string, JsonData>(context.Request.Url.AbsolutePath, NetworkCodec.Decode(new StreamReader(context.Request.InputStream).ReadToEnd()));
 			lock (Requests) { Requests.Add(request); }
-			string json = "{\"data_headers\":{\"result_code\":" + resultCode + ",\"servertime\":0},\"data\":" + (data ?? "{}") + "}";
-			byte[] bytes = Encoding.UTF8.GetBytes(NetworkCodec.Encode(JsonMapper.ToObject(json)));
-			context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			context.Response.Close();
+			if (json != null)
+			{
+				byte[] bytes = Encoding.UTF8.GetBytes(NetworkCodec.Encode(JsonMapper.ToObject(json)));
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+				context.Response.Close();
+			}
 			return request;
 		}
 
 		/// <summary>Answers the next request with this data and result code; gives its path and body.</summary>
 		public Task<KeyValuePair<string, JsonData>> Answer(string data, int resultCode = 1)
 		{
-			return Task.Run(() => Reply(_listener.GetContext(), data, resultCode));
+			return Task.Run(() => Reply(_listener.GetContext(), Whole(data, resultCode)));
+		}
+
+		/// <summary>Answers the next request with this whole answer, headers and data (none if it is null); gives the request.</summary>
+		public Task<HttpListenerRequest> AnswerWhole(string json)
+		{
+			return Task.Run(() =>
+			{
+				HttpListenerContext context = _listener.GetContext();
+				Reply(context, json);
+				return context.Request;
+			});
 		}
 
 		/// <summary>Sends the task as the program does and runs the engine until it has succeeded.</summary>
