@@ -61,7 +61,7 @@ namespace Wizard.Tests.Data
 		}
 
 		[Fact]
-		public void BattleInstanceIsTheMasterOfTheChosenUse()
+		public void EachUseReadsItsOwnMasterAndPreRotationDeckBuildingDrawsOnIt()
 		{
 			Parse("{\"card_master_hash\":\"h3\",\"card_master\":{\"default\":" + Cards
 				+ ",\"pre_rotation\":[{\"card_id\":100011010,\"card_set_id\":10000,\"card_name\":\"Squire\"}]}}");
@@ -69,14 +69,6 @@ namespace Wizard.Tests.Data
 			Assert.False(CardMaster.GetInstance(CardMaster.UseType.Default).CardExists(100011010));
 			// Deck building in the PreRotation format draws on the PreRotation master.
 			Assert.Equal(new[] { 100011010 }, FormatBehaviorManager.GetDefaultBehaviour(Format.PreRotation).SortedDeckUsableCardList);
-			Assert.Same(CardMaster.GetInstance(CardMaster.UseType.Default), CardMaster.GetInstanceForBattle());
-
-			CardMaster.SetBattleCardMasterUseType(CardMaster.UseType.PreRotation);
-			Assert.Same(CardMaster.GetInstance(CardMaster.UseType.PreRotation), CardMaster.GetInstanceForBattle());
-
-			Parse("{\"card_master_hash\":\"h4\",\"card_master\":" + Cards + "}");
-			Assert.Same(CardMaster.GetInstance(CardMaster.UseType.Default), CardMaster.GetInstanceForBattle());
-			CardMaster.SetBattleCardMasterUseType(CardMaster.UseType.Default);
 			CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
 		}
 

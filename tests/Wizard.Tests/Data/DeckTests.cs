@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
+using Wizard.DeckCardEdit;
 using Wizard.Scripts.UI.Maintenance;
 using Xunit;
 
@@ -95,11 +96,12 @@ namespace Wizard.Tests.Data
 			var unlimited = FormatBehaviorManager.GetDefaultBehaviour(Format.Unlimited);
 			var rotation = FormatBehaviorManager.GetDefaultBehaviour(Format.Rotation);
 
-			Assert.Equal(1, master.GetCardParameterFromId(11).GetSameKindNumMaxInFormat(Format.Unlimited, unlimited));
-			Assert.Equal(3, master.GetCardParameterFromId(11).GetSameKindNumMaxInFormat(Format.Rotation, rotation));
-			Assert.Equal(0, master.GetCardParameterFromId(20).GetSameKindNumMaxInFormat(Format.Unlimited, unlimited));
+			// The deck editor's limit for a card (CardObject.SameKindNumMaxFormat) is the card's own.
+			Assert.Equal(1, CardObject.SameKindNumMaxFormat(11, Format.Unlimited, unlimited));
+			Assert.Equal(3, CardObject.SameKindNumMaxFormat(11, Format.Rotation, rotation));
+			Assert.Equal(0, CardObject.SameKindNumMaxFormat(20, Format.Unlimited, unlimited));
 			Assert.False(master.GetCardParameterFromId(20).IsAvailableFormat(Format.Unlimited));
-			Assert.Equal(3, master.GetCardParameterFromId(30).GetSameKindNumMaxInFormat(Format.Unlimited, unlimited));
+			Assert.Equal(3, CardObject.SameKindNumMaxFormat(30, Format.Unlimited, unlimited));
 		}
 	}
 }

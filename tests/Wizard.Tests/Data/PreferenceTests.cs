@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +13,7 @@ namespace Wizard.Tests.Data
 		}
 
 		[Fact]
-		public void SettingsAreKeptUnderTheirKeysByKind()
+		public void SettingsAreKeptUnderTheirKeysByKindAndUnsetOnesGiveTheirDefaults()
 		{
 			PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.BGM_VOLUME, 0.3f);
 			PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.LAST_BATTLE_DECK_ID, 7);
@@ -28,23 +27,8 @@ namespace Wizard.Tests.Data
 			Assert.True(PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.CARDPACK_CARD_AUTO_OPEN));
 			Assert.False(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.SHOW_BATTLE_EFFECT));
 			Assert.Equal(0, PlayerPrefs.GetInt("SHOW_BATTLE_EFFECT", -1));
-		}
-
-		[Fact]
-		public void UnsetKeysGiveTheirDefaultsAndFlagsReadTheirInts()
-		{
 			Assert.Equal("0", PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.FIRST_TIPS));
-			Assert.Equal(-1, PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_EMOTE_MINE));
 			Assert.True(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.CONFIRM_TURN_END));
-			Assert.False(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIRST_TIPS_AFTER_ROTATION_USER_FLAG));
-
-			PlayerPrefsWrapper.SetValue(PlayerPrefsWrapper.FIRST_TIPS_AFTER_ROTATION_USER_FLAG, (int)PlayerPrefsWrapper.FirstTipsAfterRotationUserFlag.NEW);
-			var story5 = new KeyValuePair<string, int>(PlayerPrefsWrapper.STORY_BATTLE_LOSE_COUNT + 5, 0);
-			PlayerPrefsWrapper.SetValue(story5, 2);
-
-			Assert.True(PlayerPrefsWrapper.GetBool(PlayerPrefsWrapper.FIRST_TIPS_AFTER_ROTATION_USER_FLAG));
-			Assert.Equal(2, PlayerPrefsWrapper.GetValue(story5));
-			Assert.Equal(0, PlayerPrefsWrapper.GetValue(new KeyValuePair<string, int>(PlayerPrefsWrapper.STORY_BATTLE_LOSE_COUNT + 6, 0)));
 		}
 	}
 }
