@@ -16,14 +16,6 @@ namespace Wizard
 			TWO_PICK,
 		}
 
-		public class GenerateDeckCodeTaskParam : BaseParam
-		{
-			public int clan;
-			public int deck_format;
-			public int[] cardID;
-			public int[] phantomCardID;
-		}
-
 		public GenerateDeckCodeTask()
 		{
 			type = ApiType.Type.GenerateDeckCode;
@@ -39,7 +31,7 @@ namespace Wizard
 
 		public void SetParameter(int clanId, SubmitDeckType submitType, int[] cardIds, int[] phantomCardIds = null)
 		{
-			var param = new GenerateDeckCodeTaskParam();
+			var param = new GenerateDeckImageTask.GenerateDeckCodeTaskParam();
 			param.clan = clanId;
 			param.deck_format = (int)submitType;
 			param.cardID = cardIds;
