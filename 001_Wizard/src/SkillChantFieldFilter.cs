@@ -7,8 +7,8 @@ using Wizard.Battle;
 /// </summary>
 public class SkillChantFieldFilter : ISkillCardFilter
 {
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		return cards.Where(c => c.IsChantField);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        return cards.Where(c => c.IsChantField);
+    }
 }

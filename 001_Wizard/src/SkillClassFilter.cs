@@ -7,8 +7,8 @@ using Wizard.Battle;
 /// </summary>
 public class SkillClassFilter : ISkillCardFilter
 {
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		return cards.Where(c => c.IsClass);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        return cards.Where(c => c.IsClass);
+    }
 }

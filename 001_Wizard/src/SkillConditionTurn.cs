@@ -6,20 +6,20 @@ using Wizard.Battle;
 /// </summary>
 public class SkillConditionTurn : ISkillConditionChecker
 {
-	public SkillConditionTurn(string flg)
-	{
-		judgeFlg = flg == "true";
-	}
+    public SkillConditionTurn(string flg)
+    {
+        judgeFlg = flg == "true";
+    }
 
-	public bool judgeFlg { get; private set; }
+    public bool judgeFlg { get; private set; }
 
-	public bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
-	{
-		return playerInfoPair.ReadOnlySelf.IsSelfTurn == judgeFlg;
-	}
+    public bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return playerInfoPair.ReadOnlySelf.IsSelfTurn == judgeFlg;
+    }
 
-	public bool IsRightPrePlay(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
-	{
-		return IsRight(playerInfoPair, option, PreexecutionCheck);
-	}
+    public bool IsRightPrePlay(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return IsRight(playerInfoPair, option, PreexecutionCheck);
+    }
 }

@@ -9,30 +9,30 @@ using Wizard.Battle;
 /// </summary>
 public class SkillParameterBaseCostFilter : ISkillCardFilter
 {
-	readonly string _optionText;
-	readonly string _parameterText;
-	readonly Func<int, int, bool> _compareFunc;
+    readonly string _optionText;
+    readonly string _parameterText;
+    readonly Func<int, int, bool> _compareFunc;
 
-	public SkillParameterBaseCostFilter(string optionText, string parameterText)
-	{
-		_optionText = optionText;
-		_parameterText = parameterText;
-		_compareFunc = SkillCompareFuncCreator.Create(optionText);
-	}
+    public SkillParameterBaseCostFilter(string optionText, string parameterText)
+    {
+        _optionText = optionText;
+        _parameterText = parameterText;
+        _compareFunc = SkillCompareFuncCreator.Create(optionText);
+    }
 
-	public string GetParameterOptionText()
-	{
-		return _optionText;
-	}
+    public string GetParameterOptionText()
+    {
+        return _optionText;
+    }
 
-	public string GetParameterText()
-	{
-		return _parameterText;
-	}
+    public string GetParameterText()
+    {
+        return _parameterText;
+    }
 
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		int value = SkillOptionValue.ParseInt(_parameterText, option);
-		return cards.Where(c => _compareFunc(c.BaseParameter.Cost, value));
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        int value = SkillOptionValue.ParseInt(_parameterText, option);
+        return cards.Where(c => _compareFunc(c.BaseParameter.Cost, value));
+    }
 }

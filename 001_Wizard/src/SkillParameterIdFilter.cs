@@ -8,28 +8,28 @@ using Wizard.Battle;
 /// </summary>
 public class SkillParameterIdFilter : ISkillCardFilter
 {
-	readonly string _optionText;
-	readonly List<string> _ids;
+    readonly string _optionText;
+    readonly List<string> _ids;
 
-	public SkillParameterIdFilter(string optionText, string idText)
-	{
-		_optionText = optionText;
-		_ids = idText.Split(':').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
-	}
+    public SkillParameterIdFilter(string optionText, string idText)
+    {
+        _optionText = optionText;
+        _ids = idText.Split(':').Select(s => s.Trim()).Where(s => s.Length > 0).ToList();
+    }
 
-	public IEnumerable<string> GetFilterId()
-	{
-		return _ids;
-	}
+    public IEnumerable<string> GetFilterId()
+    {
+        return _ids;
+    }
 
-	public string GetOptionText()
-	{
-		return _optionText;
-	}
+    public string GetOptionText()
+    {
+        return _optionText;
+    }
 
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		bool isEqual = _optionText != SkillFilterCreator.NOTEQUAL;
-		return cards.Where(c => _ids.Contains(c.BaseParameter.BaseCardId.ToString()) == isEqual);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        bool isEqual = _optionText != SkillFilterCreator.NOTEQUAL;
+        return cards.Where(c => _ids.Contains(c.BaseParameter.BaseCardId.ToString()) == isEqual);
+    }
 }

@@ -8,28 +8,28 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class SkillPreprocessDestroyTribe : SkillPreprocessBase
 {
-	readonly CardBasePrm.TribeType _tribe;
+    readonly CardBasePrm.TribeType _tribe;
 
-	public SkillPreprocessDestroyTribe(CardBasePrm.TribeType tribe)
-	{
-		_tribe = tribe;
-	}
+    public SkillPreprocessDestroyTribe(CardBasePrm.TribeType tribe)
+    {
+        _tribe = tribe;
+    }
 
-	public bool IsWhiteRitual { get { return _tribe == CardBasePrm.TribeType.WHITE_RITUAL; } }
+    public bool IsWhiteRitual { get { return _tribe == CardBasePrm.TribeType.WHITE_RITUAL; } }
 
-	public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
-	{
-		return playerInfoPair.ReadOnlySelf.SkillInfoInPlayCards.Any(c => c.Tribe == _tribe);
-	}
+    public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return playerInfoPair.ReadOnlySelf.SkillInfoInPlayCards.Any(c => c.Tribe == _tribe);
+    }
 
-	public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
-	{
-		var card = playerPair.Self.InPlayCards.FirstOrDefault(c => c.Tribe == _tribe);
-		if (card == null)
-		{
-			return NullVfx.GetInstance();
-		}
-		card.DeathTypeInfo.BurialRite = IsWhiteRitual;
-		return playerPair.Self.CardManagement(card, skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, false);
-	}
+    public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
+    {
+        var card = playerPair.Self.InPlayCards.FirstOrDefault(c => c.Tribe == _tribe);
+        if (card == null)
+        {
+            return NullVfx.GetInstance();
+        }
+        card.DeathTypeInfo.BurialRite = IsWhiteRitual;
+        return playerPair.Self.CardManagement(card, skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, false);
+    }
 }

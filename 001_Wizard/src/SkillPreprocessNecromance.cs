@@ -7,20 +7,20 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class SkillPreprocessNecromance : SkillPreprocessBase
 {
-	public SkillPreprocessNecromance(int count)
-	{
-		Count = count;
-	}
+    public SkillPreprocessNecromance(int count)
+    {
+        Count = count;
+    }
 
-	public int Count { get; private set; }
+    public int Count { get; private set; }
 
-	public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
-	{
-		return System.Linq.Enumerable.Count(playerInfoPair.ReadOnlySelf.SkillInfoCemeterys) >= Count;
-	}
+    public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return System.Linq.Enumerable.Count(playerInfoPair.ReadOnlySelf.SkillInfoCemeterys) >= Count;
+    }
 
-	public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
-	{
-		return playerPair.Self.Necromance(Count, skill.SkillPrm.ownerCard, skillProcessor);
-	}
+    public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
+    {
+        return playerPair.Self.Necromance(Count, skill.SkillPrm.ownerCard, skillProcessor);
+    }
 }

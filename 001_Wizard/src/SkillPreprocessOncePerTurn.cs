@@ -6,24 +6,24 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class SkillPreprocessOncePerTurn : SkillPreprocessBase
 {
-	readonly SkillBase _skill;
-	int _lastTurn = -1;
+    readonly SkillBase _skill;
+    int _lastTurn = -1;
 
-	public SkillPreprocessOncePerTurn(SkillBase skill)
-	{
-		_skill = skill;
-	}
+    public SkillPreprocessOncePerTurn(SkillBase skill)
+    {
+        _skill = skill;
+    }
 
-	int CurrentTurn { get { return _skill.SkillPrm.selfBattlePlayer.BattleMgr.CurrentTurn; } }
+    int CurrentTurn { get { return _skill.SkillPrm.selfBattlePlayer.BattleMgr.CurrentTurn; } }
 
-	public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
-	{
-		return _lastTurn != CurrentTurn;
-	}
+    public override bool IsRight(BattlePlayerReadOnlyInfoPair playerInfoPair, SkillConditionCheckerOption option, bool PreexecutionCheck = false)
+    {
+        return _lastTurn != CurrentTurn;
+    }
 
-	public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
-	{
-		_lastTurn = CurrentTurn;
-		return NullVfx.GetInstance();
-	}
+    public override VfxBase Start(BattlePlayerPair playerPair, SkillBase skill, SkillProcessor skillProcessor, SkillOptionValue optionValue, SkillConditionCheckerOption checkerOption)
+    {
+        _lastTurn = CurrentTurn;
+        return NullVfx.GetInstance();
+    }
 }

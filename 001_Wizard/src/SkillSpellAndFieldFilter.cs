@@ -7,8 +7,8 @@ using Wizard.Battle;
 /// </summary>
 public class SkillSpellAndFieldFilter : ISkillCardFilter
 {
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		return cards.Where(c => c.IsSpell || c.IsField);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        return cards.Where(c => c.IsSpell || c.IsField);
+    }
 }

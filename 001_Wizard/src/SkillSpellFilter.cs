@@ -7,8 +7,8 @@ using Wizard.Battle;
 /// </summary>
 public class SkillSpellFilter : ISkillCardFilter
 {
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		return cards.Where(c => c.IsSpell);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        return cards.Where(c => c.IsSpell);
+    }
 }

@@ -9,18 +9,18 @@ using Wizard;
 /// </summary>
 public class SkillTribeFilter : ISkillCardFilter
 {
-	public readonly CardBasePrm.TribeType _type;
-	readonly string _optionText;
+    public readonly CardBasePrm.TribeType _type;
+    readonly string _optionText;
 
-	public SkillTribeFilter(string optionText, CardBasePrm.TribeType type)
-	{
-		_optionText = optionText;
-		_type = type;
-	}
+    public SkillTribeFilter(string optionText, CardBasePrm.TribeType type)
+    {
+        _optionText = optionText;
+        _type = type;
+    }
 
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		bool isEqual = _optionText != SkillFilterCreator.NOTEQUAL;
-		return cards.Where(c => (c.Tribe == _type) == isEqual);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        bool isEqual = _optionText != SkillFilterCreator.NOTEQUAL;
+        return cards.Where(c => (c.Tribe == _type) == isEqual);
+    }
 }

@@ -7,8 +7,8 @@ using Wizard.Battle;
 /// </summary>
 public class SkillUnitFilter : ISkillCardFilter
 {
-	public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
-	{
-		return cards.Where(c => c.IsUnit);
-	}
+    public IEnumerable<IReadOnlyBattleCardInfo> Filtering(IEnumerable<IReadOnlyBattleCardInfo> cards, SkillOptionValue option)
+    {
+        return cards.Where(c => c.IsUnit);
+    }
 }

@@ -10,23 +10,23 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_add_damage : SkillBase
 {
-	int _added;
+    int _added;
 
-	public Skill_add_damage(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_add_damage(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		_added = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_damage);
-		SkillPrm.selfBattlePlayer.AddDamage += _added;
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        _added = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_damage);
+        SkillPrm.selfBattlePlayer.AddDamage += _added;
+        return NullVfxWithLoading.GetInstance();
+    }
 
-	public override VfxWithLoading Stop()
-	{
-		SkillPrm.selfBattlePlayer.AddDamage -= _added;
-		_added = 0;
-		return base.Stop();
-	}
+    public override VfxWithLoading Stop()
+    {
+        SkillPrm.selfBattlePlayer.AddDamage -= _added;
+        _added = 0;
+        return base.Stop();
+    }
 }

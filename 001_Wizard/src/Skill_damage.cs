@@ -11,24 +11,24 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_damage : SkillBase
 {
-	public Skill_damage(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_damage(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public int Damage { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.damage); } }
+    public int Damage { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.damage); } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		int damage = Damage + SkillPrm.selfBattlePlayer.AddDamage;
-		var result = VfxWithLoadingSequential.Create();
-		result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
-		foreach (var target in parameter.targetCards.ToList())
-		{
-			result.RegisterToMainVfx(target.Damage(damage, true).Vfx);
-			if (target.IsInplay && target.IsDead && !target.IsClass)
-			{
-				result.RegisterToMainVfx(target.SelfBattlePlayer.CardManagement(target, parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, UsedRandom));
-			}
-		}
-		result.RegisterToMainVfx(SkillPrm.selfBattlePlayer.BattleMgr.JudgeBattleResult());
-		return result;
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        int damage = Damage + SkillPrm.selfBattlePlayer.AddDamage;
+        var result = VfxWithLoadingSequential.Create();
+        result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
+        foreach (var target in parameter.targetCards.ToList())
+        {
+            result.RegisterToMainVfx(target.Damage(damage, true).Vfx);
+            if (target.IsInplay && target.IsDead && !target.IsClass)
+            {
+                result.RegisterToMainVfx(target.SelfBattlePlayer.CardManagement(target, parameter.skillProcessor, BattlePlayerBase.CARD_MANAGEMENT.DESTROY, UsedRandom));
+            }
+        }
+        result.RegisterToMainVfx(SkillPrm.selfBattlePlayer.BattleMgr.JudgeBattleResult());
+        return result;
+    }
 }

@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_drain : SkillAbilityGiveBase
 {
-	public Skill_drain(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_drain(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "drain"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.Drain; } }
+    protected override string AbilityName { get { return "drain"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.Drain; } }
 }

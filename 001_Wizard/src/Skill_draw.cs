@@ -11,14 +11,14 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_draw : SkillBase
 {
-	public Skill_draw(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_draw(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		int count = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 1);
-		var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
-		return VfxWithLoading.Create(player.Draw(count, parameter.skillProcessor));
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        int count = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.count, 1);
+        var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
+        return VfxWithLoading.Create(player.Draw(count, parameter.skillProcessor));
+    }
 }

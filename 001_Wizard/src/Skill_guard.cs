@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_guard : SkillAbilityGiveBase
 {
-	public Skill_guard(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_guard(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "guard"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.Guard; } }
+    protected override string AbilityName { get { return "guard"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.Guard; } }
 }

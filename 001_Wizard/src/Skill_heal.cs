@@ -10,22 +10,22 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_heal : SkillBase
 {
-	public Skill_heal(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_heal(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		int healing = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.healing);
-		var result = VfxWithLoadingSequential.Create();
-		result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
-		foreach (var target in parameter.targetCards)
-		{
-			var healed = target.Heal(healing);
-			if (healed.Value > 0)
-			{
-				target.SelfBattlePlayer.AddHealingCard(target);
-			}
-			result.RegisterToMainVfx(healed.Vfx);
-		}
-		return result;
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        int healing = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.healing);
+        var result = VfxWithLoadingSequential.Create();
+        result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
+        foreach (var target in parameter.targetCards)
+        {
+            var healed = target.Heal(healing);
+            if (healed.Value > 0)
+            {
+                target.SelfBattlePlayer.AddHealingCard(target);
+            }
+            result.RegisterToMainVfx(healed.Vfx);
+        }
+        return result;
+    }
 }

@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_ignore_guard : SkillAbilityGiveBase
 {
-	public Skill_ignore_guard(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_ignore_guard(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "ignore_guard"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.IgnoreGuard; } }
+    protected override string AbilityName { get { return "ignore_guard"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.IgnoreGuard; } }
 }

@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_killer : SkillAbilityGiveBase
 {
-	public Skill_killer(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_killer(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "killer"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.Killer; } }
+    protected override string AbilityName { get { return "killer"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.Killer; } }
 }

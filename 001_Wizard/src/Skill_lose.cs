@@ -10,15 +10,15 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_lose : SkillBase
 {
-	public Skill_lose(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_lose(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var result = ParallelVfxPlayer.Create();
-		foreach (var target in parameter.targetCards.ToList())
-		{
-			result.Register(target.LoseSkills());
-		}
-		return VfxWithLoading.Create(result);
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var result = ParallelVfxPlayer.Create();
+        foreach (var target in parameter.targetCards.ToList())
+        {
+            result.Register(target.LoseSkills());
+        }
+        return VfxWithLoading.Create(result);
+    }
 }

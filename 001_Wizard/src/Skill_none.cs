@@ -10,12 +10,12 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_none : SkillBase
 {
-	public Skill_none(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_none(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        return NullVfxWithLoading.GetInstance();
+    }
 }

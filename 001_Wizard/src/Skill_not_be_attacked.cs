@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_not_be_attacked : SkillAbilityGiveBase
 {
-	public Skill_not_be_attacked(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_not_be_attacked(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "not_be_attacked"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.NotBeAttacked; } }
+    protected override string AbilityName { get { return "not_be_attacked"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.NotBeAttacked; } }
 }

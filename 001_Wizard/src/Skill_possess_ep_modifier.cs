@@ -10,14 +10,14 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_possess_ep_modifier : SkillBase
 {
-	public Skill_possess_ep_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_possess_ep_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var player = SkillPrm.selfBattlePlayer;
-		player.EvolCount = System.Math.Max(0, player.EvolCount + OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_ep));
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var player = SkillPrm.selfBattlePlayer;
+        player.EvolCount = System.Math.Max(0, player.EvolCount + OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_ep));
+        return NullVfxWithLoading.GetInstance();
+    }
 }

@@ -11,37 +11,37 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_powerup : SkillBase
 {
-	public Skill_powerup(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_powerup(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public int AddOffense { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_offense); } }
-	public int AddLife { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_life); } }
+    public int AddOffense { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_offense); } }
+    public int AddLife { get { return OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_life); } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		int offense = AddOffense;
-		int life = AddLife;
-		var result = VfxWithLoadingSequential.Create();
-		result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
-		foreach (var target in parameter.targetCards.ToList())
-		{
-			result.RegisterToMainVfx(target.AddParameter(offense, life));
-			buffInfoContainer.Add(new BuffInfoContainer(target, null, offense, life.ToString()));
-		}
-		return result;
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        int offense = AddOffense;
+        int life = AddLife;
+        var result = VfxWithLoadingSequential.Create();
+        result.RegisterVfxWithLoading(CreateSkillEffect(SkillPrm.resourceMgr, parameter.targetCards));
+        foreach (var target in parameter.targetCards.ToList())
+        {
+            result.RegisterToMainVfx(target.AddParameter(offense, life));
+            buffInfoContainer.Add(new BuffInfoContainer(target, null, offense, life.ToString()));
+        }
+        return result;
+    }
 
-	public override VfxWithLoading Stop()
-	{
-		var result = ParallelVfxPlayer.Create();
-		if (OnResidentStart != 0 || OnHandResidentStart != 0)
-		{
-			foreach (var container in buffInfoContainer)
-			{
-				result.Register(container._targetCard.AddParameter(-container._intValue, -int.Parse(container._stringValue)));
-			}
-		}
-		buffInfoContainer.Clear();
-		base.Stop();
-		return VfxWithLoading.Create(result);
-	}
+    public override VfxWithLoading Stop()
+    {
+        var result = ParallelVfxPlayer.Create();
+        if (OnResidentStart != 0 || OnHandResidentStart != 0)
+        {
+            foreach (var container in buffInfoContainer)
+            {
+                result.Register(container._targetCard.AddParameter(-container._intValue, -int.Parse(container._stringValue)));
+            }
+        }
+        buffInfoContainer.Clear();
+        base.Stop();
+        return VfxWithLoading.Create(result);
+    }
 }

@@ -10,15 +10,15 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_pp_fixeduse : SkillBase
 {
-	public Skill_pp_fixeduse(SkillParameter skillPrm, string option) : base(skillPrm, option)
-	{
-		skillPrm.ownerCard.AddFixedUseCost(OptionValue.GetInt(SkillFilterCreator.ContentKeyword.set, -1));
-	}
+    public Skill_pp_fixeduse(SkillParameter skillPrm, string option) : base(skillPrm, option)
+    {
+        skillPrm.ownerCard.AddFixedUseCost(OptionValue.GetInt(SkillFilterCreator.ContentKeyword.set, -1));
+    }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        return NullVfxWithLoading.GetInstance();
+    }
 }

@@ -11,21 +11,21 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_pp_modifier : SkillBase
 {
-	public Skill_pp_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_pp_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
-		int addPp = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_pp);
-		int addTotal = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add);
-		if (addTotal != 0)
-		{
-			int pp = player.Pp;
-			player.SetPpTotal(player.PpTotal + addTotal);
-			player.Pp = pp;
-		}
-		return VfxWithLoading.Create(player.UsePp(-addPp));
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
+        int addPp = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add_pp);
+        int addTotal = OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add);
+        if (addTotal != 0)
+        {
+            int pp = player.Pp;
+            player.SetPpTotal(player.PpTotal + addTotal);
+            player.Pp = pp;
+        }
+        return VfxWithLoading.Create(player.UsePp(-addPp));
+    }
 }

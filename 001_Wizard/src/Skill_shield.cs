@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_shield : SkillAbilityGiveBase
 {
-	public Skill_shield(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_shield(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "shield"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.ShieldAll; } }
+    protected override string AbilityName { get { return "shield"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.ShieldAll; } }
 }

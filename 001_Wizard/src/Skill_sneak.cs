@@ -5,8 +5,8 @@ using Wizard.Battle.UI;
 /// </summary>
 public class Skill_sneak : SkillAbilityGiveBase
 {
-	public Skill_sneak(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_sneak(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	protected override string AbilityName { get { return "sneak"; } }
-	protected override SkillGainType GainType { get { return SkillGainType.Sneak; } }
+    protected override string AbilityName { get { return "sneak"; } }
+    protected override SkillGainType GainType { get { return SkillGainType.Sneak; } }
 }

@@ -11,20 +11,20 @@ using Wizard.Battle.Extension;
 /// </summary>
 public class Skill_summon_card : SkillBaseSummon
 {
-	public Skill_summon_card(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_summon_card(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	/// <summary>
-	/// Whether the skill summons cards from its owner's own deck.
-	/// </summary>
-	public bool IsDeckSelfSummon { get { return ApplyingTargetFilter is SkillTargetDeckSelfFilter || (ApplyingTargetFilter is SkillTargetDeckFilter && ApplyBattlePlayerFilter is SelfBattlePlayerFilter); } }
+    /// <summary>
+    /// Whether the skill summons cards from its owner's own deck.
+    /// </summary>
+    public bool IsDeckSelfSummon { get { return ApplyingTargetFilter is SkillTargetDeckSelfFilter || (ApplyingTargetFilter is SkillTargetDeckFilter && ApplyBattlePlayerFilter is SelfBattlePlayerFilter); } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var result = SequentialVfxPlayer.Create();
-		foreach (var group in parameter.targetCards.ToList().GroupBy(c => c.SelfBattlePlayer))
-		{
-			result.Register(Summon(group.Key, group.ToList(), parameter.skillProcessor).Vfx);
-		}
-		return VfxWithLoading.Create(result);
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var result = SequentialVfxPlayer.Create();
+        foreach (var group in parameter.targetCards.ToList().GroupBy(c => c.SelfBattlePlayer))
+        {
+            result.Register(Summon(group.Key, group.ToList(), parameter.skillProcessor).Vfx);
+        }
+        return VfxWithLoading.Create(result);
+    }
 }

@@ -12,15 +12,15 @@ using Wizard.Battle.Extension;
 /// </summary>
 public class Skill_summon_token : SkillBaseSummon
 {
-	public Skill_summon_token(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_summon_token(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
-		string tokenText = OptionValue.GetOption(SkillFilterCreator.ContentKeyword.summon_token);
-		var cards = CreateTokens(player, tokenText);
-		return VfxWithLoading.Create(Summon(player, cards, parameter.skillProcessor).Vfx);
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var player = ApplyBattlePlayerFilter is OpponentBattlePlayerFilter ? SkillPrm.opponentBattlePlayer : SkillPrm.selfBattlePlayer;
+        string tokenText = OptionValue.GetOption(SkillFilterCreator.ContentKeyword.summon_token);
+        var cards = CreateTokens(player, tokenText);
+        return VfxWithLoading.Create(Summon(player, cards, parameter.skillProcessor).Vfx);
+    }
 }

@@ -10,31 +10,31 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_token_draw_modifier : SkillBase
 {
-	int _multiply;
+    int _multiply;
 
-	public Skill_token_draw_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_token_draw_modifier(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public TokenDrawModifier CreateTokenDrawModifier()
-	{
-		return new TokenDrawModifier(SkillPrm.ownerCard.BaseParameter.BaseCardId, OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add, 2));
-	}
+    public TokenDrawModifier CreateTokenDrawModifier()
+    {
+        return new TokenDrawModifier(SkillPrm.ownerCard.BaseParameter.BaseCardId, OptionValue.GetInt(SkillFilterCreator.ContentKeyword.add, 2));
+    }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		_multiply = CreateTokenDrawModifier().MultiplyCount;
-		SkillPrm.selfBattlePlayer.TokenDrawMultiply *= _multiply;
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        _multiply = CreateTokenDrawModifier().MultiplyCount;
+        SkillPrm.selfBattlePlayer.TokenDrawMultiply *= _multiply;
+        return NullVfxWithLoading.GetInstance();
+    }
 
-	public override VfxWithLoading Stop()
-	{
-		if (_multiply > 0)
-		{
-			SkillPrm.selfBattlePlayer.TokenDrawMultiply /= _multiply;
-			_multiply = 0;
-		}
-		return base.Stop();
-	}
+    public override VfxWithLoading Stop()
+    {
+        if (_multiply > 0)
+        {
+            SkillPrm.selfBattlePlayer.TokenDrawMultiply /= _multiply;
+            _multiply = 0;
+        }
+        return base.Stop();
+    }
 }

@@ -10,5 +10,5 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_transform : Skill_metamorphose
 {
-	public Skill_transform(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_transform(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 }

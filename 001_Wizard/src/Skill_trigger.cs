@@ -10,13 +10,13 @@ using Wizard.Battle.View.Vfx;
 /// </summary>
 public class Skill_trigger : SkillBase
 {
-	public Skill_trigger(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_trigger(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		SkillPrm.ownerCard.SkillApplyInformation.IsTrigger = true;
-		return NullVfxWithLoading.GetInstance();
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        SkillPrm.ownerCard.SkillApplyInformation.IsTrigger = true;
+        return NullVfxWithLoading.GetInstance();
+    }
 }

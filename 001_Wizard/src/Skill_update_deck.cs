@@ -12,21 +12,21 @@ using Wizard.Battle.Extension;
 /// </summary>
 public class Skill_update_deck : SkillBase
 {
-	public Skill_update_deck(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
+    public Skill_update_deck(SkillParameter skillPrm, string option) : base(skillPrm, option) { }
 
-	public override bool IsTargetIndicate { get { return false; } }
+    public override bool IsTargetIndicate { get { return false; } }
 
-	public override VfxWithLoading Start(CallParameter parameter)
-	{
-		var player = SkillPrm.selfBattlePlayer;
-		var cards = SkillBaseSummon.CreateTokens(player, OptionValue.GetOption(SkillFilterCreator.ContentKeyword.token_draw));
-		int before = player.DeckCardList.Count;
-		var vfx = player.MoveToDeck(cards);
-		foreach (var card in cards)
-		{
-			player.DeckCardList.Remove(card);
-			player.DeckCardList.Insert(player.BattleMgr.StableRandom(player.DeckCardList.Count + 1), card);
-		}
-		return VfxWithLoading.Create(vfx);
-	}
+    public override VfxWithLoading Start(CallParameter parameter)
+    {
+        var player = SkillPrm.selfBattlePlayer;
+        var cards = SkillBaseSummon.CreateTokens(player, OptionValue.GetOption(SkillFilterCreator.ContentKeyword.token_draw));
+        int before = player.DeckCardList.Count;
+        var vfx = player.MoveToDeck(cards);
+        foreach (var card in cards)
+        {
+            player.DeckCardList.Remove(card);
+            player.DeckCardList.Insert(player.BattleMgr.StableRandom(player.DeckCardList.Count + 1), card);
+        }
+        return VfxWithLoading.Create(vfx);
+    }
 }
