@@ -20,8 +20,8 @@ public static class NetworkBattleDefine
 		SelectSkill,
 		SelectObject,
 		SlideObject,
-		// The user's decided play (with or without targets), attack and evolve, and the echo that
-		// a received one was played: the given code names no message for them; these are ours.
+		// This program's names for the user's decided play (with or without targets), attack and
+		// evolve, and for the echo that a received one was played.
 		PlayCard,
 		Attack,
 		Evolve,

@@ -6,8 +6,8 @@ namespace Cute
 {
 	/// <summary>
 	/// AES (256 bit, CBC, PKCS7), as Base64 of a fresh IV followed by the cipher text. The node
-	/// messages (UTF-8 text) and the API bodies (NetworkCodec) are encrypted with it; the servers
-	/// share the key.
+	/// messages (UTF-8 text) and the API bodies (NetworkCodec) are encrypted with it. The key is
+	/// this program's own, shared with the server stand-in (stubs/WizardServer).
 	/// </summary>
 	public static class CryptAES
 	{

@@ -5,10 +5,6 @@ using Xunit;
 
 namespace Wizard.Tests.UI
 {
-	/// <summary>
-	/// Pending until DialogBase and UIManager compile in the build (see the ui report): rename to
-	/// UITests.cs then.
-	/// </summary>
 	[Collection("Engine")]
 	public class UITests
 	{
