@@ -528,8 +528,10 @@ public abstract class BattleMgrBase
 
 	/// <summary>
 	/// Both sides' leaders and decks, from the battle's data (the chosen leaders and the card lists
-	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random, so
-	/// both clients of a network battle get the same order.
+	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random. A
+	/// network battle (live, watched, replayed or recovered) takes each side's deck in the server's
+	/// order and numbering instead, unshuffled, and each leader is 0 on its side, so that both
+	/// clients and the server name every card alike.
 	/// </summary>
 	public virtual void SetupBattlePlayers()
 	{
@@ -543,10 +545,38 @@ public abstract class BattleMgrBase
 		{
 			return;
 		}
+		var networkInfo = gameMgr.IsNetworkBattle ? gameMgr.GetNetworkUserInfoData() : null;
 		CreateClassCard(true, dataMgr.GetPlayerCharaId());
+		_nextCardIndex = networkInfo != null ? 0 : _nextCardIndex;
 		CreateClassCard(false, dataMgr.GetEnemyCharaId(), dataMgr.m_EnemyAIMaxLife > 0 ? dataMgr.m_EnemyAIMaxLife : ClassBattleCardBase.DEFAULT_LIFE);
+		if (networkInfo != null)
+		{
+			SetupNetworkDeck(true, networkInfo.GetSelfDeck());
+			SetupNetworkDeck(false, networkInfo.GetOpponentDeck());
+			return;
+		}
 		SetupDeck(true, ToCardParameters(dataMgr.GetCurrentDeckData()));
 		SetupDeck(false, ToCardParameters(dataMgr.GetCurrentEnemyDeckData()));
+	}
+
+	/// <summary>
+	/// A side's deck as the server numbers and orders it; the cards made later in the battle take
+	/// the numbers after all of them, alike on both clients.
+	/// </summary>
+	void SetupNetworkDeck(bool isPlayer, List<CardDataModel> deck)
+	{
+		var master = CardMaster.GetInstanceForBattle();
+		var cards = new List<BattleCardBase>();
+		foreach (var card in deck)
+		{
+			var parameter = master != null ? master.GetCardParameterFromId(card.CardId) : null;
+			if (parameter != null)
+			{
+				cards.Add(CreateBattleCard(parameter, isPlayer, card.Index));
+				_nextCardIndex = Math.Max(_nextCardIndex, card.Index + 1);
+			}
+		}
+		GetBattlePlayer(isPlayer).MoveToDeck(cards);
 	}
 
 	List<CardParameter> ToCardParameters(IEnumerable<int> cardIds)

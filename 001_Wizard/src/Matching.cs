@@ -494,6 +494,10 @@ public class Matching
         }
 
         UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Battle, param);
+        if (!_isRecovery && !GameMgr.GetIns().IsWatchBattle)
+        {
+            _coroutineMonoBehaviour.StartCoroutine(EmitLoadedAfterLoad());
+        }
         // Data is loaded, so the matching timeout no longer applies; later stages use their own
         // timers.
         StopTimeOut();
@@ -620,6 +624,17 @@ public class Matching
         Wizard.ToolboxGame.RealTimeNetworkBattle.OnMatchingReceiveUri = null;
         Wizard.ToolboxGame.RealTimeNetworkBattle.OnEmit = null;
         Wizard.ToolboxGame.RealTimeNetworkBattle.OnNodeError = null;
+    }
+
+    /// <summary>
+    /// Once the battle scene has loaded in a live battle, the server is told (Loaded); its
+    /// BattleStart follows, and the received data plays from Loaded on.
+    /// </summary>
+    IEnumerator EmitLoadedAfterLoad()
+    {
+        while (BattleMgrBase.GetIns() == null || BattleMgrBase.GetIns().SBattleLoad == null || !BattleMgrBase.GetIns().SBattleLoad.isLoadEnd) yield return null;
+        Wizard.ToolboxGame.RealTimeNetworkBattle.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Loaded);
+        Wizard.ToolboxGame.RealTimeNetworkBattle.EmitMsgPack(NetworkBattleDefine.NetworkBattleURI.Loaded, null, null, true, -1, true);
     }
 
     protected IEnumerator RetryDelayLoaded()

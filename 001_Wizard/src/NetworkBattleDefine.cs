@@ -67,7 +67,10 @@ public static class NetworkBattleDefine
 		public const string mutationAfterCardId = "mutationAfterCardId";
 		public const string isWin = "isWin";
 		public const string isNotRetry = "isNotRetry";
-		public const string dealIndexes = "dealIndexes";
+		public const string cards = "cards";
+		public const string vid = "vid";
+		public const string idx = "idx";
+		public const string cardId = "cardId";
 		public const string isTimeOut = "isTimeOut";
 	}
 

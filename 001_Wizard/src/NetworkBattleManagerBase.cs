@@ -183,6 +183,19 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	//=========================================================
 
 	/// <summary>
+	/// The user's turn begins: in a battle this client plays (not watched, replayed or played back
+	/// in a recovery), the server is told (TurnStart), and through it the opponent.
+	/// </summary>
+	public override VfxBase ControlTurnStartPlayer()
+	{
+		if (!(this is NetworkWatchBattleMgr) && !IsRecovery)
+		{
+			NetworkSender.SendTurnStart();
+		}
+		return base.ControlTurnStartPlayer();
+	}
+
+	/// <summary>
 	/// The player ends the turn: the server is told, the turn changes.
 	/// </summary>
 	public virtual void SendTurnEnd()

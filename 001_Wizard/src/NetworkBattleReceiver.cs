@@ -48,6 +48,7 @@ public class NetworkBattleReceiver
 		{
 			targetIndexes = new List<string>();
 			dealIndexes = new List<int>();
+			oppoDealIndexes = new List<int>();
 		}
 
 		public ReceiveData(Dictionary<string, object> data) : this()
@@ -62,9 +63,13 @@ public class NetworkBattleReceiver
 			{
 				targetIndexes = ((System.Collections.IEnumerable)list).Cast<object>().Select(o => o.ToString()).ToList();
 			}
-			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.dealIndexes, out list) && list is System.Collections.IEnumerable)
+			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.cards, out list) && list is List<object>)
 			{
-				dealIndexes = ((System.Collections.IEnumerable)list).Cast<object>().Select(o => Convert.ToInt32(o)).ToList();
+				// Dealt cards as the watch handler reads them: each {vid, idx, cardId}, the user's by its viewer id.
+				var cards = ((List<object>)list).OfType<Dictionary<string, object>>().ToList();
+				var selfViewerId = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
+				dealIndexes = cards.Where(c => GetInt(c, NetworkBattleDefine.NetworkParameter.vid, 0) == selfViewerId).Select(c => GetInt(c, NetworkBattleDefine.NetworkParameter.idx, -1)).ToList();
+				oppoDealIndexes = cards.Where(c => GetInt(c, NetworkBattleDefine.NetworkParameter.vid, 0) != selfViewerId).Select(c => GetInt(c, NetworkBattleDefine.NetworkParameter.idx, -1)).ToList();
 			}
 			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.value, out list) && list is List<object>)
 			{
@@ -105,6 +110,7 @@ public class NetworkBattleReceiver
 		public RESULT_CODE resultCode;
 		public List<string> targetIndexes;
 		public List<int> dealIndexes;
+		public List<int> oppoDealIndexes;
 
 		static int GetInt(Dictionary<string, object> data, string key, int defaultValue)
 		{

@@ -60,7 +60,7 @@ public class OperateReceive
 
 	protected bool IsFirstDeal(NetworkBattleReceiver.ReceiveData receiveData)
 	{
-		return !_networkBattleData.isPlayerMulliganEnd && receiveData.dealIndexes.Count > 0 && OnReceiveDeal != null && !_isDealt;
+		return !_networkBattleData.isPlayerMulliganEnd && receiveData.dealIndexes.Count + receiveData.oppoDealIndexes.Count > 0 && OnReceiveDeal != null && !_isDealt;
 	}
 
 	bool _isDealt;
@@ -70,7 +70,7 @@ public class OperateReceive
 		_isDealt = true;
 		foreach (Func<List<int>, List<int>, VfxBase> handler in OnReceiveDeal.GetInvocationList())
 		{
-			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(isPlayer ? receiveData.dealIndexes : new List<int>(), isPlayer ? new List<int>() : receiveData.dealIndexes));
+			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(receiveData.dealIndexes, receiveData.oppoDealIndexes));
 		}
 	}
 
@@ -83,7 +83,7 @@ public class OperateReceive
 		}
 		foreach (Func<List<int>, VfxBase> handler in mulligan.GetInvocationList())
 		{
-			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(receiveData.dealIndexes));
+			_battleMgr.VfxMgr.RegisterSequentialVfx(handler(isPlayer ? receiveData.dealIndexes : receiveData.oppoDealIndexes));
 		}
 	}
 

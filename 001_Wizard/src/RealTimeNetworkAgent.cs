@@ -1297,15 +1297,17 @@ public class RealTimeNetworkAgent : MonoBehaviour
     /// <param name="synchronizeData"></param>
     public void PlayHandData(List<object> synchronizeData)
     {
-        // As EmitHandData sends it: [hand uri, vid, udid, sequence number, the operation's values];
-        // it takes its place among the received messages under its name, in their sequence.
+        // As EmitHandData sends it: [hand uri, vid, udid, the sender's own emit number, the
+        // operation's values]; it takes its place among the received messages under its name, as
+        // the next of the battle's sequence (as the watch and replay logs number it), not under the
+        // sender's number, which another received message may hold.
         var uri = int.Parse(synchronizeData[0].ToString()) == (int)NetworkBattleSender.HAND_URI_TYPE.SELECT_SKILL_URI
             ? NetworkBattleDefine.NetworkBattleURI.SelectSkill : NetworkBattleDefine.NetworkBattleURI.SlideObject;
         ProcessingRecivedData(new Dictionary<string, object>
         {
             { RECEIVE_URI, uri.ToString() },
             { "vid", synchronizeData[1] },
-            { RECEIVE_SEQ_NAME, synchronizeData[3] },
+            { RECEIVE_SEQ_NAME, stockReceiveMessageMgr.GetMaxSequenceNumber() + 1 },
             { NetworkBattleDefine.NetworkParameter.value, synchronizeData.Skip(4).ToList() },
         });
     }

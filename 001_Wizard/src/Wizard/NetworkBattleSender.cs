@@ -110,9 +110,26 @@ namespace Wizard
 			Send(NetworkBattleDefine.NetworkBattleURI.Deal);
 		}
 
-		public void SendMulligan(IEnumerable<int> abandonIndexes)
+		/// <summary>
+		/// The user's cards to return, in the deal's shape: each {vid, idx, cardId}.
+		/// </summary>
+		public void SendMulligan(IEnumerable<BattleCardBase> abandonCards)
 		{
-			Send(NetworkBattleDefine.NetworkBattleURI.Deal, new Dictionary<string, object> { { NetworkBattleDefine.NetworkParameter.dealIndexes, abandonIndexes.ToList() } });
+			var viewerId = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
+			Send(NetworkBattleDefine.NetworkBattleURI.Deal, new Dictionary<string, object>
+			{
+				{ NetworkBattleDefine.NetworkParameter.cards, abandonCards.Select(c => (object)new Dictionary<string, object>
+				{
+					{ NetworkBattleDefine.NetworkParameter.vid, viewerId },
+					{ NetworkBattleDefine.NetworkParameter.idx, c.Index },
+					{ NetworkBattleDefine.NetworkParameter.cardId, c.CardId },
+				}).ToList() },
+			});
+		}
+
+		public void SendTurnStart()
+		{
+			Send(NetworkBattleDefine.NetworkBattleURI.TurnStart);
 		}
 
 		public void SendTurnEnd(bool isTimeOut, bool isFinal)

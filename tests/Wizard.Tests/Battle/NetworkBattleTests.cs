@@ -30,15 +30,32 @@ namespace Wizard.Tests.Battle
 				public IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr) { return null; }
 			}
 
-			static Contents NewContents(IRecoveryRecordManager recoveryRecordManager)
+			static Contents NewContents(IRecoveryRecordManager recoveryRecordManager, NetworkUserInfoData serverData)
 			{
 				GameMgr.CreateIns();
+				if (serverData != null)
+				{
+					// The battle's data as the matching leaves it: the game managers as SetUp makes
+					// them (no UI container prefab ships) and this client's data of the match.
+					try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (System.NullReferenceException) { }
+					GameMgr.GetIns().SetNetworkUserInfoData(serverData);
+					GameMgr.GetIns().IsNetworkBattle = true;
+				}
 				return new Contents { RecoveryRecordManager = recoveryRecordManager ?? new NullRecoveryRecordManager() };
 			}
 
-			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null, bool isPlayerTurn = true) : base(NewContents(recoveryRecordManager))
+			/// <summary>
+			/// With the server's data of the match, both sides are set up from it as the battle's
+			/// loading does, before the mulligan; else two leaders, no decks, in a side's turn.
+			/// </summary>
+			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null, bool isPlayerTurn = true, NetworkUserInfoData serverData = null) : base(NewContents(recoveryRecordManager, serverData))
 			{
 				IsVirtualBattle = true;
+				if (serverData != null)
+				{
+					SetupBattlePlayers();
+					return;
+				}
 				CreateClassCard(true, 1);
 				CreateClassCard(false, 2);
 				GetBattlePlayer(isPlayerTurn).TurnStart(new SkillProcessor(), false);
@@ -60,6 +77,39 @@ namespace Wizard.Tests.Battle
 				GetBattlePlayer(isPlayer).MoveToHand(new List<BattleCardBase> { card });
 				return card;
 			}
+		}
+
+		const int UserViewerId = 1001;
+		const int OpponentViewerId = 1002;
+
+		/// <summary>
+		/// The decks of one match as the server numbers and orders them (shipped cards), each a list
+		/// of {idx, cardId}.
+		/// </summary>
+		static readonly Dictionary<int, List<object>> ServerDecks = new Dictionary<int, List<object>>
+		{
+			{ UserViewerId, new List<object> { Entry(12, 101011010), Entry(11, 102011010), Entry(13, 100011010), Entry(14, 100011011), Entry(15, 101011010) } },
+			{ OpponentViewerId, new List<object> { Entry(21, 100011011), Entry(22, 102011010), Entry(23, 101011010), Entry(24, 100011010), Entry(25, 102011010) } },
+		};
+
+		static Dictionary<string, object> Entry(int idx, int cardId)
+		{
+			return new Dictionary<string, object> { { "idx", idx }, { "cardId", cardId } };
+		}
+
+		/// <summary>
+		/// The server's data of the match as one client gets it: itself, its opponent and both decks.
+		/// </summary>
+		static NetworkUserInfoData ServerData(int self, int opponent)
+		{
+			global::Wizard.Scripts.UI.Maintenance.CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
+			CardMaster.ParseCardMaster(null, () => { });
+			var data = new NetworkUserInfoData();
+			data.SetSelfInfo(new Dictionary<string, object> { { "viewerId", self } }, true);
+			data.SetOpponentInfo(new Dictionary<string, object> { { "viewerId", opponent } }, true);
+			data.SetSelfDeck(ServerDecks[self]);
+			data.SetOppoDeck(ServerDecks[opponent]);
+			return data;
 		}
 
 		[Fact]
@@ -152,21 +202,7 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void AJudgeResultOfZeroGoesOnAndABattleFinishKeepsTheJudgedResult()
-		{
-			var battle = new TestNetworkBattleMgr();
-			var receiver = battle.GetNetworkBattleReceiver();
-			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", 0 } });
-			Assert.False(battle.IsStopIntervalCheck);
-
-			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", (int)NetworkBattleReceiver.RESULT_CODE.LifeWin } });
-			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.BattleFinish, true, new Dictionary<string, object>());
-			Assert.True(battle.IsStopIntervalCheck);
-			Assert.Equal(NetworkBattleReceiver.RESULT_CODE.LifeWin, battle.JudgeResultReceiveCode);
-		}
-
-		[Fact]
-		public void TheLocalJudgeOnlyJudgesAndTheServersResultEndsTheBattleOnce()
+		public void TheLocalJudgeOnlyJudgesAJudgeResultOfZeroGoesOnAndTheServersResultEndsTheBattleOnce()
 		{
 			var battle = new TestNetworkBattleMgr();
 			int ended = 0;
@@ -178,9 +214,13 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(0, ended);
 
 			var receiver = battle.GetNetworkBattleReceiver();
+			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", 0 } });
+			Assert.False(battle.IsStopIntervalCheck);
 			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.JudgeResult, true, new Dictionary<string, object> { { "result", (int)NetworkBattleReceiver.RESULT_CODE.LifeWin } });
 			receiver.ReceivedMessage(NetworkBattleDefine.NetworkBattleURI.BattleFinish, true, new Dictionary<string, object>());
 			for (int i = 0; i < 5; i++) battle.VfxMgr.Update(1f / 60f);
+			Assert.True(battle.IsStopIntervalCheck);
+			Assert.Equal(NetworkBattleReceiver.RESULT_CODE.LifeWin, battle.JudgeResultReceiveCode);
 			Assert.Equal(1, ended);
 		}
 
@@ -201,46 +241,68 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void TheUsersPlayAndAttackGoOutWithTheNextNumbersAndAreReplayedOnTheOpponentsSide()
+		public void TheUsersTurnStartPlayAndAttackGoOutWithTheServersCardNumbersAndAreReplayedOnTheOpponentsSide()
 		{
 			RecoveryRecordManagerBase.DeleteRecoveryFile();
-			var user = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager());
+			// The user's client, set up from the server's data of the match; the agent is there from
+			// the matching on, after the game's managers.
+			GameMgr.CreateIns();
 			var agent = StartAgent();
+			var user = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager(), true, ServerData(UserViewerId, OpponentViewerId));
 			try
 			{
+				Assert.Equal(new[] { 12, 11, 13, 14, 15 }, user.BattlePlayer.DeckCardList.Select(c => c.Index));
+				Assert.Equal(new[] { 21, 22, 23, 24, 25 }, user.BattleEnemy.DeckCardList.Select(c => c.Index));
+				Assert.Equal(new[] { 0, 0 }, new[] { user.BattlePlayer.Class.Index, user.BattleEnemy.Class.Index });
 				user.StartRecoveryRecording();
-				user.BattlePlayer.SetPpTotal(5);
-				var attacker = user.Card(true, 100000001, 3, 4, "quick", 40);
-				var defender = user.Card(false, 100000002, 1, 3, "", 41);
+				// The user's first card in hand, its follower in play since its last turn, the opponent's follower.
+				var played = user.BattlePlayer.DeckCardList[0];
+				var attacker = user.BattlePlayer.DeckCardList[1];
+				var defender = user.BattleEnemy.DeckCardList[0];
+				user.BattlePlayer.MoveToHand(new List<BattleCardBase> { played });
+				user.BattlePlayer.CardManagement(attacker, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
 				user.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
 				int next = agent.GetCurrentSequenceNumber() + 1;
 
-				user.OperateMgr.PlayCard(attacker, true);
+				user.VfxMgr.RegisterSequentialVfx(user.ControlTurnStartPlayer());
+				for (int i = 0; i < 5; i++) user.VfxMgr.Update(1f / 60f);
+				user.BattlePlayer.SetPpTotal(5);
+				user.OperateMgr.PlayCard(played, true);
 				user.OperateMgr.Attack(attacker, defender, true);
 
-				// One message each, under the number the recovery record was stamped with.
+				// One message each, under the number the recovery record was stamped with, naming the server's cards.
 				var sent = user.NetworkSender.SentData.ToList();
-				Assert.Equal(new[] { "PlayCard", "Attack" }, sent.Select(e => e.Uri));
-				Assert.Equal(next + 1, agent.LastEmitSeqNumber);
+				Assert.Equal(new[] { "TurnStart", "PlayCard", "Attack" }, sent.Select(e => e.Uri));
+				Assert.Equal(next + 2, agent.LastEmitSeqNumber);
+				Assert.Equal(12, sent[1].Data[NetworkBattleDefine.NetworkParameter.playCardIndex]);
 				var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
-				Assert.Equal(next, (int)operations[0]["seq"]);
-				Assert.Equal(next + 1, (int)operations[1]["seq"]);
+				Assert.Equal(next + 1, (int)operations[0]["seq"]);
+				Assert.Equal(next + 2, (int)operations[1]["seq"]);
 
-				// The opponent's client has the same cards, the user's being its opponent's.
-				var opponent = new TestNetworkBattleMgr(null, false);
-				opponent.BattleEnemy.SetPpTotal(5);
-				var played = opponent.Card(false, 100000001, 3, 4, "quick", 40);
-				var target = opponent.Card(true, 100000002, 1, 3, "", 41);
-				opponent.BattlePlayer.CardManagement(target, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+				// The opponent's client, set up from the same match from its own side, with the same board.
+				var opponent = new TestNetworkBattleMgr(null, true, ServerData(OpponentViewerId, UserViewerId));
+				var playedThere = opponent.BattleEnemy.DeckCardList[0];
+				var attackerThere = opponent.BattleEnemy.DeckCardList[1];
+				var defenderThere = opponent.BattlePlayer.DeckCardList[0];
+				opponent.BattleEnemy.MoveToHand(new List<BattleCardBase> { playedThere });
+				opponent.BattleEnemy.CardManagement(attackerThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+				opponent.BattlePlayer.CardManagement(defenderThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
 				foreach (var message in sent)
 				{
 					opponent.GetNetworkBattleReceiver().ReceivedMessage((NetworkBattleDefine.NetworkBattleURI)System.Enum.Parse(typeof(NetworkBattleDefine.NetworkBattleURI), message.Uri), true, message.Data);
+					for (int i = 0; i < 5; i++) opponent.VfxMgr.Update(1f / 60f);
+					if (message == sent[0])
+					{
+						opponent.BattleEnemy.SetPpTotal(5);
+					}
 				}
 
-				Assert.True(played.IsInplay);
-				Assert.Equal(4, opponent.BattleEnemy.Pp);
-				Assert.Equal(3, played.Life);
-				Assert.Contains(target, opponent.BattlePlayer.CemeteryList);
+				Assert.True(playedThere.IsInplay);
+				Assert.Equal(played.CardId, playedThere.CardId);
+				Assert.Equal(user.BattlePlayer.HandCardList.Select(c => c.Index), opponent.BattleEnemy.HandCardList.Select(c => c.Index));
+				Assert.Equal(user.BattlePlayer.Pp, opponent.BattleEnemy.Pp);
+				Assert.Equal(attacker.Life, attackerThere.Life);
+				Assert.Contains(defenderThere, opponent.BattlePlayer.CemeteryList);
 				Assert.Equal("Echo", opponent.NetworkSender.SentData.Single().Uri);
 			}
 			finally
@@ -284,8 +346,8 @@ namespace Wizard.Tests.Battle
 				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
 				int opponent = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId() + 1;
 
-				// As the opponent's client sends it: hand uri, vid, udid, sequence number, slide type, its card, the target.
-				agent.PlayHandData(new List<object> { 5, opponent, "udid", 1, (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, "p40", "" });
+				// As the opponent's client sends it: hand uri, vid, udid, its own emit number, slide type, its card, the target.
+				agent.PlayHandData(new List<object> { 5, opponent, "udid", 7, (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, "p40", "" });
 				EngineLoop.Step();
 
 				Assert.Same(aiming, battle.SlideObjectReceiveCtrl.SlidingCard);
@@ -298,31 +360,40 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void TheUsersFirstCardsAreTheDealtOnesAndTheOpponentsMulliganReachesItsSide()
+		public void TheUsersFirstCardsAreTheDealtOnesItsExchangeGoesOutAndTheOpponentsMulliganReachesItsSide()
 		{
-			var battle = new TestNetworkBattleMgr();
-			var deck = Enumerable.Range(50, 5).Select(i => battle.Card(false, 100000010 + i, 1, 1, "", i)).ToList();
-			battle.BattleEnemy.MoveToDeck(deck);
-			battle.BattlePlayer.MoveToDeck(Enumerable.Range(59, 5).Select(i => battle.Card(true, 100000010 + i, 1, 1, "", i)).ToList());
+			// The agent is there from the matching on, after the game's managers.
+			GameMgr.CreateIns();
 			var agent = StartAgent();
+			var battle = new TestNetworkBattleMgr(null, true, ServerData(UserViewerId, OpponentViewerId));
 			try
 			{
 				agent.SetNetworkBattleMgr(battle);
 				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
-				// The game managers as SetUp makes them (no UI container prefab ships); the phase joins
-				// the mulligan messages, and the first cards are drawn once dealt.
-				try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (System.NullReferenceException) { }
-				new NetworkMulliganPhase(battle, battle.NetworkSender);
-				int self = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
+				var phase = new NetworkMulliganPhase(battle, battle.NetworkSender);
+				battle.VfxMgr.RegisterSequentialVfx(phase.Setup());
+				Assert.Equal("Deal", battle.NetworkSender.SentData.Single().Uri);
 
-				// The deal, the opponent's hand after its exchange and the user's, as the agent receives them.
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 62, 63 } } });
-				Assert.Equal(new[] { 60, 62, 63 }, battle.BattlePlayer.HandCardList.Select(c => c.Index).OrderBy(i => i));
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self + 1 }, { "dealIndexes", new List<object> { 50, 52, 53 } } });
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", self }, { "dealIndexes", new List<object> { 60, 61, 63 } } });
+				// The deal of both sides in one message, as the watch handler reads it.
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "cards", DealtCards(UserViewerId, 11, 13, 14).Concat(DealtCards(OpponentViewerId, 21, 23, 24)).ToList() } });
+				for (int i = 0; i < 5; i++) Assert.Same(phase, phase.Update(1f / 60f).Value);
+				Assert.Equal(new[] { 11, 13, 14 }, battle.BattlePlayer.HandCardList.Select(c => c.Index).OrderBy(i => i));
+				Assert.Equal(new[] { 21, 23, 24 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
 
-				Assert.Equal(new[] { 50, 52, 53 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
-				Assert.Contains(deck[1], battle.BattleEnemy.DeckCardList);
+				// The user returns a card: it goes out in the deal's shape.
+				var returned = battle.BattlePlayer.HandCardList.Single(c => c.Index == 13);
+				var mulligan = (MulliganMgrBase)battle.MulliganMgr;
+				mulligan.AbandonList.Add(returned);
+				battle.VfxMgr.RegisterSequentialVfx(mulligan.Submit(battle));
+				for (int i = 0; i < 5; i++) phase.Update(1f / 60f);
+				var exchange = (List<object>)battle.NetworkSender.SentData.Last().Data["cards"];
+				Assert.Equal(new Dictionary<string, object> { { "vid", UserViewerId }, { "idx", 13 }, { "cardId", returned.CardId } }, exchange.Single());
+
+				// The hands after the exchanges, as the server sends them.
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", OpponentViewerId }, { "cards", DealtCards(OpponentViewerId, 21, 22, 24) } });
+				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", UserViewerId }, { "cards", DealtCards(UserViewerId, 11, 12, 14) } });
+				Assert.Equal(new[] { 21, 22, 24 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
+				Assert.Contains(battle.BattleEnemy.AllCards.Single(c => c.Index == 23), battle.BattleEnemy.DeckCardList);
 				// The mulligan over, the battle is in play (a server's error is then a battle's, not the matching's).
 				Assert.Equal(RealTimeNetworkBattleAgent.MatchingStatus.Play, agent.CurrentMatchingStatus);
 			}
@@ -330,6 +401,11 @@ namespace Wizard.Tests.Battle
 			{
 				StopAgent();
 			}
+		}
+
+		static List<object> DealtCards(int viewerId, params int[] indexes)
+		{
+			return indexes.Select(idx => (object)new Dictionary<string, object> { { "vid", viewerId }, { "idx", idx }, { "cardId", ServerDecks[viewerId].Cast<Dictionary<string, object>>().Single(e => (int)e["idx"] == idx)["cardId"] } }).ToList();
 		}
 	}
 }

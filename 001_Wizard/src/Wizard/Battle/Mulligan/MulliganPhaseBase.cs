@@ -87,7 +87,7 @@ namespace Wizard.Battle.Mulligan
 		/// The user's touch on the first cards: a press picks up the card under the pointer, a drag
 		/// moves it and the release puts it on the zone of the cards to return or back.
 		/// </summary>
-		VfxBase UpdateOperate()
+		protected VfxBase UpdateOperate()
 		{
 			var inputMgr = GameMgr.GetIns().GetInputMgr();
 			var camera = _battleMgr.Camera != null ? _battleMgr.Camera.Camera : null;

@@ -38,15 +38,17 @@ namespace Wizard.Battle.Phase
 		}
 
 		/// <summary>
-		/// The user's dealt cards go on top of the deck, and the first cards are drawn.
+		/// Each side's dealt cards go on top of its deck, and the first cards are drawn.
 		/// </summary>
 		VfxBase Deal(List<int> playerDealIdxList, List<int> oppoDealIdxList)
 		{
-			var deck = _battleMgr.BattlePlayer.DeckCardList;
-			foreach (var card in deck.Where(c => playerDealIdxList.Contains(c.Index)).Reverse().ToList())
+			foreach (var dealt in new[] { (deck: _battleMgr.BattlePlayer.DeckCardList, indexes: playerDealIdxList), (deck: _battleMgr.BattleEnemy.DeckCardList, indexes: oppoDealIdxList) })
 			{
-				deck.Remove(card);
-				deck.Insert(0, card);
+				foreach (var card in dealt.deck.Where(c => dealt.indexes.Contains(c.Index)).Reverse().ToList())
+				{
+					dealt.deck.Remove(card);
+					dealt.deck.Insert(0, card);
+				}
 			}
 			return base.Setup();
 		}
@@ -58,6 +60,10 @@ namespace Wizard.Battle.Phase
 				return base.Update(dt);
 			}
 			_battleMgr.VfxMgr.Update(dt);
+			if (_operateControl != null)
+			{
+				_battleMgr.VfxMgr.RegisterImmediateVfx(UpdateOperate());
+			}
 			return new VfxWith<IPhase>(NullVfx.GetInstance(), this);
 		}
 
@@ -71,7 +77,7 @@ namespace Wizard.Battle.Phase
 
 		void SendMulligan()
 		{
-			_networkBattleSender.SendMulligan(_mulliganMgr.PlayerMlgCtrl.AbandonList.Select(c => c.Index));
+			_networkBattleSender.SendMulligan(_mulliganMgr.PlayerMlgCtrl.AbandonList);
 		}
 
 		/// <summary>
