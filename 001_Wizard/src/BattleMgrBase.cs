@@ -584,12 +584,12 @@ public abstract class BattleMgrBase
 	}
 
 	/// <summary>
-	/// The opening starts; firstAttack is 1 when the player goes first.
+	/// The opening starts; firstAttack is 0 when the player goes first.
 	/// </summary>
 	public virtual void StartOpening(int FirstAttack)
 	{
 		SetupBattlePlayers();
-		IsFirst = FirstAttack != 0;
+		IsFirst = FirstAttack == 0;
 		DataMgr.SpecialBattleSetting.ApplyOnOpening(this);
 		SetupEvolCount(IsFirst);
 		if (OnStartOpening != null)

@@ -298,6 +298,26 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void ATurnStateOfZeroPutsTheUserFirst()
+		{
+			var battle = new TestNetworkBattleMgr();
+			var agent = StartAgent();
+			try
+			{
+				GameMgr.GetIns().GetNetworkUserInfoData().TurnState = 0;
+
+				// As the battle control hands the opening the network turn state.
+				battle.StartOpening(agent.isFirstPlayer());
+
+				Assert.True(battle.IsFirst);
+			}
+			finally
+			{
+				StopAgent();
+			}
+		}
+
+		[Fact]
 		public void TheUsersFirstCardsAreTheDealtOnesAndTheOpponentsMulliganReachesItsSide()
 		{
 			var battle = new TestNetworkBattleMgr();
