@@ -19,7 +19,7 @@ namespace Wizard.Tests.Battle
 	public class PracticeBattleTests : IDisposable
 	{
 		readonly CultureInfo _culture = CultureInfo.DefaultThreadCurrentCulture;
-		readonly BattleMgrBase _battle;
+		BattleMgrBase _battle;
 
 		public PracticeBattleTests()
 		{
@@ -32,12 +32,22 @@ namespace Wizard.Tests.Battle
 			CardMaster.ParseCardMaster(null, () => { });
 			Global.IS_LOAD_ALLDONE = true;
 			var dataMgr = GameMgr.GetIns().GetDataMgr();
-			dataMgr.m_BattleType = DataMgr.BattleType.PRACTICE;
 			dataMgr.SetPlayerCharaId(1);
 			dataMgr.SetCurrentDeckData(Enumerable.Repeat(100011010, 10));
-			// The opponent as the class selection takes it from the shipped practice setting and AI deck.
-			new GameObject("ClassSelectionPage").AddComponent<ClassSelectionPage>().OnSelectClass(2, 1);
+		}
 
+		/// <summary>
+		/// The opponent as the class selection takes it from the shipped practice setting and AI deck.
+		/// </summary>
+		void OpenPractice()
+		{
+			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.PRACTICE;
+			new GameObject("ClassSelectionPage").AddComponent<ClassSelectionPage>().OnSelectClass(2, 1);
+			OpenBattleScreen();
+		}
+
+		void OpenBattleScreen()
+		{
 			// The screen stays while the start goes on changing scenes; its scene parts (SBattleLoad,
 			// BattleControl) are blank, as its prefab would hold them.
 			var ui = new GameObject("Battle").AddComponent<BattleUI>();
@@ -77,6 +87,7 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void KeepingTheFirstHandTheBattleReachesItsFirstTurn()
 		{
+			OpenPractice();
 			Assert.Equal(3, _battle.BattlePlayer.HandCardList.Count);
 			// The opponent plays the shipped AI deck, a copy of each of its cards.
 			Assert.Equal(new[] { 100011010, 100012010, 100014010, 101011010, 102011010, 103014010 }, _battle.BattleEnemy.HandCardList.Concat(_battle.BattleEnemy.DeckCardList).Select(c => c.CardId).OrderBy(id => id));
@@ -90,6 +101,7 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void AMulliganExchangeReplacesTheChosenCard()
 		{
+			OpenPractice();
 			var firstCards = _battle.MulliganMgr.PlayerMlgCtrl.FirstDrawList.ToList();
 
 			_battle.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(firstCards[1]);
@@ -106,6 +118,7 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void WhenTheUsersLeaderFallsTheBattleGoesOnToItsResult()
 		{
+			OpenPractice();
 			_battle.MulliganSubmit();
 			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase, 600));
 
@@ -116,6 +129,25 @@ namespace Wizard.Tests.Battle
 			EngineLoop.Run(10);
 			Assert.IsAssignableFrom<IResultPhase>(_battle.GetCurrentPhase());
 			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.LOSE, _battle.BattleResult);
+		}
+
+		[Fact]
+		public void AStoryBattleWithTheShippedAISettingReachesItsFirstTurn()
+		{
+			var dataMgr = GameMgr.GetIns().GetDataMgr();
+			dataMgr.m_BattleType = DataMgr.BattleType.STORY;
+			// The story list loads the AI files of its settings before a chapter's battle is chosen.
+			var setting = Wizard.Data.Master.StoryAISettingList.GetSettingData(2);
+			Wizard.Data.Master.LoadAICsv(new AICsvLoadingInfo(setting.DeckId, setting.StyleId, setting.EmoteId), null);
+			// The opponent as the area select sets it for a chapter's battle.
+			dataMgr.SetEnemyCharaId(2);
+			dataMgr.SetStoryAILogicAndDeckData(2, 2);
+			OpenBattleScreen();
+
+			Assert.Equal(6, _battle.BattleEnemy.HandCardList.Count + _battle.BattleEnemy.DeckCardList.Count);
+			_battle.MulliganSubmit();
+
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase && _battle.CurrentTurn == 1, 600));
 		}
 	}
 }
