@@ -31,7 +31,7 @@ namespace WizardBoot
                 ("_System", new[] { typeof(BootSystem), typeof(Cute.SceneManager), typeof(AssetManager), typeof(SavedataManager), typeof(DeviceManager), typeof(QualityManager), typeof(ResourcesManager), typeof(AudioManager), typeof(MovieManager), typeof(DebugManager) }),
             },
             ["_Network"] = new[] { ("_Network", new[] { typeof(BootNetwork), typeof(NetworkManager) }) },
-            ["_Game"] = new[] { ("_Game", new[] { typeof(GameSystem), typeof(SetUp), typeof(UIManager), typeof(VideoHostingManager), typeof(VideoHostingUtil) }) },
+            ["_Game"] = new[] { ("_Game", new[] { typeof(GameSystem), typeof(SetUp), typeof(UIManager), typeof(VideoHostingManager), typeof(VideoHostingUtil), typeof(TaskManager) }) },
             ["_Blank"] = new[] { ("BlankScene", new[] { typeof(BlankScene) }) },
             ["_Splash"] = new[] { ("SplashController", new[] { typeof(SplashController) }) },
             ["GameTitle"] = new[] { ("GameTitleController", new[] { typeof(GameTitleController) }) },

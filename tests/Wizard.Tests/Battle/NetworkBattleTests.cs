@@ -190,7 +190,8 @@ namespace Wizard.Tests.Battle
 		static RealTimeNetworkBattleAgent StartAgent()
 		{
 			EngineLoop.Reset();
-			new GameObject("TaskManager").AddComponent<TaskManager>();
+			// The program's task manager, as its _Game scene holds it.
+			new GameObject("_Game").AddComponent(System.Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
 			return new GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
 		}
 
