@@ -16,7 +16,7 @@ using Wizard.Scripts.UI.Maintenance;
 
 namespace WizardServer
 {
-    static class Answers
+    public static class Answers
     {
         static readonly Dictionary<string, Func<JsonData, JsonData, JsonData>> table = new Dictionary<string, Func<JsonData, JsonData, JsonData>>
         {

@@ -16,12 +16,14 @@ namespace Wizard.Tests.Deck
 	/// </summary>
 	public abstract class GameScreens : IDisposable
 	{
-		readonly LoopbackServer _server = new LoopbackServer();
+		readonly LoopbackServer _server;
 		readonly LoadDetail _loaded = Wizard.Data.Load.data;
 		protected NetworkManager Network { get { return _server.Network; } }
 
-		protected GameScreens()
+		/// <summary>With an answer, the server answers each request with the data it makes for the path.</summary>
+		protected GameScreens(Func<string, string> answer = null)
 		{
+			_server = new LoopbackServer(answer);
 			Wizard.Data.Load.data = new LoadDetail
 			{
 				RotationCardSetList = new List<int> { 10001 },

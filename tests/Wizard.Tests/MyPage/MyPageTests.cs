@@ -1,0 +1,63 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using LitJson;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.MyPage
+{
+	/// <summary>
+	/// The my page on the game's managers, answered by the game server stand-in. Its prefab and the
+	/// UI manager's do not ship: their scene parts are blank.
+	/// </summary>
+	[Collection("Engine")]
+	public class MyPageTests : Deck.GameScreens
+	{
+		public MyPageTests() : base(path => WizardServer.Answers.For(path, new JsonData(), "udid")["data"].ToJson())
+		{
+		}
+
+		// Gives the parts named (else each null part) that the component's prefab would hold a blank one.
+		static void BlankParts(Component component, int depth, params string[] names)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null && (names.Length == 0 || names.Contains(f.Name))))
+			{
+				var part = new GameObject(field.Name);
+				if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(component, part.AddComponent(field.FieldType));
+					if (depth > 1) BlankParts((Component)field.GetValue(component), depth - 1);
+				}
+			}
+		}
+
+		[Fact]
+		public void TheMyPagesSetupSendsItsTaskThroughTheProgramsTaskManagerAndReadsTheAnswer()
+		{
+			new GameObject("_Game").AddComponent(Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
+			global::Cute.Toolbox.DeviceManager = new GameObject("DeviceManager").AddComponent<global::Cute.DeviceManager>();
+			BlankParts(UIManager.GetInstance(), 2, "prefabFooter", "lodingInSceneCenter", "LoadingLayer");
+			var page = new GameObject("MyPage");
+			page.SetActive(false);
+			var menu = page.AddComponent<MyPageMenu>();
+			BlankParts(menu, 1);
+			page.SetActive(true);
+			Wizard.Data.Load.data.user_info = new UserInfo();
+			Wizard.Data.Load.data.user_config = new UserConfig();
+			Wizard.Data.MyPage.data = null;
+
+			// The setup's request of the page; the page items that come after it have no prefab.
+			menu.StartCoroutine((IEnumerator)typeof(MyPageMenu).GetMethod("GetMyPageInfo", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(menu, null));
+
+			LoopbackServer.RunUntil(() => Wizard.Data.MyPage.data != null);
+			Assert.Equal("Player", Wizard.Data.Load.data.user_info.name);
+			Assert.Equal(0, Wizard.Data.MyPage.data.unread_mail_count);
+			Assert.Equal(5, Wizard.Data.MyPage.data.RoomRule.Count);
+			Assert.Equal(1, Wizard.Data.Load.data.MasterResetNextTime.Day);
+		}
+	}
+}
