@@ -35,9 +35,9 @@ namespace Wizard.Tests.Deck
 			{
 				GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
 			}
-			catch (NullReferenceException)
+			catch (NullReferenceException e) when (e.TargetSite.Name == nameof(GameObjMgr.CreateUIContainer) && GameMgr.GetIns().GetPrefabMgr().Get("Prefab/Container/_SubUIContainer") == null)
 			{
-				// The managers are made; the UI container's prefab does not ship.
+				// The managers are made; the sub UI container's prefab does not ship, so its camera is not found.
 			}
 			Toolbox.AssetManager = new GameObject("AssetManager").AddComponent<AssetManager>();
 			Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
