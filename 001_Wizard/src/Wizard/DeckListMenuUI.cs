@@ -45,6 +45,8 @@ namespace Wizard
 		[SerializeField] private UILabel _pageTitleLabel;
 		[SerializeField] private GameObject _formatObj;
 		[SerializeField] private UILabel _formatLabel;
+		/// <summary>デッキの枠の元。あれば各デッキの枠はその複製</summary>
+		[SerializeField] private DeckListDeck _deckOriginal;
 
 		/// <summary>選べるクラス(nullなら全て)</summary>
 		public List<int> ActiveClassIDList;
@@ -53,6 +55,8 @@ namespace Wizard
 		public ConventionInfo ConventionInfo;
 		public Action<ConventionDeckList> OnGetConventionDeckList;
 		public event Action<DeckData> OnSelectDeck;
+		/// <summary>デッキの枠を長押しした時</summary>
+		public Action<DeckListDeck> OnLongPressDeck;
 
 		/// <summary>カードの足りないデッキも選べるか</summary>
 		public bool IsActiveIncompleteDeck = true;
@@ -202,7 +206,14 @@ namespace Wizard
 
 		private GameObject CreateDeckFrame(DeckData deck)
 		{
-			GameObject frame = NGUITools.AddChild(_deckGrid.gameObject);
+			GameObject frame = NGUITools.AddChild(_deckGrid.gameObject, _deckOriginal != null ? _deckOriginal.gameObject : null);
+			frame.SetActive(true);
+			DeckListDeck plate = frame.GetComponent<DeckListDeck>();
+			if (plate != null)
+			{
+				plate.Initialize(deck);
+				plate.OnLongPress = OnLongPressDeck;
+			}
 			UIButton button = frame.AddComponent<UIButton>();
 			UILabel label = NGUITools.AddChild(frame).AddComponent<UILabel>();
 			label.text = DeckHeaderCustomize != null ? DeckHeaderCustomize(deck) : deck.GetDeckName();

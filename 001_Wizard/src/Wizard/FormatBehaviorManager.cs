@@ -19,10 +19,10 @@ namespace Wizard
 			return format == Format.Rotation ? _rotation : format == Format.PreRotation ? _preRotation : format == Format.Sealed ? _sealed : _unlimited;
 		}
 
-		/// <summary>デッキのフォーマットの決まり。大会のデッキもそのフォーマットの決まりに従う</summary>
+		/// <summary>デッキのフォーマットの決まり。大会のデッキはそのフォーマットの決まりに従い、大会のデッキとして保存する</summary>
 		public static IFormatBehavior Create(Format format, ConventionDeckList conventionDeckList)
 		{
-			return GetDefaultBehaviour(format);
+			return conventionDeckList != null ? new ConventionFormatBehavior(GetDefaultBehaviour(format), conventionDeckList) : GetDefaultBehaviour(format);
 		}
 
 		public static string GetFormatName(Format format)

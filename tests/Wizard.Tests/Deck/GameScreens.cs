@@ -65,6 +65,12 @@ namespace Wizard.Tests.Deck
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted && !Network.isConnect; }, 3000));
 		}
 
+		/// <summary>Runs the frames until the request is answered, while its handling may ask again.</summary>
+		protected static void RunUntilReplied(Task answer)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted; }, 3000));
+		}
+
 		/// <summary>The server's card master from (card id, base card id, clan, card set) rows; copies owned of each.</summary>
 		protected static void Cards(int owned, params int[][] cards)
 		{

@@ -20,6 +20,12 @@ namespace Wizard.DeckCardEdit
 		private static ConventionDeckList s_conventionDeckList;
 		private static string s_deckName;
 
+		/// <summary>編集するデッキ</summary>
+		public static DeckData EditDeck
+		{
+			get { return s_deck; }
+		}
+
 		/// <summary>編集しているデッキの番号</summary>
 		public static int CurrentDeckId;
 

@@ -4,14 +4,18 @@ using LitJson;
 namespace Wizard.RoomMatch
 {
 	/// <summary>
-	/// 大会に登録したデッキの一覧 (user_deck の配列: 各デッキに deck_format)
+	/// 大会に登録したデッキの一覧 (user_deck の配列: 各デッキに deck_format) と、その大会のID
 	/// </summary>
 	public class ConventionDeckList
 	{
 		public List<DeckData> DeckList { get; private set; }
 
-		public ConventionDeckList(JsonData userDeckList)
+		/// <summary>デッキを登録した大会のID</summary>
+		public string TournamentId { get; private set; }
+
+		public ConventionDeckList(JsonData userDeckList, string tournamentId)
 		{
+			TournamentId = tournamentId;
 			DeckList = new List<DeckData>();
 			for (int i = 0; userDeckList != null && i < userDeckList.Count; i++)
 			{

@@ -18,6 +18,8 @@ namespace Wizard.RoomMatch
 			type = ApiType.Type.DeckInfoConvention;
 		}
 
+		private string _tournamentId;
+
 		//大会に登録したデッキ
 		public ConventionDeckList DeckList { get; private set; }
 
@@ -28,6 +30,7 @@ namespace Wizard.RoomMatch
 			param.tournament_id = conventionInfo.Id.ToString();
 			param.room_id = roomId ?? string.Empty;
 			Params = param;
+			_tournamentId = param.tournament_id;
 		}
 
 		protected override int Parse()
@@ -38,7 +41,7 @@ namespace Wizard.RoomMatch
 				return result;
 			}
 
-			DeckList = new ConventionDeckList(ResponseData["data"]["user_deck_list"]);
+			DeckList = new ConventionDeckList(ResponseData["data"]["user_deck_list"], _tournamentId);
 			return result;
 		}
 	}
