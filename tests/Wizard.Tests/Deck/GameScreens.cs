@@ -37,9 +37,9 @@ namespace Wizard.Tests.Deck
 			{
 				GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
 			}
-			catch (NullReferenceException)
+			catch (NullReferenceException e) when (e.TargetSite.Name == nameof(GameObjMgr.CreateUIContainer) && GameMgr.GetIns().GetPrefabMgr().Get("Prefab/Container/_SubUIContainer") == null)
 			{
-				// The managers are made; the UI container's prefab does not ship.
+				// The managers are made; the sub UI container's prefab does not ship, so its camera is not found.
 			}
 			Toolbox.AssetManager = new GameObject("AssetManager").AddComponent<AssetManager>();
 			Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
@@ -65,6 +65,12 @@ namespace Wizard.Tests.Deck
 		protected void RunUntilAnswered(Task<KeyValuePair<string, JsonData>> answer)
 		{
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted && !Network.isConnect; }, 3000));
+		}
+
+		/// <summary>Runs the frames until the request is answered, while its handling may ask again.</summary>
+		protected static void RunUntilReplied(Task answer)
+		{
+			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted; }, 3000));
 		}
 
 		/// <summary>The server's card master from (card id, base card id, clan, card set) rows; copies owned of each.</summary>
