@@ -46,6 +46,7 @@ namespace WizardServer
             ["build_deck/get_purchase_count"] = Plain(@"{ ""purchase_num_current"": 0, ""purchase_num_max"": 0 }"),
             ["beginner_mission/info"] = Plain(@"{ ""schedule"": { ""id"": 0, ""begin_time"": """", ""end_time"": """" }, ""friend_mission_info"": { ""description"": """", ""mission_list"": [] } }"),
             ["deck/info"] = Plain(@"{ ""user_deck_rotation"": { ""user_deck"": [] }, ""user_deck_unlimited"": { ""user_deck"": [] }, ""user_deck"": [], ""maintenance_card_list"": [] }"),
+            ["offline_event/deck_info"] = Plain(@"{ ""user_deck_list"": [] }"),
             ["deck/update"] = Plain(@"{ ""user_deck"": [], ""achieved_info"": {}, ""reward_list"": [] }"),
             ["introduce_deck/info"] = Plain(@"{ ""series_id"": 0, ""display_format"": 1, ""display_deck_list"": [], ""series_list"": [] }"),
             ["leader_skin/ids"] = Plain(@"{ ""user_leader_skin_ids"": [] }"),
