@@ -65,7 +65,9 @@ namespace Wizard
 			{
 				_cardDetail.CloseDefault(false);
 			}
-			UIManager.GetInstance().ChangeViewScene(_returnScene);
+			// The screen that opened the packs is kept, with their result, when it is the one to go back to.
+			UIManager.ChangeViewSceneParam param = UIManager.GetInstance().IsCurrentScene(_returnScene) ? new UIManager.ChangeViewSceneParam { IsSimpleChange = true } : null;
+			UIManager.GetInstance().ChangeViewScene(_returnScene, param);
 		}
 	}
 }

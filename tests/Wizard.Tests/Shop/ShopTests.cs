@@ -46,5 +46,21 @@ namespace Wizard.Tests.Shop
 			Assert.Equal(1, dataMgr.GetPossessionCardNum(200));
 			Assert.Equal(new[] { 100, 200 }, dataMgr.GetPossessionCardIdList());
 		}
+		[Fact]
+		public void SkippedPackOpeningGoesBackToTheScreenThatHoldsItsCards()
+		{
+			UIManager ui = UIManager.GetInstance();
+			ui.ChangeViewScene(UIManager.ViewScene.Gacha, new UIManager.ChangeViewSceneParam { IsSimpleChange = true });
+			Assert.True(EngineLoop.RunUntil(() => ui.isViewOpen(UIManager.ViewScene.Gacha), 600));
+			UIBase gacha = ui.GetUIBase(UIManager.ViewScene.Gacha);
+			var packs = new GameObject("CardPackManager").AddComponent<CardPackManager>();
+
+			packs.Init(true, null, UIManager.ViewScene.Gacha, () => packs.StartInstantiateCardPack(new PackConfig()));
+			EngineLoop.Run(120);
+
+			Assert.True(packs.IsSkipped);
+			Assert.Same(gacha, ui.GetUIBase(UIManager.ViewScene.Gacha));
+			Assert.True(ui.isViewOpen(UIManager.ViewScene.Gacha));
+		}
 	}
 }
