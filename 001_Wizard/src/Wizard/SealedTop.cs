@@ -112,23 +112,30 @@ namespace Wizard
         }
 
         /// <summary>
-        /// クラスの絵を読み込んでからクラス選択を出す
+        /// クラスの絵を読み込み、クラスのボタンに貼ってからクラス選択を出す
         /// </summary>
         private IEnumerator InitClassSelect()
         {
             bool isLoaded = false;
             var request = new SealedClassSelectLoadRequest { LoadEndCallback = () => isLoaded = true };
             DataMgr dataMgr = GameMgr.GetIns().GetDataMgr();
+            var skinNames = new List<string>();
             for (int i = 0; i < _classButtons.Length; i++)
             {
-                int skinId = dataMgr.GetCharaPrmByClassId((int)CardBasePrm.ClanType.MIN + i, true).skin_id;
-                request.LoadAssetList.Add(Toolbox.ResourcesManager.GetAssetTypePath(skinId.ToString("00"), ResourcesManager.AssetLoadPathType.ClassCharaBase, false));
+                skinNames.Add(dataMgr.GetCharaPrmByClassId((int)CardBasePrm.ClanType.MIN + i, true).skin_id.ToString("00"));
+                request.LoadAssetList.Add(Toolbox.ResourcesManager.GetAssetTypePath(skinNames[i], ResourcesManager.AssetLoadPathType.ClassCharaBase, false));
             }
             _assetPathList.AddRange(request.LoadAssetList);
             StartCoroutine(Toolbox.ResourcesManager.LoadAssetGroupAsync(request.LoadAssetList, request.LoadEndCallback));
             while (!isLoaded)
                 yield return null;
 
+            // 各クラスのボタンに絵を貼る
+            for (int i = 0; i < _classButtons.Length; i++)
+            {
+                _classButtons[i].GetComponentInChildren<UITexture>().mainTexture = Toolbox.ResourcesManager.LoadObject<Texture>(
+                    Toolbox.ResourcesManager.GetAssetTypePath(skinNames[i], ResourcesManager.AssetLoadPathType.ClassCharaBase, true));
+            }
             _classSelectRoot.SetActive(true);
         }
 
