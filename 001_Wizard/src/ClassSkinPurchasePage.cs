@@ -1,14 +1,16 @@
 using System.Collections.Generic;
+using System.Linq;
 using Cute;
 using UnityEngine;
 using Wizard;
 using Wizard.Scripts.Network.Data.TaskData.SkinPurchase;
 
 /// <summary>
-/// リーダースキン購入画面 (the scene ClassSkinPurchasePage). Lists each series on sale, the whole
-/// set first and then its skins; a tapped row shows its detail, whose button opens the choice of
-/// payment, then the purchase confirmation and the purchase. A set bought whole also receives its
-/// set reward. After a purchase the list is fetched again.
+/// リーダースキン購入画面 (the scene ClassSkinPurchasePage). Lists each series on sale that the
+/// leader skin series master holds, the whole set first and then its skins, each row with its name
+/// and price or bought mark (ClassSkinPlate); a tapped row shows its detail, whose button opens the
+/// choice of payment, then the purchase confirmation and the purchase. A set bought whole also
+/// receives its set reward. After a purchase the list is fetched again.
 /// </summary>
 public class ClassSkinPurchasePage : BaseShopPurchasePage
 {
@@ -61,7 +63,8 @@ public class ClassSkinPurchasePage : BaseShopPurchasePage
 		StartCoroutine(Toolbox.NetworkManager.Connect(task, code =>
 		{
 			_rowList.Clear();
-			foreach (SkinSeriesPurchaseInfo series in task.PurchaseInfo.seriesList)
+			// マスターにあるシリーズだけを出す
+			foreach (SkinSeriesPurchaseInfo series in task.PurchaseInfo.seriesList.Where(s => Data.Master.LeaderSkinSeriesIdDic.ContainsKey(s.series_id)))
 			{
 				_rowList.Add(new Row { Series = series });
 				series.productList.ForEach(product => _rowList.Add(new Row { Series = series, Product = product }));
@@ -80,6 +83,9 @@ public class ClassSkinPurchasePage : BaseShopPurchasePage
 		}
 		go.SetActive(true);
 		Row row = _rowList[realIndex];
+		// セットの名前はマスターのもの
+		string productName = row.Product != null ? row.SaleInfo.name : Data.Master.LeaderSkinSeriesIdDic[row.Series.series_id].SetName;
+		go.GetComponent<ClassSkinPlate>().SetData(productName, row.SaleInfo, row.Product != null && row.Product.is_purchased);
 		UIEventListener.Get(go).onClick = obj => OnTapRow(row);
 	}
 

@@ -41,6 +41,7 @@ namespace Wizard
 		public List<BattleInformation> BattleInfo { get; private set; }
 		public SleeveMgr SleeveMgr { get; private set; }
 		public Dictionary<int, SleeveSeries> SleeveSeriesIdDic { get; private set; }
+		public Dictionary<int, LeaderSkinSeries> LeaderSkinSeriesIdDic { get; private set; }
 		public EmblemMgr EmblemMgr { get; private set; }
 		public Dictionary<int, EmblemCategory> EmblemCategoryIdDic { get; private set; }
 		public DegreeMgr DegreeMgr { get; private set; }
@@ -90,6 +91,7 @@ namespace Wizard
 			CardDetailVoiceIgnoreList = new List<string>();
 			BattleInfo = new List<BattleInformation>();
 			SleeveSeriesIdDic = new Dictionary<int, SleeveSeries>();
+			LeaderSkinSeriesIdDic = new Dictionary<int, LeaderSkinSeries>();
 			EmblemCategoryIdDic = new Dictionary<int, EmblemCategory>();
 			DegreeCategoryIdDic = new Dictionary<int, DegreeCategory>();
 			CountryList = new List<Country>();
@@ -192,6 +194,11 @@ namespace Wizard
 			{
 				var series = new SleeveSeries(columns);
 				SleeveSeriesIdDic[series.Id] = series;
+			}
+			foreach (var columns in ReadCsv("leader_skin_series"))
+			{
+				var series = new LeaderSkinSeries(columns);
+				LeaderSkinSeriesIdDic[series.Id] = series;
 			}
 			EmblemMgr = new EmblemMgr();
 			foreach (var columns in ReadCsv("emblem"))
