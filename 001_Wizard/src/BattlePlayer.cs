@@ -51,7 +51,8 @@ public class BattlePlayer : BattlePlayerBase
 
 	/// <summary>
 	/// Raised after the player's turn has started (and the card was drawn); the effects it returns
-	/// are played in order.
+	/// are played in order. Its handlers are for that turn alone: they are dropped once raised
+	/// (a tutorial adds the one of its popup due at each turn's start).
 	/// </summary>
 	public event Func<VfxBase> OnAfterPlayerTurnStart;
 	public event Func<SkillProcessor, VfxBase> OnTurnStartBeforeDraw;
@@ -69,7 +70,9 @@ public class BattlePlayer : BattlePlayerBase
 			}
 		}
 		result.Register(base.TurnStart(skillProcessor, isDraw));
-		result.Register(Raise(OnAfterPlayerTurnStart));
+		Func<VfxBase> afterTurnStart = OnAfterPlayerTurnStart;
+		OnAfterPlayerTurnStart = null;
+		result.Register(Raise(afterTurnStart));
 		return result;
 	}
 
