@@ -183,16 +183,23 @@ public abstract class NetworkBattleManagerBase : BattleMgrBase
 	//=========================================================
 
 	/// <summary>
-	/// The user's turn begins: in a battle this client plays (not watched, replayed or played back
-	/// in a recovery), the server is told (TurnStart), and through it the opponent.
+	/// The user's turn begins: unless it is played back in a recovery, the server is told.
 	/// </summary>
 	public override VfxBase ControlTurnStartPlayer()
 	{
-		if (!(this is NetworkWatchBattleMgr) && !IsRecovery)
+		if (!IsRecovery)
 		{
-			NetworkSender.SendTurnStart();
+			SendTurnStart();
 		}
 		return base.ControlTurnStartPlayer();
+	}
+
+	/// <summary>
+	/// The server is told that the user's turn begins (TurnStart), and through it the opponent.
+	/// </summary>
+	public virtual void SendTurnStart()
+	{
+		NetworkSender.SendTurnStart();
 	}
 
 	/// <summary>

@@ -66,10 +66,11 @@ public class NetworkBattleReceiver
 			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.cards, out list) && list is List<object>)
 			{
 				// Dealt cards as the watch handler reads them: each {vid, idx, cardId}, the user's by its viewer id.
-				var cards = ((List<object>)list).OfType<Dictionary<string, object>>().ToList();
+				var cards = ((List<object>)list).OfType<Dictionary<string, object>>();
 				var selfViewerId = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId();
-				dealIndexes = cards.Where(c => GetInt(c, NetworkBattleDefine.NetworkParameter.vid, 0) == selfViewerId).Select(c => GetInt(c, NetworkBattleDefine.NetworkParameter.idx, -1)).ToList();
-				oppoDealIndexes = cards.Where(c => GetInt(c, NetworkBattleDefine.NetworkParameter.vid, 0) != selfViewerId).Select(c => GetInt(c, NetworkBattleDefine.NetworkParameter.idx, -1)).ToList();
+				var indexesBySelf = cards.ToLookup(c => GetInt(c, NetworkBattleDefine.NetworkParameter.vid, 0) == selfViewerId, c => GetInt(c, NetworkBattleDefine.NetworkParameter.idx, -1));
+				dealIndexes = indexesBySelf[true].ToList();
+				oppoDealIndexes = indexesBySelf[false].ToList();
 			}
 			if (data.TryGetValue(NetworkBattleDefine.NetworkParameter.value, out list) && list is List<object>)
 			{

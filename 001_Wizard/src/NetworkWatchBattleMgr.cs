@@ -299,6 +299,13 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
     {
     }
 
+    /// <summary>
+    /// Left empty so a spectator never sends a turn start.
+    /// </summary>
+    public override void SendTurnStart()
+    {
+    }
+
     public override void SetupCardEvent(BattleCardBase card)
     {
         base.SetupCardEvent(card);
