@@ -100,6 +100,12 @@ namespace Wizard.Tests
 			RunUntil(() => isSuccess);
 		}
 
+		/// <summary>The program's task manager, made as its _Game scene holds it.</summary>
+		public static void AddTaskManager()
+		{
+			new GameObject("_Game").AddComponent(Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
+		}
+
 		public static void RunUntil(Func<bool> condition)
 		{
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return condition(); }, 3000));

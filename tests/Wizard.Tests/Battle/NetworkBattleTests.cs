@@ -230,8 +230,7 @@ namespace Wizard.Tests.Battle
 		static RealTimeNetworkBattleAgent StartAgent()
 		{
 			EngineLoop.Reset();
-			// The program's task manager, as its _Game scene holds it.
-			new GameObject("_Game").AddComponent(System.Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
+			LoopbackServer.AddTaskManager();
 			return new GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
 		}
 

@@ -24,8 +24,7 @@ namespace Wizard.Tests.MyPage
 			const long itemId = 900;
 			using (var server = new LoopbackServer())
 			{
-				// The program's task manager, as its _Game scene holds it.
-				new GameObject("_Game").AddComponent(System.Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
+				LoopbackServer.AddTaskManager();
 				var receiver = new GameObject("Mail").AddComponent<Receiver>();
 				EngineLoop.Step();
 				PlayerStaticData.UpdateItemNum(itemId, 0);

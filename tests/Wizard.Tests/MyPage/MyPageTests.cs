@@ -38,7 +38,7 @@ namespace Wizard.Tests.MyPage
 		[Fact]
 		public void TheMyPagesSetupSendsItsTaskThroughTheProgramsTaskManagerAndReadsTheAnswer()
 		{
-			new GameObject("_Game").AddComponent(Array.Find(WizardBoot.Program.Scenes["_Game"][0].components, type => type == typeof(TaskManager)));
+			LoopbackServer.AddTaskManager();
 			global::Cute.Toolbox.DeviceManager = new GameObject("DeviceManager").AddComponent<global::Cute.DeviceManager>();
 			BlankParts(UIManager.GetInstance(), 2, "prefabFooter", "lodingInSceneCenter", "LoadingLayer");
 			var page = new GameObject("MyPage");
