@@ -16,7 +16,7 @@ using Wizard.Scripts.UI.Maintenance;
 
 namespace WizardServer
 {
-    public static class Answers
+    public static partial class Answers
     {
         static readonly Dictionary<string, Func<JsonData, JsonData, JsonData>> table = new Dictionary<string, Func<JsonData, JsonData, JsonData>>
         {
@@ -85,6 +85,15 @@ namespace WizardServer
                 ""tweet_text"": """", ""tweet_tag"": """", ""tweet_url"": """", ""tweet_image"": """" }, ""vote_list"": [] }"),
             ["item_acquire_history/info"] = Plain(@"{ ""histories"": [] }"),
         };
+
+        // The rows of the other screens, kept in the files beside this one.
+        static Answers()
+        {
+            foreach (var rows in new[] { storyRows, arenaRows, roomRows, shopRows })
+            {
+                foreach (var row in rows) table.Add(row.Key, row.Value);
+            }
+        }
 
         // A guild's detail as the guild screens read it: no guild of the player's.
         const string GuildDetail = @"{ ""guild_id"": 0, ""guild_name"": """", ""guild_emblem_id"": 0, ""description"": """", ""join_condition"": 0,

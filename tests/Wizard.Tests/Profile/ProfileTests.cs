@@ -19,7 +19,13 @@ namespace Wizard.Tests.Profile
 			// The game managers as SetUp makes them; no UI container prefab ships, so CreateMgrIns
 			// stops after the data manager is made.
 			GameMgr.CreateIns();
-			try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (NullReferenceException) { }
+			try
+			{
+				GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
+			}
+			catch (NullReferenceException e) when (e.TargetSite.Name == nameof(GameObjMgr.CreateUIContainer) && GameMgr.GetIns().GetPrefabMgr().Get("Prefab/Container/_SubUIContainer") == null)
+			{
+			}
 			Wizard.Data.Master = new Master();
 			Wizard.Data.Load = new Load();
 		}
