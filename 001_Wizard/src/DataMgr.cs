@@ -356,7 +356,10 @@ public class DataMgr
 	public void SetMaintenanceCardIds(IEnumerable<int> cardIds)
 	{
 		_maintenanceCardIds.Clear();
-		_maintenanceCardIds.UnionWith(cardIds);
+		if (cardIds != null)
+		{
+			_maintenanceCardIds.UnionWith(cardIds);
+		}
 		foreach (var decks in _customDeckList.Values)
 		{
 			decks.ForEach(deck => deck.UpdateMaintenance());
