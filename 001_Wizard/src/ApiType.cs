@@ -583,6 +583,7 @@ public class ApiType
 		{ApiType.Type.EventRoomBattleForceKickRoom,"open_room_offline_event/force_kick_room"},				// オフライン公認強制キック
 		{ApiType.Type.EventRoomForceClose,"open_room_offline_event/force_release_room"},					// オフライン公認強制部屋解除
 		{ApiType.Type.EventRoomBattleWatch,"open_room_offline_event/watch_room"},							// オフライン公認観戦
+		{ApiType.Type.EventRoomRetire,"open_room_offline_event/retire"},								// オフライン公認対戦：リタイア
 
 
 		{ApiType.Type.OpenRoom2PickBattleDeckReset,"open_room_two_pick_battle/reset_deck"},					// 公開型（2パス）対戦：ピックリセット
