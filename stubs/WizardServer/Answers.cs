@@ -5,7 +5,9 @@
 // empty lists, zero counts, no guild, the player and ids of the load's answer. It keeps no state.
 // Every answer carries data_headers with result_code 1 (success), the server time, the
 // caller's udid and viewer id and a session id; a path the table doesn't hold gets that success
-// with empty data. The player is one who has finished the tutorial, with no cards, decks or items.
+// with empty data. The player is one who has finished the tutorial, with no cards, decks or items, and
+// the 100 rupies that a pack costs; the shipped card set 10001 is in rotation. The other screens' rows
+// are in the files beside this one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -165,7 +167,7 @@ namespace WizardServer
         }";
 
         const string LoadData = @"{
-            ""maintenance_card_list"": [], ""unlimited_restricted_base_card_id_list"": [], ""rotation_card_set_id_list"": [],
+            ""maintenance_card_list"": [], ""unlimited_restricted_base_card_id_list"": [], ""rotation_card_set_id_list"": [{ ""card_set_id"": 10001 }],
             ""red_ether_overwrite_list"": [],
             ""user_info"": { ""name"": ""Player"", ""birth"": """", ""selected_emblem_id"": 100000000, ""selected_degree_id"": 1,
                 ""country_code"": null, ""is_official"": 0, ""is_official_mark_displayed"": 0 },
