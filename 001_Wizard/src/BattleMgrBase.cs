@@ -528,10 +528,11 @@ public abstract class BattleMgrBase
 
 	/// <summary>
 	/// Both sides' leaders and decks, from the battle's data (the chosen leaders and the card lists
-	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random. A
-	/// network battle (live, watched, replayed or recovered) takes each side's deck in the server's
-	/// order and numbering instead, unshuffled, and each leader is 0 on its side, so that both
-	/// clients and the server name every card alike.
+	/// of the two decks); made once. Each deck is shuffled with the battle's seeded random while
+	/// decks are drawn at random (IsRandomDraw). A network battle (live, watched, replayed or
+	/// recovered) takes both decks from the match's data in the server's order and numbering
+	/// instead, unshuffled, and each leader is 0 on its side, so that both clients and the server
+	/// name every card alike.
 	/// </summary>
 	public virtual void SetupBattlePlayers()
 	{
@@ -561,7 +562,7 @@ public abstract class BattleMgrBase
 
 	/// <summary>
 	/// A side's deck as the server numbers and orders it; the cards made later in the battle take
-	/// the numbers after all of them, alike on both clients.
+	/// the numbers after those of both decks.
 	/// </summary>
 	void SetupNetworkDeck(bool isPlayer, List<CardDataModel> deck)
 	{

@@ -5,7 +5,7 @@ using Wizard;
 /// <summary>
 /// What the server returns for a battle that can be resumed (the "recovery" API): the battle and
 /// its room, both players as they entered it (viewer, name, class, leader, sleeve, rank, emblem,
-/// degree, country), the seed, field and first player, the own deck, the sequence numbers of the
+/// degree, country), the seed, field and first player, both decks, the sequence numbers of the
 /// operations already played and sent, and the log of the operations so far (play_list), which
 /// is replayed to bring the battle back to where it stopped.
 /// A value the server did not send is left at 0, false or null.
@@ -30,6 +30,7 @@ public class BattleRecoveryInfo
 	public bool IsMulliganEnd;
 	public bool IsReceivedDeal;
 	public List<object> deck;
+	public List<object> opponent_deck;
 	public Dictionary<string, object> play_list;
 
 	public int viewer_id;
@@ -85,6 +86,7 @@ public class BattleRecoveryInfo
 		IsMulliganEnd = data.GetOrNull("is_mulligan_end").ToBoolean();
 		IsReceivedDeal = data.GetOrNull("is_received_deal").ToBoolean();
 		deck = data.GetOrNull("deck").ToPlainObject() as List<object>;
+		opponent_deck = data.GetOrNull("opponent_deck").ToPlainObject() as List<object>;
 		play_list = data.GetOrNull("play_list").ToPlainObject() as Dictionary<string, object>;
 
 		viewer_id = data.GetOrNull("viewer_id").ToInt();

@@ -311,6 +311,10 @@ public class RealTimeNetworkBattleAgent : RealTimeNetworkAgent
                     gameMgr.GetDataMgr().SetDeckMaxCount(deckContents.Count, true);
                     gameMgr.SettingSelfDeck(pair.Value as List<object>);
                     break;
+                case "oppoDeckList":
+                    // The opponent's deck in the same shape, so that both clients hold both decks.
+                    GameMgr.GetIns().GetNetworkUserInfoData().SetOppoDeck(pair.Value as List<object>);
+                    break;
                 case "turnState":
                     GameMgr.GetIns().GetNetworkUserInfoData().TurnState = System.Convert.ToInt32(pair.Value);
                     break;

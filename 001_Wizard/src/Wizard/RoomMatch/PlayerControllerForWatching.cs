@@ -1261,6 +1261,17 @@ namespace Wizard.RoomMatch
 							GameMgr.GetIns().SettingOpponentInfo( oppoInfo, true );
 						}
 
+						// Both decks, under the keys of the match's data, the own side's as its own.
+						object deck;
+						if ( received.TryGetValue( "selfDeck", out deck ) )
+						{
+							GameMgr.GetIns().SettingSelfDeck( deck as List<object> );
+						}
+						if ( received.TryGetValue( "oppoDeckList", out deck ) )
+						{
+							GameMgr.GetIns().GetNetworkUserInfoData().SetOppoDeck( deck as List<object> );
+						}
+
 						Data.RoomTwoPickBeforeBattleInfo.SelfInfoClasIdCopyTwoPickDraftData();
 
 						isExistBattle = true;

@@ -95,8 +95,8 @@ namespace Wizard.Battle.Recovery
 
 		private void SetupRecoveryData()
 		{
-			// Parsing must come before OnRecoveryReady, because that method reads the self deck
-			// stored here through SetSelfDeck.
+			// Parsing must come before OnRecoveryReady, because that method reads the decks stored
+			// here through SetSelfDeck and SetOppoDeck.
 			this.ParseRecoveryData();
 			this.OnRecoveryReady();
 			// StartRecovery is given the last play and publish sequence numbers so the agent can
@@ -427,6 +427,7 @@ namespace Wizard.Battle.Recovery
 			GameMgr.GetIns().SettingSelfInfo(data, true);
 			GameMgr.GetIns().SettingOpponentInfo(data2, true);
 			GameMgr.GetIns().GetNetworkUserInfoData().SetSelfDeck(Data.BattleRecoveryInfo.deck);
+			GameMgr.GetIns().GetNetworkUserInfoData().SetOppoDeck(Data.BattleRecoveryInfo.opponent_deck);
 		}
 
 		/// <summary>
