@@ -36,7 +36,7 @@ public class OperateReceive
 	{
 		if (IsFirstDeal(receiveData))
 		{
-			RaiseDeal(receiveData, isPlayer);
+			RaiseDeal(receiveData);
 			return;
 		}
 		RaiseMulligan(receiveData, isPlayer);
@@ -65,7 +65,7 @@ public class OperateReceive
 
 	bool _isDealt;
 
-	protected void RaiseDeal(NetworkBattleReceiver.ReceiveData receiveData, bool isPlayer)
+	protected void RaiseDeal(NetworkBattleReceiver.ReceiveData receiveData)
 	{
 		_isDealt = true;
 		foreach (Func<List<int>, List<int>, VfxBase> handler in OnReceiveDeal.GetInvocationList())

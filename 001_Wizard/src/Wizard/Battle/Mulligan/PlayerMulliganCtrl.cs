@@ -75,7 +75,8 @@ namespace Wizard.Battle.Mulligan
 		}
 
 		/// <summary>
-		/// The marked cards go back into the deck at random places and as many are drawn.
+		/// The marked cards go back into the deck at random places and as many are drawn. In a battle
+		/// with a server they only go to it: its answer is the new hand (SubmitMulliganVfx).
 		/// </summary>
 		public virtual VfxBase Submit(SkillProcessor skillProcessor)
 		{
@@ -85,6 +86,11 @@ namespace Wizard.Battle.Mulligan
 			}
 			IsSubmitted = true;
 			var abandoned = _abandonList.ToList();
+			if (_player.BattleMgr is NetworkBattleManagerBase)
+			{
+				_player.CallRecordingMulligan(abandoned, new int[0]);
+				return NullVfx.GetInstance();
+			}
 			var keep = _player.DeckCardList.Except(abandoned).ToList();
 			_player.MoveToDeck(abandoned);
 			var newCards = keep.Take(abandoned.Count).ToList();
@@ -111,8 +117,7 @@ namespace Wizard.Battle.Mulligan
 		UnityEngine.GameObject KeepZone { get { return _player.BattleView == null ? null : _player.BattleView.CommonPanel; } }
 
 		/// <summary>
-		/// The indexes of the cards in hand once the side has exchanged (sent by the server when the
-		/// exchange was made elsewhere: a watched or replayed battle).
+		/// The indexes of the cards in hand once the side has exchanged, as the server sends them.
 		/// </summary>
 		public void SetMulliganAfterCardIndexList(List<int> mulliganAfterCardIndexList)
 		{
@@ -140,8 +145,8 @@ namespace Wizard.Battle.Mulligan
 		}
 
 		/// <summary>
-		/// An exchange made elsewhere: the returned cards go back into the deck, the cards of the
-		/// hand after the exchange are drawn, and each takes the slot of a returned card.
+		/// The server's exchange: the returned cards go back into the deck, the cards of the hand
+		/// after the exchange are drawn, and each takes the slot of a returned card.
 		/// </summary>
 		public VfxBase SubmitMulliganVfx(List<BattleCardBase> abandonList)
 		{

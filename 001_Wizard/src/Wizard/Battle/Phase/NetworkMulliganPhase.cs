@@ -8,8 +8,8 @@ namespace Wizard.Battle.Phase
 	/// <summary>
 	/// The mulligan of a network battle: the server deals (asked for here outside a recovery, whose
 	/// data handler asks when the server has not dealt) and the first cards are the ones dealt;
-	/// this side's exchange is sent to it when submitted, the opponent's comes from it, and the
-	/// battle is in play once the server has ended the mulligan.
+	/// this side's exchange is sent to it when submitted, and both sides' new hands come from it;
+	/// the battle is in play once the server has ended the mulligan.
 	/// </summary>
 	public class NetworkMulliganPhase : MulliganPhaseBase
 	{
@@ -24,6 +24,7 @@ namespace Wizard.Battle.Phase
 			Initialize(new SingleMulliganMgr());
 			_mulliganMgr.OnSubmit += SendMulligan;
 			_networkBattleMgr.OperateReceive.OnReceiveDeal += Deal;
+			_networkBattleMgr.OperateReceive.OnReceivePlayerMulligan += ReceivePlayerMulligan;
 			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan += ReceiveOpponentMulligan;
 			_networkBattleMgr.OperateReceive.OnEndMulligan += EndMulligan;
 		}
@@ -70,6 +71,7 @@ namespace Wizard.Battle.Phase
 		public override VfxBase Teardown()
 		{
 			_networkBattleMgr.OperateReceive.OnReceiveDeal -= Deal;
+			_networkBattleMgr.OperateReceive.OnReceivePlayerMulligan -= ReceivePlayerMulligan;
 			_networkBattleMgr.OperateReceive.OnReceiveOpponentMulligan -= ReceiveOpponentMulligan;
 			_networkBattleMgr.OperateReceive.OnEndMulligan -= EndMulligan;
 			return base.Teardown();
@@ -81,8 +83,21 @@ namespace Wizard.Battle.Phase
 		}
 
 		/// <summary>
-		/// The opponent's hand after its exchange: its first cards not in it go back into the deck
-		/// and the cards of it are drawn in their places.
+		/// The user's hand after its exchange, by the opponent's rule.
+		/// </summary>
+		VfxBase ReceivePlayerMulligan(List<int> mulliganAfterCardIndexes)
+		{
+			var player = _mulliganMgr.PlayerMlgCtrl;
+			player.SetMulliganAfterCardIndexList(mulliganAfterCardIndexes);
+			List<BattleCardBase> abandonList = null;
+			List<int> abandonListIndex = null;
+			player.GetAbandonCardList(_battleMgr, ref abandonList, ref abandonListIndex);
+			return player.SubmitMulliganVfx(abandonList);
+		}
+
+		/// <summary>
+		/// The opponent's hand after its exchange: its first cards not in it go back to the bottom of
+		/// the deck and the cards of it are drawn in their places.
 		/// </summary>
 		VfxBase ReceiveOpponentMulligan(List<int> mulliganAfterCardIndexes)
 		{
