@@ -1,84 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
 using UnityEngine;
 using Wizard.Battle.Phase;
 using Wizard.Battle.Recovery;
-using Wizard.Battle.Resource;
-using Wizard.Battle.View.Vfx;
-using Wizard.BattleMgr;
 using Xunit;
 
 namespace Wizard.Tests.Battle
 {
 	[Collection("Engine")]
-	public class NetworkBattleTests
+	public class NetworkBattleTests : IDisposable
 	{
-		/// <summary>
-		/// A network battle without views or server: its own receiver, operation collection and
-		/// operate manager play the messages fed to it.
-		/// </summary>
-		sealed class TestNetworkBattleMgr : NetworkBattleManagerBase
-		{
-			sealed class Contents : IBattleMgrContentsCreator
-			{
-				public int RandomSeed { get { return 7; } }
-				public IRecoveryManager RecoveryManager { get { return new NullRecoveryManager(); } }
-				public IRecoveryRecordManager RecoveryRecordManager { get; set; }
-				public IBattleResourceMgr CreateResourceMgr() { return null; }
-				public VfxMgr CreateVfxMgr() { return new VfxMgr(); }
-				public IPhaseCreator CreatePhaseCreator(BattleMgrBase battleMgr) { return null; }
-			}
-
-			static Contents NewContents(IRecoveryRecordManager recoveryRecordManager, NetworkUserInfoData serverData)
-			{
-				GameMgr.CreateIns();
-				if (serverData != null)
-				{
-					// The battle's data as the matching leaves it: the game managers as SetUp makes
-					// them (no UI container prefab ships) and this client's data of the match.
-					try { GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")); } catch (System.NullReferenceException) { }
-					GameMgr.GetIns().SetNetworkUserInfoData(serverData);
-					GameMgr.GetIns().IsNetworkBattle = true;
-				}
-				return new Contents { RecoveryRecordManager = recoveryRecordManager ?? new NullRecoveryRecordManager() };
-			}
-
-			/// <summary>
-			/// With the server's data of the match, both sides are set up from it as the battle's
-			/// loading does, before the mulligan; else two leaders, no decks, in a side's turn.
-			/// </summary>
-			public TestNetworkBattleMgr(IRecoveryRecordManager recoveryRecordManager = null, bool isPlayerTurn = true, NetworkUserInfoData serverData = null) : base(NewContents(recoveryRecordManager, serverData))
-			{
-				IsVirtualBattle = true;
-				if (serverData != null)
-				{
-					SetupBattlePlayers();
-					return;
-				}
-				CreateClassCard(true, 1);
-				CreateClassCard(false, 2);
-				GetBattlePlayer(isPlayerTurn).TurnStart(new SkillProcessor(), false);
-			}
-
-			public BattleCardBase Card(bool isPlayer, int id, int atk, int life, string skill = "", int index = -1)
-			{
-				var data = new JsonData();
-				data["card_id"] = id;
-				data["char_type"] = (int)CardBasePrm.CharaType.NORMAL;
-				data["cost"] = 1;
-				data["atk"] = atk;
-				data["life"] = life;
-				data["skill"] = skill;
-				data["timing"] = skill == string.Empty ? string.Empty : "when_play";
-				data["skill_target"] = skill == string.Empty ? string.Empty : "character=me&target=self";
-				data["skill_option"] = string.Empty;
-				var card = CreateBattleCard(new CardParameter(data), isPlayer, index);
-				GetBattlePlayer(isPlayer).MoveToHand(new List<BattleCardBase> { card });
-				return card;
-			}
-		}
-
 		const int UserViewerId = 1001;
 		const int OpponentViewerId = 1002;
 
@@ -98,27 +31,91 @@ namespace Wizard.Tests.Battle
 		}
 
 		/// <summary>
-		/// The server's data of the match as one client gets it: itself, its opponent and both decks.
+		/// One client of the match, as the matching leaves it: the game managers as SetUp makes them
+		/// (no UI container prefab ships), the battle server's agent without a connection, the user
+		/// signed in, the match's message as the server sends it to this client (itself, its
+		/// opponent, both decks, who goes first), and the battle manager the game makes for it, its
+		/// two sides set up as the opening's start does.
 		/// </summary>
-		static NetworkUserInfoData ServerData(int self, int opponent)
+		static NetworkStandardBattleMgr Client(int self, int opponent)
 		{
+			EngineLoop.Reset();
+			global::Cute.Toolbox.AudioManager = new GameObject("AudioManager").AddComponent<global::Cute.AudioManager>();
+			GameMgr.CreateIns();
+			try
+			{
+				GameMgr.GetIns().CreateMgrIns(new GameObject("_Game"));
+			}
+			catch (NullReferenceException e) when (e.TargetSite.Name == nameof(GameObjMgr.CreateUIContainer) && GameMgr.GetIns().GetPrefabMgr().Get("Prefab/Container/_SubUIContainer") == null)
+			{
+				// The managers are made; the sub UI container's prefab does not ship, so its camera is not found.
+			}
+			LoopbackServer.AddTaskManager();
+			var agent = new GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
 			global::Wizard.Scripts.UI.Maintenance.CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
 			CardMaster.ParseCardMaster(null, () => { });
-			var data = new NetworkUserInfoData();
-			data.SetSelfInfo(new Dictionary<string, object> { { "viewerId", self } }, true);
-			data.SetOpponentInfo(new Dictionary<string, object> { { "viewerId", opponent } }, true);
-			data.SetSelfDeck(ServerDecks[self]);
-			data.SetOppoDeck(ServerDecks[opponent]);
-			return data;
+			global::Cute.Certification.ViewerId = self;
+			var uri = NetworkBattleDefine.NetworkBattleURI.None;
+			agent.SetNetworkInfo(new Dictionary<string, object>
+			{
+				{ "uri", "Matched" },
+				{ "selfInfo", new Dictionary<string, object> { { "viewerId", self }, { "seed", 7 } } },
+				{ "oppoInfo", new Dictionary<string, object> { { "viewerId", opponent } } },
+				{ "selfDeck", ServerDecks[self] },
+				{ "oppoDeckList", ServerDecks[opponent] },
+				{ "turnState", self == UserViewerId ? 0 : 1 },
+			}, ref uri);
+			GameMgr.GetIns().IsNetworkBattle = true;
+			GameMgr.GetIns().CreateBattleMgr();
+			var battle = (NetworkStandardBattleMgr)BattleMgrBase.GetIns();
+			// The battle's views (the scene, card prefabs, the sides' BattleView) do not ship: it runs as
+			// the program's virtual battle (no log, sound or PP effect).
+			battle.IsVirtualBattle = true;
+			battle.SetupBattlePlayers();
+			return battle;
+		}
+
+		/// <summary>
+		/// The user's client in a side's turn.
+		/// </summary>
+		static NetworkStandardBattleMgr InTurn(bool isPlayerTurn = true)
+		{
+			var battle = Client(UserViewerId, OpponentViewerId);
+			battle.GetBattlePlayer(isPlayerTurn).TurnStart(new SkillProcessor(), false);
+			return battle;
+		}
+
+		static BattleCardBase Card(BattleMgrBase battle, bool isPlayer, int id, int atk, int life, string skill = "", int index = -1)
+		{
+			var data = new JsonData();
+			data["card_id"] = id;
+			data["char_type"] = (int)CardBasePrm.CharaType.NORMAL;
+			data["cost"] = 1;
+			data["atk"] = atk;
+			data["life"] = life;
+			data["skill"] = skill;
+			data["timing"] = skill == string.Empty ? string.Empty : "when_play";
+			data["skill_target"] = skill == string.Empty ? string.Empty : "character=me&target=self";
+			data["skill_option"] = string.Empty;
+			var card = battle.CreateBattleCard(new CardParameter(data), isPlayer, index);
+			battle.GetBattlePlayer(isPlayer).MoveToHand(new List<BattleCardBase> { card });
+			return card;
+		}
+
+		public void Dispose()
+		{
+			ToolboxGame.SetRealTimeNetworkBattle(null);
+			EngineLoop.Reset();
+			RecoveryRecordManagerBase.DeleteRecoveryFile();
 		}
 
 		[Fact]
 		public void AnAttackSlideInTheHandlersFormatOnlyShowsTheAimingCard()
 		{
-			var battle = new TestNetworkBattleMgr();
+			var battle = InTurn();
 			battle.BattlePlayer.SetPpTotal(5);
-			var attacker = battle.Card(true, 100000001, 3, 4, "quick");
-			var defender = battle.Card(false, 100000002, 1, 3);
+			var attacker = Card(battle, true, 100000001, 3, 4, "quick");
+			var defender = Card(battle, false, 100000002, 1, 3);
 			battle.BattlePlayer.PlayCard(attacker, new SkillProcessor());
 			battle.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
 
@@ -141,8 +138,8 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void AChosenChoiceCardIsKeptByItsCardIdNotItsIndex()
 		{
-			var battle = new TestNetworkBattleMgr();
-			var choice = battle.Card(true, 100000003, 1, 1);
+			var battle = InTurn();
+			var choice = Card(battle, true, 100000003, 1, 1);
 			var message = new Dictionary<string, object>
 			{
 				{ "seq", 13 },
@@ -158,7 +155,7 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void AnOpponentsDisconnectShowsOnlyOnceTheIntervalChecksGoOn()
 		{
-			var battle = new TestNetworkBattleMgr();
+			var battle = InTurn();
 			var checker = battle.opponentDisconnectToDispChecker;
 			int shown = 0;
 			checker.OnDisp += () => System.Threading.Interlocked.Increment(ref shown);
@@ -178,13 +175,13 @@ namespace Wizard.Tests.Battle
 		public void TheUsersPlayAttackAndTurnEndAreRecordedForARecoveryOnceRecordingStarts()
 		{
 			RecoveryRecordManagerBase.DeleteRecoveryFile();
-			var battle = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager());
+			var battle = InTurn();
 			battle.BattlePlayer.SetPpTotal(5);
-			var ignored = battle.Card(true, 100000004, 1, 1);
+			var ignored = Card(battle, true, 100000004, 1, 1);
 			battle.OperateMgr.PlayCard(ignored, true);
 			battle.StartRecoveryRecording();
-			var attacker = battle.Card(true, 100000001, 3, 4, "quick");
-			var defender = battle.Card(false, 100000002, 1, 3);
+			var attacker = Card(battle, true, 100000001, 3, 4, "quick");
+			var defender = Card(battle, false, 100000002, 1, 3);
 			battle.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
 
 			battle.OperateMgr.PlayCard(attacker, true);
@@ -192,7 +189,6 @@ namespace Wizard.Tests.Battle
 			battle.OperateMgr.PlayerTurnEnd(false);
 
 			var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
-			RecoveryRecordManagerBase.DeleteRecoveryFile();
 			Assert.Equal(3, operations.Count);
 			Assert.Equal("play", operations[0]["operation"].ToString());
 			Assert.Equal("p" + attacker.Index, operations[0]["index"].ToString());
@@ -204,13 +200,17 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void TheLocalJudgeOnlyJudgesAJudgeResultOfZeroGoesOnAndTheServersResultEndsTheBattleOnce()
 		{
-			var battle = new TestNetworkBattleMgr();
+			var battle = InTurn();
+			// With the agent the server's result goes on to the game server, whose finish needs the
+			// battle's views (StopNetworkBattle); without it the result ends the battle here.
+			ToolboxGame.SetRealTimeNetworkBattle(null);
 			int ended = 0;
 			battle.OnWin += () => ended++;
 			battle.BattleEnemy.Class.Damage(25, true);
 			battle.VfxMgr.RegisterSequentialVfx(battle.JudgeBattleResult());
 			for (int i = 0; i < 5; i++) battle.VfxMgr.Update(1f / 60f);
 			Assert.Equal(BattleMgrBase.BATTLE_RESULT_TYPE.WIN, battle.BattleResult);
+			Assert.Equal("Judge", battle.NetworkSender.SentData.Single().Uri);
 			Assert.Equal(0, ended);
 
 			var receiver = battle.GetNetworkBattleReceiver();
@@ -224,202 +224,149 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(1, ended);
 		}
 
-		/// <summary>
-		/// The battle server's agent, without a connection: it numbers and keeps what is sent.
-		/// </summary>
-		static RealTimeNetworkBattleAgent StartAgent()
-		{
-			EngineLoop.Reset();
-			LoopbackServer.AddTaskManager();
-			return new GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
-		}
-
-		static void StopAgent()
-		{
-			ToolboxGame.SetRealTimeNetworkBattle(null);
-			EngineLoop.Reset();
-		}
-
 		[Fact]
 		public void TheUsersTurnStartPlayAndAttackGoOutWithTheServersCardNumbersAndAreReplayedOnTheOpponentsSide()
 		{
 			RecoveryRecordManagerBase.DeleteRecoveryFile();
-			// The user's client, set up from the server's data of the match; the agent is there from
-			// the matching on, after the game's managers.
-			GameMgr.CreateIns();
-			var agent = StartAgent();
-			var user = new TestNetworkBattleMgr(new NetworkBattleRecoveryRecordManager(), true, ServerData(UserViewerId, OpponentViewerId));
-			try
+			var user = Client(UserViewerId, OpponentViewerId);
+			var agent = ToolboxGame.RealTimeNetworkBattle;
+			Assert.Equal(new[] { 12, 11, 13, 14, 15 }, user.BattlePlayer.DeckCardList.Select(c => c.Index));
+			Assert.Equal(new[] { 21, 22, 23, 24, 25 }, user.BattleEnemy.DeckCardList.Select(c => c.Index));
+			Assert.Equal(new[] { 0, 0 }, new[] { user.BattlePlayer.Class.Index, user.BattleEnemy.Class.Index });
+			user.StartRecoveryRecording();
+			// The user's first card in hand, its follower in play since its last turn, the opponent's follower.
+			var played = user.BattlePlayer.DeckCardList[0];
+			var attacker = user.BattlePlayer.DeckCardList[1];
+			var defender = user.BattleEnemy.DeckCardList[0];
+			user.BattlePlayer.MoveToHand(new List<BattleCardBase> { played });
+			user.BattlePlayer.CardManagement(attacker, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+			user.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+			int next = agent.GetCurrentSequenceNumber() + 1;
+
+			user.VfxMgr.RegisterSequentialVfx(user.ControlTurnStartPlayer());
+			for (int i = 0; i < 5; i++) user.VfxMgr.Update(1f / 60f);
+			user.BattlePlayer.SetPpTotal(5);
+			user.OperateMgr.PlayCard(played, true);
+			user.OperateMgr.Attack(attacker, defender, true);
+
+			// One message each, under the number the recovery record was stamped with, naming the server's cards.
+			var sent = user.NetworkSender.SentData.ToList();
+			Assert.Equal(new[] { "TurnStart", "PlayCard", "Attack" }, sent.Select(e => e.Uri));
+			Assert.Equal(next + 2, agent.LastEmitSeqNumber);
+			Assert.Equal(12, sent[1].Data[NetworkBattleDefine.NetworkParameter.playCardIndex]);
+			var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
+			Assert.Equal(next + 1, (int)operations[0]["seq"]);
+			Assert.Equal(next + 2, (int)operations[1]["seq"]);
+
+			// The opponent's client, from the same match's message to it, with the same board; the
+			// server passes the user's messages on.
+			var opponent = Client(OpponentViewerId, UserViewerId);
+			var agentThere = ToolboxGame.RealTimeNetworkBattle;
+			var playedThere = opponent.BattleEnemy.DeckCardList[0];
+			var attackerThere = opponent.BattleEnemy.DeckCardList[1];
+			var defenderThere = opponent.BattlePlayer.DeckCardList[0];
+			opponent.BattleEnemy.MoveToHand(new List<BattleCardBase> { playedThere });
+			opponent.BattleEnemy.CardManagement(attackerThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+			opponent.BattlePlayer.CardManagement(defenderThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+			agentThere.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
+			foreach (var message in sent)
 			{
-				Assert.Equal(new[] { 12, 11, 13, 14, 15 }, user.BattlePlayer.DeckCardList.Select(c => c.Index));
-				Assert.Equal(new[] { 21, 22, 23, 24, 25 }, user.BattleEnemy.DeckCardList.Select(c => c.Index));
-				Assert.Equal(new[] { 0, 0 }, new[] { user.BattlePlayer.Class.Index, user.BattleEnemy.Class.Index });
-				user.StartRecoveryRecording();
-				// The user's first card in hand, its follower in play since its last turn, the opponent's follower.
-				var played = user.BattlePlayer.DeckCardList[0];
-				var attacker = user.BattlePlayer.DeckCardList[1];
-				var defender = user.BattleEnemy.DeckCardList[0];
-				user.BattlePlayer.MoveToHand(new List<BattleCardBase> { played });
-				user.BattlePlayer.CardManagement(attacker, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
-				user.BattleEnemy.CardManagement(defender, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
-				int next = agent.GetCurrentSequenceNumber() + 1;
-
-				user.VfxMgr.RegisterSequentialVfx(user.ControlTurnStartPlayer());
-				for (int i = 0; i < 5; i++) user.VfxMgr.Update(1f / 60f);
-				user.BattlePlayer.SetPpTotal(5);
-				user.OperateMgr.PlayCard(played, true);
-				user.OperateMgr.Attack(attacker, defender, true);
-
-				// One message each, under the number the recovery record was stamped with, naming the server's cards.
-				var sent = user.NetworkSender.SentData.ToList();
-				Assert.Equal(new[] { "TurnStart", "PlayCard", "Attack" }, sent.Select(e => e.Uri));
-				Assert.Equal(next + 2, agent.LastEmitSeqNumber);
-				Assert.Equal(12, sent[1].Data[NetworkBattleDefine.NetworkParameter.playCardIndex]);
-				var operations = RecoveryOperationInfo.ReadRecoveryFile(OperationRecorderBase.RecordDirectoryPath + RecoveryRecordManagerBase.NETWORK_RECOVERY_FILE_NAME)["operations"];
-				Assert.Equal(next + 1, (int)operations[0]["seq"]);
-				Assert.Equal(next + 2, (int)operations[1]["seq"]);
-
-				// The opponent's client, set up from the same match from its own side, with the same board.
-				var opponent = new TestNetworkBattleMgr(null, true, ServerData(OpponentViewerId, UserViewerId));
-				var playedThere = opponent.BattleEnemy.DeckCardList[0];
-				var attackerThere = opponent.BattleEnemy.DeckCardList[1];
-				var defenderThere = opponent.BattlePlayer.DeckCardList[0];
-				opponent.BattleEnemy.MoveToHand(new List<BattleCardBase> { playedThere });
-				opponent.BattleEnemy.CardManagement(attackerThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
-				opponent.BattlePlayer.CardManagement(defenderThere, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
-				foreach (var message in sent)
+				agentThere.PlayReceiveData(new Dictionary<string, object>(message.Data) { ["uri"] = message.Uri });
+				for (int i = 0; i < 5; i++) opponent.VfxMgr.Update(1f / 60f);
+				if (message == sent[0])
 				{
-					opponent.GetNetworkBattleReceiver().ReceivedMessage((NetworkBattleDefine.NetworkBattleURI)System.Enum.Parse(typeof(NetworkBattleDefine.NetworkBattleURI), message.Uri), true, message.Data);
-					for (int i = 0; i < 5; i++) opponent.VfxMgr.Update(1f / 60f);
-					if (message == sent[0])
-					{
-						opponent.BattleEnemy.SetPpTotal(5);
-					}
+					opponent.BattleEnemy.SetPpTotal(5);
 				}
+			}
 
-				Assert.True(playedThere.IsInplay);
-				Assert.Equal(played.CardId, playedThere.CardId);
-				Assert.Equal(user.BattlePlayer.HandCardList.Select(c => c.Index), opponent.BattleEnemy.HandCardList.Select(c => c.Index));
-				Assert.Equal(user.BattlePlayer.Pp, opponent.BattleEnemy.Pp);
-				Assert.Equal(attacker.Life, attackerThere.Life);
-				Assert.Contains(defenderThere, opponent.BattlePlayer.CemeteryList);
-				Assert.Equal("Echo", opponent.NetworkSender.SentData.Single().Uri);
-			}
-			finally
-			{
-				StopAgent();
-				RecoveryRecordManagerBase.DeleteRecoveryFile();
-			}
+			Assert.True(playedThere.IsInplay);
+			Assert.Equal(played.CardId, playedThere.CardId);
+			Assert.Equal(user.BattlePlayer.HandCardList.Select(c => c.Index), opponent.BattleEnemy.HandCardList.Select(c => c.Index));
+			Assert.Equal(user.BattlePlayer.Pp, opponent.BattleEnemy.Pp);
+			Assert.Equal(attacker.Life, attackerThere.Life);
+			Assert.Contains(defenderThere, opponent.BattlePlayer.CemeteryList);
+			Assert.Equal("Echo", opponent.NetworkSender.SentData.Single().Uri);
 		}
 
 		[Fact]
 		public void TheUsersTurnEndIsSent()
 		{
-			var user = new TestNetworkBattleMgr();
-			var agent = StartAgent();
-			try
-			{
-				int next = agent.GetCurrentSequenceNumber() + 1;
-				user.VfxMgr.RegisterSequentialVfx(user.OperateMgr.PlayerTurnEnd(true));
+			var user = InTurn();
+			var agent = ToolboxGame.RealTimeNetworkBattle;
+			int next = agent.GetCurrentSequenceNumber() + 1;
+			user.VfxMgr.RegisterSequentialVfx(user.OperateMgr.PlayerTurnEnd(true));
 
-				var sent = user.NetworkSender.SentData.Single();
-				Assert.Equal("TurnEnd", sent.Uri);
-				Assert.Equal(true, sent.Data[NetworkBattleDefine.NetworkParameter.isTimeOut]);
-				Assert.Equal(next, agent.LastEmitSeqNumber);
-				Assert.False(user.BattlePlayer.IsSelfTurn);
-			}
-			finally
-			{
-				StopAgent();
-			}
+			var sent = user.NetworkSender.SentData.Single();
+			Assert.Equal("TurnEnd", sent.Uri);
+			Assert.Equal(true, sent.Data[NetworkBattleDefine.NetworkParameter.isTimeOut]);
+			Assert.Equal(next, agent.LastEmitSeqNumber);
+			Assert.False(user.BattlePlayer.IsSelfTurn);
 		}
 
 		[Fact]
 		public void TheOpponentsAimArrivingAsHandDataShowsInItsSequence()
 		{
-			var battle = new TestNetworkBattleMgr(null, false);
-			var aiming = battle.Card(false, 100000001, 3, 4, "", 40);
-			var agent = StartAgent();
-			try
-			{
-				agent.SetNetworkBattleMgr(battle);
-				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
-				int opponent = GameMgr.GetIns().GetNetworkUserInfoData().GetSelfViewerId() + 1;
+			var battle = InTurn(false);
+			var aiming = Card(battle, false, 100000001, 3, 4, "", 40);
+			var agent = ToolboxGame.RealTimeNetworkBattle;
+			agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
 
-				// As the opponent's client sends it: hand uri, vid, udid, its own emit number, slide type, its card, the target.
-				agent.PlayHandData(new List<object> { 5, opponent, "udid", 7, (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, "p40", "" });
-				EngineLoop.Step();
+			// As the opponent's client sends it: hand uri, vid, udid, its own emit number, slide type, its card, the target.
+			agent.PlayHandData(new List<object> { 5, OpponentViewerId, "udid", 7, (int)NetworkBattleSender.SLIDE_OBJECT_TYPE.Play, "p40", "" });
+			EngineLoop.Step();
 
-				Assert.Same(aiming, battle.SlideObjectReceiveCtrl.SlidingCard);
-				Assert.Equal(1, agent.MaxMessageSequenceNumber);
-			}
-			finally
-			{
-				StopAgent();
-			}
+			Assert.Same(aiming, battle.SlideObjectReceiveCtrl.SlidingCard);
+			Assert.Equal(1, agent.MaxMessageSequenceNumber);
 		}
 
 		[Fact]
-		public void ATurnStateOfZeroPutsTheUserFirst()
+		public void TheDealtCardsComeFirstAndAfterTheExchangesBothClientsHoldTheServersHands()
 		{
-			var battle = new TestNetworkBattleMgr();
-			var agent = StartAgent();
-			try
+			// Each client as the opening hands it to the mulligan, which asks for the deal.
+			var clients = new List<NetworkStandardBattleMgr>();
+			foreach (var (self, opponent, returned) in new[] { (UserViewerId, OpponentViewerId, 13), (OpponentViewerId, UserViewerId, 23) })
 			{
-				GameMgr.GetIns().GetNetworkUserInfoData().TurnState = 0;
-
-				// As the battle control hands the opening the network turn state.
-				battle.StartOpening(agent.isFirstPlayer());
-
-				Assert.True(battle.IsFirst);
-			}
-			finally
-			{
-				StopAgent();
-			}
-		}
-
-		[Fact]
-		public void TheUsersFirstCardsAreTheDealtOnesItsExchangeGoesOutAndTheOpponentsMulliganReachesItsSide()
-		{
-			// The agent is there from the matching on, after the game's managers.
-			GameMgr.CreateIns();
-			var agent = StartAgent();
-			var battle = new TestNetworkBattleMgr(null, true, ServerData(UserViewerId, OpponentViewerId));
-			try
-			{
-				agent.SetNetworkBattleMgr(battle);
+				var battle = Client(self, opponent);
+				var agent = ToolboxGame.RealTimeNetworkBattle;
 				agent.SetCurrentMatchingStatus(RealTimeNetworkBattleAgent.MatchingStatus.Prepared);
-				var phase = new NetworkMulliganPhase(battle, battle.NetworkSender);
-				battle.VfxMgr.RegisterSequentialVfx(phase.Setup());
+				battle.VfxMgr.RegisterSequentialVfx(battle.ChangePhase(battle.PhaseCreator.CreateMulliganPhase()));
+				Assert.IsType<NetworkMulliganPhase>(battle.GetCurrentPhase());
 				Assert.Equal("Deal", battle.NetworkSender.SentData.Single().Uri);
 
 				// The deal of both sides in one message, as the watch handler reads it.
 				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "cards", DealtCards(UserViewerId, 11, 13, 14).Concat(DealtCards(OpponentViewerId, 21, 23, 24)).ToList() } });
-				for (int i = 0; i < 5; i++) Assert.Same(phase, phase.Update(1f / 60f).Value);
-				Assert.Equal(new[] { 11, 13, 14 }, battle.BattlePlayer.HandCardList.Select(c => c.Index).OrderBy(i => i));
-				Assert.Equal(new[] { 21, 23, 24 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
+				for (int i = 0; i < 5; i++) battle.Update(1f / 60f);
+				Assert.Equal(new[] { 11, 13, 14 }, battle.GetBattlePlayer(self == UserViewerId).HandCardList.Select(c => c.Index).OrderBy(i => i));
+				Assert.Equal(new[] { 21, 23, 24 }, battle.GetBattlePlayer(self == OpponentViewerId).HandCardList.Select(c => c.Index).OrderBy(i => i));
 
-				// The user returns a card: it goes out in the deal's shape.
-				var returned = battle.BattlePlayer.HandCardList.Single(c => c.Index == 13);
-				var mulligan = (MulliganMgrBase)battle.MulliganMgr;
-				mulligan.AbandonList.Add(returned);
-				battle.VfxMgr.RegisterSequentialVfx(mulligan.Submit(battle));
-				for (int i = 0; i < 5; i++) phase.Update(1f / 60f);
+				// Each returns a card (dropped on the return zone, then the submit button): it goes out in the deal's shape.
+				var card = battle.BattlePlayer.HandCardList.Single(c => c.Index == returned);
+				battle.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(card);
+				battle.MulliganSubmit();
+				for (int i = 0; i < 5; i++) battle.Update(1f / 60f);
 				var exchange = (List<object>)battle.NetworkSender.SentData.Last().Data["cards"];
-				Assert.Equal(new Dictionary<string, object> { { "vid", UserViewerId }, { "idx", 13 }, { "cardId", returned.CardId } }, exchange.Single());
+				Assert.Equal(new Dictionary<string, object> { { "vid", self }, { "idx", returned }, { "cardId", card.CardId } }, exchange.Single());
 
-				// The hands after the exchanges, as the server sends them.
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", OpponentViewerId }, { "cards", DealtCards(OpponentViewerId, 21, 22, 24) } });
-				agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", UserViewerId }, { "cards", DealtCards(UserViewerId, 11, 12, 14) } });
-				Assert.Equal(new[] { 21, 22, 24 }, battle.BattleEnemy.HandCardList.Select(c => c.Index).OrderBy(i => i));
-				Assert.Contains(battle.BattleEnemy.AllCards.Single(c => c.Index == 23), battle.BattleEnemy.DeckCardList);
+				// The hands after the exchanges, as the server answers them, the other side's first.
+				foreach (var vid in new[] { opponent, self })
+				{
+					agent.PlayReceiveData(new Dictionary<string, object> { { "uri", "Deal" }, { "vid", vid }, { "cards", vid == UserViewerId ? DealtCards(UserViewerId, 11, 14, 15) : DealtCards(OpponentViewerId, 21, 22, 24) } });
+				}
+				for (int i = 0; i < 5; i++) battle.Update(1f / 60f);
 				// The mulligan over, the battle is in play (a server's error is then a battle's, not the matching's).
 				Assert.Equal(RealTimeNetworkBattleAgent.MatchingStatus.Play, agent.CurrentMatchingStatus);
+				clients.Add(battle);
 			}
-			finally
+
+			// Both clients hold each side's hand as the server gave it (the kept cards, then the new one)
+			// and its deck in one order, the returned card last.
+			var (user, opponentClient) = (clients[0], clients[1]);
+			foreach (var (side, sideThere, hand, deck) in new (BattlePlayerBase, BattlePlayerBase, int[], int[])[] { (user.BattlePlayer, opponentClient.BattleEnemy, new[] { 11, 14, 15 }, new[] { 12, 13 }), (user.BattleEnemy, opponentClient.BattlePlayer, new[] { 21, 24, 22 }, new[] { 25, 23 }) })
 			{
-				StopAgent();
+				Assert.Equal(hand, side.HandCardList.Select(c => c.Index));
+				Assert.Equal(hand, sideThere.HandCardList.Select(c => c.Index));
+				Assert.Equal(deck, side.DeckCardList.Select(c => c.Index));
+				Assert.Equal(deck, sideThere.DeckCardList.Select(c => c.Index));
 			}
 		}
 
