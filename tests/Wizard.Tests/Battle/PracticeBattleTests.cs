@@ -23,6 +23,11 @@ namespace Wizard.Tests.Battle
 
 		public PracticeBattleTests()
 		{
+			StartTheProgram();
+		}
+
+		void StartTheProgram()
+		{
 			Forget();
 			WizardBoot.Program.Start();
 			Assert.True(EngineLoop.RunUntil(() => GameMgr.GetIns() != null && GameMgr.GetIns().GetInputMgr() != null, 300));
@@ -134,20 +139,61 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void AStoryBattleWithTheShippedAISettingReachesItsFirstTurn()
 		{
-			var dataMgr = GameMgr.GetIns().GetDataMgr();
-			dataMgr.m_BattleType = DataMgr.BattleType.STORY;
-			// The story list loads the AI files of its settings before a chapter's battle is chosen.
-			var setting = Wizard.Data.Master.StoryAISettingList.GetSettingData(2);
-			Wizard.Data.Master.LoadAICsv(new AICsvLoadingInfo(setting.DeckId, setting.StyleId, setting.EmoteId), null);
-			// The opponent as the area select sets it for a chapter's battle.
-			dataMgr.SetEnemyCharaId(2);
-			dataMgr.SetStoryAILogicAndDeckData(2, 2);
-			OpenBattleScreen();
+			using (new LoopbackServer(path => WizardServer.Answers.For(path, new LitJson.JsonData(), "udid")["data"].ToJson()))
+			{
+				// The start again, with the server stand-in on loopback as its server.
+				StartTheProgram();
+				// The area select's request of its section's chapters, and the AI files of their battles, as its setup loads them.
+				var task = new StoryInfoTask();
+				task.SetParameter(AreaSelectUI._selectSectionId, AreaSelectUI._selectCharaId);
+				bool isAnswered = false;
+				TaskManager.GetInstance().StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(task, code => isAnswered = true));
+				LoopbackServer.RunUntil(() => isAnswered);
+				var setting = Wizard.Data.Master.StoryAISettingList.GetSettingData(Wizard.Data.StoryInfo.DataList.Single().enemy_ai_id);
+				Wizard.Data.Master.LoadAICsv(new AICsvLoadingInfo(setting.DeckId, setting.StyleId, setting.EmoteId), null);
 
-			Assert.Equal(6, _battle.BattleEnemy.HandCardList.Count + _battle.BattleEnemy.DeckCardList.Count);
-			_battle.MulliganSubmit();
+				// The area select, not opened (its prefab does not ship; the parts that the choice of a chapter shows are
+				// blank): its first chapter chosen, which has a battle, and a deck of the class that the chapter allows.
+				var area = new GameObject("AreaSelect");
+				UnityEngine.Object.DontDestroyOnLoad(area);
+				area.SetActive(false);
+				var areaSelect = area.AddComponent<AreaSelectUI>();
+				areaSelect.enabled = false;
+				area.SetActive(true);
+				SetPart(areaSelect, "ClearPresentInfo", new GameObject("ClearPresentInfo").AddComponent<AreaSelInfo>());
+				SetPart(areaSelect, "TamaArrowUpSprite", new GameObject("TamaArrowUpSprite").AddComponent<UISprite>());
+				SetPart(areaSelect, "TamaArrowDownSprite", new GameObject("TamaArrowDownSprite").AddComponent<UISprite>());
+				SetPart(areaSelect, "ChapterListObjList", new System.Collections.Generic.List<NguiObjs>());
+				SetPart(UIManager.GetInstance(), "lodingInScene", new GameObject("LoadingInScene").AddComponent<LoadingInScene>());
+				SetPart(UIManager.GetInstance(), "LoadingLayer", new GameObject("LoadingLayer"));
+				Call(areaSelect, "SetupChapterDataList");
+				Call(areaSelect, "SelectChapter", 0, false, false, false);
+				Assert.True(AreaSelectUI._isExistStoryBattle);
+				var deck = new DeckData(Format.Rotation, false);
+				deck.SetDeckClassID(AreaSelectUtility.GetStoryDetailData(AreaSelectUI._selectCharaId, AreaSelectUI._selectChapter).AvailableDeckClassList.Single());
+				deck.SetCardIdList(GameMgr.GetIns().GetDataMgr().GetCurrentDeckData());
+				// The deck decided: the story's start is sent, and its answer changes to the story's scene.
+				Call(areaSelect, "DecideDeckAndStartStory", deck, false);
+				LoopbackServer.RunUntil(() => GameMgr.GetIns().GetDataMgr().m_BattleType == DataMgr.BattleType.STORY);
+				OpenBattleScreen();
 
-			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase && _battle.CurrentTurn == 1, 600));
+				// The chapter's opponent, the Knight, plays the shipped AI deck of its story AI setting.
+				Assert.Equal(2, GameMgr.GetIns().GetDataMgr().GetEnemyCharaId());
+				Assert.Equal(6, _battle.BattleEnemy.HandCardList.Count + _battle.BattleEnemy.DeckCardList.Count);
+				_battle.MulliganSubmit();
+
+				Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase && _battle.CurrentTurn == 1, 600));
+			}
+		}
+
+		static void SetPart(object owner, string field, object part)
+		{
+			owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, part);
+		}
+
+		static void Call(object owner, string method, params object[] args)
+		{
+			owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args);
 		}
 	}
 }
