@@ -1,5 +1,5 @@
 // Stand-in for the game's server (not rebuilt): the answers of the story screens. No story decks
-// and no sections; a section's chapters are one open chapter of the character that the request
+// and one open section (1); a section's chapters are one open chapter of the character that the request
 // names, with a battle for a deck of class 1 against the Knight (chara 2, class 2) on the shipped
 // story AI setting 1.
 using System;
@@ -14,7 +14,8 @@ namespace WizardServer
         {
             ["story/get_deck_list"] = Plain(@"{ ""user_deck_rotation"": [], ""user_deck_unlimited"": [], ""build_deck_list"": [], ""maintenance_card_list"": [] }"),
             ["story/info"] = StoryInfo,
-            ["story/section"] = Plain(@"{ ""section_list"": [] }"),
+            ["story/section"] = Plain(@"{ ""section_list"": [{ ""section_id"": 1, ""name"": """", ""image_name"": """", ""is_leader_select"": false, ""is_finished"": false,
+                ""is_under_maintenance"": false, ""released_chara_count"": 1, ""finished_chara_count"": 0, ""back_ground_id"": 0, ""is_skip_enabled"": false }] }"),
         };
 
         // The area select keeps only the chapters of the character it asked for (0: any).
