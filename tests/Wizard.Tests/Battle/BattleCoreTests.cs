@@ -184,7 +184,8 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void RushAndQuickLetAFollowerAttackOnTheTurnItIsPlayed()
 		{
-			var battle = new TestBattleMgr();
+			// A battle that is not virtual: the skills write their gain lines to the battle log.
+			var battle = new TestBattleMgr { IsVirtualBattle = false };
 			battle.BattlePlayer.SetPpTotal(10);
 			var plain = battle.InHand(true, battle.Card(true, 1, 1, 1));
 			var rush = battle.InHand(true, battle.Card(true, 2, 2, 2, "rush", "when_play", SELF));

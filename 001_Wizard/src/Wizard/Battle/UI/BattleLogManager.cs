@@ -32,6 +32,7 @@ namespace Wizard.Battle.UI
 		{
 			if (_instance == null)
 			{
+				BattleLogUtility.SetupStatic();
 				_instance = new BattleLogManager();
 			}
 			return _instance;
