@@ -110,6 +110,30 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void ATurnStateOfZeroPutsTheUserFirst()
+		{
+			foreach (var (self, opponent) in new[] { (UserViewerId, OpponentViewerId), (OpponentViewerId, UserViewerId) })
+			{
+				var battle = Client(self, opponent);
+				// The battle control, as the battle screen starts it, hands the agent's turn state to the
+				// opening. The opening's effect then stops at the battle scene's card holders, which do not
+				// ship; the engine logs that, and nothing else may stop it.
+				var stops = new List<(string message, string stackTrace)>();
+				Application.LogCallback log = (message, stackTrace, type) => { if (stackTrace.Contains(nameof(BattleControl))) stops.Add((message, stackTrace)); };
+				Application.logMessageReceived += log;
+				new GameObject("BattleControl").AddComponent<BattleControl>().Init();
+				EngineLoop.Step();
+				Application.logMessageReceived -= log;
+				var stop = Assert.Single(stops);
+				Assert.StartsWith(nameof(NullReferenceException), stop.message);
+				Assert.StartsWith("   at " + typeof(Wizard.Battle.View.Vfx.OpeningVfx).FullName + "..ctor", stop.stackTrace);
+				Assert.Null(battle.CardHolder);
+
+				Assert.Equal(self == UserViewerId, battle.IsFirst);
+			}
+		}
+
+		[Fact]
 		public void AnAttackSlideInTheHandlersFormatOnlyShowsTheAimingCard()
 		{
 			var battle = InTurn();

@@ -351,8 +351,8 @@ namespace Wizard.Battle.Recovery
 			select i.CardId);
 			List<int> enemyDeckId = collection.ToList<int>();
 			dataMgr.SetCurrentEnemyDeckData(enemyDeckId);
-			dataMgr.SetEnemyCharaId(Data.BattleRecoveryInfo.chara_id);
-			dataMgr.SetEnemySleeveId(Data.BattleRecoveryInfo.sleeve_id);
+			dataMgr.SetEnemyCharaId(Data.BattleRecoveryInfo.opponent_chara_id);
+			dataMgr.SetEnemySleeveId(Data.BattleRecoveryInfo.opponent_sleeve_id);
 			int playerClassId = dataMgr.GetPlayerClassId();
 			int selectDeckId = dataMgr.GetSelectDeckId();
 			bool selectDefDeck = dataMgr.GetSelectDefDeck();
