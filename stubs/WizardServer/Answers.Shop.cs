@@ -50,16 +50,15 @@ namespace WizardServer
             string cardSet = request.Keys.Contains("parent_gacha_id") ? request["parent_gacha_id"].ToString() : string.Empty;
             int packs = request.Keys.Contains("pack_num") && int.TryParse(request["pack_num"].ToString(), out int number) ? number : 0;
             JsonData master = cardMaster["card_master"]["default"];
-            var cards = Enumerable.Range(0, master.Count).Select(i => master[i]).Where(card => card["card_set_id"].ToString() == cardSet).ToList();
+            var cards = Enumerable.Range(0, master.Count).Select(i => new Wizard.CardParameter(master[i])).Where(card => card.CardSetId == cardSet).ToList();
             JsonData data = JsonMapper.ToObject(@"{ ""pack_list"": [], ""reward_list"": [] }");
             for (int i = 0; cards.Count > 0 && i < packs * CardsPerPack; i++)
             {
-                JsonData card = cards[Random.Shared.Next(cards.Count)];
-                int cardId = (int)card["card_id"];
+                Wizard.CardParameter card = cards[Random.Shared.Next(cards.Count)];
                 var drawn = new JsonData();
-                drawn["card_id"] = cardId;
-                drawn["base_card_id"] = card.Keys.Contains("base_card_id") ? (int)card["base_card_id"] : card.Keys.Contains("is_foil") && (int)card["is_foil"] == 1 ? cardId - 1 : cardId;
-                drawn["rarity"] = card["rarity"];
+                drawn["card_id"] = card.CardId;
+                drawn["base_card_id"] = card.BaseCardId;
+                drawn["rarity"] = card.Rarity;
                 data["pack_list"].Add(drawn);
             }
             return data;
