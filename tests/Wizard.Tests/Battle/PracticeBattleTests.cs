@@ -87,6 +87,9 @@ namespace Wizard.Tests.Battle
 			global::Cute.Toolbox.Clear();
 			ToolboxGame.UIManager = null;
 			ToolboxGame.SetUp = null;
+			// A request that found no server opened the network's retry dialog, gone with the objects; its hold on the
+			// requests after it, kept by the program's one NetworkUI, goes too.
+			NetworkUI.GetInstance().SetKeepLastRequest(false);
 		}
 
 		[Fact]
