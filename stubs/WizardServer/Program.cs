@@ -1,17 +1,21 @@
 // Stand-in for the game's server (not rebuilt): a plain HTTP server on loopback that takes the
 // client's API requests (POST, bodies in the client's own encoding, Cute.NetworkCodec) and answers
-// each from the table in Answers. The port is the first argument, else the port of the client's
-// own server setting (the environment variable WIZARD_SERVER).
+// each from the table in Answers, and on the same port takes the WebSocket connections of the
+// real-time battle server (SocketIOConnection). Requests are served side by side, so a long-lived
+// connection holds none up. The port is the first argument, else the port of the client's own
+// server setting (the environment variable WIZARD_SERVER).
 using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Cute;
 using LitJson;
 
 namespace WizardServer
 {
-    static class Program
+    public static class Program
     {
         static int Main(string[] args)
         {
@@ -25,11 +29,36 @@ namespace WizardServer
                 return 2;
             }
 
+            Serve(port);
+            Console.WriteLine($"game server stand-in on http://{IPAddress.Loopback}:{port}/ (client: {CustomPreference.SERVER_SETTING}=http://{IPAddress.Loopback}:{port})");
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+
+        /// <summary>
+        /// Starts serving on the loopback port, each request on its own task, until the listener is closed.
+        /// </summary>
+        public static HttpListener Serve(int port)
+        {
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://{IPAddress.Loopback}:{port}/");
             listener.Start();
-            Console.WriteLine($"game server stand-in on http://{IPAddress.Loopback}:{port}/ (client: {CustomPreference.SERVER_SETTING}=http://{IPAddress.Loopback}:{port})");
-            while (true) Handle(listener.GetContext());
+            Task.Run(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); }
+                    catch (HttpListenerException) { return; }
+                    catch (ObjectDisposedException) { return; }
+                    Task.Run(async () =>
+                    {
+                        if (context.Request.IsWebSocketRequest) await SocketIOConnection.Serve(context);
+                        else Handle(context);
+                    });
+                }
+            });
+            return listener;
         }
 
         static void Handle(HttpListenerContext context)
