@@ -121,6 +121,29 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void ASparkPlayedOnAnEnemyFollowerLowersItsDefense()
+		{
+			// A deck of the shipped Spark, the opponent's Shield Bearer (defense 4) in play on the user's turn.
+			GameMgr.GetIns().GetDataMgr().SetCurrentDeckData(Enumerable.Repeat(100014010, 10));
+			OpenPractice();
+			_battle.MulliganSubmit();
+			Assert.True(EngineLoop.RunUntil(() => _battle.GetCurrentPhase() is MainPhase && _battle.BattlePlayer.IsSelfTurn, 3000));
+			var follower = _battle.BattleEnemy.HandCardList.Concat(_battle.BattleEnemy.DeckCardList).Single(c => c.CardId == 102011010);
+			_battle.BattleEnemy.CardManagement(follower, new SkillProcessor(), BattlePlayerBase.CARD_MANAGEMENT.SUMMON, false);
+			var spark = _battle.BattlePlayer.HandCardList.First();
+
+			// The user picks the follower as the Spark's target and plays it.
+			var operate = _battle.OperateMgr;
+			operate.StartSelectCard(spark, false);
+			operate.BattleCardSelect(spark, follower, true, true);
+			_battle.VfxMgr.RegisterSequentialVfx(operate.PlayCard(spark, true, operate.SelectedCards.ToList()));
+			EngineLoop.Run(10);
+
+			Assert.Contains(spark, _battle.BattlePlayer.CemeteryList);
+			Assert.Equal(3, follower.Life);
+		}
+
+		[Fact]
 		public void WhenTheUsersLeaderFallsTheBattleGoesOnToItsResult()
 		{
 			OpenPractice();
