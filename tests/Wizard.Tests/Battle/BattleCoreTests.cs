@@ -207,12 +207,16 @@ namespace Wizard.Tests.Battle
 		[Fact]
 		public void AttackCountGivesASecondAttack()
 		{
-			var battle = new TestBattleMgr();
+			// A battle that is not virtual: the attack count's and the ward's gain lines go to the battle log.
+			var battle = new TestBattleMgr { IsVirtualBattle = false };
 			battle.BattlePlayer.SetPpTotal(10);
 			var card = battle.InHand(true, battle.Card(true, 2, 1, 5, "attack_count", "when_play", SELF, "attack_count=2"));
+			var ward = battle.InHand(true, battle.Card(true, 2, 1, 1, "guard", "when_play", SELF));
 			var defender = battle.InPlay(false, battle.Card(false, 1, 0, 9));
 
 			battle.Play(card);
+			battle.Play(ward);
+			Assert.True(ward.SkillApplyInformation.IsGuard);
 			Assert.Equal(2, card.AttackableCount);
 			battle.BattlePlayer.Attack(card, defender, new SkillProcessor());
 

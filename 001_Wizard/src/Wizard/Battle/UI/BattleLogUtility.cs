@@ -68,6 +68,15 @@ namespace Wizard.Battle.UI
 			_gainTextFunc.Add(SkillGainType.LoseLastWords, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0201"); });
 			_gainTextFunc.Add(SkillGainType.RobLastWords, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0203"); });
 			_gainTextFunc.Add(SkillGainType.CantCostUpByPoison, (gainFrom, val1, skill) => { return string.Empty; });
+			_gainTextFunc.Add(SkillGainType.Guard, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0007"); });
+			_gainTextFunc.Add(SkillGainType.IgnoreGuard, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0008"); });
+			_gainTextFunc.Add(SkillGainType.ShieldAll, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0015"); });
+			_gainTextFunc.Add(SkillGainType.AttackCount, (gainFrom, val1, skill) => { return Data.SystemText.Get("BattleLog_0018", new string[] { val1.ToString() }); });
+			_gainTextFunc.Add(SkillGainType.Untouchable, (gainFrom, val1, skill) => { return string.Empty; });
+			_gainTextFunc.Add(SkillGainType.RemoveByDestroy, (gainFrom, val1, skill) => { return string.Empty; });
+			_gainTextFunc.Add(SkillGainType.CantActivateFanfare, (gainFrom, val1, skill) => { return string.Empty; });
+			_gainTextFunc.Add(SkillGainType.TurnStartFixedPP, (gainFrom, val1, skill) => { return string.Empty; });
+			_gainTextFunc.Add(SkillGainType.Reflection, (gainFrom, val1, skill) => { return string.Empty; });
 
 			_cantAttackTextFunc = new Dictionary<CantAttackType, FuncGetCantAttackText>(5);
 			_cantAttackTextFunc.Add(CantAttackType.Unknown, () => { return string.Empty; });
