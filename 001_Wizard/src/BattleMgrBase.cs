@@ -251,11 +251,13 @@ public abstract class BattleMgrBase
 
 	/// <summary>
 	/// A card of the given ID for a side, made to stand for a card that changed into it (for the
-	/// log and the details); it is not put into any zone.
+	/// log and the details); it is not put into any zone. It is made on one client only, so it
+	/// takes the number of the card it stands for, or the next number without taking it, and the
+	/// cards made later are numbered alike on both clients.
 	/// </summary>
 	public virtual BattleCardBase CreateTransformCardRegisterVfx(BattleCardBase card, int cardId, bool isPlayer, GameObject gameObject = null)
 	{
-		return CreateBattleCard(CardMaster.GetInstanceForBattle().GetCardParameterFromId(cardId), isPlayer, -1, gameObject);
+		return CreateBattleCard(CardMaster.GetInstanceForBattle().GetCardParameterFromId(cardId), isPlayer, card != null ? card.Index : _nextCardIndex, gameObject);
 	}
 
 	public VfxWith<BattleCardBase> CreateBattleCardWithGameObject(CardCreateInfo createInfo, IndexInfo indexInfo)

@@ -313,6 +313,22 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void ACardMadeOnOneClientOnlyToStandForAnotherLeavesTheNextCardsNumberAlikeOnBoth()
+		{
+			// The user's client shows the buff of an opponent's card that changed, standing in the
+			// card it was before, as the detail panel does; then each client makes the same token.
+			var user = Client(UserViewerId, OpponentViewerId);
+			var changed = user.BattleEnemy.DeckCardList[0];
+			var standIn = user.CreateTransformCardRegisterVfx(changed, 102011010, false);
+			var token = Card(user, true, 100000001, 1, 1);
+			var opponent = Client(OpponentViewerId, UserViewerId);
+			var tokenThere = Card(opponent, false, 100000001, 1, 1);
+
+			Assert.Equal(102011010, standIn.CardId);
+			Assert.Equal(token.Index, tokenThere.Index);
+		}
+
+		[Fact]
 		public void TheUsersTurnEndIsSent()
 		{
 			var user = InTurn();
