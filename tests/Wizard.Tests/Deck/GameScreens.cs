@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Cute;
@@ -71,6 +73,22 @@ namespace Wizard.Tests.Deck
 		protected static void RunUntilReplied(Task answer)
 		{
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted; }, 3000));
+		}
+
+		/// <summary>Gives the parts named (else each null part) that the component's prefab would hold a blank one.</summary>
+		protected static void BlankParts(Component component, int depth, params string[] names)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null && (names.Length == 0 || names.Contains(f.Name))))
+			{
+				var part = new GameObject(field.Name);
+				if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
+				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				{
+					field.SetValue(component, part.AddComponent(field.FieldType));
+					if (depth > 1) BlankParts((Component)field.GetValue(component), depth - 1);
+				}
+			}
 		}
 
 		/// <summary>The server's card master from (card id, base card id, clan, card set) rows; copies owned of each.</summary>
