@@ -1,4 +1,5 @@
 using System;
+using Cute;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,8 @@ namespace Wizard.Tests.Profile
 		public ProfileTests()
 		{
 			// The game managers as SetUp makes them; no UI container prefab ships, so CreateMgrIns
-			// stops after the data manager is made.
+			// stops after the data manager is made. Its sound manager plays through the audio manager.
+			Toolbox.AudioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
 			GameMgr.CreateIns();
 			try
 			{
