@@ -26,7 +26,7 @@ namespace WizardServer
             ["arena_colosseum/class_choose"] = Plain(TwoPickClassChoice),
             ["arena_colosseum/get_candidate_cards"] = Plain(TwoPickCardChoice),
             ["arena_colosseum/card_choose"] = Plain(TwoPickCardChoice),
-            ["arena_two_pick/entry"] = Plain(@"{ ""reward_list"": [] }"),
+            ["arena_two_pick/entry"] = Plain(@"{ ""reward_list"": [], ""candidate_class_list"": [1, 2, 3] }"),
             ["arena_two_pick/class_choose"] = Plain(TwoPickClassChoice),
             ["arena_two_pick/card_choose"] = Plain(TwoPickCardChoice),
             ["arena_two_pick/retire"] = Plain(@"{ ""rewards"": [], ""reward_list"": [] }"),

@@ -15,7 +15,8 @@ namespace WizardServer
         static readonly Dictionary<string, Func<JsonData, JsonData, JsonData>> shopRows = new Dictionary<string, Func<JsonData, JsonData, JsonData>>
         {
             ["lottery/info"] = Plain(@"{ ""campaign_id"": 0, ""info_url"": """", ""start_time"": ""2020-01-01 00:00:00"", ""end_time"": ""2020-01-01 00:00:00"",
-                ""close_time"": ""2020-01-01 00:00:00"", ""campaign_banner"": """", ""campaign_bg_image"": """", ""lottery_reward_list"": [] }"),
+                ""close_time"": ""2020-01-01 00:00:00"", ""campaign_banner"": """", ""campaign_bg_image"": """",
+                ""lottery_reward_list"": [" + string.Join(", ", Enumerable.Repeat(LotteryReward, 8)) + "] }"),
             ["lottery/Receive"] = Plain(@"{ ""lottery_reward"": " + LotteryReward + " }"),
             ["lottery/receive_double_chance"] = Plain(@"{ ""lottery_reward"": " + LotteryReward + " }"),
             ["lottery/receive_tweet_reward"] = Plain(@"{ ""tweet_text"": """", ""tweet_tag"": """", ""tweet_url"": """", ""tweet_image"": """" }"),
@@ -32,7 +33,7 @@ namespace WizardServer
                 ""product_info"": [{ ""product_id"": 1, ""leader_skin_id"": 1, ""name"": ""Ranger"", ""price_rupy"": 100, ""is_purchased_product"": false }] }] }"),
         };
 
-        // A lottery reward with nothing won.
+        // A lottery reward with nothing won; the lottery page lays out 8 of them (2 rows of 4).
         const string LotteryReward = @"{ ""mission_id"": 0, ""status"": 0, ""grade_id"": 0, ""is_current"": 0, ""lottery_id"": 0, ""lottery_url"": """",
             ""dialog_message"": """", ""got_reward_list"": [], ""reward_list"": [], ""description_message"": """" }";
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Cute;
@@ -30,6 +32,9 @@ namespace Wizard.Tests.Deck
 				UnlimitedRestrictedCardList = new List<UnlimitedRestrictedCard>(),
 				user_crystal_count = new UserCrystalCount(),
 				user_tutorial = new UserTutorial { tutorial_step = 100 },
+				acquired_emblem_list = new List<long>(),
+				acquired_degree_list = new List<int>(),
+				acquired_sleeve_list = new List<long>(),
 			};
 			Toolbox.AudioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
 			GameMgr.CreateIns();
@@ -71,6 +76,53 @@ namespace Wizard.Tests.Deck
 		protected static void RunUntilReplied(Task answer)
 		{
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted; }, 3000));
+		}
+
+		/// <summary>Gives the parts named (else each part) that the component's prefab would hold a blank one where it has none,
+		/// and an empty array where it has none.</summary>
+		protected static void BlankParts(Component component, int depth, params string[] names)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (names.Length == 0 || names.Contains(f.Name))))
+			{
+				object value = field.GetValue(component);
+				if (value == null) field.SetValue(component, Blank(field.FieldType, field.Name, depth));
+				for (int i = 0; value is Array parts && i < parts.Length; i++)
+				{
+					if (parts.GetValue(i) == null) parts.SetValue(Blank(field.FieldType.GetElementType(), field.Name, depth), i);
+				}
+			}
+		}
+
+		static object Blank(Type type, string name, int depth)
+		{
+			if (type == typeof(GameObject)) return new GameObject(name);
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+			Component part = new GameObject(name).AddComponent(type);
+			if (depth > 1) BlankParts(part, depth - 1);
+			return part;
+		}
+
+		/// <summary>The value of the field of that name that the owner's class, or a class it derives from, declares.</summary>
+		protected static T Field<T>(object owner, string name)
+		{
+			return (T)FieldOf(owner, name).GetValue(owner);
+		}
+
+		/// <summary>Sets that field, as the owner's prefab would set it.</summary>
+		protected static void SetField(object owner, string name, object value)
+		{
+			FieldOf(owner, name).SetValue(owner, value);
+		}
+
+		static FieldInfo FieldOf(object owner, string name)
+		{
+			for (Type type = owner.GetType(); ; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field != null) return field;
+			}
 		}
 
 		/// <summary>The server's card master from (card id, base card id, clan, card set) rows; copies owned of each.</summary>

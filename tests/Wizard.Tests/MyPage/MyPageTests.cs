@@ -1,6 +1,4 @@
-using System;
 using System.Collections;
-using System.Linq;
 using System.Reflection;
 using LitJson;
 using UnityEngine;
@@ -17,22 +15,6 @@ namespace Wizard.Tests.MyPage
 	{
 		public MyPageTests() : base(path => WizardServer.Answers.For(path, new JsonData(), "udid")["data"].ToJson())
 		{
-		}
-
-		// Gives the parts named (else each null part) that the component's prefab would hold a blank one.
-		static void BlankParts(Component component, int depth, params string[] names)
-		{
-			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null && (names.Length == 0 || names.Contains(f.Name))))
-			{
-				var part = new GameObject(field.Name);
-				if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-				{
-					field.SetValue(component, part.AddComponent(field.FieldType));
-					if (depth > 1) BlankParts((Component)field.GetValue(component), depth - 1);
-				}
-			}
 		}
 
 		[Fact]
