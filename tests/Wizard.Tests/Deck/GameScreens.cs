@@ -32,6 +32,9 @@ namespace Wizard.Tests.Deck
 				UnlimitedRestrictedCardList = new List<UnlimitedRestrictedCard>(),
 				user_crystal_count = new UserCrystalCount(),
 				user_tutorial = new UserTutorial { tutorial_step = 100 },
+				acquired_emblem_list = new List<long>(),
+				acquired_degree_list = new List<int>(),
+				acquired_sleeve_list = new List<long>(),
 			};
 			Toolbox.AudioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
 			GameMgr.CreateIns();
@@ -75,19 +78,50 @@ namespace Wizard.Tests.Deck
 			Assert.True(EngineLoop.RunUntil(() => { Thread.Sleep(2); return answer.IsCompleted; }, 3000));
 		}
 
-		/// <summary>Gives the parts named (else each null part) that the component's prefab would hold a blank one.</summary>
+		/// <summary>Gives the parts named (else each part) that the component's prefab would hold a blank one where it has none,
+		/// and an empty array where it has none.</summary>
 		protected static void BlankParts(Component component, int depth, params string[] names)
 		{
 			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(component) == null && (names.Length == 0 || names.Contains(f.Name))))
+				.Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField))) && (names.Length == 0 || names.Contains(f.Name))))
 			{
-				var part = new GameObject(field.Name);
-				if (field.FieldType == typeof(GameObject)) field.SetValue(component, part);
-				else if (typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+				object value = field.GetValue(component);
+				if (value == null) field.SetValue(component, Blank(field.FieldType, field.Name, depth));
+				for (int i = 0; value is Array parts && i < parts.Length; i++)
 				{
-					field.SetValue(component, part.AddComponent(field.FieldType));
-					if (depth > 1) BlankParts((Component)field.GetValue(component), depth - 1);
+					if (parts.GetValue(i) == null) parts.SetValue(Blank(field.FieldType.GetElementType(), field.Name, depth), i);
 				}
+			}
+		}
+
+		static object Blank(Type type, string name, int depth)
+		{
+			if (type == typeof(GameObject)) return new GameObject(name);
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return null;
+			Component part = new GameObject(name).AddComponent(type);
+			if (depth > 1) BlankParts(part, depth - 1);
+			return part;
+		}
+
+		/// <summary>The value of the field of that name that the owner's class, or a class it derives from, declares.</summary>
+		protected static T Field<T>(object owner, string name)
+		{
+			return (T)FieldOf(owner, name).GetValue(owner);
+		}
+
+		/// <summary>Sets that field, as the owner's prefab would set it.</summary>
+		protected static void SetField(object owner, string name, object value)
+		{
+			FieldOf(owner, name).SetValue(owner, value);
+		}
+
+		static FieldInfo FieldOf(object owner, string name)
+		{
+			for (Type type = owner.GetType(); ; type = type.BaseType)
+			{
+				FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (field != null) return field;
 			}
 		}
 
