@@ -136,10 +136,10 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        // This object's components, then its children's, depth first; inactive objects only when asked.
+        // This object's components (whether it is active or not, as the engine searches it), then its
+        // children's, depth first; inactive children only when asked.
         IEnumerable<Component> ComponentsInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) yield break;
             foreach (Component c in components.ToArray())
                 if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
             foreach (Transform child in transform.children.ToArray())

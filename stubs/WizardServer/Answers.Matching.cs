@@ -9,6 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using LitJson;
 
 namespace WizardServer
@@ -24,11 +25,12 @@ namespace WizardServer
         };
 
         const int DeckSize = 40;
-        const int DefaultDeckNo = 90;
+        internal const int DefaultDeckNo = 90;
 
         // The player waiting for a battle of each kind, and the battles of the players matched while they waited.
         static readonly Dictionary<string, BattleRoom.Player> waiting = new Dictionary<string, BattleRoom.Player>();
         static readonly Dictionary<(string, int), string> matched = new Dictionary<(string, int), string>();
+        // Battles and rooms are numbered from one count, so that the real-time server finds each by its id.
         static int lastBattleId;
 
         static Func<JsonData, JsonData, JsonData> Matching(string kind)
@@ -53,7 +55,7 @@ namespace WizardServer
                     }
                     else if (waiting.Remove(kind, out BattleRoom.Player first) && first.ViewerId != viewerId)
                     {
-                        battleId = (++lastBattleId).ToString();
+                        battleId = Interlocked.Increment(ref lastBattleId).ToString();
                         BattleRoom.Open(battleId, first, Player(viewerId, deckNo));
                         matched[(kind, first.ViewerId)] = battleId;
                         data["matching_state"] = 3004;
@@ -69,7 +71,7 @@ namespace WizardServer
         }
 
         // A player with the deck that deck_no names: the card master's cards of its class and the neutral ones (read as the program reads them).
-        static BattleRoom.Player Player(int viewerId, int deckNo)
+        internal static BattleRoom.Player Player(int viewerId, int deckNo)
         {
             int classId = deckNo > DefaultDeckNo ? deckNo - DefaultDeckNo : 1;
             JsonData master = cardMaster["card_master"]["default"];

@@ -9,7 +9,8 @@
 // that asks for an ack is acked with its number (pubSeq), and one sent again under a number already
 // taken is not handled again. The bodies are the client's own encoding: a "msg", "synchronize" or
 // "alive" body is MessagePack of the text that Cute.CryptAES.encryptForNode makes of the message's
-// JSON, a "hand" body MessagePack of a plain JSON array.
+// JSON, a "hand" body MessagePack of a plain JSON array. A room's battle also hands each message that
+// its watchers play (Watched) on as the watch log holds it: each with the viewer id of its side (vid).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -56,6 +57,34 @@ namespace WizardServer
         readonly int _seed = Random.Shared.Next();
         bool _isMatched, _isStarted;
 
+        /// <summary>
+        /// What a watcher of the battle plays, in order: the first deal, both new hands, each turn's
+        /// start, and each operation and hand message of a side, with its side's viewer id (vid).
+        /// </summary>
+        public Action<Dictionary<string, object>> Watched;
+
+        /// <summary>
+        /// Whether the player has loaded the battle, and whether the battle has started.
+        /// </summary>
+        public bool IsLoaded(int viewerId) => PlayerOf(viewerId)?.IsLoaded == true;
+
+        public bool IsStarted => _isStarted;
+
+        /// <summary>
+        /// The players' infos (one seed for both), and a player's deck, as the match's data gives them.
+        /// </summary>
+        public IEnumerable<Dictionary<string, object>> Infos => _players.Select(Info);
+
+        public int Seed => _seed;
+
+        public List<object> DeckOf(int viewerId)
+        {
+            Player player = PlayerOf(viewerId);
+            return Cards(player, player.Deck);
+        }
+
+        public int FirstViewerId => _players[0].ViewerId;
+
         BattleRoom(string battleId, Player first, Player second)
         {
             _battleId = battleId;
@@ -101,6 +130,8 @@ namespace WizardServer
                         Player other = Other(PlayerOf(hand[1]));
                         other.PlaySeq++;
                         other.Connection?.Emit("hand", body);
+                        // Watched as the client reads it: a skill selection (hand uri 2) or a slide, and the operation's values.
+                        Watched?.Invoke(new Dictionary<string, object> { { "uri", Convert.ToInt32(hand[0]) == 2 ? "SelectSkill" : "SlideObject" }, { "vid", hand[1] }, { "value", hand.Skip(4).ToList() } });
                     }
                 }
                 else if (ackId >= 0)
@@ -161,6 +192,9 @@ namespace WizardServer
                     {
                         _isStarted = true;
                         foreach (Player side in _players) Send(side, new Dictionary<string, object> { { "uri", "BattleStart" }, { "selfInfo", Info(side) }, { "oppoInfo", Info(Other(side)) } });
+                        Dictionary<string, object> deal = Deal(_players[0]);
+                        deal["vid"] = _players[0].ViewerId;
+                        Watched?.Invoke(deal);
                         foreach (Player side in _players.Where(side => side.IsDealAsked)) Send(side, Deal(side));
                     }
                     break;
@@ -178,12 +212,14 @@ namespace WizardServer
                         // Each side's new hand, the other side's first.
                         foreach (Player side in _players) Send(side, NewHand(Other(side)));
                         foreach (Player side in _players) Send(side, NewHand(side));
-                        Send(_players[0], TurnStart(_players[0]));
+                        foreach (Player side in _players) Watched?.Invoke(NewHand(side));
+                        StartTurn(_players[0]);
                     }
                     break;
                 case "Retire":
                     message["isWin"] = 1;
                     Send(other, message);
+                    Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId });
                     Finish();
                     break;
                 case "Judge":
@@ -194,7 +230,8 @@ namespace WizardServer
                     if (relayed.Contains(uri))
                     {
                         Send(other, message);
-                        if (uri == "TurnEnd") Send(other, TurnStart(other));
+                        if (uri != "TurnStart") Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId });
+                        if (uri == "TurnEnd") StartTurn(other);
                     }
                     break;
             }
@@ -237,14 +274,17 @@ namespace WizardServer
             return new Dictionary<string, object> { { "uri", "Deal" }, { "vid", player.ViewerId }, { "cards", kept.Concat(deck.Skip(FirstHand).Take(returned)).ToList() } };
         }
 
-        static Dictionary<string, object> TurnStart(Player player)
+        // The player's turn starts, as its watchers see it too.
+        void StartTurn(Player player)
         {
-            return new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } };
+            Send(player, new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
+            Watched?.Invoke(new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
         }
 
         void Finish()
         {
             foreach (Player side in _players) Send(side, new Dictionary<string, object> { { "uri", "BattleFinish" } });
+            Watched?.Invoke(new Dictionary<string, object> { { "uri", "BattleFinish" }, { "vid", _players[0].ViewerId } });
             rooms.TryRemove(_battleId, out _);
         }
 

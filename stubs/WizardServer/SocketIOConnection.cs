@@ -1,8 +1,9 @@
 // Stand-in for the game's real-time battle server (not rebuilt): one client's connection to it, the
 // server's side of what the client's Socket.IO stand-in (stubs/BestHTTP/SocketIO/SocketManager.cs)
 // speaks: Socket.IO 2 over Engine.IO 3 on a WebSocket. It opens the session (the open packet, then
-// "40"), answers pings, reads events with their binary attachments and hands each to the battle room
-// of the connection's BattleId (its query), and sends events with one binary attachment and acks.
+// "40"), answers pings, reads events with their binary attachments and hands each to the room of the
+// room match or the battle room of the connection's BattleId (its query), and sends events with one
+// binary attachment and acks.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -88,8 +89,11 @@ namespace WizardServer
                 }
                 if (eventName != null && bodies.Count >= attachments)
                 {
+                    // A room of the room match connects by its room id, a matched battle by its battle id.
+                    MatchRoom matchRoom = MatchRoom.Find(battleId);
                     BattleRoom room = BattleRoom.Find(battleId);
-                    if (room != null) room.Receive(this, eventName, bodies.Count > 0 ? bodies[0] : null, ackId);
+                    if (matchRoom != null) matchRoom.Receive(this, eventName, bodies.Count > 0 ? bodies[0] : null, ackId);
+                    else if (room != null) room.Receive(this, eventName, bodies.Count > 0 ? bodies[0] : null, ackId);
                     else if (ackId >= 0) Ack(ackId);
                     eventName = null;
                 }

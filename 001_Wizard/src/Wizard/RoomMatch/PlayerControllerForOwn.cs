@@ -723,7 +723,8 @@ namespace Wizard.RoomMatch
 
         #region // エモート //
         public override void Emote(int id) {
-            var emitParam = new Dictionary<string, object>{ { EMOTE_ID_KEY, id.ToString() } };
+            // Sent under chatStamp, where the opponent and the watchers read the stamp.
+            var emitParam = new Dictionary<string, object>{ { "chatStamp", new Dictionary<string, object>{ { EMOTE_ID_KEY, id.ToString() } } } };
             // Emotes are sent without an ack and without a callback; the emote is shown locally
             // right away whatever the send result.
             EmitMsg(EMOTE_URI, emitParam, null, false);

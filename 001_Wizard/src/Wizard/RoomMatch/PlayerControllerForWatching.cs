@@ -1026,7 +1026,8 @@ namespace Wizard.RoomMatch
 			Target.StartBattle();
 
 			// watch送信開始をBattleManagerが開始したかを知る
-			BattleMgrBase.GetIns().OnStartOpening += delegate ( bool flag )
+			// The battle opens as soon as its scene has loaded, which may be before this: the watch then starts at once.
+			Action<bool> onStartOpening = delegate ( bool flag )
 			{
 				// 管理者はウォッチのエミット送信が速い
 				_watchEmitInterval = GameMgr.GetIns().HasAuthAdmin ? ADMIN_WATCH_INTERVAL : WATCH_INTERVAL;
@@ -1038,6 +1039,14 @@ namespace Wizard.RoomMatch
 
                 _isBattleWatchStart = true;
 			};
+			if ( BattleMgrBase.GetIns().GetCurrentPhase() != null )
+			{
+				onStartOpening( BattleMgrBase.GetIns().IsFirst );
+			}
+			else
+			{
+				BattleMgrBase.GetIns().OnStartOpening += onStartOpening;
+			}
 		}
 
 		int DecideFirstUser( int id )

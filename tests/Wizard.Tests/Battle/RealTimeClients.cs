@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Wizard.Tests.Battle
+{
+	/// <summary>
+	/// The server stand-in, started on a loopback port of its own (its HTTP answers and, on the same
+	/// port, its real-time battle server), and clients of it. The engine's loop, the game's managers
+	/// and the signed-in user are statics of a process, so each client is the program loaded apart,
+	/// in a load context of its own, and the clients are driven frame by frame in turn.
+	/// </summary>
+	public sealed class RealTimeClients : IDisposable
+	{
+		/// <summary>
+		/// One client, in its own load context: the program's start and the user signed in, with a
+		/// class's characters. The parts of the scenes and prefabs that a network battle uses and that
+		/// do not ship are blank: the UI manager's battle loading screen, the sound manager's BGM
+		/// source and the battle screen's parts, as PracticeBattleTests gives them.
+		/// </summary>
+		public class Client
+		{
+			bool _isBattleOpened;
+
+			public Client(int viewerId, int classId)
+			{
+				WizardBoot.Program.Start();
+				EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameTitle", 300);
+				Wizard.Data.Master.Refresh(null);
+				Wizard.Scripts.UI.Maintenance.CardMasterLocalFileUtility.DeleteAllCardMasterLocalFile();
+				CardMaster.ParseCardMaster(null, () => { });
+				Global.IS_LOAD_ALLDONE = true;
+				global::Cute.Certification.ViewerId = viewerId;
+				GameMgr.GetIns().GetDataMgr().SetPlayerCharaId(classId);
+				// Blank parts: the battle's loading screen of the UI manager, and a BGM source (the view
+				// change to the battle stops the BGM; the start's sound manager has its pools empty).
+				var loading = new GameObject("LoadingInSceneBattle").AddComponent<LoadingInScene>();
+				SetPart(loading, "Progress", new GameObject("Progress").AddComponent<LoadingBase>());
+				SetPart(UIManager.GetInstance(), "lodingInSceneBattle", loading);
+				SetPart(UIManager.GetInstance(), "LoadingLayer", new GameObject("LoadingLayer"));
+				SetPart(global::Cute.Toolbox.AudioManager, "_bgm", new[] { new GameObject("Bgm").AddComponent<CriAtomSource>() });
+			}
+
+			/// <summary>
+			/// The deck selection's start of a free battle on the default deck of the class.
+			/// </summary>
+			public void MatchFree(int classId)
+			{
+				new Matching_Free().FirstSetting(classId, 0, true);
+			}
+
+			/// <summary>
+			/// One frame; once matched, the battle screen opens.
+			/// </summary>
+			public void Frame()
+			{
+				EngineLoop.Step();
+				if (_isBattleOpened || !GameMgr.GetIns().IsNetworkBattle)
+				{
+					return;
+				}
+				// The battle screen that the matching's view change asks for (its prefab does not ship), with blank parts.
+				_isBattleOpened = true;
+				var ui = new GameObject("Battle").AddComponent<BattleUI>();
+				foreach (var field in typeof(BattleUI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
+				{
+					var part = new GameObject(field.Name);
+					part.transform.SetParent(ui.transform, false);
+					field.SetValue(ui, part.AddComponent(field.FieldType));
+				}
+				var alert = new GameObject("AlertDialogue");
+				alert.SetActive(false);
+				ui.GetComponentInChildren<SBattleLoad>().AlertDialogue = alert;
+				// The scene's card detail, which a watched battle closes at the end of its mulligan.
+				new GameObject("DetailMgr").AddComponent<DetailMgr>().transform.SetParent(ui.transform, false);
+			}
+
+			static void SetPart(object owner, string field, object part)
+			{
+				owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, part);
+			}
+
+			static BattleMgrBase Battle { get { return BattleMgrBase.GetIns(); } }
+
+			/// <summary>
+			/// The mulligan holds the server's three dealt cards.
+			/// </summary>
+			public bool IsDealt { get { return Battle != null && Battle.GetCurrentPhase() is Wizard.Battle.Phase.NetworkMulliganPhase && Battle.BattlePlayer.HandCardList.Count == 3; } }
+
+			/// <summary>
+			/// The turn, once its start has been played.
+			/// </summary>
+			public int Turn { get { return Battle != null && Battle.VfxMgr.IsEnd ? Battle.CurrentTurn : -1; } }
+
+			public bool IsSelfTurn { get { return Battle.BattlePlayer.IsSelfTurn; } }
+
+			public int[] Hand(bool isPlayer) { return Battle.GetBattlePlayer(isPlayer).HandCardList.Select(c => c.Index).ToArray(); }
+
+			public int[] InPlay(bool isPlayer) { return Battle.GetBattlePlayer(isPlayer).ClassAndInPlayCardList.Select(c => c.Index).ToArray(); }
+
+			/// <summary>
+			/// The mulligan returns the first dealt card (dropped on the return zone, then the submit button).
+			/// </summary>
+			public int ReturnFirstCard()
+			{
+				var card = Battle.BattlePlayer.HandCardList[0];
+				Battle.MulliganMgr.PlayerMlgCtrl.RegisterAbandonCard(card);
+				Battle.MulliganSubmit();
+				return card.Index;
+			}
+
+			/// <summary>
+			/// The user plays a follower it has the play points for, then ends the turn.
+			/// </summary>
+			public int PlayAndEndTurn()
+			{
+				var card = Battle.BattlePlayer.HandCardList.First(c => c.BaseParameter.CharType == CardBasePrm.CharaType.NORMAL && c.Cost <= Battle.BattlePlayer.Pp);
+				Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.PlayCard(card, true));
+				Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.PlayerTurnEnd(false));
+				return card.Index;
+			}
+
+			/// <summary>
+			/// The program ends: the battle's objects are disposed, which ends its timed checks, its
+			/// objects go, and with the battle's agent its connection.
+			/// </summary>
+			public void Stop()
+			{
+				Battle?.DisposeBattleGameObj();
+				WizardBoot.Program.Stop();
+				EngineLoop.Reset();
+			}
+		}
+
+		/// <summary>
+		/// Loads the test assembly, the program and the stand-ins apart from those of the tests.
+		/// </summary>
+		sealed class ClientContext : AssemblyLoadContext
+		{
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+				return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+			}
+		}
+
+		readonly List<dynamic> _clients = new List<dynamic>();
+		readonly HttpListener _server;
+		readonly string _setting = Environment.GetEnvironmentVariable(global::Cute.CustomPreference.SERVER_SETTING);
+		readonly CultureInfo _culture = CultureInfo.DefaultThreadCurrentCulture;
+
+		public RealTimeClients()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			_server = WizardServer.Program.Serve(port);
+			Environment.SetEnvironmentVariable(global::Cute.CustomPreference.SERVER_SETTING, "http://127.0.0.1:" + port);
+		}
+
+		/// <summary>
+		/// A client of that type (Client or one derived from it), made in a load context of its own.
+		/// </summary>
+		public dynamic Start(Type type, params object[] args)
+		{
+			var loaded = new ClientContext().LoadFromAssemblyPath(type.Assembly.Location).GetType(type.FullName);
+			dynamic client = Activator.CreateInstance(loaded, args);
+			_clients.Add(client);
+			return client;
+		}
+
+		/// <summary>
+		/// Runs the clients' frames in turn until done, within the time limit.
+		/// </summary>
+		public void Run(Func<bool> done, int seconds = 30)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!done())
+			{
+				Assert.True(watch.Elapsed < TimeSpan.FromSeconds(seconds));
+				foreach (var client in _clients) client.Frame();
+				Thread.Sleep(2);
+			}
+		}
+
+		public void Dispose()
+		{
+			foreach (var client in _clients) client.Stop();
+			global::Wizard.Battle.Recovery.RecoveryRecordManagerBase.DeleteRecoveryFile();
+			_server.Close();
+			Environment.SetEnvironmentVariable(global::Cute.CustomPreference.SERVER_SETTING, _setting);
+			CultureInfo.DefaultThreadCurrentCulture = _culture;
+			CultureInfo.DefaultThreadCurrentUICulture = _culture;
+		}
+	}
+}
