@@ -51,22 +51,29 @@ namespace Wizard.Tests.Battle
 			OpenBattleScreen();
 		}
 
-		void OpenBattleScreen()
+		/// <summary>
+		/// The battle screen, its prefab not shipping: its scene parts (SBattleLoad, BattleControl) are
+		/// blank, as its prefab would hold them, and the scene's alert dialogue is hidden until an alert shows.
+		/// </summary>
+		internal static BattleUI BlankBattleScreen()
 		{
-			// The screen stays while the start goes on changing scenes; its scene parts (SBattleLoad,
-			// BattleControl) are blank, as its prefab would hold them.
 			var ui = new GameObject("Battle").AddComponent<BattleUI>();
-			UnityEngine.Object.DontDestroyOnLoad(ui.gameObject);
 			foreach (var field in typeof(BattleUI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
 			{
 				var part = new GameObject(field.Name);
 				part.transform.SetParent(ui.transform, false);
 				field.SetValue(ui, part.AddComponent(field.FieldType));
 			}
-			// The scene's alert dialogue, hidden until an alert shows.
 			var alert = new GameObject("AlertDialogue");
 			alert.SetActive(false);
 			ui.GetComponentInChildren<SBattleLoad>().AlertDialogue = alert;
+			return ui;
+		}
+
+		void OpenBattleScreen()
+		{
+			// The screen stays while the start goes on changing scenes.
+			UnityEngine.Object.DontDestroyOnLoad(BlankBattleScreen().gameObject);
 			Assert.True(EngineLoop.RunUntil(() => BattleMgrBase.GetIns() != null && BattleMgrBase.GetIns().GetCurrentPhase() is MulliganPhaseBase, 600));
 			_battle = BattleMgrBase.GetIns();
 		}

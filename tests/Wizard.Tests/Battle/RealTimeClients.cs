@@ -71,16 +71,7 @@ namespace Wizard.Tests.Battle
 				}
 				// The battle screen that the matching's view change asks for (its prefab does not ship), with blank parts.
 				_isBattleOpened = true;
-				var ui = new GameObject("Battle").AddComponent<BattleUI>();
-				foreach (var field in typeof(BattleUI).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
-				{
-					var part = new GameObject(field.Name);
-					part.transform.SetParent(ui.transform, false);
-					field.SetValue(ui, part.AddComponent(field.FieldType));
-				}
-				var alert = new GameObject("AlertDialogue");
-				alert.SetActive(false);
-				ui.GetComponentInChildren<SBattleLoad>().AlertDialogue = alert;
+				var ui = PracticeBattleTests.BlankBattleScreen();
 				// The scene's card detail, which a watched battle closes at the end of its mulligan.
 				new GameObject("DetailMgr").AddComponent<DetailMgr>().transform.SetParent(ui.transform, false);
 			}
