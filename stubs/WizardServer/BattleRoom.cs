@@ -116,7 +116,7 @@ namespace WizardServer
             {
                 if (eventName == "msg")
                 {
-                    var message = MiniJSON.Json.Deserialize(CryptAES.decryptForNode(MessagePackSerializer.Deserialize<string>(body))) as Dictionary<string, object>;
+                    var message = Read(body);
                     message.TryGetValue("pubSeq", out object pubSeq);
                     if (Acked(connection, message["viewerId"], pubSeq, ackId)) ReceiveMessage(PlayerOf(message["viewerId"]), message);
                 }
@@ -302,7 +302,23 @@ namespace WizardServer
         void Send(Player player, Dictionary<string, object> message, bool isNumbered = true)
         {
             if (isNumbered) message["playSeq"] = ++player.PlaySeq;
-            player.Connection?.Emit("synchronize", MessagePackSerializer.Serialize(CryptAES.encryptForNode(JsonMapper.ToJson(message))));
+            Send(player.Connection, message);
+        }
+
+        /// <summary>
+        /// A "msg" body of a client: its message.
+        /// </summary>
+        internal static Dictionary<string, object> Read(byte[] body)
+        {
+            return MiniJSON.Json.Deserialize(CryptAES.decryptForNode(MessagePackSerializer.Deserialize<string>(body))) as Dictionary<string, object>;
+        }
+
+        /// <summary>
+        /// Sends the message as it stands (a room's or a watch's message is unnumbered: the client plays it at once).
+        /// </summary>
+        internal static void Send(SocketIOConnection connection, Dictionary<string, object> message)
+        {
+            connection?.Emit("synchronize", MessagePackSerializer.Serialize(CryptAES.encryptForNode(JsonMapper.ToJson(message))));
         }
     }
 }

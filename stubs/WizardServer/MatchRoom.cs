@@ -13,9 +13,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Cute;
-using LitJson;
-using MessagePack;
 
 namespace WizardServer
 {
@@ -114,7 +111,7 @@ namespace WizardServer
         {
             lock (this)
             {
-                Dictionary<string, object> message = eventName == "msg" ? Read(body) : null;
+                Dictionary<string, object> message = eventName == "msg" ? BattleRoom.Read(body) : null;
                 Member member = message != null ? MemberOf(Convert.ToInt32(message["viewerId"])) : null;
                 string uri = message?["uri"].ToString();
                 if (member != null && (Battle != null || uri == "InitRoomBattle"))
@@ -140,7 +137,7 @@ namespace WizardServer
                 }
                 if (uri == "InitNetwork")
                 {
-                    Send(connection, new Dictionary<string, object> { { "uri", uri } });
+                    BattleRoom.Send(connection, new Dictionary<string, object> { { "uri", uri } });
                 }
                 else if (member == null)
                 {
@@ -190,7 +187,7 @@ namespace WizardServer
                     break;
                 case "TurnSelect":
                     _turnSelect = Convert.ToInt32(message["turnSelect"]);
-                    Send(member.Connection, message);
+                    BattleRoom.Send(member.Connection, message);
                     break;
                 case "Leave":
                 case "Kick":
@@ -201,11 +198,11 @@ namespace WizardServer
                     else if (uri != "ForceRelease") Guest = null;
                     break;
             }
-            if (other?.Connection != null) Send(other.Connection, message);
+            if (other?.Connection != null) BattleRoom.Send(other.Connection, message);
             if (uri == "SetupComplete" && other != null && other.IsReady)
             {
                 IsRoomReady = true;
-                foreach (Member side in new[] { Owner, Guest }) Send(side.Connection, new Dictionary<string, object> { { "uri", "RoomReady" } });
+                foreach (Member side in new[] { Owner, Guest }) BattleRoom.Send(side.Connection, new Dictionary<string, object> { { "uri", "RoomReady" } });
             }
         }
 
@@ -214,7 +211,7 @@ namespace WizardServer
         {
             var reply = new Dictionary<string, object> { { "uri", uri }, { "isSuccess", true } };
             if (isForce != null) reply["isForce"] = isForce;
-            Send(member.Connection, reply);
+            BattleRoom.Send(member.Connection, reply);
         }
 
         // The room's battle: each side plays the deck it set, the first player as the owner chose.
@@ -224,17 +221,6 @@ namespace WizardServer
             bool isOwnerFirst = _turnSelect == TurnSelectOwnerFirst || (_turnSelect != TurnSelectOwnerSecond && Random.Shared.Next(2) == 0);
             Battle = isOwnerFirst ? BattleRoom.Open(Id, owner, guest) : BattleRoom.Open(Id, guest, owner);
             Battle.Watched = _watch.Add;
-        }
-
-        static Dictionary<string, object> Read(byte[] body)
-        {
-            return MiniJSON.Json.Deserialize(CryptAES.decryptForNode(MessagePackSerializer.Deserialize<string>(body))) as Dictionary<string, object>;
-        }
-
-        // A message of the room, unnumbered: the room plays it at once.
-        internal static void Send(SocketIOConnection connection, Dictionary<string, object> message)
-        {
-            connection?.Emit("synchronize", MessagePackSerializer.Serialize(CryptAES.encryptForNode(JsonMapper.ToJson(message))));
         }
     }
 }

@@ -56,10 +56,10 @@ namespace WizardServer
             switch (message["uri"].ToString())
             {
                 case "InitWatch":
-                    MatchRoom.Send(connection, new Dictionary<string, object> { { "uri", "InitWatch" }, { "leaveCount", 0 } });
+                    BattleRoom.Send(connection, new Dictionary<string, object> { { "uri", "InitWatch" }, { "leaveCount", 0 } });
                     break;
                 case "Watch":
-                    MatchRoom.Send(connection, message.TryGetValue("wSeq", out object wSeq) ? Playlist(Convert.ToInt32(wSeq)) : State());
+                    BattleRoom.Send(connection, message.TryGetValue("wSeq", out object wSeq) ? Playlist(Convert.ToInt32(wSeq)) : State());
                     break;
             }
         }
