@@ -1,11 +1,12 @@
-// Stand-in for the game's server (not rebuilt): the matching of the free and ranked battles (do_matching).
+// Stand-in for the game's server (not rebuilt): the matching of the free, ranked and arena (two pick, sealed,
+// colosseum and its ranked) battles (do_matching).
 // Of two players who ask for a battle of one kind one after the other, the first waits (3003) and asks
 // again after the retry period, the second is matched (3004) and the first, asking again, is matched as
 // the battle's owner (3007), with the same battle id, whose room (BattleRoom) the real-time server on
 // this machine (an empty node_server_url) then holds; the first to ask goes first. Each side plays the
 // deck its request names (deck_no, a default deck being its class id + 90; a deck of the player's own,
-// which this stand-in does not keep, counts as class 1's): forty cards, the shipped card master's cards
-// of that class and the neutral ones over and over, in the master's order.
+// which this stand-in does not keep, nor an arena's two pick or sealed deck, counts as class 1's): forty
+// cards, the shipped card master's cards of that class and the neutral ones over and over, in the master's order.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,10 @@ namespace WizardServer
             ["unlimited_free_battle/do_matching"] = Matching("unlimited_free_battle"),
             ["rotation_rank_battle/do_matching"] = Matching("rotation_rank_battle"),
             ["unlimited_rank_battle/do_matching"] = Matching("unlimited_rank_battle"),
+            ["arena_two_pick_battle/do_matching"] = Matching("arena_two_pick_battle"),
+            ["arena_sealed_battle/do_matching"] = Matching("arena_sealed_battle"),
+            ["colosseum_battle/do_matching"] = Matching("colosseum_battle"),
+            ["colosseum_rank_battle/do_matching"] = Matching("colosseum_rank_battle"),
         };
 
         const int DeckSize = 40;

@@ -101,10 +101,10 @@ namespace WizardServer
             return data;
         }
 
-        // The room that the request names, and the answer when it is not kept.
+        // The room that the request names, and the answer when it is not kept (with a room type and format, which a watcher reads whatever the result).
         static MatchRoom KeptRoom(JsonData request) => MatchRoom.Find(request.Keys.Contains("room_id") ? request["room_id"].ToString() : null);
 
-        const string NotKept = @"{ ""result_reason"": 1 }";
+        const string NotKept = @"{ ""result_reason"": 1, ""room_type"": 1, ""deck_format"": 1 }";
 
         static JsonData SeatOf(MatchRoom.Member member)
         {

@@ -36,5 +36,19 @@ namespace Wizard.Tests.Battle
 			Assert.Contains(played, (int[])second.InPlay(false));
 			Assert.True((bool)second.IsSelfTurn);
 		}
+
+		[Fact]
+		public void TwoClientsAskingForATwoPickBattleAreMatchedToTheirFirstTurn()
+		{
+			using var clients = new RealTimeClients();
+			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
+			a.MatchTwoPick(1);
+			b.MatchTwoPick(2);
+			clients.Run(() => a.IsDealt && b.IsDealt);
+			a.ReturnFirstCard();
+			b.ReturnFirstCard();
+			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			Assert.NotEqual((bool)a.IsSelfTurn, (bool)b.IsSelfTurn);
+		}
 	}
 }

@@ -60,6 +60,15 @@ namespace Wizard.Tests.Battle
 			}
 
 			/// <summary>
+			/// The two pick screen's start of a battle on the deck of its entry (the stand-in keeps none: entry 0).
+			/// </summary>
+			public void MatchTwoPick(int classId)
+			{
+				GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.TWO_PICK;
+				new Matching_TwoPick().FirstSetting(classId, 0, false);
+			}
+
+			/// <summary>
 			/// One frame; once matched, the battle screen opens.
 			/// </summary>
 			public void Frame()

@@ -88,13 +88,21 @@ namespace Wizard.Tests.RoomMatch
 		static IEnumerator JoinRoom(RoomConnectController.InitializeParameter param)
 		{
 			GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.ROOMBATTLE;
-			var room = new RoomConnectController(param);
+			var room = _joining = new RoomConnectController(param);
 			yield return UIManager.GetInstance().StartCoroutine(room.Create());
 			if (room.Result == RoomConnectController.eRESULT.SUCCESS)
 			{
 				UIManager.GetInstance().ChangeViewScene(UIManager.ViewScene.Room);
 			}
 		}
+
+		// The room being made, entered or watched.
+		static RoomConnectController _joining;
+
+		/// <summary>
+		/// The result of the join (the server's result_reason once answered; -1 while waiting).
+		/// </summary>
+		public int JoinResult { get { return (int)_joining.Result; } }
 
 		static RoomSingleDeckUIBase Screen { get { return RoomBase.GetInstance() as RoomSingleDeckUIBase; } }
 

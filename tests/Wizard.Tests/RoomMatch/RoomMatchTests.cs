@@ -75,5 +75,15 @@ namespace Wizard.Tests.RoomMatch
 			int played = (isOwnerFirst ? owner : guest).PlayAndEndTurn();
 			clients.Run(() => ((int[])watcher.InPlay(isOwnerFirst)).Contains(played));
 		}
+
+		[Fact]
+		public void AWatcherOfARoomThatIsNotKeptIsRefused()
+		{
+			using var clients = new RealTimeClients();
+			dynamic watcher = clients.Start(typeof(RoomClient), 1003, 1);
+			watcher.Join("WATCHER", "999");
+			clients.Run(() => (int)watcher.JoinResult != -1);
+			Assert.Equal(1, (int)watcher.JoinResult);
+		}
 	}
 }
