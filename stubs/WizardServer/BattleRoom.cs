@@ -212,7 +212,7 @@ namespace WizardServer
                         // Each side's new hand, the other side's first.
                         foreach (Player side in _players) Send(side, NewHand(Other(side)));
                         foreach (Player side in _players) Send(side, NewHand(side));
-                        foreach (Player side in _players) Watched?.Invoke(NewHand(side));
+                        Watched?.Invoke(new Dictionary<string, object> { { "hands", _players.Select(NewHand).ToList() } });
                         StartTurn(_players[0]);
                     }
                     break;

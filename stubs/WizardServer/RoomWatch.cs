@@ -1,13 +1,14 @@
 // Stand-in for the game's real-time battle server (not rebuilt): the watching of a room of the room
 // match. A watcher connects to the room by its id, and asks (InitWatch, then a Watch every few
 // seconds) for the room's state; it is answered with each player's state (in the room, ready,
-// loading, loaded, in battle), the guest's profile once there is one, and, once the room's battle is
-// matched, both players' infos and decks (the owner's as the watcher's own side) and who goes first.
+// loading, loaded, in battle), the guest's profile once the guest has newly entered, and, once the
+// room's battle is matched, both players' infos and decks (the owner's as the watcher's own side) and who goes first.
 // Once the watcher plays the battle, each Watch names the last message it holds (wSeq) and is
 // answered with the battle's messages after it, numbered from 1 (seq) in the order that a watcher
 // plays them: the first deal, both new hands (the owner's last), then each turn's start and the
 // operations and hand messages of both sides as they were sent.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -20,6 +21,8 @@ namespace WizardServer
 
         readonly MatchRoom _room;
         readonly List<Dictionary<string, object>> _playlist = new List<Dictionary<string, object>>();
+        // The guest whose profile each watcher was given: a watcher takes each profile as the guest entering.
+        readonly ConcurrentDictionary<SocketIOConnection, MatchRoom.Member> _shownGuests = new ConcurrentDictionary<SocketIOConnection, MatchRoom.Member>();
 
         public RoomWatch(MatchRoom room)
         {
@@ -27,19 +30,15 @@ namespace WizardServer
         }
 
         /// <summary>
-        /// A message of the room's battle that its watchers play.
+        /// A message of the room's battle that its watchers play, or both new hands at once (hands).
         /// </summary>
         public void Add(Dictionary<string, object> message)
         {
             lock (_playlist)
             {
                 // The watcher's mulligan ends on the owner's new hand: the guest's goes before it.
-                int at = _playlist.Count;
-                if (message["uri"].ToString() == "Deal" && IsOf(message, _room.Guest) && at > 0 && _playlist[at - 1]["uri"].ToString() == "Deal" && IsOf(_playlist[at - 1], _room.Owner))
-                {
-                    at--;
-                }
-                _playlist.Insert(at, message);
+                if (message.TryGetValue("hands", out object hands)) _playlist.AddRange(((IEnumerable<Dictionary<string, object>>)hands).OrderBy(hand => IsOf(hand, _room.Owner)));
+                else _playlist.Add(message);
             }
         }
 
@@ -59,7 +58,7 @@ namespace WizardServer
                     BattleRoom.Send(connection, new Dictionary<string, object> { { "uri", "InitWatch" }, { "leaveCount", 0 } });
                     break;
                 case "Watch":
-                    BattleRoom.Send(connection, message.TryGetValue("wSeq", out object wSeq) ? Playlist(Convert.ToInt32(wSeq)) : State());
+                    BattleRoom.Send(connection, message.TryGetValue("wSeq", out object wSeq) ? Playlist(Convert.ToInt32(wSeq)) : State(connection));
                     break;
             }
         }
@@ -74,8 +73,8 @@ namespace WizardServer
             }
         }
 
-        // The room's state: each player's, the guest's profile, and once matched both players and decks.
-        Dictionary<string, object> State()
+        // The room's state: each player's, the guest's profile if the watcher has not had it, and once matched both players and decks.
+        Dictionary<string, object> State(SocketIOConnection connection)
         {
             var roomInfo = new Dictionary<string, object> { { _room.Owner.ViewerId.ToString(), StateOf(_room.Owner) } };
             var watch = new Dictionary<string, object> { { "uri", "Watch" }, { "leaveCount", 0 }, { "roomInfo", roomInfo } };
@@ -85,9 +84,13 @@ namespace WizardServer
                 return watch;
             }
             roomInfo[guest.ViewerId.ToString()] = StateOf(guest);
-            var userInfo = new Dictionary<string, object> { { "viewerId", guest.ViewerId }, { "battlePoint", 0 } };
-            foreach (var pair in Answers.Profile()) userInfo[pair.Key == "countryCode" ? "country_code" : pair.Key] = pair.Value;
-            watch["userInfo"] = userInfo;
+            if (!_shownGuests.TryGetValue(connection, out MatchRoom.Member shown) || shown != guest)
+            {
+                _shownGuests[connection] = guest;
+                var userInfo = new Dictionary<string, object> { { "viewerId", guest.ViewerId }, { "battlePoint", 0 } };
+                foreach (var pair in Answers.Profile()) userInfo[pair.Key == "countryCode" ? "country_code" : pair.Key] = pair.Value;
+                watch["userInfo"] = userInfo;
+            }
             BattleRoom battle = _room.Battle;
             if (battle != null)
             {

@@ -164,6 +164,15 @@ namespace Wizard.Tests.RoomMatch
 			return Deck(isSelf).Select(id => (int)CardMaster.GetInstanceForBattle().GetCardParameterFromId(id).Clan).Where(clan => clan != 0).Distinct().ToArray();
 		}
 
+		/// <summary>
+		/// A side's hand, cards in play and deck, by the cards' indexes, as the battle holds them.
+		/// </summary>
+		public string Side(bool isPlayer)
+		{
+			var side = BattleMgrBase.GetIns().GetBattlePlayer(isPlayer);
+			return string.Join(" | ", new[] { side.HandCardList, side.ClassAndInPlayCardList, side.DeckCardList }.Select(cards => string.Join(",", cards.Select(card => card.Index))));
+		}
+
 		// A blank placeholder of a missing asset, placed at its path.
 		GameObject Placeholder(string path)
 		{

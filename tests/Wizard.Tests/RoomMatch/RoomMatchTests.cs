@@ -59,21 +59,31 @@ namespace Wizard.Tests.RoomMatch
 		}
 
 		[Fact]
-		public void AWatcherOfTheRoomHoldsBothDecksAndSeesTheFirstPlay()
+		public void AWatcherOfTheRoomHoldsBothDecksAndBothSidesAsTheOwnerAfterTheExchangeAndTheGuestsFirstPlay()
 		{
 			using var clients = new RealTimeClients();
 			dynamic watcher = clients.Start(typeof(RoomClient), 1003, 1);
 			var (owner, guest) = EnterRoom(clients, (object)watcher);
 			PlayToTheFirstTurn(clients, owner, guest);
 
-			// The watcher's own side is the owner's.
+			// The watcher's own side is the owner's: its hands, boards and decks are the owner's.
 			clients.Run(() => watcher.Turn == 1);
 			Assert.Equal((int[])owner.Deck(true), (int[])watcher.Deck(true));
 			Assert.Equal((int[])guest.Deck(true), (int[])watcher.Deck(false));
+			Assert.Equal((string)owner.Side(true) + (string)owner.Side(false), (string)watcher.Side(true) + (string)watcher.Side(false));
 
+			// The first player's play, then (if the owner went first) the guest's.
 			bool isOwnerFirst = owner.IsSelfTurn;
 			int played = (isOwnerFirst ? owner : guest).PlayAndEndTurn();
 			clients.Run(() => ((int[])watcher.InPlay(isOwnerFirst)).Contains(played));
+			if (isOwnerFirst)
+			{
+				clients.Run(() => guest.Turn == 2);
+				played = guest.PlayAndEndTurn();
+				clients.Run(() => ((int[])watcher.InPlay(false)).Contains(played));
+			}
+			clients.Run(() => ((int[])owner.InPlay(false)).Contains(played) && watcher.Turn == owner.Turn);
+			Assert.Equal((string)owner.Side(true) + (string)owner.Side(false), (string)watcher.Side(true) + (string)watcher.Side(false));
 		}
 	}
 }

@@ -56,7 +56,8 @@ namespace Wizard.Battle.View.Vfx
 		}
 
 		/// <summary>
-		/// The server's deal: the indexes of the cards each side gets first.
+		/// The server's deal: the indexes of the cards each side gets first. An opponent control that
+		/// drew no first cards at the mulligan's start (a watched battle's) draws the dealt ones now.
 		/// </summary>
 		public VfxBase StartDeal(List<int> playerDealIdxList, List<int> oppoDealIdxList, SkillProcessor skillProcessor)
 		{
@@ -68,6 +69,10 @@ namespace Wizard.Battle.View.Vfx
 			if (_opponentMulliganControl != null)
 			{
 				_opponentMulliganControl.SetDealIndexList(oppoDealIdxList);
+				if (_opponentMulliganControl.GetFirstDrawList().Count == 0)
+				{
+					return _opponentMulliganControl.DrawFirstMulliganCard();
+				}
 			}
 			return NullVfx.GetInstance();
 		}
