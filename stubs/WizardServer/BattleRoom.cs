@@ -46,6 +46,9 @@ namespace WizardServer
 
         const int FirstHand = 3;
 
+        // The results of a retire, as the client numbers them (NetworkBattleReceiver.RESULT_CODE).
+        const int RetireWin = 5, RetireLose = 6;
+
         // The operations of a side that the other side plays too.
         static readonly HashSet<string> relayed = new HashSet<string> { "TurnStart", "Touch", "SelectObject", "PlayCard", "Attack", "Evolve",
             "TurnEndReady", "TurnEndActions", "TurnEnd", "TurnEndFinal", "ChatStamp" };
@@ -219,8 +222,9 @@ namespace WizardServer
                 case "Retire":
                     message["isWin"] = 1;
                     Send(other, message);
-                    Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId });
-                    Finish();
+                    // A watcher hears it for its own side, the room's owner.
+                    Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId, ["isWin"] = player.ViewerId == MatchRoom.Find(_battleId)?.Owner.ViewerId ? 0 : 1 });
+                    Finish(player);
                     break;
                 case "Judge":
                     player.IsJudged = true;
@@ -281,9 +285,16 @@ namespace WizardServer
             Watched?.Invoke(new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
         }
 
-        void Finish()
+        // The battle ends; after a retire each side's finish holds its result (the client plays a finish
+        // at once, before the Retire it stocks): the retired side's RetireLose, the other's RetireWin.
+        void Finish(Player retired = null)
         {
-            foreach (Player side in _players) Send(side, new Dictionary<string, object> { { "uri", "BattleFinish" } });
+            foreach (Player side in _players)
+            {
+                var finish = new Dictionary<string, object> { { "uri", "BattleFinish" } };
+                if (retired != null) finish["result"] = side == retired ? RetireLose : RetireWin;
+                Send(side, finish);
+            }
             Watched?.Invoke(new Dictionary<string, object> { { "uri", "BattleFinish" }, { "vid", _players[0].ViewerId } });
             rooms.TryRemove(_battleId, out _);
         }

@@ -36,5 +36,24 @@ namespace Wizard.Tests.Battle
 			Assert.Contains(played, (int[])second.InPlay(false));
 			Assert.True((bool)second.IsSelfTurn);
 		}
+
+		[Fact]
+		public void ARetireEndsAsAWinByRetireOnTheOtherClientWhichSendsItsFinish()
+		{
+			using var clients = new RealTimeClients();
+			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
+			a.MatchFree(1);
+			b.MatchFree(2);
+			clients.Run(() => a.IsDealt && b.IsDealt);
+			a.ReturnFirstCard();
+			b.ReturnFirstCard();
+			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+
+			// A retires: each side's finish request is answered, A lost by its retire and B won by it.
+			a.Retire();
+			clients.Run(() => a.IsFinishAnswered && b.IsFinishAnswered && a.Result != null && b.Result != null);
+			Assert.Equal("LOSE (RETIRE)", (string)a.Result);
+			Assert.Equal("WIN (RETIRE)", (string)b.Result);
+		}
 	}
 }

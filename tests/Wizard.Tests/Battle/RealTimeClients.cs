@@ -74,6 +74,8 @@ namespace Wizard.Tests.Battle
 				var ui = PracticeBattleTests.BlankBattleScreen();
 				// The scene's card detail, which a watched battle closes at the end of its mulligan.
 				new GameObject("DetailMgr").AddComponent<DetailMgr>().transform.SetParent(ui.transform, false);
+				// The scene's alert panels, whose lock the battle's stop at its finish lifts.
+				new GameObject("PanelMgr").AddComponent<PanelMgr>().transform.SetParent(ui.transform, false);
 			}
 
 			static void SetPart(object owner, string field, object part)
@@ -120,6 +122,21 @@ namespace Wizard.Tests.Battle
 				Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.PlayerTurnEnd(false));
 				return card.Index;
 			}
+
+			/// <summary>
+			/// The user retires, as the battle menu's retire confirmation has it.
+			/// </summary>
+			public void Retire() { Battle.PlayRetire(); }
+
+			/// <summary>
+			/// The battle's result and how it ended (as "WIN (RETIRE)"), once its result is set.
+			/// </summary>
+			public string Result { get { return Battle.IsBattleEnd ? Battle.BattleResult + " (" + Battle.FinishType + ")" : null; } }
+
+			/// <summary>
+			/// The battle's finish request has been answered: the battle's connection ends with it.
+			/// </summary>
+			public bool IsFinishAnswered { get { return ToolboxGame.RealTimeNetworkBattle == null; } }
 
 			/// <summary>
 			/// The program ends: the battle's objects are disposed, which ends its timed checks, its
