@@ -13,13 +13,7 @@ namespace Wizard.Tests.Battle
 		public void TwoMatchedClientsHoldTheSameHandsAndThePlayAndTurnEndOfTheFirstLandOnTheOther()
 		{
 			using var clients = new RealTimeClients();
-			// Each matches on the default deck of a class, is dealt and returns a card.
-			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
-			a.MatchFree(1);
-			b.MatchFree(2);
-			clients.Run(() => a.IsDealt && b.IsDealt);
-			int returnedByA = a.ReturnFirstCard(), returnedByB = b.ReturnFirstCard();
-			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			var (a, b, returnedByA, returnedByB) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
 
 			// The first turn, of the side the server put first: both clients hold both hands alike,
 			// each the server's new one.
@@ -41,13 +35,7 @@ namespace Wizard.Tests.Battle
 		public void TwoClientsAskingForATwoPickBattleAreMatchedToTheirFirstTurn()
 		{
 			using var clients = new RealTimeClients();
-			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
-			a.MatchTwoPick(1);
-			b.MatchTwoPick(2);
-			clients.Run(() => a.IsDealt && b.IsDealt);
-			a.ReturnFirstCard();
-			b.ReturnFirstCard();
-			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchTwoPick(classId));
 			Assert.NotEqual((bool)a.IsSelfTurn, (bool)b.IsSelfTurn);
 		}
 
@@ -55,19 +43,26 @@ namespace Wizard.Tests.Battle
 		public void ARetireEndsAsAWinByRetireOnTheOtherClientWhichSendsItsFinish()
 		{
 			using var clients = new RealTimeClients();
-			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
-			a.MatchFree(1);
-			b.MatchFree(2);
-			clients.Run(() => a.IsDealt && b.IsDealt);
-			a.ReturnFirstCard();
-			b.ReturnFirstCard();
-			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
 
 			// A retires: each side's finish request is answered, A lost by its retire and B won by it.
 			a.Retire();
 			clients.Run(() => a.IsFinishAnswered && b.IsFinishAnswered && a.Result != null && b.Result != null);
 			Assert.Equal("LOSE (RETIRE)", (string)a.Result);
 			Assert.Equal("WIN (RETIRE)", (string)b.Result);
+		}
+
+		// Two clients, of classes 1 and 2, each starting the matching on the default deck of its class,
+		// dealt and returning a card, at their first turn; with the card each returned.
+		internal static (dynamic, dynamic, int, int) AtFirstTurn(RealTimeClients clients, System.Action<dynamic, int> match)
+		{
+			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
+			match(a, 1);
+			match(b, 2);
+			clients.Run(() => a.IsDealt && b.IsDealt);
+			int returnedByA = a.ReturnFirstCard(), returnedByB = b.ReturnFirstCard();
+			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			return (a, b, returnedByA, returnedByB);
 		}
 	}
 }
