@@ -16,6 +16,7 @@ public class BattlePlayer : BattlePlayerBase
 	public BattlePlayer(BattleMgrBase battleMgr) : base(battleMgr, true)
 	{
 		PlayerBattleView = new NullPlayerBattleView();
+		PlayerEmotion = new Wizard.Battle.Card.InnerOptions.NullPlayerEmotion();
 	}
 
 	/// <summary>
@@ -24,6 +25,9 @@ public class BattlePlayer : BattlePlayerBase
 	/// </summary>
 	public BattlePlayerView PlayerBattleView { get; set; }
 	public override BattlePlayerViewBase BattleView { get { return PlayerBattleView; } }
+	/// <summary>
+	/// The user's emote buttons; ones that show nothing until the battle scene gives its own.
+	/// </summary>
 	public IPlayerEmotion PlayerEmotion { get; set; }
 
 	/// <summary>

@@ -155,15 +155,12 @@ public class SBattleLoad : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The battle starts (after a recovery of a network battle).
+	/// The scene of a recovered network battle starts: its opening begins once the scene has
+	/// loaded (BattleUI starts the battle control), then its mulligan and turns come from the
+	/// replay of the server's log, whose end of the mulligan starts the battle.
 	/// </summary>
 	public void StartBattleScene()
 	{
-		var battleMgr = BattleMgrBase.GetIns();
-		if (battleMgr != null)
-		{
-			battleMgr.VfxMgr.RegisterSequentialVfx(battleMgr.StartBattle());
-		}
 	}
 
 	/// <summary>

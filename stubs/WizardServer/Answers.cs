@@ -88,7 +88,7 @@ namespace WizardServer
         // The rows of the other screens, kept in the files beside this one.
         static Answers()
         {
-            foreach (var rows in new[] { storyRows, arenaRows, roomRows, shopRows, matchingRows })
+            foreach (var rows in new[] { storyRows, arenaRows, roomRows, shopRows, matchingRows, recoveryRows })
             {
                 foreach (var row in rows) table.Add(row.Key, row.Value);
             }
@@ -144,6 +144,7 @@ namespace WizardServer
             {
                 data["card_master"] = cardMaster["card_master"];
             }
+            data["battle_recovery_status"] = RecoveryStatus((int)headers["viewer_id"]);
             return data;
         }
 

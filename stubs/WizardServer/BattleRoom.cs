@@ -21,7 +21,7 @@ using MessagePack;
 
 namespace WizardServer
 {
-    public sealed class BattleRoom
+    public sealed partial class BattleRoom
     {
         /// <summary>
         /// A player of the battle: the viewer, the class and the deck's card ids in the server's order.
@@ -91,6 +91,7 @@ namespace WizardServer
             _players = new[] { first, second };
             first.FirstIdx = 1;
             second.FirstIdx = 1 + first.Deck.Count;
+            Watched = Keep;
         }
 
         /// <summary>
@@ -221,6 +222,9 @@ namespace WizardServer
                     Send(other, message);
                     Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId });
                     Finish();
+                    break;
+                case "RecoveryStart":
+                    Resume(player);
                     break;
                 case "Judge":
                     player.IsJudged = true;

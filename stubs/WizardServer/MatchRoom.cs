@@ -220,7 +220,7 @@ namespace WizardServer
             BattleRoom.Player owner = Answers.Player(Owner.ViewerId, Owner.DeckNo), guest = Answers.Player(Guest.ViewerId, Guest.DeckNo);
             bool isOwnerFirst = _turnSelect == TurnSelectOwnerFirst || (_turnSelect != TurnSelectOwnerSecond && Random.Shared.Next(2) == 0);
             Battle = isOwnerFirst ? BattleRoom.Open(Id, owner, guest) : BattleRoom.Open(Id, guest, owner);
-            Battle.Watched = _watch.Add;
+            Battle.Watched += _watch.Add;
         }
     }
 }

@@ -42,6 +42,7 @@ namespace WizardServer
             }
             catch (WebSocketException) { }
             catch (HttpListenerException) { }
+            BattleRoom.Find(battleId)?.Leave(connection);
             Console.WriteLine($"socket.io: left battle {battleId}");
         }
 

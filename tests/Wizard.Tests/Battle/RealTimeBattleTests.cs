@@ -9,17 +9,24 @@ namespace Wizard.Tests.Battle
 	[Collection("Engine")]
 	public class RealTimeBattleTests
 	{
-		[Fact]
-		public void TwoMatchedClientsHoldTheSameHandsAndThePlayAndTurnEndOfTheFirstLandOnTheOther()
+		// Each matches on the default deck of a class (1001 on class 1's, 1002 on class 2's), is dealt,
+		// returns a card, and both play to the first turn.
+		static (dynamic a, dynamic b, int returnedByA, int returnedByB) MatchToTheFirstTurn(RealTimeClients clients)
 		{
-			using var clients = new RealTimeClients();
-			// Each matches on the default deck of a class, is dealt and returns a card.
 			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
 			a.MatchFree(1);
 			b.MatchFree(2);
 			clients.Run(() => a.IsDealt && b.IsDealt);
 			int returnedByA = a.ReturnFirstCard(), returnedByB = b.ReturnFirstCard();
 			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			return (a, b, returnedByA, returnedByB);
+		}
+
+		[Fact]
+		public void TwoMatchedClientsHoldTheSameHandsAndThePlayAndTurnEndOfTheFirstLandOnTheOther()
+		{
+			using var clients = new RealTimeClients();
+			var (a, b, returnedByA, returnedByB) = MatchToTheFirstTurn(clients);
 
 			// The first turn, of the side the server put first: both clients hold both hands alike,
 			// each the server's new one.
@@ -35,6 +42,35 @@ namespace Wizard.Tests.Battle
 			clients.Run(() => second.Turn == 2);
 			Assert.Contains(played, (int[])second.InPlay(false));
 			Assert.True((bool)second.IsSelfTurn);
+		}
+
+		[Fact]
+		public void AClientDroppedInTheBattleComesBackThroughTheTitleHoldingItsBoardAndTheOtherSidesNextPlayLandsOnIt()
+		{
+			using var clients = new RealTimeClients();
+			var (a, b, _, _) = MatchToTheFirstTurn(clients);
+			bool isAFirst = a.IsSelfTurn;
+			var (first, second) = isAFirst ? (a, b) : (b, a);
+			int played = first.PlayAndEndTurn();
+			clients.Run(() => second.Turn == 2);
+			int[] hand = first.Hand(true), inPlay = first.InPlay(true), opponentHand = first.Hand(false);
+
+			// The first player's process ends in the other's turn; started again (the same viewer and
+			// save folder), its title takes it back to the battle.
+			clients.Drop(first);
+			dynamic back = clients.Start(typeof(RealTimeClients.Client), isAFirst ? 1001 : 1002, isAFirst ? 1 : 2);
+			back.Recover();
+			clients.Run(() => back.Turn == 2);
+			Assert.Equal(hand, (int[])back.Hand(true));
+			Assert.Equal(inPlay, (int[])back.InPlay(true));
+			Assert.Equal(opponentHand, (int[])back.Hand(false));
+			Assert.Contains(played, inPlay);
+
+			// The other side plays and ends its turn: the card is in play on the recovered client, whose turn starts.
+			int answered = second.PlayAndEndTurn();
+			clients.Run(() => back.Turn == 3);
+			Assert.Contains(answered, (int[])back.InPlay(false));
+			Assert.True((bool)back.IsSelfTurn);
 		}
 	}
 }

@@ -34,6 +34,11 @@ namespace Wizard.Tests.Battle
 
 			public Client(int viewerId, int classId)
 			{
+				// The save folder of the viewer's, as a process of its own would have it.
+				string setting = Environment.GetEnvironmentVariable("WIZARD_SAVE_PATH");
+				Environment.SetEnvironmentVariable("WIZARD_SAVE_PATH", Path.Combine(setting, viewerId.ToString()));
+				Directory.CreateDirectory(Application.persistentDataPath);
+				Environment.SetEnvironmentVariable("WIZARD_SAVE_PATH", setting);
 				WizardBoot.Program.Start();
 				EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GameTitle", 300);
 				Wizard.Data.Master.Refresh(null);
@@ -42,20 +47,26 @@ namespace Wizard.Tests.Battle
 				Global.IS_LOAD_ALLDONE = true;
 				global::Cute.Certification.ViewerId = viewerId;
 				GameMgr.GetIns().GetDataMgr().SetPlayerCharaId(classId);
-				// Blank parts: the battle's loading screen of the UI manager, and a BGM source (the view
-				// change to the battle stops the BGM; the start's sound manager has its pools empty).
-				var loading = new GameObject("LoadingInSceneBattle").AddComponent<LoadingInScene>();
-				SetPart(loading, "Progress", new GameObject("Progress").AddComponent<LoadingBase>());
-				SetPart(UIManager.GetInstance(), "lodingInSceneBattle", loading);
+				// Blank parts: the battle's, the matching's and the center loading screens of the UI manager
+				// (a recovery shows all three), and a BGM source (the view change to the battle stops the
+				// BGM; the start's sound manager has its pools empty).
+				foreach (string part in new[] { "lodingInSceneBattle", "lodingInSceneMatching", "lodingInSceneCenter" })
+				{
+					var loading = new GameObject(part).AddComponent<LoadingInScene>();
+					SetPart(loading, "Progress", new GameObject("Progress").AddComponent<LoadingBase>());
+					SetPart(UIManager.GetInstance(), part, loading);
+				}
 				SetPart(UIManager.GetInstance(), "LoadingLayer", new GameObject("LoadingLayer"));
 				SetPart(global::Cute.Toolbox.AudioManager, "_bgm", new[] { new GameObject("Bgm").AddComponent<CriAtomSource>() });
 			}
 
 			/// <summary>
-			/// The deck selection's start of a free battle on the default deck of the class.
+			/// The deck selection's start of a free battle on the default deck of the class (the my
+			/// page's free battle sets the kind of battle as it opens the deck selection).
 			/// </summary>
 			public void MatchFree(int classId)
 			{
+				GameMgr.GetIns().GetDataMgr().m_BattleType = DataMgr.BattleType.FREEBATTLE;
 				new Matching_Free().FirstSetting(classId, 0, true);
 			}
 
@@ -80,6 +91,8 @@ namespace Wizard.Tests.Battle
 			{
 				owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, part);
 			}
+
+			public string SaveFolder { get { return Application.persistentDataPath; } }
 
 			static BattleMgrBase Battle { get { return BattleMgrBase.GetIns(); } }
 
@@ -119,6 +132,24 @@ namespace Wizard.Tests.Battle
 				Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.PlayCard(card, true));
 				Battle.VfxMgr.RegisterSequentialVfx(Battle.OperateMgr.PlayerTurnEnd(false));
 				return card.Index;
+			}
+
+			/// <summary>
+			/// The title's recovery of the battle that the viewer was cut off from, as the program
+			/// runs it: the load, the recovery dialog's choice to go back, the recovery's
+			/// parameters, then the next scene, which makes the recovered battle.
+			/// </summary>
+			public void Recover()
+			{
+				var load = new Wizard.Title.UserInfoRequest(UIManager.GetInstance());
+				load.Start();
+				EngineLoop.RunUntil(() => { Thread.Sleep(2); return load.IsFinished; }, 3000);
+				var recovery = new Wizard.Title.BattleRecovery();
+				recovery.Start();
+				EngineLoop.Run(2);
+				UICamera.Notify(UnityEngine.Object.FindObjectOfType<DialogBase>().button1.gameObject, "OnClick", null);
+				EngineLoop.RunUntil(() => { Thread.Sleep(2); return recovery.IsFinished; }, 3000);
+				new Wizard.Title.NextSceneSwitcher(null, null, null).Start();
 			}
 
 			/// <summary>
@@ -172,6 +203,15 @@ namespace Wizard.Tests.Battle
 		}
 
 		/// <summary>
+		/// The client's process ends in the middle of its battle: it runs no more.
+		/// </summary>
+		public void Drop(dynamic client)
+		{
+			client.Stop();
+			_clients.Remove(client);
+		}
+
+		/// <summary>
 		/// Runs the clients' frames in turn until done, within the time limit.
 		/// </summary>
 		public void Run(Func<bool> done, int seconds = 30)
@@ -187,8 +227,12 @@ namespace Wizard.Tests.Battle
 
 		public void Dispose()
 		{
-			foreach (var client in _clients) client.Stop();
-			global::Wizard.Battle.Recovery.RecoveryRecordManagerBase.DeleteRecoveryFile();
+			foreach (var client in _clients)
+			{
+				string folder = client.SaveFolder;
+				client.Stop();
+				Directory.Delete(folder, true);
+			}
 			_server.Close();
 			Environment.SetEnvironmentVariable(global::Cute.CustomPreference.SERVER_SETTING, _setting);
 			CultureInfo.DefaultThreadCurrentCulture = _culture;

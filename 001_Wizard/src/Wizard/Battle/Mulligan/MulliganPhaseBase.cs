@@ -13,7 +13,7 @@ namespace Wizard.Battle.Mulligan
 		protected readonly BattleMgrBase _battleMgr;
 		protected MulliganMgrBase _mulliganMgr;
 		protected MulliganOperateControl _operateControl;
-		bool _isSubmitted;
+		protected bool _isSubmitted;
 		bool _isCompleted;
 
 		protected MulliganPhaseBase(BattleMgrBase battleMgr)

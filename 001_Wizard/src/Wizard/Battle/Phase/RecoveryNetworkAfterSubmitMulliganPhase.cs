@@ -14,10 +14,11 @@ namespace Wizard.Battle.Phase
 
         /// <summary>
         /// Runs the base setup for its work but discards its effect, since the redraw was already
-        /// submitted.
+        /// submitted: the battle starts once the replay has ended the mulligan.
         /// </summary>
         public override VfxBase Setup()
         {
+            _isSubmitted = true;
             base.Setup();
             return NullVfx.GetInstance();
         }

@@ -38,11 +38,11 @@ namespace Wizard.Battle.Recovery
 		public Dictionary<string, object> _lastReceivedData;
 
 		/// <summary>
-		/// The record of the battle, from which a recovery replays the operations, starts with it.
+		/// The record of the battle, from which a recovery replays the operations, starts with it
+		/// (a recovery's replay goes on until RecoveryEnd).
 		/// </summary>
 		public override VfxBase StartBattle()
 		{
-			IsRecovery = false;
 			ContentsCreator.RecoveryRecordManager.SetupRecording(this, GameMgr.GetIns().GetDataMgr().m_BattleType, ContentsCreator.RandomSeed, CreateBackgroundId(), -1);
 			return base.StartBattle();
 		}

@@ -150,6 +150,8 @@ namespace Wizard.Battle.Recovery
 		// --- INITIALIZE REGISTER
 		protected virtual IEnumerator StockDataPlayer(System.Action onFinishRecoveringData)
 		{
+			// The battle so far is stocked once the handler is made (OnBattleReceived): the replay begins on the next frame.
+			yield return null;
 			while (true)
 			{
 				if (ToolboxGame.RealTimeNetworkBattle)

@@ -18,6 +18,11 @@ namespace Wizard.Battle.View
             return NullVfx.GetInstance();
         }
 
+        public override VfxBase Recovery(bool doseFirst)
+        {
+            return NullVfx.GetInstance();
+        }
+
         public override VfxBase PrepareCardsForAttackSequenceVfx(BattleCardView attackInitiator, BattleCardView attackTarget)
         {
             return NullVfx.GetInstance();

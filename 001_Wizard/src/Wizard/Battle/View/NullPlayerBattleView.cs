@@ -26,6 +26,10 @@ namespace Wizard.Battle.View {
 			return NullVfx.GetInstance();
 		}
 
+		public override VfxBase Recovery(bool doseFirst) {
+			return NullVfx.GetInstance();
+		}
+
 		public override void ShowTurnEndPulseEffect() {
 		}
 
