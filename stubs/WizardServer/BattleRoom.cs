@@ -22,7 +22,7 @@ using MessagePack;
 
 namespace WizardServer
 {
-    public sealed class BattleRoom
+    public sealed partial class BattleRoom
     {
         /// <summary>
         /// A player of the battle: the viewer, the class and the deck's card ids in the server's order.
@@ -95,6 +95,7 @@ namespace WizardServer
             _players = new[] { first, second };
             first.FirstIdx = 1;
             second.FirstIdx = 1 + first.Deck.Count;
+            Watched = Keep;
         }
 
         /// <summary>
@@ -226,6 +227,9 @@ namespace WizardServer
                     // A watcher hears it for its own side, the room's owner.
                     Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId, ["isWin"] = player.ViewerId == MatchRoom.Find(_battleId)?.Owner.ViewerId ? 0 : 1 });
                     Finish(player);
+                    break;
+                case "RecoveryStart":
+                    Resume(player);
                     break;
                 case "Judge":
                     player.IsJudged = true;

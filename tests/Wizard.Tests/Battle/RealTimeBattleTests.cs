@@ -52,6 +52,35 @@ namespace Wizard.Tests.Battle
 			Assert.Equal("WIN (RETIRE)", (string)b.Result);
 		}
 
+		[Fact]
+		public void AClientDroppedInTheBattleComesBackThroughTheTitleHoldingItsBoardAndTheOtherSidesNextPlayLandsOnIt()
+		{
+			using var clients = new RealTimeClients();
+			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
+			bool isAFirst = a.IsSelfTurn;
+			var (first, second) = isAFirst ? (a, b) : (b, a);
+			int played = first.PlayAndEndTurn();
+			clients.Run(() => second.Turn == 2);
+			int[] hand = first.Hand(true), inPlay = first.InPlay(true), opponentHand = first.Hand(false);
+
+			// The first player's process ends in the other's turn; started again (the same viewer and
+			// save folder), its title takes it back to the battle.
+			clients.Drop(first);
+			dynamic back = clients.Start(typeof(RealTimeClients.Client), isAFirst ? 1001 : 1002, isAFirst ? 1 : 2);
+			back.Recover();
+			clients.Run(() => back.Turn == 2);
+			Assert.Equal(hand, (int[])back.Hand(true));
+			Assert.Equal(inPlay, (int[])back.InPlay(true));
+			Assert.Equal(opponentHand, (int[])back.Hand(false));
+			Assert.Contains(played, inPlay);
+
+			// The other side plays and ends its turn: the card is in play on the recovered client, whose turn starts.
+			int answered = second.PlayAndEndTurn();
+			clients.Run(() => back.Turn == 3);
+			Assert.Contains(answered, (int[])back.InPlay(false));
+			Assert.True((bool)back.IsSelfTurn);
+		}
+
 		// Two clients, of classes 1 and 2, each starting the matching on the default deck of its class,
 		// dealt and returning a card, at their first turn; with the card each returned.
 		internal static (dynamic, dynamic, int, int) AtFirstTurn(RealTimeClients clients, System.Action<dynamic, int> match)
