@@ -191,8 +191,8 @@ public class NetworkReplayBattleMgr : NetworkWatchBattleMgr
      */
     public override void ReceiveRetire(bool isWin)
     {
-        // リプレイの保存と同じ勝敗だったら
-        if (isWin == ReplayBattleInfo.is_win)
+        // リプレイの保存と違う勝敗だったら
+        if (isWin != ReplayBattleInfo.is_win)
         {
             FinishBattleSend(NetworkBattleSender.JUDGE_RESULT_STATUS.ReplayRetireDiff, ReplayBattleInfo.is_win,false);
             return;

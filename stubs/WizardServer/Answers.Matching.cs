@@ -2,7 +2,8 @@
 // Of two players who ask for a battle of one kind one after the other, the first waits (3003) and asks
 // again after the retry period, the second is matched (3004) and the first, asking again, is matched as
 // the battle's owner (3007), with the same battle id, whose room (BattleRoom) the real-time server on
-// this machine (an empty node_server_url) then holds; the first to ask goes first. Each side plays the
+// this machine (an empty node_server_url) then holds and logs for its replay (Answers.Replay.cs); the
+// first to ask goes first. Each side plays the
 // deck its request names (deck_no, a default deck being its class id + 90; a deck of the player's own,
 // which this stand-in does not keep, counts as class 1's): forty cards, the shipped card master's cards
 // of that class and the neutral ones over and over, in the master's order.
@@ -56,7 +57,7 @@ namespace WizardServer
                     else if (waiting.Remove(kind, out BattleRoom.Player first) && first.ViewerId != viewerId)
                     {
                         battleId = Interlocked.Increment(ref lastBattleId).ToString();
-                        BattleRoom.Open(battleId, first, Player(viewerId, deckNo));
+                        Logged(BattleRoom.Open(battleId, first, Player(viewerId, deckNo)), battleId, kind);
                         matched[(kind, first.ViewerId)] = battleId;
                         data["matching_state"] = 3004;
                         data["battle_id"] = battleId;

@@ -3,7 +3,7 @@
 // LoadTask, CheckSpecialTitleTask: no special title), and for the tasks of the my page, profile,
 // friends, guild, mail, mission, shop and deck screens the plainest data that their parsing reads:
 // empty lists, zero counts, no guild, the player and ids of the load's answer. It keeps no state but
-// the matching's (Answers.Matching.cs).
+// the matching's (Answers.Matching.cs) and the replays' (Answers.Replay.cs).
 // Every answer carries data_headers with result_code 1 (success), the server time, the
 // caller's udid and viewer id and a session id; a path the table doesn't hold gets that success
 // with empty data. The player is one who has finished the tutorial, with no cards, decks or items, and
@@ -88,7 +88,7 @@ namespace WizardServer
         // The rows of the other screens, kept in the files beside this one.
         static Answers()
         {
-            foreach (var rows in new[] { storyRows, arenaRows, roomRows, shopRows, matchingRows })
+            foreach (var rows in new[] { storyRows, arenaRows, roomRows, shopRows, matchingRows, replayRows })
             {
                 foreach (var row in rows) table.Add(row.Key, row.Value);
             }

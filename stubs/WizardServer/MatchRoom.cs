@@ -221,6 +221,7 @@ namespace WizardServer
             bool isOwnerFirst = _turnSelect == TurnSelectOwnerFirst || (_turnSelect != TurnSelectOwnerSecond && Random.Shared.Next(2) == 0);
             Battle = isOwnerFirst ? BattleRoom.Open(Id, owner, guest) : BattleRoom.Open(Id, guest, owner);
             Battle.Watched = _watch.Add;
+            Answers.Logged(Battle, Id, DataMgr.BattleType.ROOMBATTLE, DeckFormat);
         }
     }
 }

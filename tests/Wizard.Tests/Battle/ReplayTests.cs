@@ -1,0 +1,115 @@
+using System.Linq;
+using UnityEngine;
+using Wizard.Tests.RoomMatch;
+using Xunit;
+
+namespace Wizard.Tests.Battle
+{
+	/// <summary>
+	/// A finished network battle of two clients through the server stand-in, and its replay as one
+	/// of its players asks for it later: the program started again by that user, which plays the
+	/// replay through the watch's playback.
+	/// </summary>
+	[Collection("Engine")]
+	public class ReplayTests
+	{
+		/// <summary>
+		/// A client that asks for its replays (a room's client: a replay opens as a watched battle does).
+		/// </summary>
+		public class ReplayClient : RoomClient
+		{
+			readonly int _viewerId;
+
+			public ReplayClient(int viewerId, int classId) : base(viewerId, classId)
+			{
+				_viewerId = viewerId;
+				// The replay's buttons, their prefabs not shipping: blank, out of the scene, each with the parts the replay takes from it.
+				var store = new GameObject("ReplayPrefabs");
+				store.SetActive(false);
+				foreach (string button in new[] { "BtnStopReplay", "BtnReplayForward", "BtnSkipReplay" })
+				{
+					var prefab = new GameObject(button, typeof(UIButton), typeof(UIAnchor));
+					prefab.transform.SetParent(store.transform, false);
+					new GameObject("Icon", typeof(UISprite)).transform.SetParent(prefab.transform, false);
+					Resources.Place("Prefab/UI/Replay/" + button, prefab);
+				}
+			}
+
+			/// <summary>
+			/// The my page's replay button: the replay list, each replay's battle id, opponent class and win.
+			/// </summary>
+			public string[] Replays()
+			{
+				var task = new ReplayInfoTask();
+				task.SetParameter();
+				Connect(task);
+				return Wizard.Data.ReplayInfo.Items.Select(item => item.battle_id + " " + item.opponent_class_id + " " + item.is_win).ToArray();
+			}
+
+			/// <summary>
+			/// The replay dialog's play button on the listed battle: its detail, then the replay's start.
+			/// </summary>
+			public void PlayReplay(long battleId)
+			{
+				var task = new ReplayDetailTask();
+				task.SetParameter(_viewerId, battleId);
+				Connect(task);
+				Wizard.Replay.ReplayController.StartPlayReplay(Wizard.Data.ReplayInfo.Items.First(item => item.battle_id == battleId), UIManager.ViewScene.MyPage, new UIManager.ChangeViewSceneParam());
+				// The replay's parts that the battle scene holds, which does not ship, are blank: its skip button (on the player
+				// view's turn end button) and the scene's result screen.
+				for (int frame = 0; !(BattleMgrBase.GetIns() is NetworkReplayBattleMgr); frame++)
+				{
+					Assert.True(frame < 3000);
+					Frame();
+				}
+				var replay = (NetworkReplayBattleMgr)BattleMgrBase.GetIns();
+				replay.ReplaySkipBtn = new GameObject("BtnSkipReplay").AddComponent<UIButton>();
+				replay.BattleResultControl = Object.FindObjectOfType<SBattleLoad>().BattleResultControl = new GameObject("BattleResult").AddComponent<BattleResultNewControl>();
+			}
+
+			static void Connect(BaseTask task)
+			{
+				bool isAnswered = false;
+				global::Cute.Toolbox.NetworkManager.StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(task, code => isAnswered = true));
+				LoopbackServer.RunUntil(() => isAnswered);
+			}
+
+			public long BattleId { get { return long.Parse(Wizard.Data.DoMatchingDetail.data.battleId); } }
+
+			/// <summary>
+			/// Both sides' hands and cards in play, the user's first.
+			/// </summary>
+			public string Board { get { return string.Join(" | ", new[] { true, false }.SelectMany(isPlayer => new[] { Hand(isPlayer), InPlay(isPlayer) }).Select(cards => string.Join(",", cards))); } }
+		}
+
+		[Fact]
+		public void AFinishedBattleIsInAPlayersReplayListAndItsReplayPlaysToItsEndOnTheSameBoard()
+		{
+			using var clients = new RealTimeClients();
+			dynamic a = clients.Start(typeof(ReplayClient), 1001, 1), b = clients.Start(typeof(ReplayClient), 1002, 2);
+			a.MatchFree(1);
+			b.MatchFree(2);
+			clients.Run(() => a.IsDealt && b.IsDealt);
+			a.ReturnFirstCard();
+			b.ReturnFirstCard();
+			clients.Run(() => a.Turn == 1 && b.Turn == 1);
+			// The first player plays and ends its turn; the other retires in its own.
+			bool isAFirst = a.IsSelfTurn;
+			var (first, second) = isAFirst ? (a, b) : (b, a);
+			first.PlayAndEndTurn();
+			clients.Run(() => second.Turn == 2);
+			second.Retire();
+			clients.Run(() => first.Result != null && second.Result != null);
+
+			// The first player's user, the program started again: its replay list names the battle, a win over the other's class.
+			dynamic replay = clients.Start(typeof(ReplayClient), isAFirst ? 1001 : 1002, 1);
+			long battleId = first.BattleId;
+			Assert.Equal(new[] { battleId + " " + (isAFirst ? 2 : 1) + " True" }, (string[])replay.Replays());
+
+			replay.PlayReplay(battleId);
+			clients.Run(() => replay.Result != null, 60);
+			Assert.Equal((string)first.Result, (string)replay.Result);
+			Assert.Equal((string)first.Board, (string)replay.Board);
+		}
+	}
+}
