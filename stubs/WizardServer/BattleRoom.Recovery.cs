@@ -20,8 +20,27 @@ namespace WizardServer
 
         void Keep(Dictionary<string, object> message)
         {
-            if (message.TryGetValue("hands", out object hands)) _kept.AddRange((IEnumerable<Dictionary<string, object>>)hands);
-            else _kept.Add(message);
+            lock (_kept) _kept.Add(message);
+        }
+
+        /// <summary>
+        /// The battle so far as a watcher whose own side is the viewer's plays it (both new hands,
+        /// kept at once, the viewer's last; a retire as the viewer's win or loss), numbered from 1 (seq).
+        /// </summary>
+        public List<Dictionary<string, object>> Playlist(int viewerId)
+        {
+            lock (_kept)
+            {
+                var log = _kept.SelectMany(message => message.TryGetValue("hands", out object hands)
+                    ? ((IEnumerable<Dictionary<string, object>>)hands).OrderBy(hand => Convert.ToInt32(hand["vid"]) == viewerId) : Enumerable.Repeat(message, 1))
+                    .Select(message => new Dictionary<string, object>(message)).ToList();
+                foreach (var retire in log.Where(message => message.TryGetValue("uri", out object uri) && uri.ToString() == "Retire"))
+                {
+                    retire["isWin"] = Convert.ToInt32(retire["vid"]) == viewerId ? 0 : 1;
+                }
+                for (int i = 0; i < log.Count; i++) log[i]["seq"] = i + 1;
+                return log;
+            }
         }
 
         /// <summary>
@@ -72,20 +91,13 @@ namespace WizardServer
         /// <summary>
         /// The battle as the cut-off viewer takes it back, in the fields that the client's recovery
         /// info reads: the battle, both players and decks, the numbers it stood at, and the battle
-        /// so far (play_list), numbered from 1 (seq), its own new hand after the other's as it was sent them.
+        /// so far (play_list), its own new hand after the other's as it was sent them.
         /// </summary>
         public JsonData RecoveryParams(int viewerId)
         {
             lock (this)
             {
                 Player player = PlayerOf(viewerId), other = Other(player);
-                var kept = _kept.Select(message => new Dictionary<string, object>(message)).ToList();
-                int ownHand = kept.FindIndex(message => IsNewHand(message) && Convert.ToInt32(message["vid"]) == viewerId);
-                if (ownHand >= 0 && ownHand + 1 < kept.Count && IsNewHand(kept[ownHand + 1]))
-                {
-                    (kept[ownHand], kept[ownHand + 1]) = (kept[ownHand + 1], kept[ownHand]);
-                }
-                for (int i = 0; i < kept.Count; i++) kept[i]["seq"] = i + 1;
                 var data = new Dictionary<string, object>
                 {
                     { "battle_id", long.Parse(_battleId) }, { "seed", _seed }, { "first_turn", FirstViewerId }, { "node_server_url", "" },
@@ -94,16 +106,10 @@ namespace WizardServer
                     { "viewer_id", player.ViewerId }, { "name", "Player" }, { "chara_id", player.ClassId }, { "class_id", player.ClassId }, { "deck", DeckOf(player.ViewerId) },
                     { "opponent_viewer_id", other.ViewerId }, { "opponent_name", "Player" }, { "opponent_chara_id", other.ClassId }, { "opponent_class_id", other.ClassId },
                     { "opponent_deck", DeckOf(other.ViewerId) },
-                    { "play_list", new Dictionary<string, object> { { "uri", "Watch" }, { "playlist", kept.ToList<object>() } } },
+                    { "play_list", new Dictionary<string, object> { { "uri", "Watch" }, { "playlist", Playlist(viewerId).ToList<object>() } } },
                 };
                 return JsonMapper.ToObject(JsonMapper.ToJson(data));
             }
-        }
-
-        // A side's new hand: a deal of its own (the first deal, of both sides' cards, has no cards of one side alone).
-        bool IsNewHand(Dictionary<string, object> message)
-        {
-            return message["uri"].ToString() == "Deal" && ((List<object>)message["cards"]).All(card => ((Dictionary<string, object>)card)["vid"].Equals(message["vid"]));
         }
     }
 }

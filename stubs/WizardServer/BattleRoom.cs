@@ -10,8 +10,9 @@
 // that asks for an ack is acked with its number (pubSeq), and one sent again under a number already
 // taken is not handled again. The bodies are the client's own encoding: a "msg", "synchronize" or
 // "alive" body is MessagePack of the text that Cute.CryptAES.encryptForNode makes of the message's
-// JSON, a "hand" body MessagePack of a plain JSON array. A room's battle also hands each message that
-// its watchers play (Watched) on as the watch log holds it: each with the viewer id of its side (vid).
+// JSON, a "hand" body MessagePack of a plain JSON array. The battle also keeps each message that
+// a watcher plays (Watched), each with the viewer id of its side (vid): the watch log of a room's
+// battle, a replay's and a recovery's play list (BattleRoom.Recovery.cs).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -224,8 +225,7 @@ namespace WizardServer
                 case "Retire":
                     message["isWin"] = 1;
                     Send(other, message);
-                    // A watcher hears it for its own side, the room's owner.
-                    Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId, ["isWin"] = player.ViewerId == MatchRoom.Find(_battleId)?.Owner.ViewerId ? 0 : 1 });
+                    Watched?.Invoke(new Dictionary<string, object>(message) { ["vid"] = player.ViewerId });
                     Finish(player);
                     break;
                 case "RecoveryStart":

@@ -20,31 +20,12 @@ namespace WizardServer
         const int InRoom = 200, Ready = 201, Loading = 202, Loaded = 310, InBattle = 400;
 
         readonly MatchRoom _room;
-        readonly List<Dictionary<string, object>> _playlist = new List<Dictionary<string, object>>();
         // The guest whose profile each watcher was given: a watcher takes each profile as the guest entering.
         readonly ConcurrentDictionary<SocketIOConnection, MatchRoom.Member> _shownGuests = new ConcurrentDictionary<SocketIOConnection, MatchRoom.Member>();
 
         public RoomWatch(MatchRoom room)
         {
             _room = room;
-        }
-
-        /// <summary>
-        /// A message of the room's battle that its watchers play, or both new hands at once (hands).
-        /// </summary>
-        public void Add(Dictionary<string, object> message)
-        {
-            lock (_playlist)
-            {
-                // The watcher's mulligan ends on the owner's new hand: the guest's goes before it.
-                if (message.TryGetValue("hands", out object hands)) _playlist.AddRange(((IEnumerable<Dictionary<string, object>>)hands).OrderBy(hand => IsOf(hand, _room.Owner)));
-                else _playlist.Add(message);
-            }
-        }
-
-        static bool IsOf(Dictionary<string, object> message, MatchRoom.Member member)
-        {
-            return member != null && Convert.ToInt32(message["vid"]) == member.ViewerId;
         }
 
         /// <summary>
@@ -63,14 +44,11 @@ namespace WizardServer
             }
         }
 
-        // The battle's messages after the last one the watcher holds.
+        // The battle's messages after the last one the watcher holds, the owner's as the watcher's own side.
         Dictionary<string, object> Playlist(int last)
         {
-            lock (_playlist)
-            {
-                var entries = _playlist.Select((message, i) => new Dictionary<string, object>(message) { ["seq"] = i + 1 }).Skip(last).ToList<object>();
-                return new Dictionary<string, object> { { "uri", "Watch" }, { "playlist", entries } };
-            }
+            List<object> entries = _room.Battle?.Playlist(_room.Owner.ViewerId).Skip(last).ToList<object>() ?? new List<object>();
+            return new Dictionary<string, object> { { "uri", "Watch" }, { "playlist", entries } };
         }
 
         // The room's state: each player's, the guest's profile if the watcher has not had it, and once matched both players and decks.

@@ -81,11 +81,13 @@ namespace Wizard.Tests.Battle
 			Assert.True((bool)back.IsSelfTurn);
 		}
 
-		// Two clients, of classes 1 and 2, each starting the matching on the default deck of its class,
-		// dealt and returning a card, at their first turn; with the card each returned.
-		internal static (dynamic, dynamic, int, int) AtFirstTurn(RealTimeClients clients, System.Action<dynamic, int> match)
+		// Two clients (of the client type given, else the plain one), of classes 1 and 2, each starting the
+		// matching on the default deck of its class, dealt and returning a card, at their first turn; with
+		// the card each returned.
+		internal static (dynamic, dynamic, int, int) AtFirstTurn(RealTimeClients clients, System.Action<dynamic, int> match, System.Type client = null)
 		{
-			dynamic a = clients.Start(typeof(RealTimeClients.Client), 1001, 1), b = clients.Start(typeof(RealTimeClients.Client), 1002, 2);
+			client ??= typeof(RealTimeClients.Client);
+			dynamic a = clients.Start(client, 1001, 1), b = clients.Start(client, 1002, 2);
 			match(a, 1);
 			match(b, 2);
 			clients.Run(() => a.IsDealt && b.IsDealt);

@@ -257,7 +257,8 @@ namespace Wizard.Tests.Battle
 			{
 				string folder = client.SaveFolder;
 				client.Stop();
-				Directory.Delete(folder, true);
+				// A client started again shares its user's folder.
+				if (Directory.Exists(folder)) Directory.Delete(folder, true);
 			}
 			_server.Close();
 			Environment.SetEnvironmentVariable(global::Cute.CustomPreference.SERVER_SETTING, _setting);
