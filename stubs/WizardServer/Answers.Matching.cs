@@ -4,10 +4,10 @@
 // again after the retry period, the second is matched (3004) and the first, asking again, is matched as
 // the battle's owner (3007), with the same battle id, whose room (BattleRoom) the real-time server on
 // this machine (an empty node_server_url) then holds and logs for its replay (Answers.Replay.cs); the
-// first to ask goes first. Each side plays the
-// deck its request names (deck_no, a default deck being its class id + 90; a deck of the player's own,
-// which this stand-in does not keep, nor an arena's two pick or sealed deck, counts as class 1's): forty
-// cards, the shipped card master's cards of that class and the neutral ones over and over, in the master's order.
+// first to ask goes first. Each side plays the deck its request names (deck_no, a default deck being
+// its class id + 90; a deck of the player's own, which this stand-in does not keep, nor an arena's two
+// pick or sealed deck, counts as class 1's): forty cards, the shipped card master's cards of that
+// class and the neutral ones over and over, in the master's order.
 using System;
 using System.Collections.Generic;
 using System.Linq;

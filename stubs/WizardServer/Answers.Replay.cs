@@ -1,5 +1,5 @@
 // Stand-in for the game's server (not rebuilt): the replays of the network battles. Each battle of the
-// real-time server (BattleRoom), free, ranked or a room's, keeps its messages as its watchers play them
+// real-time server (BattleRoom), free, ranked, arena or a room's, keeps its messages as its watchers play them
 // (BattleRoom.Playlist) and, once it has finished (its BattleFinish), is kept for each of its players,
 // the newest first. replay/info answers the asker's kept battles as ReplayInfoTask reads them: the
 // opponent's profile is the load's player's, and is_win is from the asker's side (a win when the other
@@ -40,7 +40,8 @@ namespace WizardServer
         static readonly List<(int, string)> sharedReplays = new List<(int, string)>();
 
         /// <summary>
-        /// A free or ranked battle of that kind (its matching's API) is logged for its replay.
+        /// A matched battle of that kind (its matching's API) is logged for its replay: a ranked kind's as
+        /// a ranked battle, any other's (free or arena) as a free one; an unlimited kind's in format 2.
         /// </summary>
         internal static BattleRoom Logged(BattleRoom room, string battleId, string kind)
         {

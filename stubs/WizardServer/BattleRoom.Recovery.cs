@@ -1,10 +1,11 @@
-// Stand-in for the game's real-time battle server (not rebuilt): the recovery of a battle whose
-// player was cut off. The room keeps the battle so far as its watchers play it (Watched). When a
-// player's connection goes once the battle has started, the room keeps the battle and that side and
-// tells the other side (OppoDisconnect); the game server's answers then offer the battle to that
-// viewer (RecoveryParams). The player comes back under the battle id with RecoveryStart: what the
-// room sends it is numbered on from where it stood when it dropped, and the other side is told
-// (Resume). A battle that both players have left is forgotten.
+// Stand-in for the game's real-time battle server (not rebuilt): the battle's log and the recovery
+// of a battle whose player was cut off. The room keeps the battle so far as its watchers play it
+// (Watched), which the room's watch (RoomWatch), a replay (Answers.Replay.cs) and a recovery read
+// from a side (Playlist). When a player's connection goes once the battle has started, the room
+// keeps the battle and that side and tells the other side (OppoDisconnect); the game server's
+// answers then offer the battle to that viewer (RecoveryParams). The player comes back under the
+// battle id with RecoveryStart: what the room sends it is numbered on from where it stood when it
+// dropped, and the other side is told (Resume). A battle that both players have left is forgotten.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace WizardServer
 {
     public sealed partial class BattleRoom
     {
+        // The battle's log: each message that Watched gave.
         readonly List<Dictionary<string, object>> _kept = new List<Dictionary<string, object>>();
         // Each cut-off player, with the number of the last message it was sent before it dropped.
         readonly Dictionary<Player, int> _dropped = new Dictionary<Player, int>();

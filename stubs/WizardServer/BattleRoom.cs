@@ -10,9 +10,9 @@
 // that asks for an ack is acked with its number (pubSeq), and one sent again under a number already
 // taken is not handled again. The bodies are the client's own encoding: a "msg", "synchronize" or
 // "alive" body is MessagePack of the text that Cute.CryptAES.encryptForNode makes of the message's
-// JSON, a "hand" body MessagePack of a plain JSON array. The battle also keeps each message that
-// a watcher plays (Watched), each with the viewer id of its side (vid): the watch log of a room's
-// battle, a replay's and a recovery's play list (BattleRoom.Recovery.cs).
+// JSON, a "hand" body MessagePack of a plain JSON array. The battle also keeps a log of what a
+// watcher plays (Watched), which a room's watchers, a replay and a recovery read from a side, and
+// keeps the side of a player cut off until it comes back (both in BattleRoom.Recovery.cs).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -63,8 +63,10 @@ namespace WizardServer
         bool _isMatched, _isStarted;
 
         /// <summary>
-        /// What a watcher of the battle plays, in order: the first deal, both new hands, each turn's
-        /// start, and each operation and hand message of a side, with its side's viewer id (vid).
+        /// What a watcher of the battle plays, in order: the first deal, both new hands (one entry,
+        /// "hands", which Playlist orders for a side), each turn's start, each operation and hand
+        /// message of a side, a retire and the finish, each (each hand) with its side's viewer id
+        /// (vid). The battle's log keeps each (Keep); a replay waits on it for the finish (Answers.Logged).
         /// </summary>
         public Action<Dictionary<string, object>> Watched;
 

@@ -7,8 +7,9 @@
 // (RoomReady). The room's battle then runs on the same connections in a BattleRoom under the room id,
 // opened at the first player's InitRoomBattle with each side's deck as set in the room
 // (open_room_battle/set_deck) and the first player as the owner chose (its TurnSelect; a random one
-// by default). Watchers are answered by the room's RoomWatch. The HTTP answers of the rooms
-// (Answers.Room.cs) make, enter, watch and match the rooms kept here.
+// by default), and logged for its players' replays (Answers.Logged). Watchers are answered by the
+// room's RoomWatch. The HTTP answers of the rooms (Answers.Room.cs) make, enter, watch and match the
+// rooms kept here.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -214,7 +215,7 @@ namespace WizardServer
             BattleRoom.Send(member.Connection, reply);
         }
 
-        // The room's battle: each side plays the deck it set, the first player as the owner chose.
+        // The room's battle: each side plays the deck it set, the first player as the owner chose; it is logged for its replay.
         void OpenBattle()
         {
             BattleRoom.Player owner = Answers.Player(Owner.ViewerId, Owner.DeckNo), guest = Answers.Player(Guest.ViewerId, Guest.DeckNo);

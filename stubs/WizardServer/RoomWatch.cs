@@ -2,11 +2,12 @@
 // match. A watcher connects to the room by its id, and asks (InitWatch, then a Watch every few
 // seconds) for the room's state; it is answered with each player's state (in the room, ready,
 // loading, loaded, in battle), the guest's profile once the guest has newly entered, and, once the
-// room's battle is matched, both players' infos and decks (the owner's as the watcher's own side) and who goes first.
-// Once the watcher plays the battle, each Watch names the last message it holds (wSeq) and is
-// answered with the battle's messages after it, numbered from 1 (seq) in the order that a watcher
-// plays them: the first deal, both new hands (the owner's last), then each turn's start and the
-// operations and hand messages of both sides as they were sent.
+// room's battle is matched, both players' infos and decks (the owner's as the watcher's own side)
+// and who goes first. Once the watcher plays the battle, each Watch names the last message it holds
+// (wSeq) and is answered with the messages after it of the battle's log (BattleRoom.Playlist) from
+// the owner's side, numbered from 1 (seq) in the order that a watcher plays them: the first deal,
+// both new hands (the owner's last), then each turn's start and the operations and hand messages of
+// both sides as they were sent, a retire as the owner's win or loss, and the finish.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -2,8 +2,8 @@
 // server's side of what the client's Socket.IO stand-in (stubs/BestHTTP/SocketIO/SocketManager.cs)
 // speaks: Socket.IO 2 over Engine.IO 3 on a WebSocket. It opens the session (the open packet, then
 // "40"), answers pings, reads events with their binary attachments and hands each to the room of the
-// room match or the battle room of the connection's BattleId (its query), and sends events with one
-// binary attachment and acks.
+// room match or the battle room of the connection's BattleId (its query), sends events with one
+// binary attachment and acks, and tells the battle room when the connection goes (BattleRoom.Leave).
 using System;
 using System.Collections.Generic;
 using System.IO;
