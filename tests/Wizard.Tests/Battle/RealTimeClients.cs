@@ -23,10 +23,10 @@ namespace Wizard.Tests.Battle
 	public sealed class RealTimeClients : IDisposable
 	{
 		/// <summary>
-		/// One client, in its own load context: the program's start and the user signed in, with a
-		/// class's characters. The parts of the scenes and prefabs that a network battle uses and that
-		/// do not ship are blank: the UI manager's battle loading screen, the sound manager's BGM
-		/// source and the battle screen's parts, as PracticeBattleTests gives them.
+		/// One client, in its own load context: the program's start, in a save folder of the viewer's,
+		/// and the user signed in, with a class's characters. The parts of the scenes and prefabs that
+		/// a network battle uses and that do not ship are blank: the UI manager's loading screens, the
+		/// sound manager's BGM source and the battle screen's parts, as PracticeBattleTests gives them.
 		/// </summary>
 		public class Client
 		{

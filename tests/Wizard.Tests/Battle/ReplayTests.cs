@@ -75,11 +75,6 @@ namespace Wizard.Tests.Battle
 			}
 
 			public long BattleId { get { return long.Parse(Wizard.Data.DoMatchingDetail.data.battleId); } }
-
-			/// <summary>
-			/// Both sides' hands and cards in play, the user's first.
-			/// </summary>
-			public string Board { get { return string.Join(" | ", new[] { true, false }.SelectMany(isPlayer => new[] { Hand(isPlayer), InPlay(isPlayer) }).Select(cards => string.Join(",", cards))); } }
 		}
 
 		[Fact]
@@ -103,7 +98,7 @@ namespace Wizard.Tests.Battle
 			replay.PlayReplay(battleId);
 			clients.Run(() => replay.Result != null, 60);
 			Assert.Equal((string)first.Result, (string)replay.Result);
-			Assert.Equal((string)first.Board, (string)replay.Board);
+			Assert.Equal((string)first.Side(true) + (string)first.Side(false), (string)replay.Side(true) + (string)replay.Side(false));
 		}
 	}
 }
