@@ -39,13 +39,23 @@ namespace WizardServer
         static readonly Dictionary<int, List<Replay>> replays = new Dictionary<int, List<Replay>>();
         static readonly List<(int, string)> sharedReplays = new List<(int, string)>();
 
+        // The battle type of each kind of matching that is not a free or ranked battle's.
+        static readonly Dictionary<string, DataMgr.BattleType> arenaTypes = new Dictionary<string, DataMgr.BattleType>
+        {
+            ["arena_two_pick_battle"] = DataMgr.BattleType.TWO_PICK,
+            ["arena_sealed_battle"] = DataMgr.BattleType.SEALED,
+            ["colosseum_battle"] = DataMgr.BattleType.COLOSSEUM_NORMAL,
+            ["colosseum_rank_battle"] = DataMgr.BattleType.COLOSSEUM_NORMAL,
+        };
+
         /// <summary>
-        /// A matched battle of that kind (its matching's API) is logged for its replay: a ranked kind's as
-        /// a ranked battle, any other's (free or arena) as a free one; an unlimited kind's in format 2.
+        /// A matched battle of that kind (its matching's API) is logged for its replay under its battle
+        /// type (an arena kind's, else ranked or free); an unlimited kind's in format 2.
         /// </summary>
         internal static BattleRoom Logged(BattleRoom room, string battleId, string kind)
         {
-            return Logged(room, battleId, kind.Contains("rank") ? DataMgr.BattleType.RANKBATTLE : DataMgr.BattleType.FREEBATTLE, kind.StartsWith("unlimited") ? 2 : 1);
+            DataMgr.BattleType type = arenaTypes.TryGetValue(kind, out DataMgr.BattleType arena) ? arena : kind.Contains("rank") ? DataMgr.BattleType.RANKBATTLE : DataMgr.BattleType.FREEBATTLE;
+            return Logged(room, battleId, type, kind.StartsWith("unlimited") ? 2 : 1);
         }
 
         /// <summary>
