@@ -90,10 +90,11 @@ namespace Wizard.Tests.Battle
 			second.Retire();
 			clients.Run(() => first.Result != null && second.Result != null);
 
-			// The first player's user, the program started again: its replay list names the battle, a win over the other's class.
+			// The first player's user, the program started again: its replay list names the battle first (the
+			// stand-in keeps the user's earlier battles of this process after it), a win over the other's class.
 			dynamic replay = clients.Start(typeof(ReplayClient), isAFirst ? 1001 : 1002, 1);
 			long battleId = first.BattleId;
-			Assert.Equal(new[] { battleId + " " + (isAFirst ? 2 : 1) + " True" }, (string[])replay.Replays());
+			Assert.Equal(battleId + " " + (isAFirst ? 2 : 1) + " True", ((string[])replay.Replays())[0]);
 
 			replay.PlayReplay(battleId);
 			clients.Run(() => replay.Result != null, 60);
