@@ -287,6 +287,8 @@ namespace WizardServer
         void StartTurn(Player player)
         {
             Send(player, new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
+            // A side that is away cannot tell the other that its turn starts (its client's TurnStart): the room does.
+            if (player.Connection == null) Send(Other(player), new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
             Watched?.Invoke(new Dictionary<string, object> { { "uri", "TurnStart" }, { "vid", player.ViewerId } });
         }
 

@@ -53,7 +53,7 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
-		public void AClientDroppedInTheBattleComesBackThroughTheTitleHoldingItsBoardAndTheOtherSidesNextPlayLandsOnIt()
+		public void AClientDroppedInTheBattleComesBackThroughTheTitleHoldingItsBoardAndTheOtherSidesPlaysLandOnItAndItsOnTheOther()
 		{
 			using var clients = new RealTimeClients();
 			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
@@ -61,24 +61,42 @@ namespace Wizard.Tests.Battle
 			var (first, second) = isAFirst ? (a, b) : (b, a);
 			int played = first.PlayAndEndTurn();
 			clients.Run(() => second.Turn == 2);
-			int[] hand = first.Hand(true), inPlay = first.InPlay(true), opponentHand = first.Hand(false);
 
-			// The first player's process ends in the other's turn; started again (the same viewer and
-			// save folder), its title takes it back to the battle.
+			// The first player's process ends in the other's turn; the other side plays and ends its
+			// turn, and sees the away side's turn start. Started again (the same viewer and save
+			// folder), the first player's title takes it back to the battle, as the other side holds it.
 			clients.Drop(first);
+			int answered = second.PlayAndEndTurn();
+			clients.Run(() => second.Turn == 3);
 			dynamic back = clients.Start(typeof(RealTimeClients.Client), isAFirst ? 1001 : 1002, isAFirst ? 1 : 2);
 			back.Recover();
-			clients.Run(() => back.Turn == 2);
-			Assert.Equal(hand, (int[])back.Hand(true));
-			Assert.Equal(inPlay, (int[])back.InPlay(true));
-			Assert.Equal(opponentHand, (int[])back.Hand(false));
-			Assert.Contains(played, inPlay);
-
-			// The other side plays and ends its turn: the card is in play on the recovered client, whose turn starts.
-			int answered = second.PlayAndEndTurn();
 			clients.Run(() => back.Turn == 3);
+			Assert.Equal((int[])second.Hand(false), (int[])back.Hand(true));
+			Assert.Equal((int[])second.InPlay(false), (int[])back.InPlay(true));
+			Assert.Equal((int[])second.Hand(true), (int[])back.Hand(false));
+			Assert.Contains(played, (int[])back.InPlay(true));
 			Assert.Contains(answered, (int[])back.InPlay(false));
 			Assert.True((bool)back.IsSelfTurn);
+
+			// The recovered client plays and ends its turn: the card is in play on the other side, whose turn starts.
+			int next = back.PlayAndEndTurn();
+			clients.Run(() => second.Turn == 4);
+			Assert.Contains(next, (int[])second.InPlay(false));
+			Assert.True((bool)second.IsSelfTurn);
+		}
+
+		[Fact]
+		public void AClientDroppedInTheBattleThatGivesItsRecoveryUpRetiresAsTheOtherSidesWin()
+		{
+			using var clients = new RealTimeClients();
+			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
+
+			// A's process ends; started again, its title's recovery dialog gives the battle up.
+			clients.Drop(a);
+			dynamic back = clients.Start(typeof(RealTimeClients.Client), 1001, 1);
+			back.Recover(true);
+			clients.Run(() => b.IsFinishAnswered && b.Result != null);
+			Assert.Equal("WIN (RETIRE)", (string)b.Result);
 		}
 
 		// Two clients (of the client type given, else the plain one), of classes 1 and 2, each starting the

@@ -113,9 +113,9 @@ namespace Wizard.Tests.Battle
 			public bool IsDealt { get { return Battle != null && Battle.GetCurrentPhase() is Wizard.Battle.Phase.NetworkMulliganPhase && Battle.BattlePlayer.HandCardList.Count == 3; } }
 
 			/// <summary>
-			/// The turn, once its start has been played.
+			/// The turn, once its start has been played (and a recovery's replay has ended).
 			/// </summary>
-			public int Turn { get { return Battle != null && Battle.VfxMgr.IsEnd ? Battle.CurrentTurn : -1; } }
+			public int Turn { get { return Battle != null && Battle.VfxMgr.IsEnd && !Battle.IsRecovery ? Battle.CurrentTurn : -1; } }
 
 			public bool IsSelfTurn { get { return Battle.BattlePlayer.IsSelfTurn; } }
 
@@ -162,10 +162,11 @@ namespace Wizard.Tests.Battle
 
 			/// <summary>
 			/// The title's recovery of the battle that the viewer was cut off from, as the program
-			/// runs it: the load, the recovery dialog's choice to go back, the recovery's
-			/// parameters, then the next scene, which makes the recovered battle.
+			/// runs it: the load, the recovery dialog's choice to go back (or to give it up, whose
+			/// battle then retires), the recovery's parameters, then the next scene, which makes the
+			/// recovered battle.
 			/// </summary>
-			public void Recover()
+			public void Recover(bool isGivenUp = false)
 			{
 				var load = new Wizard.Title.UserInfoRequest(UIManager.GetInstance());
 				load.Start();
@@ -173,7 +174,8 @@ namespace Wizard.Tests.Battle
 				var recovery = new Wizard.Title.BattleRecovery();
 				recovery.Start();
 				EngineLoop.Run(2);
-				UICamera.Notify(UnityEngine.Object.FindObjectOfType<DialogBase>().button1.gameObject, "OnClick", null);
+				var dialog = UnityEngine.Object.FindObjectOfType<DialogBase>();
+				UICamera.Notify(((UIButton)typeof(DialogBase).GetField(isGivenUp ? "_button2" : "_button1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).gameObject, "OnClick", null);
 				EngineLoop.RunUntil(() => { Thread.Sleep(2); return recovery.IsFinished; }, 3000);
 				new Wizard.Title.NextSceneSwitcher(null, null, null).Start();
 			}

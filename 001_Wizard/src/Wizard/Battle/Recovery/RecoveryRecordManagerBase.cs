@@ -42,11 +42,12 @@ namespace Wizard.Battle.Recovery
 		}
 
 		/// <summary>
-		/// Forgets the recorded battle.
+		/// Forgets the recorded battle; its kind stays (the title's recovery given up deletes the
+		/// record, then reads the kind to make the battle it retires from).
 		/// </summary>
 		public static void DeleteRecoveryFile()
 		{
-			foreach (var name in new[] { SINGLE_RECOVERY_FILE_NAME, TEMP_SINGLE_RECOVERY_FILE_NAME, NETWORK_RECOVERY_FILE_NAME, BATTLE_TYPE_FILE_NAME })
+			foreach (var name in new[] { SINGLE_RECOVERY_FILE_NAME, TEMP_SINGLE_RECOVERY_FILE_NAME, NETWORK_RECOVERY_FILE_NAME })
 			{
 				var path = RecordPath(name);
 				if (File.Exists(path))
