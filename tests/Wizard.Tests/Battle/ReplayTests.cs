@@ -67,13 +67,6 @@ namespace Wizard.Tests.Battle
 				replay.BattleResultControl = Object.FindObjectOfType<SBattleLoad>().BattleResultControl = new GameObject("BattleResult").AddComponent<BattleResultNewControl>();
 			}
 
-			static void Connect(BaseTask task)
-			{
-				bool isAnswered = false;
-				global::Cute.Toolbox.NetworkManager.StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(task, code => isAnswered = true));
-				LoopbackServer.RunUntil(() => isAnswered);
-			}
-
 			public long BattleId { get { return long.Parse(Wizard.Data.DoMatchingDetail.data.battleId); } }
 		}
 

@@ -33,9 +33,7 @@ namespace Wizard.Tests.RoomMatch
 		public RoomClient(int viewerId, int classId) : base(viewerId, classId)
 		{
 			// The title's load: the player's profile, which the room shows.
-			bool isLoaded = false;
-			global::Cute.Toolbox.NetworkManager.StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(new LoadTask(), code => isLoaded = true));
-			EngineLoop.RunUntil(() => { System.Threading.Thread.Sleep(2); return isLoaded; }, 3000);
+			Connect(new LoadTask());
 			_store = new GameObject("Prefabs");
 			_store.SetActive(false);
 			// The UI manager's footer, fade, touch guard, view root and the loading screens of a view change, the room and the matching.
@@ -71,6 +69,14 @@ namespace Wizard.Tests.RoomMatch
 			}
 			var views = (IDictionary)typeof(UIManager).GetField("UIBaseList", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UIManager.GetInstance());
 			views[UIManager.ViewScene.Room] = root.GetComponent<RoomRoot>();
+		}
+
+		// The task's request, answered.
+		protected static void Connect(BaseTask task)
+		{
+			bool isAnswered = false;
+			global::Cute.Toolbox.NetworkManager.StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(task, code => isAnswered = true));
+			LoopbackServer.RunUntil(() => isAnswered);
 		}
 
 		/// <summary>
