@@ -163,16 +163,22 @@ namespace WizardServer
                 return false;
             }
             player.Connection = connection;
+            return IsNewNumber(ref player.PubSeq, pubSeq);
+        }
+
+        // True unless the message's number (pubSeq) was taken already; the last number taken moves on to it.
+        internal static bool IsNewNumber(ref int last, object pubSeq)
+        {
             if (pubSeq == null)
             {
                 return true;
             }
             int number = Convert.ToInt32(pubSeq);
-            if (number <= player.PubSeq)
+            if (number <= last)
             {
                 return false;
             }
-            player.PubSeq = number;
+            last = number;
             return true;
         }
 

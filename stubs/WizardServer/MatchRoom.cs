@@ -155,17 +155,7 @@ namespace WizardServer
         static bool IsNew(Member member, SocketIOConnection connection, Dictionary<string, object> message)
         {
             member.Connection = connection;
-            if (!message.TryGetValue("pubSeq", out object pubSeq))
-            {
-                return true;
-            }
-            int number = Convert.ToInt32(pubSeq);
-            if (number <= member.PubSeq)
-            {
-                return false;
-            }
-            member.PubSeq = number;
-            return true;
+            return BattleRoom.IsNewNumber(ref member.PubSeq, message.TryGetValue("pubSeq", out object pubSeq) ? pubSeq : null);
         }
 
         void ReceiveRoomMessage(Member member, string uri, Dictionary<string, object> message)
