@@ -96,8 +96,11 @@ public class AreaSelInfo : MonoBehaviour
 			this._cardDetail.IsShowVoiceButton = true;
 			this._cardDetail.IsShowEvolutionButton = true;
 		}
-		// The list is cleared without destroying the old slot objects, so each load adds 3 more
-		// children under _tableRoot.
+		// The old slot objects are destroyed before the list is cleared and 3 new slots are made.
+		for (int i = 0; i < this._clearRewardList.Count; i++)
+		{
+			UnityEngine.Object.Destroy(this._clearRewardList[i].gameObject);
+		}
 		this._clearRewardList.Clear();
 		for (int i = 0; i < 3; i++)
 		{
