@@ -237,6 +237,12 @@ public class AreaSelectBG
     {
       texture.gameObject.SetActive( false );
     }
+    foreach ( int index in BG_EXTRA_TEXTURE_INDEX )
+    {
+      _BGTexture[ index ].gameObject.SetActive( true );
+    }
+    _extraBgActive = false;
+    _changeChapterFirstCall = true;
 
     _loadedResources.Add( GetMapEffectPath( sectionData, isFetch: false ) );
 
@@ -278,6 +284,9 @@ public class AreaSelectBG
       }
 
       path = Cute.Toolbox.ResourcesManager.GetAssetTypePath( BG_EXTRA_EFFECT_PATH, Cute.ResourcesManager.AssetLoadPathType.Effect2D, isFetch: true );
+      if ( _extraTextureEffect != null ) {
+        GameObject.Destroy( _extraTextureEffect );
+      }
       _extraTextureEffect = GameObject.Instantiate( Cute.Toolbox.ResourcesManager.LoadObject(path) ) as GameObject;
       _extraTextureEffect.transform.parent = _areaSelectUI.transform;
       _extraTextureEffect.SetActive( false );
@@ -286,6 +295,9 @@ public class AreaSelectBG
     }
 
     path = GetMapEffectPath( _sectionData, isFetch: true );
+    if ( _bgEffect != null ) {
+      GameObject.Destroy( _bgEffect.gameObject );
+    }
     _bgEffect = GameObject.Instantiate( Cute.Toolbox.ResourcesManager.LoadObject(path) as GameObject ).GetComponent<ParticleSystem>();
 
     // Reparenting changes the scale, so the prefab's own local scale is restored after it.
