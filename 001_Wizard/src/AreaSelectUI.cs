@@ -782,7 +782,7 @@ public class AreaSelectUI : UIBase
         _selectStoryEnemyClassId = SelectStoryInfoData._enemyClassId;
 
         // A default deck is stored as its class ID plus 90 instead of a real deck ID.
-        _selectStoryDeckId = deck.IsDefaultDeck() ? SelectStoryClassId + 90 : deck.GetDeckID();
+        _selectStoryDeckId = deck.IsDefaultDeck() ? deck.GetDeckClassID() + 90 : deck.GetDeckID();
     }
 
     private void ChangeSceneForScenario()
