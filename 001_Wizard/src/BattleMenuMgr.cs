@@ -183,9 +183,9 @@ public class BattleMenuMgr : MonoBehaviour
 		//ランク
 		if( dataMgr.m_BattleType != DataMgr.BattleType.PRACTICE && dataMgr.m_BattleType != DataMgr.BattleType.STORY )
 		{
-			// The network rank is also used when no rank texture has been assigned yet. The rank
+			// The network rank is used only when watching a battle. The rank
 			// is padded to two digits, so rank 7 loads "07".
-			if (GameMgr.GetIns().IsWatchBattle || UserPanelP.textures[2].mainTexture == null) {
+			if (GameMgr.GetIns().IsWatchBattle) {
 				UserPanelP.textures[2].mainTexture = Cute.Toolbox.ResourcesManager.LoadObject(Cute.Toolbox.ResourcesManager.GetAssetTypePath(networkUserInfoData.GetSelfRank().ToString("00"),Cute.ResourcesManager.AssetLoadPathType.RankIcon_S, true), true, false) as Texture;
 			} else {
 				Wizard.PlayerStaticData.AttachUserRankTexture(UserPanelP.textures[2], Wizard.PlayerStaticData.RankTexSize.S);
