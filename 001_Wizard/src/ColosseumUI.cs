@@ -452,9 +452,10 @@ public class ColosseumUI : ArenaUIBase
                     isBattleReady = true;
 
                     // BattleResultList.Count is the index of the next match, so the button label
-                    // reuses that orb's title text. This assumes fewer results than orbs; a full
-                    // list would index past the array.
-                    BattleBtnObj.labels[0].text = Data.SystemText.Get("Colosseum_0087", BattleOrbs[Data.ArenaData.ColosseumData.BattleResultList.Count].labels[0].text);
+                    // reuses that orb's title text. When every orb has a result, the label is left
+                    // for the result step to set.
+                    if (Data.ArenaData.ColosseumData.BattleResultList.Count < BattleOrbs.Length)
+                        BattleBtnObj.labels[0].text = Data.SystemText.Get("Colosseum_0087", BattleOrbs[Data.ArenaData.ColosseumData.BattleResultList.Count].labels[0].text);
 
                     UIManager.GetInstance().ShowFooterMenu(true);
 
