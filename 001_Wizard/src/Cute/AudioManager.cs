@@ -697,7 +697,7 @@ namespace Cute
 
 				//Bgmを流したら保存する値
 				_cueId = cueId;
-				_bgmCue	= string.Empty;
+				_bgmCue	= cueSheet;
 			}
 			else
 			{
@@ -713,9 +713,10 @@ namespace Cute
 		/// <param name="bgmId">BGMのID</param>
 		public void StopBgm(int bgmId = 0)
 		{
-			// Clearing _bgmName on every stop lets PlayBgmFromName restart the same cue
-			// afterwards.
+			// Clearing _bgmName and _bgmCue on every stop lets PlayBgmFromName and PlayBgmFromId
+			// restart the same cue afterwards.
 			_bgmName = string.Empty;
+			_bgmCue = string.Empty;
 			_bgm[bgmId].Stop();
 		}
 
@@ -816,6 +817,7 @@ namespace Cute
 				player.SetFadeOutTime(0);
 
 				se.Play(seData._cueName);
+				_playingSe[number] = seData;
 				return number;
 			}
 			else
@@ -845,6 +847,7 @@ namespace Cute
 					_se[i].loop = loop;
 
 					_se[i].Play(cueId);
+					_playingSe[i] = new SoundData(cueName, cueName, cueId);
 
 					return i;
 				}
@@ -911,13 +914,14 @@ namespace Cute
 					_se[i].loop = loop;
 
 					_se[i].Play(cueId);
+					_playingSe[i] = new SoundData(cueName, cueName, cueId);
 					return i;
 				}
 			}
 			return -1;
 		}
 
-		public void StopSe(int index, float fadeout = SE_FADE_TIME * 1000.0f)
+		public void StopSe(int index, float fadeout = SE_FADE_TIME)
 		{
 			// Out-of-range indices, including the -1 the play methods return, are ignored.
 			if ((index < 0) || (index >= _seSourceCount))
@@ -937,7 +941,7 @@ namespace Cute
 		/// 指定したキューネームのSEを終了させる
 		/// </summary>
 		/// <param name="cuename"></param>
-		public void StopSe(string cuename, float fadeout = SE_FADE_TIME * 1000.0f)
+		public void StopSe(string cuename, float fadeout = SE_FADE_TIME)
 		{
 			for (int i = 0; i < _se.Length; i++)
 			{
@@ -954,7 +958,7 @@ namespace Cute
 		/// <summary>
 		/// 再生してるSEをすべて終了する
 		/// </summary>
-		public void StopSeAll(float fadeout = SE_FADE_TIME * 1000.0f)
+		public void StopSeAll(float fadeout = SE_FADE_TIME)
 		{
 			for (int i = 0; i < _seSourceCount; i++)
 			{
@@ -1154,6 +1158,7 @@ namespace Cute
 					// Seconds become milliseconds, so 0.5f gives 500.
 					_se[ i ].player.SetFadeInTime( (int)( fadeInfime * 1000.0f ) );
 					_se[ i ].Play( seName );
+					_playingSe[ i ] = new SoundData( acbName, seName, -1 );
 					return i;
 				}
 			}
@@ -1220,7 +1225,7 @@ namespace Cute
 			_voice[voiceId].Play(cueName);
 		}
 
-		public void StopVoice(int voiceId, float fadetout = 500.0f)
+		public void StopVoice(int voiceId, float fadetout = 0.5f)
 		{
 			CriAtomSource cueSource = _voice[voiceId];
 			if (cueSource != null && cueSource.player != null)
