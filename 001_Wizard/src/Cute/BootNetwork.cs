@@ -75,10 +75,10 @@ namespace Cute
         public void SetupNetworkLanguage()
         {
             string strLang = Toolbox.SavedataManager.GetString("LANG_SETTING", string.Empty);
-            // Any saved value other than "Jpn", including none on first run, wipes the downloaded
-            // asset files and the bundle cache. The key is then overwritten with the current text
-            // language, so a non-Jpn language clears them on every boot.
-            if (strLang != "Jpn")
+            // A saved value that differs from the current text language, including none on first
+            // run, wipes the downloaded asset files and the bundle cache. The key is then
+            // overwritten with the current text language.
+            if (strLang != CustomPreference.GetTextLanguage())
             {
                 Toolbox.AssetManager.ClearAllAssetFile();
                 Toolbox.AssetManager.ClearAssetCacheAssetBundle();
