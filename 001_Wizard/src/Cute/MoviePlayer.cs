@@ -22,9 +22,15 @@ namespace Cute
                 return;
             }
 
-            // Polled every frame. CallbackStart fires on the first frame seen in Playing. On
-            // PlayEnd, Stop runs first and then CallbackEnd fires.
-            switch (_movieController.player.status) {
+            // Polled every frame. CallbackReady fires on the first frame seen in Ready or Playing.
+            // CallbackStart fires on the first frame seen in Playing. On PlayEnd, Stop runs first
+            // and then CallbackEnd fires.
+            Player.Status status = _movieController.player.status;
+            if ((status == Player.Status.Ready || status == Player.Status.Playing) && CallbackReady != null) {
+                CallbackReady();
+                CallbackReady = null;
+            }
+            switch (status) {
                 case Player.Status.Playing:
                     if (CallbackStart != null) {
                         CallbackStart();
@@ -47,12 +53,8 @@ namespace Cute
             _movieController.player.SetFile(null, filePath);
             _movieController.player.Prepare();
 
-            // Fires right after Prepare is requested, without waiting for status Ready. IsReady
+            // CallbackReady fires from Update once the player reaches status Ready. IsReady
             // reports that state.
-            if (CallbackReady != null) {
-                CallbackReady();
-                CallbackReady = null;
-            }
         }
 
         public void Play() {
@@ -104,7 +106,11 @@ namespace Cute
         }
 
         public int GetCurrentSeekPercent() {
-            return GetSeekPosition() * 100 / GetDuration();
+            int duration = GetDuration();
+            if (duration <= 0) {
+                return 0;
+            }
+            return GetSeekPosition() * 100 / duration;
         }
 
         public void SeekTo( int seek ) {
