@@ -50,6 +50,7 @@ namespace Cute
 
 			while (criAtomServer == null) {
 				yield return null;
+				criAtomServer = GetCriAtomServerInstanceViaReflection ();
 			}
 
 			// Handlers are removed again in OnDestroy so the server does not keep calling a
