@@ -1328,11 +1328,13 @@ public class DetailPanelControl : CardDetailBase
         }
         else
         {
-            // A new non-log request for the same asset stops the in-flight load and drops its
-            // queued callbacks, so only the latest requester's header is applied; battle-log
-            // headers skip this and join the existing queue instead.
+            // A new non-log request for the same asset stops the in-flight load and restarts it,
+            // keeping its queued callbacks ahead of the new one, so the latest requester's header
+            // is applied last; battle-log headers skip this and join the existing queue instead.
+            List<Action> pendingActions = null;
             if (!isBattleLogHeader && loadHeaderCoroutine.ContainsKey(cardAssetPath))
             {
+                pendingActions = loadHeaderCoroutine[cardAssetPath]._actions;
                 Coroutine stopCoroutine = loadHeaderCoroutine[cardAssetPath]._coroutine;
                 BattleCoroutine.GetInstance().StopCoroutine(stopCoroutine);
                 loadHeaderCoroutine.Remove(cardAssetPath);
@@ -1354,6 +1356,10 @@ public class DetailPanelControl : CardDetailBase
             else
             {
                 CoroutineActions coroutineActions = new CoroutineActions(onLoadHeader);
+                if (pendingActions != null)
+                {
+                    coroutineActions._actions.InsertRange(0, pendingActions);
+                }
                 coroutineActions._coroutine = BattleCoroutine.GetInstance().StartCoroutine(resMgr.LoadAssetAsync(cardAssetPath, () =>
                 {
                     foreach (Action action in coroutineActions._actions)
