@@ -469,6 +469,11 @@ public class EffectMgr
 						this._latestEffectObjList.Add( effect );
 					}
 				}
+				else
+				{
+					// The row is dropped so the detail list stays aligned with effectObjList.
+					effectDetailList.RemoveAt( key-- );
+				}
 			}
 			
 			// The extra copies are cloned from the first instance only after its materials are
@@ -1071,6 +1076,7 @@ public class EffectMgr
 	// 常停止系
 	public Effect Start( EffectType type, float posX, float posY )
 	{
+		this._lastCacheEffect = null;
 		for( var count = 0; count < this._effectList.Count; count++ )
 		{
 			if ( this._effectList[ count ].GetEffectType() == type && 
@@ -1092,7 +1098,11 @@ public class EffectMgr
 		
 		// Reached only when every pooled effect of this type is on; the first matching entry is
 		// then stopped and replayed. If the pool holds no effect of this type, _lastCacheEffect is
-		// still null here and the call throws.
+		// still null here and the call returns null.
+		if( this._lastCacheEffect == null )
+		{
+			return null;
+		}
 		this._lastCacheEffect.Stop(); //EffectはStop()
 		this._lastCacheEffect.Play( posX, posY, 0.0f );
 		
