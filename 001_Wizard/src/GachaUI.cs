@@ -984,9 +984,9 @@ public class GachaUI : UIBase
             // 結果ダイアログを閉じた時に出すので、フラグを下げる
             needTutorialTips = false;
 
-            // This replaces the handler assigned above. CloseResultWindowEnd no longer runs when
-            // this dialog closes, and ShowTutorialFinishTips runs instead.
-            dia.OnClose = ShowTutorialFinishTips;
+            // Added to the handler assigned above, so CloseResultWindowEnd still runs when this
+            // dialog closes, followed by ShowTutorialFinishTips.
+            dia.OnClose += ShowTutorialFinishTips;
             UIManager.GetInstance().closeInSceneCenterLoading(true, false);
         }
 
