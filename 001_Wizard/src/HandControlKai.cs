@@ -26,7 +26,8 @@ public class HandControlPlayer : HandControl {
         if(GameMgr.GetIns().IsWatchBattle) {
             var battleMgr = BattleMgrBase.GetIns() as NetworkWatchBattleMgr;
             if(battleMgr.IsHandCardInvisible) {
-                BattleMgrBase.GetIns().VfxMgr.RegisterImmediateVfx(new CanNotTouchCardVfx());
+                _canNotTouchCardVfx = new CanNotTouchCardVfx();
+                BattleMgrBase.GetIns().VfxMgr.RegisterImmediateVfx(_canNotTouchCardVfx);
             }
             _handVisible = battleMgr.IsHandCardInvisible ? HandVisible.Hidden : HandVisible.Visible;
         } else {
