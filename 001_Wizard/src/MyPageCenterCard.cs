@@ -147,8 +147,8 @@ public class MyPageCenterCard : MonoBehaviour
 			UnityEngine.Object.Destroy(detailCards[j].CardObj);
 			detailCards[j] = null;
 		}
-		// Shows the card the menu currently has selected, which may be -1; settingCard does not
-		// reject negative indices.
+		// Shows the card the menu currently has selected, which may be -1; settingCard ignores
+		// negative indices.
 		this.settingCard(cardIndex, false);
 		yield break;
 	}
@@ -299,7 +299,7 @@ public class MyPageCenterCard : MonoBehaviour
 	/// </summary>
 	private void settingCard(int nowIndex, bool forceGraphicChange = false)
 	{
-		if (nowIndex >= this._cardList.Count)
+		if (nowIndex < 0 || nowIndex >= this._cardList.Count)
 		{
 			return;
 		}
