@@ -131,9 +131,11 @@ public class MyPageItem : MonoBehaviour
 				pos[i] = _cardPanelList[i].SavePosition();
 			}
 
-			// This throws when panels exist but no animation is assigned. The guard only skips it
-			// when the panel list is empty.
-			CardAnimation.UpdateCardPanelDefaultPosition(pos);
+			// Positions are handed to the animation only when one is assigned.
+			if (CardAnimation != null)
+			{
+				CardAnimation.UpdateCardPanelDefaultPosition(pos);
+			}
 		}
 	}
 
