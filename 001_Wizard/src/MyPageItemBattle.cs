@@ -801,6 +801,11 @@ public class MyPageItemBattle : MyPageItem
         // The format and rule come from the player's last saved choices, replacing the defaults
         // set in OnPushRoomCreateButton.
         _roomCreateSetting.Format = (Format)PlayerPrefsWrapper.GetValue(PlayerPrefsWrapper.ROOM_MATCH_FORMAT);
+        // A saved Rotation format is moved to Unlimited while Rotation rooms are under maintenance.
+        if (Data.MyPage.data != null && Data.MyPage.data.maintenance_code_list.Contains(NetworkDefine.MAINTENANCE_TYPE.ROOM_ROTATION) && _roomCreateSetting.Format == Format.Rotation)
+        {
+            _roomCreateSetting.Format = Format.Unlimited;
+        }
         _roomCreateSetting.Rule = RoomMatch.RoomRuleSelectDialog.GetLastRule(PlayerPrefsWrapper.LAST_ROOM_MATCH_RULE, _roomCreateSetting.Rule);
 
         RoomMatch.RoomRuleSelectDialog selectDialog;
