@@ -305,13 +305,17 @@ public class MyPageItemHome : MyPageItem
                 break;
         }
         // The next notification is chained from the dialog's close; Info makes no dialog, so
-        // nothing is chained after it.
+        // the next one starts at once.
         if (isCheckNextNotification && this._notificationMask != 0 && dia != null)
         {
             dia.OnClose = delegate()
             {
                 base.StartCoroutine(this.ShowNextNotification());
             };
+        }
+        else if (isCheckNextNotification && this._notificationMask != 0)
+        {
+            base.StartCoroutine(this.ShowNextNotification());
         }
         yield break;
     }
