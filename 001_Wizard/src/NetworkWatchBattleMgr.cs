@@ -700,7 +700,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
 
             // Captured once when selected; if the hand is laid out again while lifted, a reset
             // goes back to this old spot.
-            OriginalPos = cardBase.BattleCardView.CardWrapObject.transform.position;
+            OriginalPos = cardBase.BattleCardView.CardWrapObject.transform.localPosition;
             // The owner's card lifts up 45 units and the guest's card moves down 45, toward the
             // middle of the screen for each side. For example y 100 becomes 145 for the owner and
             // 55 for the guest.
@@ -728,7 +728,7 @@ public class NetworkWatchBattleMgr : NetworkBattleManagerBase
 
         public void ResetOriginalPosition()
         {
-            CardBase.BattleCardView.CardWrapObject.transform.position = OriginalPos;
+            CardBase.BattleCardView.CardWrapObject.transform.localPosition = OriginalPos;
         }
 
         private VfxBase CreateVfxMoveHandCard(GameObject cardObj, Vector3 position)
