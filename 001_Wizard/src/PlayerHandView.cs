@@ -120,10 +120,7 @@ public class PlayerHandView : HandViewBase
         {
             RearrangeHand(WATCH_REARRANGE_TIME);
         }));
-        vfxPlayer.Register(InstantVfx.Create(() =>
-        {
-            WaitVfx.Create(WATCH_REARRANGE_TIME);
-        }));
+        vfxPlayer.Register(WaitVfx.Create(WATCH_REARRANGE_TIME));
         vfxPlayer.Register(InstantVfx.Create(() =>
         {
             // The 50-unit lift is taken from the card's y when this step runs, not when the vfx
