@@ -163,8 +163,8 @@ public class RankMatchUI : UIBase {
 		var DefDeck = GameMgr.GetIns().GetDataMgr().GetSelectDefDeck();
 		var battleType = GameMgr.GetIns().GetDataMgr().m_BattleType;
 
-		// PRACTICE and any unlisted type leave _matchingInstance null, and the cancel handler and
-		// the SetActive call below would then throw on it.
+		// PRACTICE and any unlisted type leave _matchingInstance null, and the SetActive call
+		// below then hides the cancel button.
 		switch(battleType)	{
 			case DataMgr.BattleType.FREEBATTLE:
 				_matchingInstance = new Matching_Free();	// フリー
@@ -235,7 +235,7 @@ public class RankMatchUI : UIBase {
 			_matchingInstance.QuitMatching(true);
 		}));
 		// Overrides the unconditional activation above once the matching mode is known.
-		CancelButton.gameObject.SetActive(_matchingInstance.isDisplayCancelButton);
+		CancelButton.gameObject.SetActive(_matchingInstance != null && _matchingInstance.isDisplayCancelButton);
 
         // 経験値表示
         UIManager.CharaExps charaExps = UIManager.GetInstance().GetClassCharaExps(NowClassId);
