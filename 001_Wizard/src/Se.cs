@@ -276,7 +276,7 @@ public class Se
 	}
 
 	// ※演出シートの指定でがあるとはいえこれで行くしかない。
-	private void AddSeCueSheetPlay(TYPE SeType)
+	private void AddSeCueSheetPlay(TYPE SeType, bool loop = false)
 	{
 		int type = (int)SeType;
 		string cuesheet = "preinstall";
@@ -320,7 +320,7 @@ public class Se
 
 		// An unloaded type throws KeyNotFoundException here; Play and PlayLoop catch it and log
 		// it.
-		Cute.Toolbox.AudioManager.PlaySeFromName( cuesheet, m_AudioData[ SeType ], false );
+		Cute.Toolbox.AudioManager.PlaySeFromName( cuesheet, m_AudioData[ SeType ], loop );
 	}
 
 	public void Play(TYPE SeType)
@@ -353,14 +353,13 @@ public class Se
 	}
 
 	/// <summary>
-	/// Goes through the same call as Play with loop set to false, so the effect does not repeat on
-	/// its own.
+	/// Goes through the same call as Play with loop set to true, so the effect repeats on its own.
 	/// </summary>
 	public void PlayLoop(TYPE SeType)
 	{
 		try
 		{
-			AddSeCueSheetPlay(SeType);
+			AddSeCueSheetPlay(SeType, true);
 		}
 		catch
 		{
