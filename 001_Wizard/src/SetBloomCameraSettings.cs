@@ -3,12 +3,14 @@ using UnityStandardAssets.ImageEffects;
 
 public class SetBloomCameraSettings : MonoBehaviour {
 
+	RenderTexture renderTexture;
+
 	/// <summary>
 	/// Sized to the screen at Awake. Depth 0 gives no depth buffer.
 	/// </summary>
 	void Awake()
 	{
-		RenderTexture renderTexture = new RenderTexture( Screen.width , Screen.height ,  0 , RenderTextureFormat.Default );
+		renderTexture = new RenderTexture( Screen.width , Screen.height ,  0 , RenderTextureFormat.Default );
 		renderTexture.Create();
 
 		// Camera output goes into the texture, and the parent BloomOptimized reads it as its
@@ -22,6 +24,16 @@ public class SetBloomCameraSettings : MonoBehaviour {
 
 	void OnEnable()
 	{
+	}
+
+	void OnDestroy()
+	{
+		if ( renderTexture != null )
+		{
+			renderTexture.Release();
+			Destroy( renderTexture );
+			renderTexture = null;
+		}
 	}
 
 }
