@@ -19,9 +19,8 @@ public class SkillTargetHealingCardFilter : ISkillTargetFilter {
       return result;
     }
     foreach (var info in battlePlayerInfos) {
-      // Each pass replaces the result, so only the last player info decides which side's healed
-      // cards are returned.
-      result = option.HealingCards.Where(c => c.IsPlayer == info.IsPlayer);
+      // Each pass adds the healed cards on that player info's side to the result.
+      result = result.Concat(option.HealingCards.Where(c => c.IsPlayer == info.IsPlayer));
     }
     return result;
   }
