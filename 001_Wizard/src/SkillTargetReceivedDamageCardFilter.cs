@@ -19,9 +19,8 @@ public class SkillTargetReceivedDamageCardFilter : ISkillTargetFilter {
       return result;
     }
     foreach (var info in battlePlayerInfos) {
-      // Each pass replaces the result, so only the last player info decides which side's damaged
-      // cards are returned.
-      result = option.DamageCards.Where(c => c.IsPlayer == info.IsPlayer);
+      // Each pass adds the damaged cards on that player info's side to the result.
+      result = result.Concat(option.DamageCards.Where(c => c.IsPlayer == info.IsPlayer));
     }
     return result;
   }
