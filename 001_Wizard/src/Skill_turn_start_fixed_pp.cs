@@ -52,6 +52,7 @@ public class Skill_turn_start_fixed_pp : SkillBase
                 UpdateClassBuffIfActive(buffInfoSet._targetCard);
             }
         }
+        buffInfoContainer.Clear();
         return NullVfxWithLoading.GetInstance();
     }
 }
