@@ -603,7 +603,7 @@ public class TwoPickUI : ArenaUIBase
             }
             return;
         }
-        else if (battleNum == maxBattle)
+        else if (battleNum == maxBattle || isRetire)
         {
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
