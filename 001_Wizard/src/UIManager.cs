@@ -3542,7 +3542,11 @@ public class UIManager : MonoBehaviour, IManager {
 	{
 		VideoHostingUtil.CheckVideoHostingAndExecAction(() =>
 		{
-			if(webviewtype == WebViewType.ANNOUNCE)
+			if(!string.IsNullOrEmpty(directOpenUrl))
+			{
+				ShowDialogUrl(Data.SystemText.Get(GetWebViewDialogTitleId(webviewtype)), directOpenUrl);
+			}
+			else if(webviewtype == WebViewType.ANNOUNCE)
 			{
 				OpenBrowserInsteadOfWebView(webviewtype, new string[] { announceId });
 			}
