@@ -224,6 +224,11 @@ public class UITweenAlpha : MonoBehaviour
             return;
         }
 
+        if (!_initialized)
+        {
+            Initialize();
+        }
+
         if (_curve == null)
         {
             return;
