@@ -191,7 +191,7 @@ public class UIWrapVariableContentVertical : UIWrapContent {
             int checkIndex = maxIndexTop - i;
             tmpPos += ItemParamList [checkIndex].Size;
             // 余っている場合
-            if(tmpPos > renge){
+            if(tmpPos >= renge){
                 drawIndex = checkIndex;
                 break;
             }
