@@ -34,8 +34,8 @@ public class VoiceDictionaries {
     public VoiceDictionaries(int cardId, CardMaster.UseType cardMasterUseType) {
         var cardParameter = CardMaster.GetInstance(cardMasterUseType).GetCardParameterFromId(cardId);
 
-        // An unknown card leaves every dictionary null. GetVoiceId then dereferences playVoices,
-        // so the lookup needs a card that exists.
+        // An unknown card leaves every dictionary null. GetVoiceId then skips the null dictionaries
+        // and yields an empty id.
         if (cardParameter != null) {
             // プレイ
             VoiceDictionary.SettingVoiceData(ref this.playVoices, (!string.IsNullOrEmpty(cardParameter.PlayVoice)) ? cardParameter.PlayVoice : string.Empty);
@@ -54,6 +54,9 @@ public class VoiceDictionaries {
 
     // "_" で分割した先頭を取得
     private bool GetVoiceIDBeforeUnderBar(VoiceDictionary dic, ref string retVoiceID) {
+        if (dic == null) {
+            return false;
+        }
         var voiceList = dic.GetAllVoiceList();
         if (voiceList.Length <= 0) {
             return false;
