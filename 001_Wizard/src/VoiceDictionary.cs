@@ -122,7 +122,7 @@ public class VoiceDictionary
             // The classification runs on the raw entry, with any "{wait}" suffix still attached.
             if (IsConvVoice(targetVoiceId))
             {
-                var comvoName = targetVoiceId.Split(new[] { "_" }, StringSplitOptions.None);
+                var comvoName = _parsedVoice[i].Voice.Split(new[] { "_" }, StringSplitOptions.None);
                 var convoIdNameIndex = comvoName.Length - 1;
                 var convoCardID = int.Parse(comvoName[convoIdNameIndex]);
                 // "_4_" entries go into the enemy list together with "_7_". Everything else that
