@@ -359,8 +359,12 @@ namespace Wizard
                     else
                     {
                         // When every burial candidate is already chosen or planned for play, the
-                        // first one not yet chosen is used.
-                        skillTargets.Add(burialSelectTargets.First(c => !skillTargets.Contains(c)));
+                        // first one not yet chosen is used, if any.
+                        BattleCardBase fallbackTarget = burialSelectTargets.FirstOrDefault(c => !skillTargets.Contains(c));
+                        if (fallbackTarget != null)
+                        {
+                            skillTargets.Add(fallbackTarget);
+                        }
                     }
                 }
 
