@@ -60,9 +60,9 @@ namespace Wizard
             CutOrClippingValue = null;
             ClippingRange = null;
 
-            // Fewer than four expressions are rejected, although a target plus a type without a
+            // Fewer than two expressions are rejected, since a target plus a type without a
             // value needs only two.
-            if (_exprList.Count < 4)
+            if (_exprList.Count < 2)
             {
                 return;
             }
