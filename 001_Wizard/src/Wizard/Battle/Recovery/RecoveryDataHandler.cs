@@ -681,6 +681,7 @@ namespace Wizard.Battle.Recovery
 		
 		private void AckToComplete(Dictionary<string, object> objs)
 		{
+			StopTimeOut();
 			ToolboxGame.RealTimeNetworkBattle.OnAck -= AckToComplete;
 			OnCompleteRecovery.Call();
 		}
