@@ -101,7 +101,7 @@ namespace Wizard.Battle.Recovery
         {
             get
             {
-                long time = long.Parse(DateTime.Now.ToLongTimeString());
+                long time = long.Parse(DateTime.Now.ToString("HHmmss"));
                 return time;
             }
         }
