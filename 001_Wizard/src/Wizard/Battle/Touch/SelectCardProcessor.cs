@@ -259,11 +259,11 @@ namespace Wizard.Battle.Touch
                         if (this.UseDetailShortcutDoubleClick())
                         {
                             this.HideAlert();
-                            // This runs after StopMovingHandCard, so the second argument depends
-                            // on whether the card is still in the hand at this point.
+                            // The second argument is whether the cursor is on the left half of
+                            // the screen.
                             this._touchControl.StartOpenHandDetail(
                                 this._actCard,
-                                !this._actCard.IsInHand && Input.mousePosition.x < Screen.width / 2f);
+                                Input.mousePosition.x < Screen.width / 2f);
                         }
                     }
                 }
