@@ -428,13 +428,14 @@ namespace Wizard.Battle.Touch
 
 		protected virtual void SetTouchable(bool enable)
 		{
-			// Passing true creates the blocking overlay only if none exists yet. Passing false, or
-			// true while one already exists, ends the current overlay.
-			if (enable && _canNotTouchCardVfx == null)
+			// Passing false creates the blocking overlay only if none exists yet. Passing true ends
+			// the current overlay.
+			if (!enable && _canNotTouchCardVfx == null)
 			{
 				_canNotTouchCardVfx = new CanNotTouchCardVfx();
+				_battleManager.VfxMgr.RegisterImmediateVfx(_canNotTouchCardVfx);
 			}
-			else if (_canNotTouchCardVfx != null)
+			else if (enable && _canNotTouchCardVfx != null)
 			{
 				_canNotTouchCardVfx.End();
 				_canNotTouchCardVfx = null;
