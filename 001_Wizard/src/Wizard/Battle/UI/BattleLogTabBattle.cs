@@ -5,9 +5,9 @@ namespace Wizard.Battle.UI
 	public class BattleLogTabBattle : BattleLogTabBase
 	{
 		private void Start() {
-			// Compares a's sibling index against b's numeric name, so every child name must parse
+			// Compares a's numeric name against b's numeric name, so every child name must parse
 			// as an int or Reposition throws.
-			LogGrid.onCustomSort = (a, b) => a.GetSiblingIndex().CompareTo(int.Parse(b.gameObject.name));
+			LogGrid.onCustomSort = (a, b) => int.Parse(a.gameObject.name).CompareTo(int.Parse(b.gameObject.name));
 		}
 
 		public override void Show() {
