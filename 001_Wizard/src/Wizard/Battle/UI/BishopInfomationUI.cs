@@ -160,7 +160,7 @@ namespace Wizard.Battle.UI
 
                         list[i].BattleCardView.AttachChild("BishopSummonInfomation_" + j, obj, false);
 
-                        string cardId = list[i].BaseParameter.SummonTokenId[j].ToString();
+                        string cardId = GetSummonCard(list[i])[j].ToString();
 
                         obj.transform.Find("Infomation/Cost").Find("Label").gameObject.GetComponent<UILabel>().text
                             = CardMaster.GetInstanceForBattle().GetCardParameterFromId(int.Parse(cardId)).Cost.ToString();
