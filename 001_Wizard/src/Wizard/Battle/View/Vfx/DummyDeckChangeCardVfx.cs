@@ -41,14 +41,14 @@ namespace Wizard.Battle.View.Vfx
                 for (int i = 0; i < changeAll; i++)
                 {
                     // Cards are re-enabled from the end of the inactive block backwards. When it
-                    // runs out, AddDeckCards is called once with changeAll - 1 and the loop stops.
+                    // runs out, AddDeckCards is called once with changeAll - i and the loop stops.
                     if (count - (i + 1) >= 0)
                     {
                         dummyCards[count - (i + 1)].SetActive(true);
                     }
                     else
                     {
-                        BattleMgrBase.GetIns().SBattleLoad.AddDeckCards(changeAll - 1, m_isPlayer);
+                        BattleMgrBase.GetIns().SBattleLoad.AddDeckCards(changeAll - i, m_isPlayer);
                         break;
                     }
                 }
