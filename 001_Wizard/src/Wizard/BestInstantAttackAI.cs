@@ -112,7 +112,7 @@ namespace Wizard{
 										List<TokenPlayPattern> tokenPlayPatterns = currentBestPlayPtnWithToken.TokenPtn;
 										// Plays and token patterns are read in parallel by
 										// position, so plans whose lengths differ are skipped.
-										if (playPtn.Count != tokenPlayPatterns.Count) continue;
+										if (tokenPlayPatterns != null && playPtn.Count != tokenPlayPatterns.Count) continue;
 										//--
 										float pValue = 0;
 										if (tokenPlayPatterns != null) {
