@@ -58,7 +58,7 @@ namespace Wizard
 			}
 
 			// デッキエントリーか
-			if( json.Keys.Contains( "deck_format" ) || colosseumData.isJoin == false )
+			if( !json.Keys.Contains( "deck_format" ) || colosseumData.isJoin == false )
 			{
 				colosseumData.IsDeckEntry = false;
 			}
