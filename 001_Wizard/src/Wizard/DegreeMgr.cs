@@ -42,10 +42,10 @@ namespace Wizard
                 return x._id == id;
             });
 
-            if (f == null)
+            if (f == null && id != Data.Load.data._defaultDegreeId)
             {
                 // A missing ID, or a degree disabled in the current language, resolves to the
-                // default degree. If even the default is absent, null is returned.
+                // default degree. If the default too is absent or disabled, null is returned.
                 f = Get(Data.Load.data._defaultDegreeId);
             }
 
@@ -53,7 +53,7 @@ namespace Wizard
             {
                 if ( !f.IsEnableInCurrentLanguage )
                 {
-                    f = Get( Data.Load.data._defaultDegreeId );
+                    f = ( id == Data.Load.data._defaultDegreeId ) ? null : Get( Data.Load.data._defaultDegreeId );
                 }
             }
             return f;
