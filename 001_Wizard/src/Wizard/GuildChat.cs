@@ -350,7 +350,7 @@ namespace Wizard
 
 				// By default the view opens at the newest message. The -1 ID means there is no
 				// last-read marker.
-				int readIndex = chatList.Count - 1;
+				int readIndex = Mathf.Max( chatList.Count - 1, 0 );
 				int lastReadMessageId = -1;
 				if ( chatList.Count > 0 )
 				{
@@ -510,6 +510,7 @@ namespace Wizard
 					if ( isPolling )
 					{
 						_isConnectPolling = false;
+						SetActiveCenterLoading( false, false );
 					}
 					else
 					{
@@ -529,6 +530,7 @@ namespace Wizard
 		void OnConnectFailureErrorPolling( NetworkTask.ResultCode code )
 		{
 			_isConnectPolling = false;
+			SetActiveCenterLoading( false, false );
 			// A polling network failure only waits one more interval; a result error stops polling
 			// for good.
 			ResetPolling( _polligInterval ); // 次回処理までの時間をリセットする。
@@ -537,6 +539,7 @@ namespace Wizard
 		void OnConnectResultErrorPolling( int error )
 		{
 			_isConnectPolling = false;
+			SetActiveCenterLoading( false, false );
 			StopPolling(); // ポーリングを停止する
 		}
 
