@@ -95,9 +95,13 @@ namespace Wizard
 		{
 			GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
-			// Throws on non-numeric input or on values outside the int range. Length only decides
+			// Non-numeric input or values outside the int range are ignored. Length only decides
 			// the button's grey state.
-			int guildId = int.Parse (_inputId.value);
+			int guildId;
+			if (!int.TryParse (_inputId.value, out guildId))
+			{
+				return;
+			}
 
 			var task = new GuildOthersInfoTask();
 			task.SetParameter(guildId);
