@@ -131,7 +131,7 @@ namespace Wizard
 				userInvite.SkipAllCuteResultCodeCheckErrorPopup();
 			}
 
-			StartCoroutine(NetworkManager.Connect(userInvite, OnSuccessInvite, null, OnErrorInvite, true));
+			UIManager.GetInstance().StartCoroutine(NetworkManager.Connect(userInvite, OnSuccessInvite, null, OnErrorInvite, true));
 		}
 	}
 }
