@@ -23,8 +23,8 @@ namespace Wizard {
 
 		private LoadQueue _loadQueue = new LoadQueue();
 		/// <summary>
-		/// Keyed by the request's list index as a string; holds the paths deferred for that row so
-		/// the queue callback can record them once loaded.
+		/// Keyed by the request's list index as a string; holds the paths deferred for that row
+		/// while they wait in the queue.
 		/// </summary>
 		private Dictionary<string, List<string>> _loadQueueDict = new Dictionary<string, List<string>>();
 		/// <summary>
@@ -126,7 +126,7 @@ namespace Wizard {
 					LoadQueue.Callback callback = ( _id ) => {
 						// Deferred paths count as loaded only once the queue reports that id done,
 						// so unloading never removes assets that were never loaded.
-						this._loadedResourceList.AddRange( this._loadQueueDict[ _id ] );
+						this._loadedResourceList.AddRange( targetPathList );
 					};
 
 					this._loadQueue.AddToLast( id, targetPathList, null, callback );
