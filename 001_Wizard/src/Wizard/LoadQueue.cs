@@ -71,6 +71,11 @@ namespace  Wizard
         private State _state;
 
         /// <summary>
+        /// クリア完了後にロードを再開するか
+        /// </summary>
+        private bool _startAfterClear;
+
+        /// <summary>
         /// ロードを最前に入れる
         /// </summary>
         /// <param name="id">ロードで指定したID</param> 
@@ -145,6 +150,8 @@ namespace  Wizard
             // Only one load chain runs at a time; EndOneLoad drives the rest.
             if( _state == State.LOAD )
             {
+                // A pending clear ends the current chain, so a new one starts after it.
+                _startAfterClear = IsClearing;
                 return;
             }
 
@@ -217,10 +224,17 @@ namespace  Wizard
             {
                 _state = State.IDLE;
                 IsClearing = false;
+                var restart = _startAfterClear && !IsChangingPauseLoad;
+                _startAfterClear = false;
 
                 if( data.PathList != null )
                 {
                     Cute.Toolbox.ResourcesManager.RemoveAssetGroup( data.PathList );
+                }
+
+                if( restart )
+                {
+                    StartLoad();
                 }
             }
             else if( IsChangingPauseLoad )
@@ -272,6 +286,7 @@ namespace  Wizard
                 // The current item can't be stopped. When it ends, its OnEnd is skipped and its
                 // assets are released. When idle, only the list is emptied.
                 IsClearing = true;
+                _startAfterClear = false;
             }
         }
 
