@@ -32,10 +32,9 @@ namespace Wizard
         // 現在まで持っているメールデータ数が0だった場合、またはリロード時に叩く
         public void SetToFirstPage()
         {
-            // Moves only the page counters. Params and _resetData are left as they were, so a
-            // following SetParameterToNextPage asks for page 2.
-            _pageRequested = 1;
-            LastPageRead = 1;
+            // Requests page 1 again and clears the stored mail on the next successful parse.
+            SetParameter(_isTutorial);
+            LastPageRead = null;
         }
 
         // アイテムボックスを初めて開いた時に叩く
