@@ -454,9 +454,7 @@ public class Matching_Room : Matching
 
         var rtn = RealTimeNetworkBattle;
         //自分のAliveを見て処理する
-        rtn.OnAck += (data) => {
-            UpdateSelfAliveTimer();
-        };
+        rtn.OnAck += AckAliveCallback;
         // Any ack or alive from the server counts as proof that we are still connected.
         rtn.OnPlayerAlive += UpdateSelfAliveTimer;
         aliveSelfCheckCoroutine = BattleCoroutine.GetInstance().StartCoroutine(CheckSelfDisconnect());
@@ -479,17 +477,24 @@ public class Matching_Room : Matching
         {
             BattleCoroutine.GetInstance().StopCoroutine(aliveOpponentCheckCoroutine);
             aliveOpponentCheckCoroutine = null;
-
-            RealTimeNetworkBattle.OnAck -= (data) => {
-                UpdateSelfAliveTimer();
-            };
-            RealTimeNetworkBattle.OnPlayerAlive -= UpdateSelfAliveTimer;
         }
         if (aliveSelfCheckCoroutine != null)
         {
             BattleCoroutine.GetInstance().StopCoroutine(aliveSelfCheckCoroutine);
             aliveSelfCheckCoroutine = null;
+
+            RealTimeNetworkBattle.OnAck -= AckAliveCallback;
+            RealTimeNetworkBattle.OnPlayerAlive -= UpdateSelfAliveTimer;
+            RealTimeNetworkBattle.OnOpponentAlive -= OpponentAliveCallback;
+            RealTimeNetworkBattle.OnOpponentReceiveDisconnect -= OpponentDisconnectCallback;
+            RealTimeNetworkBattle.OnOpponentOffLine -= OpponentDisconnectCallback;
+            RealTimeNetworkBattle.OnOpponentTimeOut -= OpponentTimeOutCallback;
         }
+    }
+
+    private void AckAliveCallback(System.Collections.Generic.Dictionary<string, object> data)
+    {
+        UpdateSelfAliveTimer();
     }
 
     private void OpponentAliveCallback()
