@@ -164,6 +164,11 @@ namespace Wizard.RoomMatch
 		{
 			_watchEmitInterval = WATCH_INTERVAL;
 			//-Room-
+			if ( _watchDataHandler != null )
+			{
+				_watchDataHandler.Stop ();
+				_roomConnectController.NetworkAgent.OnReceivedEvent -= _watchDataHandler.OnBattleReceived;
+			}
 			_watchDataHandler = null;
 			_roomTimeOutCounter = 0f;
 			isExistBattle = false;
