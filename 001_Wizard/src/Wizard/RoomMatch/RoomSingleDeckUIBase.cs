@@ -776,6 +776,10 @@ namespace Wizard.RoomMatch
                 // 特殊ルールならデッキ作成で作成したデッキを使用する。
                 deck = GameMgr.GetIns().GetDataMgr()._roomTwoPickDeckData;
             }
+            if (deck == null)
+            {
+                return;
+            }
             SetDeckData(deck);
         }
 
