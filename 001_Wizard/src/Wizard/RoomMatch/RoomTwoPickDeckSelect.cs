@@ -506,6 +506,7 @@ namespace Wizard.RoomMatch
                 _initCoroutine = null;
                 // 今のシーンを終了
                 UIManager.GetInstance().closeInSceneCenterLoading(true);
+                RoomBase.FinishDiloagLoading();
             }
         }
 
