@@ -107,7 +107,7 @@ namespace Wizard.RoomMatch
                     if (Step > WatchStep.ClassSelectDirect)
                     {
                         _watchPlayer.TwoPickData = new TwoPickWatchData();
-                        Data.RoomTwoPickInfo.candidateClassIds = null;
+                        Data.RoomTwoPickInfo = new RoomTwoPickInfo();
                         ResetDeck();
                         _roomTwoPickUI.OnEnemyExitRoom();
                         Step = WatchStep.RoomDeckNone;
