@@ -428,6 +428,9 @@ namespace Wizard
 					x = 0f;
 					y += NGUIText.finalLineHeight;
 					prev = 0;
+					rubAdvanceSum = 0;
+					rubAdvanceSum2 = 0;
+					prevX = 0f;
 					continue;
 				}
 				else if (ch < 32) 
@@ -494,6 +497,9 @@ namespace Wizard
 						x = 0f;
 						y += NGUIText.finalLineHeight;
 						topPosi = 0f;
+						rubAdvanceSum = 0;
+						rubAdvanceSum2 = 0;
+						prevX = 0f;
 					}
 
 					verts.Add (new Vector3 (x0, y1));
@@ -633,11 +639,16 @@ namespace Wizard
 
 						x0 -= x;
 						x1 -= x;
+						x0 += rubAdvanceSum;
+						x1 += rubAdvanceSum2;
 						y1 -= NGUIText.finalLineHeight;
 						y0 -= NGUIText.finalLineHeight;
 						x = 0f;
 						y += NGUIText.finalLineHeight;
 						topPosi = 0f;
+						rubAdvanceSum = 0;
+						rubAdvanceSum2 = 0;
+						prevX = 0f;
 					}
 
 					// Spaces take the '_' or '-' glyph's metrics when underlined or struck, but
@@ -845,7 +856,7 @@ namespace Wizard
 							verts.Add(new Vector3(x, y0));
 						}
 
-						if (NGUIText.gradient) {
+						if (cols != null && NGUIText.gradient) {
 							float min = pixelSize + us.v0.y / NGUIText.fontScale;
 							float max = pixelSize + us.v1.y / NGUIText.fontScale;
 
@@ -862,7 +873,7 @@ namespace Wizard
 								cols.Add (s_c0);
 							}
 						}
-						else
+						else if (cols != null)
 						{
 							for (int j = 0, jmax = (!bold ? 4 : 16); j < jmax; ++j)
 								cols.Add(uc);
