@@ -821,9 +821,9 @@ namespace Wizard
 
 		private IEnumerator WaitUntilMovieReady(Cute.MovieManager movieMgr)
 		{
-			// Waits while the movie is either not ready or in error, so a movie that stays in
-			// error holds loading open.
-			while (!movieMgr.IsReady() || movieMgr.IsError())
+			// Waits until the movie is either ready or in error, so a movie that ends in error
+			// still releases its loading count.
+			while (!movieMgr.IsReady() && !movieMgr.IsError())
 			{
 				yield return null;
 			}
