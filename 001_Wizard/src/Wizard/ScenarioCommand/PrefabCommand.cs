@@ -163,12 +163,12 @@ namespace Wizard.ScenarioCommand
                             // The handler is added and never removed here, so each run of this
                             // command adds one more.
                             scenario.OnEndMessageCallback += () => {
-                                InactivePrefab(prefab, type.Value);
+                                InactivePrefab(prefab, type.GetValueOrDefault());
                             };
                             break;
                         case ScenarioFormat.PREFAB_VALID_PERIOD.次に遷移するまで:
                             scenario.OnTransNextCallback += () => {
-                                InactivePrefab(prefab, type.Value);
+                                InactivePrefab(prefab, type.GetValueOrDefault());
                             };
                             break;
                         }
@@ -177,7 +177,7 @@ namespace Wizard.ScenarioCommand
                     // Hides the effect time seconds after the action runs, not after the command
                     // is read.
                     scenario.TimerMgr.Add(new Timer(time.Value, () => {
-                        InactivePrefab(prefab, type.Value);
+                        InactivePrefab(prefab, type.GetValueOrDefault());
                     }));
                 }
 
