@@ -102,8 +102,8 @@ namespace Wizard.ScenarioData
 			_gameObj.transform.localScale = new Vector3(1 / v.x, 1 / v.y, 1 / v.z);
 			_gameObj.SetActive(false);
 			if (type == ScenarioFormat.PREFAB_TYPE.キャラエフェクト) {
-				// Only character effects collect their renderers; SetLayerCommon loops over this
-				// array, so other types would fail there.
+				// Only character effects collect their renderers; SetLayerCommon skips this
+				// array when it is null for other types.
 				_rendererList = _gameObj.GetComponentsInChildren<ParticleSystemRenderer>(true);
 			}
 
@@ -332,7 +332,7 @@ namespace Wizard.ScenarioData
 
 			// エフェクトのソートレイヤのみ変更
 			string sortingLayerName = ScenarioFormat.GetCharaSortingLayerName(Layer);
-			for (int i = 0; i < _rendererList.Length; ++i) {
+			for (int i = 0; _rendererList != null && i < _rendererList.Length; ++i) {
 				_rendererList[i].sortingLayerName = sortingLayerName;
 			}
 		}
