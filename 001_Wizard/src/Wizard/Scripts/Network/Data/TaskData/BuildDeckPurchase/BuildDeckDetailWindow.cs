@@ -70,6 +70,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
 			// a card count of 0 and loads again.
 			_uiCardList.RemoveData();
 			Cute.Toolbox.ResourcesManager.RemoveAssetGroup(_loadedCardList);
+			_loadedCardList.Clear();
 		}
 
 		/// <summary>
