@@ -231,9 +231,9 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
                 _btnSeriesRewards.gameObject.SetActive(false);
             }
 
-            // _cacheSeriesIdList stores series indexes, while DeleteCacheSeriesByCashIndex
-            // compares its entries with _seriesId, so both only agree when index and id coincide.
-            int cacheIndex = _cacheSeriesIdList.IndexOf(seriesIndex);
+            // _cacheSeriesIdList stores series ids, which DeleteCacheSeriesByCashIndex compares
+            // with _seriesId.
+            int cacheIndex = _cacheSeriesIdList.IndexOf(seriesInfo._seriesId);
             if (cacheIndex != -1)
             {
                 // Reference counts record how often a cached series was reopened; the least used
@@ -271,7 +271,7 @@ namespace Wizard.Scripts.Network.Data.TaskData.BuildDeckPurchase
                     {
                         ResetProductListScroll(seriesInfo.productList.Count);
                     }
-                    _cacheSeriesIdList.Add(seriesIndex);
+                    _cacheSeriesIdList.Add(seriesInfo._seriesId);
                     _cacheRefCountList.Add(1);
                     onFinish.Call();
                 }));
