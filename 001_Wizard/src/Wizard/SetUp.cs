@@ -361,9 +361,8 @@ namespace Wizard
 			if(!get)
 			{
 				dataMgr.SetPlayerCharaId(dataMgr.m_DefaultDeckDataDict[1].GetDeckClassID());
-				// m_DefaultDeckList holds the card list of the last default deck in the loop, not
-				// the one for class 1, and is null if that deck had no cards.
-				dataMgr.SetCurrentDeckData(m_DefaultDeckList);
+				// The card list of the default deck for class 1 is used.
+				dataMgr.SetCurrentDeckData(dataMgr.m_DefaultDeckDataDict[1].GetCardIdList());
 			}
 			// Card, sleeve and deck data are built only after the current deck is set; the
 			// load-done flag is raised last.
