@@ -27,6 +27,16 @@ namespace Wizard
 			m_EmissionFrequency = 1 / m_ParticleSystem.emissionRate;
 		}
 		
+		// A replayed effect bursts again after its start delay. The first enable comes before
+		// Start, which sets the timer itself.
+		void OnEnable()
+		{
+			if( null != m_ParticleSystem )
+			{
+				m_Timer = m_ParticleSystem.main.startDelay.constant;
+			}
+		}
+		
 		void Update()
 		{
 			// The timer counts down by frame time; nothing is emitted until it reaches zero.
@@ -79,6 +89,10 @@ namespace Wizard
 			{
 				// Looping systems wait one emission interval before the next burst.
 				m_Timer = m_EmissionFrequency;
+			}
+			else
+			{
+				m_Timer = float.PositiveInfinity;
 			}
 		}
 	}
