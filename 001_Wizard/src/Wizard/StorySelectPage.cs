@@ -56,6 +56,7 @@ namespace Wizard
 		private Vector3 _parentFirstPos;
 		private int _currentPage;
 		private bool _isChangePage;
+		private bool _isParentFirstPosSaved;
 
 		public override void onFirstStart() {
 			_backGroundObj.SetLayer(LayerMask.NameToLayer("FrontUI"), true);
@@ -137,6 +138,11 @@ namespace Wizard
 		private void Final() {
 			Toolbox.ResourcesManager.RemoveAssetGroup(_loadPathList);
 			_loadPathList.Clear();
+			foreach (var table in _sectionTableList) {
+				Destroy(table.gameObject);
+			}
+			_sectionTableList.Clear();
+			_sectionBtnList.Clear();
 		}
 
 		private void InitTopBar() {
@@ -159,7 +165,10 @@ namespace Wizard
 		private void InitStorySelect() {
 			// Saved before any tween so page offsets are always measured from the first page's
 			// position.
-			_parentFirstPos = _sectionTableParent.transform.localPosition;
+			if (!_isParentFirstPosSaved) {
+				_parentFirstPos = _sectionTableParent.transform.localPosition;
+				_isParentFirstPosSaved = true;
+			}
 
 			// Handlers are added with +=, so each call to this method adds another set of
 			// listeners.
