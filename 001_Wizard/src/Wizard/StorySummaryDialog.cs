@@ -97,14 +97,14 @@ namespace Wizard
 
                 if (availableDeckClassList != null)
                 {
-                    // Positions are assigned in world space through transform.position, not
-                    // localPosition.
-                    _summaryLabelBattleSkip.transform.position = SUMMARY_LABEL_POS_BATTLESKIP_CLASSLIST;
-                    _classIconNameParent.transform.position = CLASS_PARENT_POS_BATTLESKIP;
+                    // Positions are assigned in local space through transform.localPosition, not
+                    // position.
+                    _summaryLabelBattleSkip.transform.localPosition = SUMMARY_LABEL_POS_BATTLESKIP_CLASSLIST;
+                    _classIconNameParent.transform.localPosition = CLASS_PARENT_POS_BATTLESKIP;
                 }
                 else
                 {
-                    _summaryLabelBattleSkip.transform.position = SUMMARY_LABEL_POS_BATTLESKIP;
+                    _summaryLabelBattleSkip.transform.localPosition = SUMMARY_LABEL_POS_BATTLESKIP;
                 }
             }
             else
@@ -115,12 +115,12 @@ namespace Wizard
 
                 if (availableDeckClassList != null)
                 {
-                    _summaryLabel.transform.position = SUMMARY_LABEL_POS_CLASSLIST;
-                    _classIconNameParent.transform.position = CLASS_PARENT_POS;
+                    _summaryLabel.transform.localPosition = SUMMARY_LABEL_POS_CLASSLIST;
+                    _classIconNameParent.transform.localPosition = CLASS_PARENT_POS;
                 }
                 else
                 {
-                    _summaryLabel.transform.position = SUMMARY_LABEL_POS;
+                    _summaryLabel.transform.localPosition = SUMMARY_LABEL_POS;
                 }
             }
         }
