@@ -45,6 +45,10 @@ namespace Wizard
                     {
                         case AIScriptTokenArgType.SELF:
                             {
+                                if (!(tagOwner.IsSummonDrunkenness || (tagOwner.IsFirstTurn && !tagOwner.BaseCard.SkillApplyInformation.IsQuick)))
+                                {
+                                    break;
+                                }
                                 // Gives one attack this turn but sets IsCantAttackClass, so the
                                 // card cannot attack the class.
                                 tagOwner.IsCantAttackClass = true;
