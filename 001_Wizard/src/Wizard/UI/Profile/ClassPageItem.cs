@@ -158,13 +158,13 @@ public class ClassPageItem : MonoBehaviour {
 		this._loadedVoicePath = null;
 		// Captured before _charaPrm is refreshed below, so the delayed check compares the old skin
 		// with the new one.
-		int skinId = this._charaPrm.skin_id;
+		int oldSkinId = this._charaPrm.skin_id;
 		var delayMethod = Timer.DelayMethod(duration, () => {
 			var removeAssetPath = new List<string>();
 			// Skips the removal if the refreshed skin is still the old one, so an asset still in
 			// use is not freed.
-			if (skinId != this._charaPrm.skin_id) {
-				removeAssetPath.Add(resMgr.GetAssetTypePath(ClassPage.GetCharaTexName(skinId), Cute.ResourcesManager.AssetLoadPathType.ClassCharaProfile, false));
+			if (oldSkinId != this._charaPrm.skin_id) {
+				removeAssetPath.Add(resMgr.GetAssetTypePath(ClassPage.GetCharaTexName(oldSkinId), Cute.ResourcesManager.AssetLoadPathType.ClassCharaProfile, false));
 			}
 			// Skips the removal if the new voice cue sheet is the same path as the old one.
 			if (unloadVoicePath != null && unloadVoicePath != this._loadedVoicePath) {
@@ -184,7 +184,7 @@ public class ClassPageItem : MonoBehaviour {
 		this._charaTextureSub.Texture = tmpTexture;
 
 		this._charaPrm = GameMgr.GetIns().GetDataMgr().GetCharaPrmByClassId(this._classId, true);
-		skinId = this._charaPrm.skin_id;
+		int skinId = this._charaPrm.skin_id;
 		string charaTex = ClassPage.GetCharaTexName(skinId);
 		this._loadedVoicePath = Voice.GetEmotionCueSheet(ClassCharaPrm.EmotionType.LEADER_SELECT, skinId);
 
