@@ -233,14 +233,16 @@ namespace Wizard.UIFriend
 
         public void WaitApplyNumberUpdate()
         {
-            // With zero pending requests the badge label is hidden. Any other value, including a
-            // negative one, is shown.
+            // With zero pending requests the badge sprite and label are hidden. Any other value,
+            // including a negative one, is shown.
             if (FriendScript.WaitApplyNumber == 0)
             {
+                PopSprite.gameObject.SetActive(false);
                 PopLabel.gameObject.SetActive(false);
             }
             else
             {
+                PopSprite.gameObject.SetActive(true);
                 PopLabel.gameObject.SetActive(true);
                 var waitApply = FriendScript.WaitApplyNumber;
                 string num;
