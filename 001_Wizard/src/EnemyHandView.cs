@@ -95,10 +95,7 @@ public class EnemyHandView : HandViewBase
         {
             RearrangeHand(WATCH_REARRANGE_TIME);
         }));
-        vfxPlayer.Register(InstantVfx.Create(() =>
-        {
-            WaitVfx.Create(WATCH_REARRANGE_TIME);
-        }));
+        vfxPlayer.Register(WaitVfx.Create(WATCH_REARRANGE_TIME));
         vfxPlayer.Register(InstantVfx.Create(() =>
         {
             // Moves the card down 50 units from its current y, the mirror of the player's upward
