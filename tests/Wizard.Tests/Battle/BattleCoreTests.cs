@@ -237,5 +237,25 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(3, array.Length);
 			Assert.Equal(5, array.Sum());
 		}
+
+		[Fact]
+		public void TheDummyDeckGrowsByWhatItsHiddenCardsLack()
+		{
+			var battle = new TestBattleMgr();
+			battle.SBattleLoad = new UnityEngine.GameObject("SBattleLoad").AddComponent<SBattleLoad>();
+			battle.SBattleLoad.CardHolder = new UnityEngine.GameObject("CardHolder");
+			// Two hidden dummy cards before the one shown.
+			var holders = battle.GetCardParameterListInfo(true).HolderCards;
+			for (int i = 0; i < 3; i++)
+			{
+				holders.Add(new UnityEngine.GameObject("DeckCard" + i));
+			}
+			holders[0].SetActive(false);
+			holders[1].SetActive(false);
+
+			new DummyDeckChangeCardVfx(true, 6).Play();
+
+			Assert.Equal(7, holders.Count(h => h.activeSelf));
+		}
 	}
 }
