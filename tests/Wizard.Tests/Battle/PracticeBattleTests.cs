@@ -219,6 +219,26 @@ namespace Wizard.Tests.Battle
 			}
 		}
 
+		[Fact]
+		public void APlayerWithNoDeckOfTheirOwnStartsOnClassOnesDefaultDeck()
+		{
+			// The load gives no deck of the player's own and the default decks of classes 1 and 2.
+			var load = WizardServer.Answers.For("/load/index", new LitJson.JsonData(), "udid")["data"];
+			load["default_deck_list"] = LitJson.JsonMapper.ToObject(@"[
+				{ ""class_id"": 1, ""card_id_array"": [101011010, 100011010], ""is_complete_deck"": 1, ""is_available_deck"": 1 },
+				{ ""class_id"": 2, ""card_id_array"": [102011010], ""is_complete_deck"": 1, ""is_available_deck"": 1 }]");
+			using (new LoopbackServer(path => path.EndsWith("/load/index") ? load.ToJson() : WizardServer.Answers.For(path, new LitJson.JsonData(), "udid")["data"].ToJson()))
+			{
+				StartTheProgram();
+				bool isAnswered = false;
+				TaskManager.GetInstance().StartCoroutine(global::Cute.Toolbox.NetworkManager.Connect(new LoadTask(), code => isAnswered = true));
+				LoopbackServer.RunUntil(() => isAnswered);
+				ToolboxGame.SetUp.BuildFirstScene();
+
+				Assert.Equal(new[] { 101011010, 100011010 }, GameMgr.GetIns().GetDataMgr().GetCurrentDeckData());
+			}
+		}
+
 		static void SetPart(object owner, string field, object part)
 		{
 			owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(owner, part);
