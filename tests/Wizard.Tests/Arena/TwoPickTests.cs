@@ -49,5 +49,27 @@ namespace Wizard.Tests.Arena
 			RunUntilAnswered(top);
 			Assert.Equal(TwoPickInfo.PREPARE_STATE.CLASS_SELECT, Wizard.Data.TwoPickInfo.GetPrepareState());
 		}
+
+		[Fact]
+		public void TheBattleButtonOfARetiredRunEndsTheRunThroughTheFinish()
+		{
+			LoopbackServer.AddTaskManager();
+			var page = new GameObject("TwoPick");
+			page.SetActive(false);
+			var screen = page.AddComponent<TwoPickUI>();
+			screen.enabled = false;
+			page.SetActive(true);
+			var battleButton = new GameObject("BattleBtn").AddComponent<NguiObjs>();
+			battleButton.buttons = new[] { new GameObject("Button").AddComponent<UIButton>() };
+			SetField(screen, "BattleBtnObj", battleButton);
+			var top = Answer("{\"entry_info\":{\"max_battle_count\":5,\"is_retire\":true},\"battle_result\":{\"result_list\":[1,0],\"win_count\":1}}");
+			Network.StartCoroutine(Network.Connect(ArenaTopTaskBase.GetTaskInstance((int)TwoPickUI.eARENA_MODE.TWOPICK)));
+			RunUntilAnswered(top);
+
+			var finish = Answer("{\"rewards\":[],\"reward_list\":[]}");
+			typeof(TwoPickUI).GetMethod("OnPushBattleBtn", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(screen, null);
+			RunUntilAnswered(finish);
+			Assert.EndsWith("/arena_two_pick/finish", finish.Result.Key);
+		}
 	}
 }
