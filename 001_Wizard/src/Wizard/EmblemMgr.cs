@@ -56,7 +56,7 @@ namespace Wizard
 			var emblem = this._list.Find( x => x._id == id );
 
 			// An unknown id resolves to the default emblem.
-			if (emblem == null)
+			if (emblem == null && id != Data.Load.data._defaultEmblemId)
 			{
 				emblem = this.Get(Data.Load.data._defaultEmblemId);
 			}
@@ -64,7 +64,7 @@ namespace Wizard
 			// An emblem not enabled in the current language is also replaced by the default one.
 			if (emblem != null && !emblem.IsEnableInCurrentLanguage)
 			{
-				emblem = this.Get(Data.Load.data._defaultEmblemId);
+				emblem = (id == Data.Load.data._defaultEmblemId) ? null : this.Get(Data.Load.data._defaultEmblemId);
 			}
 
 			return emblem;
