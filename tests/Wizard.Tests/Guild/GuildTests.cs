@@ -38,5 +38,22 @@ namespace Wizard.Tests.Guild
 			Assert.Equal(new[] { GuildManager.eCATEGORY.GUILD_SEARCH, GuildManager.eCATEGORY.INVITE_RECEIVED, GuildManager.eCATEGORY.APPLY_OUT, GuildManager.eCATEGORY.GUILD_ID_SEARCH },
 				Field<List<GuildManager.eCATEGORY>>(Field<GuildCategoryMenu>(manager, "_categoryMenu"), "_categoryList"));
 		}
+
+		[Fact]
+		public void AnInviteSentFromTheInviteDialogIsAnsweredAfterTheDialogCloses()
+		{
+			BlankParts(UIManager.GetInstance(), 2, "lodingInSceneCenter", "LoadingLayer");
+			var invite = new GameObject("GuildInviteUserDialog").AddComponent<GuildInviteUserDialog>();
+			BlankParts(invite, 1);
+			BlankParts(Field<GameObject>(invite, "_guildUserDataDialog").AddComponent<GuildUserDataDialog>(), 1);
+			bool isInvited = false;
+			DialogBase dialog = invite.Create(new GuildUserInfo(2, "Player", 1, "", 1, 1), code => isInvited = true);
+			EngineLoop.Run(60); // the dialog opens and the user's images load
+
+			// The dialog closes, and the invite dialog's object with it, while the invite is sent.
+			UICamera.Notify(dialog.button1.gameObject, "OnClick", null);
+
+			LoopbackServer.RunUntil(() => isInvited);
+		}
 	}
 }
