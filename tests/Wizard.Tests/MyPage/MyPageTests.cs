@@ -41,5 +41,24 @@ namespace Wizard.Tests.MyPage
 			Assert.Equal(5, Wizard.Data.MyPage.data.RoomRule.Count);
 			Assert.Equal(1, Wizard.Data.Load.data.MasterResetNextTime.Day);
 		}
+
+		[Fact]
+		public void ANewAnnounceInAPointSeasonNotYetNotifiedShowsTheSeasonsNotice()
+		{
+			BlankParts(UIManager.GetInstance(), 2, "lodingInSceneCenter", "LoadingLayer");
+			var page = new GameObject("Home");
+			page.SetActive(false);
+			var home = page.AddComponent<MyPageItemHome>();
+			BlankParts(home, 1);
+			SetField(home, "_isFinishInitialize", true);
+			page.SetActive(true);
+			Wizard.Data.MyPage.data = new MyPageDetail { last_announce_time = GameMgr.GetIns().AnnounceTime.AddDays(1) };
+			Wizard.Data.TotalBpPeriodInfo.data.isNotified = false;
+
+			// The announce's notice makes no dialog; the season's comes after it.
+			typeof(MyPageItemHome).GetMethod("CheckNotify", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(home, null);
+
+			Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<DialogBase>() != null, 60));
+		}
 	}
 }
