@@ -27,7 +27,7 @@ namespace Wizard
 			{
 				var task = new GuildJoinTask();
 				task.SetParameter(guildInfo.GuildId, isInvite);
-				StartCoroutine(Toolbox.NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
+				UIManager.GetInstance().StartCoroutine(Toolbox.NetworkManager.Connect(task, (NetworkTask.ResultCode code) =>
 				{
 					ShowConfirmationJoinStatus(task.GuildStatus, onCloseConfirmationDialog);
 				}, null, null, true));
