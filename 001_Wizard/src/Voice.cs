@@ -140,11 +140,11 @@ public class Voice
 			if (Cute.Toolbox.AudioManager.IsPlayVoice(VoiceA))
 			{
 				var cueName = "vo_" + quenameid;
-				// Outside battle the other source fades over 500 so only one line is heard. In
+				// Outside battle the other source fades over 0.5 s so only one line is heard. In
 				// battle both sources can play at once.
 				if(UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.Battle)
 				{
-					Cute.Toolbox.AudioManager.StopVoice(VoiceA, 500f);
+					Cute.Toolbox.AudioManager.StopVoice(VoiceA, 0.5f);
 				}
 				Cute.Toolbox.AudioManager.PlayVoice(VoiceB,
 													cueName,
@@ -156,7 +156,7 @@ public class Voice
 				var cueName = "vo_" + quenameid;
 				if(UIManager.GetInstance().GetCurrentScene() != UIManager.ViewScene.Battle)
 				{
-					Cute.Toolbox.AudioManager.StopVoice(VoiceB, 500f);
+					Cute.Toolbox.AudioManager.StopVoice(VoiceB, 0.5f);
 				}
 				Cute.Toolbox.AudioManager.PlayVoice(VoiceA,
 													cueName,
@@ -167,8 +167,8 @@ public class Voice
 		else
 		{
 			// A forced play fades out both sources and always uses A.
-			Cute.Toolbox.AudioManager.StopVoice(VoiceA, 500f);
-			Cute.Toolbox.AudioManager.StopVoice(VoiceB, 500f);
+			Cute.Toolbox.AudioManager.StopVoice(VoiceA, 0.5f);
+			Cute.Toolbox.AudioManager.StopVoice(VoiceB, 0.5f);
 			var cueName = "vo_" + quenameid;
 			Cute.Toolbox.AudioManager.PlayVoice(VoiceA,
 				cueName,
