@@ -57,5 +57,51 @@ namespace Wizard.Tests.Sound
 				EngineLoop.Reset();
 			}
 		}
+
+		[Fact]
+		public void ALoopingSeGoesOnPlayingFrameAfterFrame()
+		{
+			EngineLoop.Reset();
+			try
+			{
+				new GameObject("AssetManager").AddComponent<AssetManager>();
+				var audioObject = new GameObject("AudioManager");
+				audioObject.SetActive(false);
+				var audio = audioObject.AddComponent<AudioManager>();
+				CriAtomSource se = null;
+				foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+				{
+					var parent = new GameObject(pool);
+					parent.transform.SetParent(audioObject.transform);
+					var source = new GameObject("Source").AddComponent<CriAtomSource>();
+					source.transform.SetParent(parent.transform);
+					typeof(AudioManager).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(audio, parent);
+					se = pool == "_seParent" ? source : se;
+				}
+				audioObject.SetActive(true);
+				EngineLoop.Step();
+				GameMgr.CreateIns();
+				Assert.ThrowsAny<Exception>(() => GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")));
+				SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
+				bool isLoaded = false;
+				sound.LoadSe("se_battle", () => isLoaded = true);
+				Assert.True(EngineLoop.RunUntil(() => isLoaded, 10));
+
+				// The drag slide of a card in battle repeats until it is stopped.
+				sound.PlayLoopSe(Se.TYPE.SYS_DRAG_SLIDE);
+				for (int i = 0; i < 3; i++)
+				{
+					EngineLoop.Step();
+				}
+
+				Assert.Equal(CriAtomSource.Status.Playing, se.status);
+			}
+			finally
+			{
+				CriAtom.RemoveCueSheet("se_battle");
+				GameMgr.Destroy();
+				EngineLoop.Reset();
+			}
+		}
 	}
 }
