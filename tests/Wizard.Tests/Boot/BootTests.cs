@@ -1,4 +1,6 @@
 using System.Globalization;
+using System.IO;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Cute;
 using UnityEngine;
 using Xunit;
@@ -35,6 +37,36 @@ namespace Wizard.Tests.Boot
 				Forget();
 				CultureInfo.DefaultThreadCurrentCulture = culture;
 				CultureInfo.DefaultThreadCurrentUICulture = culture;
+			}
+		}
+
+		[Fact]
+		public void AStartInTheSavedLanguageKeepsTheDownloadedAssets()
+		{
+			string folder = Application.persistentDataPath + "/";
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(folder + "downloaded", "asset");
+			File.WriteAllText(folder + "asset_hash", "downloaded,hash");
+			Forget();
+			ObscuredPrefs.SetString("LANG_SETTING", "Eng");
+			try
+			{
+				WizardBoot.Program.Start();
+
+				Assert.True(EngineLoop.RunUntil(() => ToolboxGame.UIManager != null && ToolboxGame.UIManager.GetCurrentScene() == UIManager.ViewScene.Splash, 120));
+				Assert.Equal("Eng", ObscuredPrefs.GetString("LANG_SETTING", string.Empty));
+				Assert.True(File.Exists(folder + "downloaded"));
+			}
+			finally
+			{
+				WizardBoot.Program.Stop();
+				ObscuredPrefs.DeleteKey("LANG_SETTING");
+				ObscuredPrefs.DeleteKey("LANG_SOUND_SETTING");
+				Forget();
+				CustomPreference.SetTextLanguage("Jpn");
+				CustomPreference.SetSoundLanguage("Jpn");
+				File.Delete(folder + "downloaded");
+				File.Delete(folder + "asset_hash");
 			}
 		}
 
