@@ -188,7 +188,8 @@ namespace Wizard.Battle.View.Vfx
 		}
 
 		/// <summary>
-		/// Opens the detail of a hand card; isLeftSide is the side of the screen the pointer is on.
+		/// Opens the detail of a hand card; isLeftSide, the pointer being on the left half of the
+		/// screen, puts the panel on the right (without a custom mouse it stays on the left).
 		/// </summary>
 		public void StartOpenHandDetail(BattleCardBase card, bool isLeftSide)
 		{
@@ -197,6 +198,7 @@ namespace Wizard.Battle.View.Vfx
 				return;
 			}
 			_hitCard = card;
+			BattlePlayer.PlayerBattleView.SetDetailScreenPosition(isLeftSide);
 			BattlePlayer.PlayerBattleView.ShowDetailPanel(_battleMgr, _battleMgr.OperateMgr, card, DetailPanelControl.ShowRequest.NORMAL);
 			EmitHandUtility.SendSelectObject(_battleMgr, card.IsPlayer ? card : null);
 		}
