@@ -42,5 +42,15 @@ namespace Wizard.Tests.Arena
 
 			Assert.Equal(ColosseumUI.STEP.RESULT, screen.Step);
 		}
+
+		[Fact]
+		public void AnEntryWhoseDeckIsRegisteredIsADeckEntry()
+		{
+			var info = Answer("{\"is_unfinished_entry_exists\":true,\"deck_format\":1,\"colosseum_info\":{\"is_colosseum_period\":false},\"colosseum_status\":{}}");
+			Network.StartCoroutine(Network.Connect(new ColosseumEntryInfoTask()));
+			RunUntilAnswered(info);
+
+			Assert.True(Wizard.Data.ArenaData.ColosseumData.IsDeckEntry);
+		}
 	}
 }
