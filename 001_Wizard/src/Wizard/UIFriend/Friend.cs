@@ -898,9 +898,13 @@ namespace Wizard.UIFriend
             // サウンド
             GameMgr.GetIns().GetSoundMgr().PlaySe(Se.TYPE.SYS_BTN_DECIDE);
 
-            // int.Parse throws on input that is not a number or exceeds int range, so the search
-            // input must hold digits only.
-            int viewerId = int.Parse(UIInputObject.value);
+            // Non-numeric input or values outside the int range are ignored. Length only decides
+            // whether the search button is enabled.
+            int viewerId;
+            if (!int.TryParse(UIInputObject.value, out viewerId))
+            {
+                return;
+            }
 
             // ID検索
             FriendUserSearchTask friend_search_task = new FriendUserSearchTask();            
