@@ -24,9 +24,11 @@ namespace Wizard {
             dialog.SetButtonLayout(DialogBase.ButtonLayout.BlueBtn_CancelBtn);
             dialog.SetButtonText(rightBtnText);
             dialog.onPushButton1 = () => {
-                // Parsing depends on the input holding digits only; a non-numeric value makes
-                // Int32.Parse throw.
-                onPushRightBtn(Int32.Parse(_uiInputViewerId.value));
+                // Non-numeric input or values outside the int range are ignored.
+                int viewerId;
+                if (Int32.TryParse(_uiInputViewerId.value, out viewerId)) {
+                    onPushRightBtn(viewerId);
+                }
             };
             dialog.SetButtonDisable(true);
 
