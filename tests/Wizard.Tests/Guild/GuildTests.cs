@@ -55,5 +55,23 @@ namespace Wizard.Tests.Guild
 
 			LoopbackServer.RunUntil(() => isInvited);
 		}
+
+		[Fact]
+		public void AChatClosedWhileAPollIsAnsweringIsNotLeftUnderTheLoading()
+		{
+			BlankParts(UIManager.GetInstance(), 2, "lodingInSceneCenter", "LoadingLayer");
+			var chat = new GameObject("GuildChat").AddComponent<GuildChat>();
+			BlankParts(chat, 1);
+			var poll = new GuildChatInfoTask();
+			poll.SetParameterLatestLog(3);
+			chat.StartConnectCommon(poll, code => { }, true);
+
+			// The chat closes while the poll is out: it shows the loading until the poll is answered.
+			chat.ReadyCloseCategory();
+			LoopbackServer.RunUntil(() => !Field<bool>(chat, "_isConnectPolling"));
+			EngineLoop.Run(60);
+
+			Assert.False(UIManager.GetInstance().IsEnableLodingInSceneCenterObj());
+		}
 	}
 }
