@@ -48,10 +48,10 @@ namespace Wizard.Battle.View.Vfx
 			return SequentialVfxPlayer.Create(
 				InstantVfx.Create(() =>
 				{
-					UnityEngine.GameObject ssssurf = GameMgr.GetIns().GetEffectMgr().
+					UnityEngine.GameObject effectGameObj = GameMgr.GetIns().GetEffectMgr().
 						Start(EffectMgr.EffectType.CMN_CARD_SET_4, skillOwnerCard.BattleCardView.GameObject.transform.position).GetGameObjIns();
 
-					MotionUtils.ChangeParticleSystemColor(ssssurf, Global.EVOLVE_TRAIL_COLOR_SKILL);
+					MotionUtils.ChangeParticleSystemColor(effectGameObj, Global.EVOLVE_TRAIL_COLOR_SKILL);
 				}),
 				// 進化した跡が残ることを示す
 				WaitVfx.Create(0.5f)
