@@ -116,7 +116,7 @@ public class RankMatchResultAnimationAgent : ResultAnimationAgent
 		}
 		// The reward is shown only on a win: 3 s on screen, then hiding starts without being
 		// awaited.
-		if ((Object)winnerReward != (Object)null && isWin)
+		if (winnerReward != null && isWin)
 		{
 			float waitTime = 3f;
 			StartCoroutine(winnerReward.ResultWinnerReward());
@@ -152,7 +152,7 @@ public class RankMatchResultAnimationAgent : ResultAnimationAgent
 		}
 		// Removed for every outcome, including one where it was built but never shown. Clearing
 		// GameMgr's reference keeps a later result from reusing it.
-		if ((Object)winnerReward != (Object)null)
+		if (winnerReward != null)
 		{
 			winnerReward.RemoveObject();
 			GameMgr.GetIns()._rankWinnerReward = null;

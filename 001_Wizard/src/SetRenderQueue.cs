@@ -28,9 +28,9 @@ public class SetRenderQueue : MonoBehaviour {
 	public	void	SetRenderQ( int iSetRenderQ, int iSetRenderQPlus, bool bSetAttachAllChild )
 	{
 		eRenderQ = (eRenderQueue)iSetRenderQ;
-		iRenderQPlus = (int)iSetRenderQPlus;
-		int iRenderQ = (int)eRenderQ + (int)iRenderQPlus;
-		bAttachAllChild = (bool)bSetAttachAllChild;
+		iRenderQPlus = iSetRenderQPlus;
+		int iRenderQ = (int)eRenderQ + iRenderQPlus;
+		bAttachAllChild = bSetAttachAllChild;
 		
 		Renderer renderers = gameObject.GetComponent<Renderer>();
 		

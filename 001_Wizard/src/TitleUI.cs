@@ -13,23 +13,23 @@ using Wizard.Scripts.UI.Maintenance;
 public class TitleUI : UIBase
 {
     [SerializeField]
-    private GameObject BtnTouchStart = (GameObject)null;
+    private GameObject BtnTouchStart = null;
     [SerializeField]
-    private UILabel VersionIDLabel = (UILabel)null;
+    private UILabel VersionIDLabel = null;
     [SerializeField]
-    private UILabel UserIDLabel = (UILabel)null;
+    private UILabel UserIDLabel = null;
     [SerializeField]
-    private UIButton ButtonMenu = (UIButton)null;
+    private UIButton ButtonMenu = null;
     [SerializeField]
-    private UILabel ButtonMenuLabel = (UILabel)null;
+    private UILabel ButtonMenuLabel = null;
     [SerializeField]
-    private GameObject ButtonMenuObject = (GameObject)null;
+    private GameObject ButtonMenuObject = null;
     [SerializeField]
-    private UIButton ButtonTransfer = (UIButton)null;
+    private UIButton ButtonTransfer = null;
     [SerializeField]
-    private UILabel ButtonTransferLabel = (UILabel)null;
+    private UILabel ButtonTransferLabel = null;
     [SerializeField]
-    private NguiObjs LoginInput = (NguiObjs)null;
+    private NguiObjs LoginInput = null;
     [SerializeField]
     private GameObject _korGuidelineRoot;
     [SerializeField]
@@ -48,7 +48,7 @@ public class TitleUI : UIBase
     private bool _jpnGuidelineIncludeFadeInOut;
     [SerializeField]
     private GameObject _parentTitleView;
-    private DialogBase dia = (DialogBase)null;
+    private DialogBase dia = null;
     private GameSetup _gameSetup;
     private bool _isAutoCacheExecution;
 

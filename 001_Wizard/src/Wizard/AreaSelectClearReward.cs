@@ -77,7 +77,7 @@ namespace Wizard
 
     private readonly Quaternion CARDOBJECT_ROTATION_QUATERNION = new Quaternion(0f, 0f, 0f, 0f);
 
-    private readonly Color32 ACQUIRED_GRAY_COLOR = new Color32((byte)144, (byte)144, (byte)144, (byte)255);
+    private readonly Color32 ACQUIRED_GRAY_COLOR = new Color32(144, 144, 144, 255);
     private readonly Vector3 DEFAULT_NUM_POSITION = new Vector3(48f, -25f, 0f);
     private readonly Vector3 CARD_NUM_POSITION = new Vector3(66f, -25f, 0f);
 

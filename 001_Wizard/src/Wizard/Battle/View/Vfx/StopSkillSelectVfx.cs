@@ -126,20 +126,20 @@ namespace Wizard.Battle.View.Vfx
                     UnityEngine.Random.value * 40 - 20, UnityEngine.Random.value * 40 - 20,
                     0);
                 aimRotation = aimRotateRate * aimRotation;
-                iTween.MoveTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash((object) "z", (object) 0f,
-                    (object) "time",
-                    (object) 0.5f,
-                    (object) "islocal", (object) true, (object) "easetype",
-                    (object) iTween.EaseType.easeOutBounce));
+                iTween.MoveTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash("z", 0f,
+                    "time",
+                    0.5f,
+                    "islocal", true, "easetype",
+                    iTween.EaseType.easeOutBounce));
                 // The quick tilt runs 0.2 s, and the settle back to zero is delayed by the same
                 // 0.2 s so the two rotations run one after the other.
-                iTween.RotateTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash((object) "rotation",
-                    (object) aimRotation,
-                    (object) "time", (object) 0.2f, (object) "easetype", (object) iTween.EaseType.easeInQuad));
-                iTween.RotateTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash((object) "rotation",
-                    (object) Vector3.zero,
-                    (object) "time", (object) 0.5f, (object) "delay", (object) 0.2f, (object) "easetype",
-                    (object) iTween.EaseType.easeOutElastic));
+                iTween.RotateTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash("rotation",
+                    aimRotation,
+                    "time", 0.2f, "easetype", iTween.EaseType.easeInQuad));
+                iTween.RotateTo(targetCard.BattleCardView.CardWrapObject, iTween.Hash("rotation",
+                    Vector3.zero,
+                    "time", 0.5f, "delay", 0.2f, "easetype",
+                    iTween.EaseType.easeOutElastic));
             });
         }
 
@@ -174,12 +174,12 @@ namespace Wizard.Battle.View.Vfx
                     GameObject handCard = targetCardView.GameObject;
                     iTween.Stop(handCard);
                     iTween.Stop(targetCardView.CardTemplate.CardWrapObjTemp);
-                    iTween.RotateTo(targetCardView.CardTemplate.CardWrapObjTemp, iTween.Hash((object) "rotation",
+                    iTween.RotateTo(targetCardView.CardTemplate.CardWrapObjTemp, iTween.Hash("rotation",
                         new Vector3(0,
                             0, 0),
-                        (object) "time", 0.2f,
-                        (object) "islocal", (object) true, (object) "easetype",
-                        (object) iTween.EaseType.easeInCubic));
+                        "time", 0.2f,
+                        "islocal", true, "easetype",
+                        iTween.EaseType.easeInCubic));
                     // The card goes back under the hand owned by the acting card's side, not under
                     // each target's own side.
                     handCard.transform.parent =
