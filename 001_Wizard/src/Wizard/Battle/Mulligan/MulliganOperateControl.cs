@@ -74,8 +74,7 @@ namespace Wizard.Battle.Mulligan
 			{
 				_mulliganCtrl.UnregisterAbandonCard(_draggingCard);
 			}
-			var vfx = SequentialVfxPlayer.Create(ChangeCardSide(), PutDownCard());
-			return vfx;
+			return SequentialVfxPlayer.Create(ChangeCardSide(), PutDownCard());
 		}
 
 		protected virtual void SetCardDragable()
