@@ -57,7 +57,7 @@ public class Mail : UIBase
 
 	private static bool IsTutorial
 	{
-		get { return Data.Load.data.user_tutorial.TutorialStep != 100; }
+		get { return Data.Load.data.user_tutorial.TutorialStep != UserTutorial.TUTORIAL_END; }
 	}
 
 	private void Receive(long presentId)
