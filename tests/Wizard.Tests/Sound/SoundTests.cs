@@ -15,28 +15,7 @@ namespace Wizard.Tests.Sound
 			EngineLoop.Reset();
 			try
 			{
-				new GameObject("AssetManager").AddComponent<AssetManager>();
-				// The audio manager with its pools, as the scene holds it: one source in each.
-				var audioObject = new GameObject("AudioManager");
-				audioObject.SetActive(false);
-				var audio = audioObject.AddComponent<AudioManager>();
-				CriAtomSource se = null;
-				foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
-				{
-					var parent = new GameObject(pool);
-					parent.transform.SetParent(audioObject.transform);
-					var source = new GameObject("Source").AddComponent<CriAtomSource>();
-					source.transform.SetParent(parent.transform);
-					typeof(AudioManager).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(audio, parent);
-					se = pool == "_seParent" ? source : se;
-				}
-				audioObject.SetActive(true);
-				EngineLoop.Step();
-				GameMgr.CreateIns();
-				// The game managers stop at the UI containers, whose prefabs don't ship; the sound
-				// manager is made before them.
-				Assert.ThrowsAny<Exception>(() => GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")));
-				SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
+				SoundMgr sound = StartSound(out CriAtomSource se);
 
 				sound.PlaySe(Se.TYPE.DRAW);
 				Assert.Equal(CriAtomSource.Status.Stop, se.status);
@@ -64,25 +43,7 @@ namespace Wizard.Tests.Sound
 			EngineLoop.Reset();
 			try
 			{
-				new GameObject("AssetManager").AddComponent<AssetManager>();
-				var audioObject = new GameObject("AudioManager");
-				audioObject.SetActive(false);
-				var audio = audioObject.AddComponent<AudioManager>();
-				CriAtomSource se = null;
-				foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
-				{
-					var parent = new GameObject(pool);
-					parent.transform.SetParent(audioObject.transform);
-					var source = new GameObject("Source").AddComponent<CriAtomSource>();
-					source.transform.SetParent(parent.transform);
-					typeof(AudioManager).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(audio, parent);
-					se = pool == "_seParent" ? source : se;
-				}
-				audioObject.SetActive(true);
-				EngineLoop.Step();
-				GameMgr.CreateIns();
-				Assert.ThrowsAny<Exception>(() => GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")));
-				SoundMgr sound = GameMgr.GetIns().GetSoundMgr();
+				SoundMgr sound = StartSound(out CriAtomSource se);
 				bool isLoaded = false;
 				sound.LoadSe("se_battle", () => isLoaded = true);
 				Assert.True(EngineLoop.RunUntil(() => isLoaded, 10));
@@ -102,6 +63,33 @@ namespace Wizard.Tests.Sound
 				GameMgr.Destroy();
 				EngineLoop.Reset();
 			}
+		}
+
+		// The audio manager with its pools, as the scene holds it (one source in each), and the game's
+		// sound manager; se is the source of the SE pool.
+		static SoundMgr StartSound(out CriAtomSource se)
+		{
+			new GameObject("AssetManager").AddComponent<AssetManager>();
+			var audioObject = new GameObject("AudioManager");
+			audioObject.SetActive(false);
+			var audio = audioObject.AddComponent<AudioManager>();
+			se = null;
+			foreach (string pool in new[] { "_bgmParent", "_seParent", "_voiceParent" })
+			{
+				var parent = new GameObject(pool);
+				parent.transform.SetParent(audioObject.transform);
+				var source = new GameObject("Source").AddComponent<CriAtomSource>();
+				source.transform.SetParent(parent.transform);
+				typeof(AudioManager).GetField(pool, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(audio, parent);
+				se = pool == "_seParent" ? source : se;
+			}
+			audioObject.SetActive(true);
+			EngineLoop.Step();
+			GameMgr.CreateIns();
+			// The game managers stop at the UI containers, whose prefabs don't ship; the sound
+			// manager is made before them.
+			Assert.ThrowsAny<Exception>(() => GameMgr.GetIns().CreateMgrIns(new GameObject("_Game")));
+			return GameMgr.GetIns().GetSoundMgr();
 		}
 	}
 }
