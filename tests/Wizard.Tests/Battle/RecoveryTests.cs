@@ -9,7 +9,8 @@ namespace Wizard.Tests.Battle
 {
 	/// <summary>
 	/// A network battle that was cut off, recovered from the title on the game's managers; the
-	/// recovery's answer comes from the test, the battle scene does not ship.
+	/// recovery's answer comes from the test (or, with two clients, from the server stand-in), the
+	/// battle scene does not ship.
 	/// </summary>
 	[Collection("Engine")]
 	public class RecoveryTests : Deck.GameScreens
@@ -61,6 +62,25 @@ namespace Wizard.Tests.Battle
 			Assert.Equal(new[] { 11, 12 }, battle.BattlePlayer.DeckCardList.Select(c => c.Index));
 			Assert.Equal(2, battle.BattleEnemy.Class.CharaId);
 			Assert.Equal(3000012, game.GetDataMgr().GetEnemySleeveId());
+		}
+
+		[Fact]
+		public void ARecoveryGivenUpWhoseRetireIsNeverAcknowledgedLeavesTheBattleAtItsTimeOut()
+		{
+			using var clients = new RealTimeClients();
+			var (a, _, _, _) = RealTimeBattleTests.AtFirstTurn(clients, (client, classId) => client.MatchFree(classId));
+			clients.Drop(a);
+			var room = WizardServer.BattleRoom.OfDropped(1001);
+			dynamic back = clients.Start(typeof(RealTimeClients.Client), 1001, 1);
+			back.Recover(true);
+
+			// The battle's server stalls from here: the retire that the given-up recovery sends is not
+			// acknowledged, so its time-out (10 seconds) ends the battle's connection.
+			lock (room)
+			{
+				clients.Run(() => !(bool)back.IsFinishAnswered);
+				clients.Run(() => (bool)back.IsFinishAnswered, 20);
+			}
 		}
 	}
 }

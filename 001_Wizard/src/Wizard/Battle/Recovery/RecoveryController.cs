@@ -243,10 +243,12 @@ namespace Wizard.Battle.Recovery
 
 		private IEnumerator StartTimeOutCorutine(int timer)
 		{
-			// Loops until the elapsed-seconds value reported by NetworkUtility.GetTimeSpanSecond
-			// reaches the timer; on expiry it acts as if the retire had been acknowledged, so the
-			// return to MyPage still happens when no ack arrives.
-			while (timer - NetworkUtility.GetTimeSpanSecond(TimeUtil.GetAbsoluteTime().Ticks) > 0)
+			DateTime nowTimer = TimeUtil.GetAbsoluteTime();
+			long oldTimer = nowTimer.Ticks;
+			// Loops until the seconds since the start tick reach the timer; on expiry it acts as if
+			// the retire had been acknowledged, so the return to MyPage still happens when no ack
+			// arrives.
+			while (timer - NetworkUtility.GetTimeSpanSecond(oldTimer) > 0)
 			{
 				yield return null;
 			}
