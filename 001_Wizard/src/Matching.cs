@@ -293,11 +293,11 @@ public class Matching
         {
             yield return null;
         }
-        // Waits for any earlier battle agent to be destroyed before creating a fresh one, so the
-        // connection below is never made on a stale agent.
-        while (Wizard.ToolboxGame.RealTimeNetworkBattle != null)
+        // Any earlier battle agent is destroyed before a fresh one is created, so the connection
+        // below is never made on a stale agent.
+        if (Wizard.ToolboxGame.RealTimeNetworkBattle != null)
         {
-            yield return null;
+            Wizard.ToolboxGame.DestroyNetworkAgent();
         }
 
         if (Wizard.ToolboxGame.RealTimeNetworkBattle == null)

@@ -99,6 +99,25 @@ namespace Wizard.Tests.Battle
 			Assert.Equal("WIN (RETIRE)", (string)b.Result);
 		}
 
+		/// <summary>
+		/// A client whose battle agent was made earlier and kept, so the matching finds it and registers its events on it.
+		/// </summary>
+		public class KeptAgentClient : RealTimeClients.Client
+		{
+			public KeptAgentClient(int viewerId, int classId) : base(viewerId, classId)
+			{
+				new UnityEngine.GameObject("RealTimeNetworkBattle").AddComponent<RealTimeNetworkBattleAgent>();
+			}
+		}
+
+		[Fact]
+		public void ClientsHoldingAnAgentMadeEarlierAreMatchedOnAFreshOneToTheirFirstTurn()
+		{
+			using var clients = new RealTimeClients();
+			var (a, b, _, _) = AtFirstTurn(clients, (client, classId) => client.MatchFree(classId), typeof(KeptAgentClient));
+			Assert.NotEqual((bool)a.IsSelfTurn, (bool)b.IsSelfTurn);
+		}
+
 		// Two clients (of the client type given, else the plain one), of classes 1 and 2, each starting the
 		// matching on the default deck of its class, dealt and returning a card, at their first turn; with
 		// the card each returned.
