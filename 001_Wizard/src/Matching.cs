@@ -1004,9 +1004,9 @@ public class Matching
             return;
         }
 
-        // Code 101 and the 2000–2999 range send the player to the title screen. That check comes
-        // first, so the OK-only branch for 2000–2999 is never reached.
-        bool isNotMobile = code == 101 || (code >= 2000 && code <= 2999);
+        // Code 101 sends the player to the title screen; the 2000–2999 range (a feature's
+        // maintenance) shows an OK-only dialog that returns to the previous screen.
+        bool isNotMobile = code == 101;
         bool isErrorPopupIsOKDialog = code >= 2000 && code <= 2999;
         
         if (isNotMobile)

@@ -15,6 +15,28 @@ namespace Wizard.Tests.Battle
 	[Collection("Engine")]
 	public class RecoveryTests : Deck.GameScreens
 	{
+		/// <summary>
+		/// A matching before any battle, which the server refuses (its answer too comes from the test).
+		/// </summary>
+		[Fact]
+		public void AMatchingRefusedForItsBattlesMaintenanceOffersTheWayBackNotTheTitle()
+		{
+			LoopbackServer.AddTaskManager();
+			BlankParts(UIManager.GetInstance(), 2, "lodingInSceneCenter", "lodingInSceneMatching", "lodingInSceneBattle", "LoadingLayer");
+			// The server refuses the free battle's matching: free battles are under maintenance.
+			var request = Answer("{}", (int)NetworkDefine.MAINTENANCE_TYPE.FREEBATTLE_MAINTENANCE);
+			new Matching_Free().FirstSetting(1, 0, true);
+			RunUntilAnswered(request);
+
+			// The user presses the error dialog's button: it closes, and the program is not reset to the title.
+			var dialog = Object.FindObjectOfType<DialogBase>();
+			EngineLoop.Run(2);
+			UICamera.Notify(dialog.button1.gameObject, "OnClick", null);
+			EngineLoop.Run(2);
+			Assert.Null(Object.FindObjectOfType<DialogBase>());
+			Assert.NotEqual("SoftwareReset", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		}
+
 		[Fact]
 		public void ARecoveredNetworkBattleHoldsTheOpponentsDeckLeaderAndSleeve()
 		{
