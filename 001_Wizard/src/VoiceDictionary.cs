@@ -324,9 +324,8 @@ public class VoiceDictionary
         {
             if (IsConvMatch(EnemyComvoList[i].ToString(), convIdStr))
             {
-                // Returns null, not _nullVoice, when no parsed entry contains both the stored ID
-                // and "_7_".
-                return _parsedVoice.FirstOrDefault(c => c.Voice.Contains(EnemyComvoList[i].ToString()) && c.Voice.Contains(ENEMY_COMVO_VOICE_CHECK));
+                // The stored ID came from a "_7_" or a "_4_" entry, as Initialize files both here.
+                return _parsedVoice.FirstOrDefault(c => c.Voice.Contains(EnemyComvoList[i].ToString()) && (c.Voice.Contains(ENEMY_COMVO_VOICE_CHECK) || c.Voice.Contains(DESTROY_COMVO_VOICE_CHECK)));
             }
         }
         return VoiceAndWaitTime._nullVoice;

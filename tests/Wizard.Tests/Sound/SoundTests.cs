@@ -65,6 +65,15 @@ namespace Wizard.Tests.Sound
 			}
 		}
 
+		[Fact]
+		public void ADestroyComboVoiceIsFoundForItsEnemyCard()
+		{
+			// A card's destroy voices: its plain line, and the line for being destroyed by card 101011010.
+			var destroyVoices = new VoiceDictionary("vo_100011010_4,vo_100011010_4_101011010");
+
+			Assert.Equal("vo_100011010_4_101011010", destroyVoices.GetEnemyConvVoice(101011010).Voice);
+		}
+
 		// The audio manager with its pools, as the scene holds it (one source in each), and the game's
 		// sound manager; se is the source of the SE pool.
 		static SoundMgr StartSound(out CriAtomSource se)
