@@ -198,10 +198,13 @@ public class VideoHostingHUD : MonoBehaviour {
         ChangeControlPopupStatus(_mode, _status);
         ChangeControlButtonStatus(_mode, _status);
 
-        // Init first reapplies the stored window geometry, then Reset overwrites it with the
-        // defaults, so every Init call leaves the window at its default size and place.
+        // Init reapplies the stored window geometry; Reset gives the defaults only while none is
+        // stored yet, so the user's adjustment is kept.
         _faceCamera.Init();
-        _faceCamera.ResetFaceCameraWindow();
+        if (VideoHostingManager.instance.GetFaceCameraWindowWidth() == 0)
+        {
+            _faceCamera.ResetFaceCameraWindow();
+        }
     }
 
     /// <summary>

@@ -103,9 +103,12 @@ public class VideoHostingHUDFaceCamera : MonoBehaviour
 
         _faceCameraWindowSprite.transform.localScale = new Vector3(uirootCorrect, uirootCorrect, 1.0f);
 
-        // Reset before Init so Init starts from the default geometry. Init also forces the adjust
-        // mode off.
-        ResetFaceCameraWindow();
+        // The default geometry is set only while none is stored, so the user's adjustment is kept
+        // when the overlay is made again. Init applies it and forces the adjust mode off.
+        if (GetFaceCameraWindowW() == 0)
+        {
+            ResetFaceCameraWindow();
+        }
         Init();
 
         _initialized = true;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using Cute;
 using UnityEngine;
 using Xunit;
@@ -59,6 +60,86 @@ namespace Wizard.Tests.UI
 
 			Assert.True(EngineLoop.RunUntil(() => uiManager.isViewOpen(UIManager.ViewScene.DeckList), 600));
 			Assert.True(uiManager.IsCurrentScene(UIManager.ViewScene.DeckList));
+		}
+
+		[Fact]
+		public void TheVideoHUDMadeAgainKeepsTheFaceWindowWhereTheUserLeftIt()
+		{
+			EngineLoop.Reset();
+			SystemText texts = Wizard.Data.SystemText;
+			try
+			{
+				// The scene's UI root, where the screens are made, and the managers that the HUD asks (of the
+				// game managers, the input that the face window turns off while it is adjusted).
+				Toolbox.ResourcesManager = new GameObject("ResourcesManager").AddComponent<ResourcesManager>();
+				var scene = new GameObject("UIManager");
+				var uiRoot = new GameObject("UIRoot", typeof(UIRoot));
+				uiRoot.transform.SetParent(scene.transform, false);
+				new GameObject("CameraUI").transform.SetParent(uiRoot.transform, false);
+				var uiManager = scene.AddComponent<UIManager>();
+				new GameObject("VideoHostingManager").AddComponent<VideoHostingManager>();
+				Wizard.Data.SystemText = new SystemText();
+				GameMgr.CreateIns();
+				typeof(GameMgr).GetField("_inputMgr", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameMgr.GetIns(), new InputMgr());
+				// The HUD's prefab does not ship: blank, out of the scene, with its face window's parts blank.
+				var store = new GameObject("Prefabs");
+				store.SetActive(false);
+				var hud = new GameObject("VideoHostingHUD");
+				hud.transform.SetParent(store.transform, false);
+				Fill(hud.AddComponent<VideoHostingHUD>());
+				typeof(UIManager).GetField("VideoHostingHUDPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(uiManager, hud);
+				uiManager.CreateVideoHostingHUD(VideoHostingHUD.HUDMode.Publishing);
+				EngineLoop.Step();
+
+				// The user's drag of the window and of its corner, as the manager keeps them.
+				VideoHostingManager.instance.SetFaceCameraWindowX(300);
+				VideoHostingManager.instance.SetFaceCameraWindowWidth(150);
+				uiManager.DestroyVideoHostingHUD();
+				uiManager.CreateVideoHostingHUD(VideoHostingHUD.HUDMode.Publishing);
+				EngineLoop.Step();
+
+				Assert.Equal(300, VideoHostingManager.instance.GetFaceCameraWindowX());
+				Assert.Equal(150, VideoHostingManager.instance.GetFaceCameraWindowWidth());
+			}
+			finally
+			{
+				Wizard.Data.SystemText = texts;
+				GameMgr.Destroy();
+				EngineLoop.Reset();
+			}
+		}
+
+		// Gives each serialized part of the component a blank object below it: the object, its transform
+		// (with a touch listener) or a component on it; the face window's parts are filled alike.
+		static void Fill(Component component)
+		{
+			foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+			{
+				if (!field.IsDefined(typeof(SerializeField)))
+				{
+					continue;
+				}
+				var part = new GameObject(field.Name);
+				part.transform.SetParent(component.transform, false);
+				if (field.FieldType == typeof(GameObject))
+				{
+					field.SetValue(component, part);
+				}
+				else if (field.FieldType == typeof(Transform))
+				{
+					part.AddComponent<UIEventListener>();
+					field.SetValue(component, part.transform);
+				}
+				else
+				{
+					Component blank = part.AddComponent(field.FieldType);
+					if (field.FieldType == typeof(VideoHostingHUDFaceCamera))
+					{
+						Fill(blank);
+					}
+					field.SetValue(component, blank);
+				}
+			}
 		}
 	}
 }
