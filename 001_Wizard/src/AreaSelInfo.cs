@@ -343,8 +343,7 @@ public class AreaSelInfo : MonoBehaviour
 			if (this._clearRewardList[i].gameObject.activeInHierarchy)
 			{
 				UserGoods.Type rewardGoodsType = this._clearRewardList[i].RewardGoodsType;
-				// Throws KeyNotFoundException for a shown type missing from the dictionary, such
-				// as SpotCardPoint.
+				// Throws KeyNotFoundException for a shown type missing from the dictionary.
 				num += this.REWARD_BG_OFFSET_MAGNIFICATION[rewardGoodsType];
 			}
 		}
@@ -514,6 +513,7 @@ public class AreaSelInfo : MonoBehaviour
 		{ UserGoods.Type.Skin, 1.2f },
 		{ UserGoods.Type.RedEther, 1f },
 		{ UserGoods.Type.Rupy, 1f },
+		{ UserGoods.Type.SpotCardPoint, 1f },
 		{ UserGoods.Type.Item, 1f },
 		{ UserGoods.Type.Emblem, 1f }
 	};

@@ -132,6 +132,7 @@ namespace Wizard
         return _objAttachCard.transform;
       case UserGoods.Type.RedEther:
       case UserGoods.Type.Rupy:
+      case UserGoods.Type.SpotCardPoint:
         return _spriteGoods.transform;
       case UserGoods.Type.Item:
       case UserGoods.Type.Sleeve:

@@ -220,6 +220,39 @@ namespace Wizard.Tests.Battle
 		}
 
 		[Fact]
+		public void AClearedChaptersSpotCardPointRewardIsLaidOutInTheClearRewardPanel()
+		{
+			// The area select's clear reward panel, its prefab not shipping: a reward slot's prefab of blank parts, and
+			// the panel's blank tables, background and acquired label.
+			var slot = new GameObject("ClearReward");
+			var reward = slot.AddComponent(typeof(AreaSelInfo).Assembly.GetType("Wizard.AreaSelectClearReward"));
+			foreach (var field in reward.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.IsDefined(typeof(SerializeField))))
+			{
+				var part = new GameObject(field.Name);
+				part.transform.SetParent(slot.transform, false);
+				field.SetValue(reward, field.FieldType == typeof(GameObject) ? part : part.AddComponent(field.FieldType));
+			}
+			var info = new GameObject("ClearPresentInfo").AddComponent<AreaSelInfo>();
+			var background = new GameObject("Background").AddComponent<UISprite>();
+			var acquired = new GameObject("Acquired").AddComponent<UILabel>();
+			SetPart(info, "_clearRewardPrefab", slot);
+			SetPart(info, "_tableRoot", new GameObject("Table").AddComponent<UITable>());
+			SetPart(info, "_tableRewardsCategory", new[] { new GameObject("Card").AddComponent<UITable>(), new GameObject("Sleeve").AddComponent<UITable>(), new GameObject("Other").AddComponent<UITable>() });
+			SetPart(info, "_spriteRewardBackground", background);
+			SetPart(info, "_labelAcquired", acquired);
+			var chapter = new AreaSelectUI.ChapterData { ClearState = AreaSelectUI.ChapterClearStatus.Cleared,
+				Reward = new[] { new StoryInfoData.StoryReward { reward_type = (int)UserGoods.Type.SpotCardPoint, reward_number = 100 } } };
+
+			// The area select loads its chapters' rewards, then shows the chosen chapter's.
+			info.LoadClearPresent(new System.Collections.Generic.List<AreaSelectUI.ChapterData> { chapter });
+			info.SetClearPresent(chapter);
+
+			// The one reward widens the background as a rupy reward does, and the label tells that it was acquired.
+			Assert.Equal(250 + 90, background.width);
+			Assert.True(acquired.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void APlayerWithNoDeckOfTheirOwnStartsOnClassOnesDefaultDeck()
 		{
 			// The load gives no deck of the player's own and the default decks of classes 1 and 2.
